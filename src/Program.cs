@@ -1,0 +1,65 @@
+using DalneTec.Model;
+using DalneTec.MessageProcessor;
+using System;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace DalneTec
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            bool createNew;
+            // Named mutex enforces one running instance; the first owner holds it until the main
+            // window closes.
+            Mutex instance = new Mutex(true, "DalneTec", out createNew);
+            if (!createNew)
+            {
+                string message = string.Format("{0} is running!", "BranoRex");
+                string title = "Information";
+
+                MessageBox.Show(message, title, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return;
+            }
+            // Handlers are attached before any form is created so startup failures also reach the
+            // logger.
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+            Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
+
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Initialize();
+            Application.Run(new MainWindow());
+            instance.ReleaseMutex();
+        }
+
+        /// <summary>
+        /// Reads space-separated interface names from the working directory; a missing file throws
+        /// before the main window opens.
+        /// </summary>
+        static void Initialize()
+        {
+            using (StreamReader sr = new StreamReader("GaldaviaInterface.txt"))
+            {
+                string interfaceText = sr.ReadToEnd();
+                Constants.InterfaceList = interfaceText.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            }
+            EngineInvoker.InvokeEngineGetBuildInfo();
+        }
+
+        static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
+        {
+            ConverterManager.Instance.CurrentLogger.Error("CurrentDomain_UnhandledException: " + e.ExceptionObject.ToString());
+        }
+        static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
+        {
+            ConverterManager.Instance.CurrentLogger.ErrorException("Application_ThreadException: ", e.Exception);
+        }
+    }
+}
