@@ -4,11 +4,9 @@ using System.Linq;
 using DalneTec.Utils;
 using Newtonsoft.Json;
 using DalneTec.MessageProcessor;
-using DalneTec.LogMgmt;
 using DalneTec.Model.Tuning;
 using System.IO;
 using System.Windows.Forms;
-using FortiGateResolve;
 using System.Reflection;
 using System.IO.Compression;
 using ICSharpCode.SharpZipLib.Zip;
@@ -82,11 +80,11 @@ namespace DalneTec
 			public String FortiVersionVendor { get; set; }
 
 			// prepare for LORNELIO version
-			public FortiOSVersion FortiOSVer { get; set; }
+			public GaldaviaOSVersion GaldaviaOSVer { get; set; }
 
-            public FortiModels FortiOutputModel { get; set; }
+            public GaldaviaModels GaldaviaOutputModel { get; set; }
 
-            public Model.VendorModels VenderSeries { get; set; }
+            public VendorModels VenderSeries { get; set; }
 
             public bool DiscardUnreferencedObj { get; set; }
 
@@ -240,7 +238,7 @@ namespace DalneTec
             /// </summary>
             public void CreateOutputDir(String domain, IConvertResult result)
             {
-                if (FortiOutputModel == FortiModels.FMGR)
+                if (GaldaviaOutputModel == GaldaviaModels.FMGR)
                 {
                     OutputSubDir = "FMGR";
                     try
@@ -257,7 +255,7 @@ namespace DalneTec
                         CurrentResult = result;
                     }
                 }
-                else if (FortiOutputModel == FortiModels.LORNELIO)
+                else if (GaldaviaOutputModel == GaldaviaModels.LORNELIO)
                 {
                     if (domain.Equals("*Default"))
                     {
@@ -366,7 +364,7 @@ namespace DalneTec
 								// Tuning Job Cleanup Unused Obj 
                                 if (DiscardUnreferencedObj)
                                 {
-                                    if ((VenderSeries == VendorModels.Provider1) && (FortiOutputModel == FortiModels.FMGR))
+                                    if ((VenderSeries == VendorModels.Provider1) && (GaldaviaOutputModel == GaldaviaModels.FMGR))
                                     {
                                         SetConvertJobInfo("Avoid tuning job cleanup global objects by global policy reference...");
                                         currentJob.CleanupByPolicyReference();
@@ -439,7 +437,7 @@ namespace DalneTec
 				
 				try
 				{
-					if (FortiOutputModel == FortiModels.LORNELIO)
+					if (GaldaviaOutputModel == GaldaviaModels.LORNELIO)
 					{
                         String domain = "root";
                         
@@ -596,7 +594,7 @@ namespace DalneTec
             /// <summary>
             /// These are the engine arguments for parsing. The leading "ForCompatibility" fills the
             /// first argument slot. The rest are flag/value pairs, and -ftos is always "5". Any
-            /// FortiOutputModel other than FMGR is sent as "LORNELIO".
+            /// GaldaviaOutputModel other than FMGR is sent as "LORNELIO".
             /// </summary>
             public virtual String[] EngineDLLParamPhase1
 			{
@@ -619,12 +617,12 @@ namespace DalneTec
 					paramList.Add(OutputDir);
 					
 					paramList.Add("-ftmode");
-					switch (FortiOutputModel)
+					switch (GaldaviaOutputModel)
 					{
-						case Model.FortiModels.FMGR:
+						case GaldaviaModels.FMGR:
 							paramList.Add("FMGR");
 							break;
-						case Model.FortiModels.LORNELIO:
+						case GaldaviaModels.LORNELIO:
 							paramList.Add("LORNELIO");
 							break;
 						default:
@@ -672,12 +670,12 @@ namespace DalneTec
 					paramList.Add(OutputSubDir);
 					
 					paramList.Add("-ftmode");
-					switch (FortiOutputModel)
+					switch (GaldaviaOutputModel)
 					{
-						case Model.FortiModels.FMGR:
+						case GaldaviaModels.FMGR:
 							paramList.Add("FMGR");
 							break;
-						case Model.FortiModels.LORNELIO:
+						case GaldaviaModels.LORNELIO:
 							paramList.Add("LORNELIO");
 							break;
 						default:
@@ -702,15 +700,15 @@ namespace DalneTec
             private String FOSVersionStr
             {
                 get{
-                    if (FortiOSVer == Model.FortiOSVersion.OS52)
+                    if (GaldaviaOSVer == GaldaviaOSVersion.OS52)
                     {
                         return "2";
                     }
-                    else if (FortiOSVer == Model.FortiOSVersion.OS54)
+                    else if (GaldaviaOSVer == GaldaviaOSVersion.OS54)
                     {
                         return "4";
                     }
-                    else if (FortiOSVer == Model.FortiOSVersion.OS56)
+                    else if (GaldaviaOSVer == GaldaviaOSVersion.OS56)
                     {
                         return "6";
                     }
@@ -744,12 +742,12 @@ namespace DalneTec
                     paramList.Add("-options");
 					paramList.Add(GetConversionOptionsString());
 					paramList.Add("-ftmode");
-					switch (FortiOutputModel)
+					switch (GaldaviaOutputModel)
 					{
-						case Model.FortiModels.FMGR:
+						case GaldaviaModels.FMGR:
 							paramList.Add("FMGR");
 							break;
-						case Model.FortiModels.LORNELIO:
+						case GaldaviaModels.LORNELIO:
 							paramList.Add("LORNELIO");
 							break;
 						default:
@@ -1007,7 +1005,7 @@ namespace DalneTec
                     case Vendors.PAN:
                         return new PANConvertJob();
                     case Vendors.Garleto:
-                        return new FortiGateConvertJob();
+                        return new GaldaviaGateConvertJob();
                     case Vendors.McAfee:
                         return new McAfeeConvertJob();
                     case Vendors.TippingPoint:
@@ -1152,7 +1150,7 @@ namespace DalneTec
                 string strVendorModel = null;
                 string strDate = null;
 
-                if (ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == Model.FortiModels.FMGR)
+                if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMGR)
                 {
                     strType = string.Format("FortiManager");
                 }
@@ -1206,7 +1204,7 @@ namespace DalneTec
 
                 page += string.Format("<TITLE>{0}</TITLE>\n", strTitle);
 
-                if (ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == Model.FortiModels.FMGR)
+                if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMGR)
                 {
                     var strCssPath = "";
 
@@ -1237,7 +1235,7 @@ namespace DalneTec
 
                     page += string.Format("<link href=\"{0}\" rel=\"stylesheet\" type=\"text/css\">\n", strCssPath);
                 }
-                else if (ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == Model.FortiModels.LORNELIO)
+                else if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.LORNELIO)
                 {
                     // In LORNELIO mode the converted page is in OutputDir\LORNELIO, one level below html's
                     // parent, and the unconverted page is inside html.
@@ -1279,7 +1277,7 @@ namespace DalneTec
                 page += string.Format("<DIV><FONT color=\"#CC0000\" size=\"2\"><B><U>{0}</U></B></FONT></DIV><BR>\n", strTitle);
                 page += string.Format("<DIV><FONT \" size=\"2\">{0}</FONT></DIV><BR>\n", strDate);
 
-                if (ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == Model.FortiModels.FMGR)
+                if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMGR)
                 {
                     string strImagePath = "";
 
@@ -1528,7 +1526,7 @@ namespace DalneTec
                     page += string.Format("</table></DIV>\n");
                     page += string.Format("</DIV>\n");
                 }
-                else if (ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == Model.FortiModels.LORNELIO)
+                else if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.LORNELIO)
                 {
                     page += string.Format("<A href=\"javascript:onClick=show('fortigate')\">{0}</A>\n", strVendorModel);
                     page += string.Format("<DIV id=\"fortigate\">\n");
@@ -1597,7 +1595,7 @@ namespace DalneTec
             public void GenerateReportFramesetPage(string strPagePath, string strReport)
             {
                 string page = string.Format("<HTML>\n");
-                if (ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == Model.FortiModels.LORNELIO)
+                if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.LORNELIO)
                 {
                     if (strReport.Equals("Converted", StringComparison.CurrentCulture))
                     {
@@ -1613,7 +1611,7 @@ namespace DalneTec
                         page += string.Format("<frame src=\"report-unconverted-table.html\" name=\"table\"/>\n");
                     }
                 }
-                else if (ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == Model.FortiModels.FMGR)
+                else if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMGR)
                 {
                     if (strReport.Equals("FWObject", StringComparison.CurrentCulture))
                     {

@@ -130,7 +130,7 @@ namespace DalneTec.Model
                 // can still reach it through CurrentResult.
                 result.SetCachedRawData(CurrentResult.CacheData);
                 result.SetCachedRouteData(JsonCachedStr);
-                if (result.OperationStatus == ConvertOperationStatus.Success)
+                if (result.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     // The route list is loaded only on success; the cached route JSON is stored on
                     // the result regardless.
@@ -184,7 +184,7 @@ namespace DalneTec.Model
                 result.SetCachedRouteData(JsonCachedStr);
                 LoadEngineLog("MDS", EngineMsg);
                 CurrentResult = result;
-                if (result.OperationStatus == ConvertOperationStatus.Success)
+                if (result.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     // MDS maps each key to a string dictionary, deserialized from the cached JSON,
                     // and is set only on success; on failure it keeps its previous value.
@@ -323,7 +323,7 @@ namespace DalneTec.Model
                     // Limited results are tuned and written as well as full successes; any other
                     // status skips tuning but still loads the engine log and becomes
                     // CurrentResult.
-                    if (result.OperationStatus == ConvertOperationStatus.Success ||
+                    if (result.OperationStatus == ConvertOperationStatus.Succeed ||
                         result.OperationStatus == ConvertOperationStatus.Limited)
                     {
                         try
@@ -582,14 +582,14 @@ namespace DalneTec.Model
         }
 
         /// <summary>
-        /// Maps the target OS version to a minor-version digit: Unknown gives "2", OS54 "4", OS56
+        /// Maps the target OS version to a minor-version digit: OS52 gives "2", OS54 "4", OS56
         /// "6", and every other version also "4".
         /// </summary>
         private string FOSVersionStr
         {
             get
             {
-                if (GaldaviaOSVer == GaldaviaOSVersion.Unknown) return "2";
+                if (GaldaviaOSVer == GaldaviaOSVersion.OS52) return "2";
                 else if (GaldaviaOSVer == GaldaviaOSVersion.OS54) return "4";
                 else if (GaldaviaOSVer == GaldaviaOSVersion.OS56) return "6";
                 else return "4";

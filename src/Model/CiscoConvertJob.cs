@@ -158,7 +158,7 @@ namespace DalneTec.Model
                 // the duplicate key, and that exception is reported as an unsupported-format
                 // failure.
                 this.CiscoFirstPhaseCached.Add("#Global", cachedJson);
-                if (result.OperationStatus == ConvertOperationStatus.OK)
+                if (result.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     this.SetConvertJobInfo("Loading preparse result...");
                     // The pre-parse output is loaded only on success. The cached JSON is stored
@@ -322,7 +322,7 @@ namespace DalneTec.Model
                     // into the generic unsupported-format result, and any contexts already loaded
                     // stay merged in.
                     this.CiscoFirstPhaseCached.Add(Context, cachedJson);
-                    if (result.OperationStatus == ConvertOperationStatus.OK)
+                    if (result.OperationStatus == ConvertOperationStatus.Succeed)
                     {
                         this.SetConvertJobInfo("Loading parse result...");
                         LoadForFirstConversion(jsonStr);
@@ -698,7 +698,7 @@ namespace DalneTec.Model
                 result.SetCachedRawData(this.CurrentResult.CacheData);
                 result.SetCachedRouteData(jsonRoute);
 
-                if (result.OperationStatus == ConvertOperationStatus.OK) {
+                if (result.OperationStatus == ConvertOperationStatus.Succeed) {
                     LoadForRouteParse(jsonRoute);
                 }
                 LoadEngineLog("Route", VendorLog);

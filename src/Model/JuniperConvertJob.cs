@@ -181,7 +181,7 @@ namespace DalneTec.Model
         {
             get
             {
-                if (GaldaviaOSVer == GaldaviaOSVersion.OS5)
+                if (GaldaviaOSVer == GaldaviaOSVersion.OS52)
                 {
                     return "2";
                 }

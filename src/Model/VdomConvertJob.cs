@@ -57,7 +57,7 @@ namespace DalneTec.Model
 
                 // The virtual-system list is loaded only on Finish; any other status is returned
                 // unchanged with no list read.
-                if (result.OperationStatus == ConvertOperationStatus.Finish)
+                if (result.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     SetConvertJobInfo("Loading preparse result...");
                     // jobDir is handed to LoadForVDOMParse, and the overrides here deserialize

@@ -14,11 +14,6 @@ using DevComponents.DotNetBar;
 
 using DalneTec.View;
 using DalneTec.Controls;
-using DalneTec.Controls.ConversionModuleSubPanels.CiscoConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.CommonSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.GaldaviaGateConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.JuniperConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.LucentConvertModuleSubPanels;
 using DalneTec.Model;
 
 namespace DalneTec.Presenter
@@ -51,7 +46,7 @@ namespace DalneTec.Presenter
         override protected void _vsysPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Errors are shown and logged, but the wizard still goes on below.
-            if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeeded)
+            if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
             {
                 _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
                 ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);
@@ -82,7 +77,7 @@ namespace DalneTec.Presenter
             {
                 IConvertResult retFirstPhase = ConverterManager.Instance.CurrentConvertJob.DoConvertForFirstPhase(VList);
                 e.Result = retFirstPhase;
-                if (retFirstPhase.OperationStatus == ConvertOperationStatus.Succeeded)
+                if (retFirstPhase.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Display VDOM physical interface, logical interface and static routes");
                     UpdateViewForFirstPhase();
@@ -278,7 +273,7 @@ namespace DalneTec.Presenter
                     // Each pass overwrites e.Result, so only the last context's result reaches
                     // RunWorkerCompleted.
                     e.Result = retResult;
-                    if (((IConvertResult)e.Result).OperationStatus != ConvertOperationStatus.Succeeded)
+                    if (((IConvertResult)e.Result).OperationStatus != ConvertOperationStatus.Succeed)
                     {
                         ConverterManager.Instance.CurrentLogger.Error("Parse Route File Failed: " + (e.Result as IConvertResult).ErrorMessage);
                         System.Diagnostics.Process.Start("route.pdf");

@@ -44,7 +44,7 @@ namespace DalneTec.Presenter
             // succeeds.
             IConvertResult retFirstPhase = ConverterManager.Instance.CurrentConvertJob.DoConvertForFirstPhase(null);
             e.Result = retFirstPhase;
-            if (retFirstPhase.OperationStatus == ConvertOperationStatus.Succeeded)
+            if (retFirstPhase.OperationStatus == ConvertOperationStatus.Succeed)
             {
                 ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Display VDOM physical interface, logical interface and static routes");
                 _view.UpdateVDomContent((ConverterManager.Instance.CurrentConvertJob as GaldaviaGateConvertJob).VdomList);

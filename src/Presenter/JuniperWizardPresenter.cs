@@ -6,11 +6,6 @@ using DevComponents.DotNetBar;
 
 using DalneTec.View;
 using DalneTec.Controls;
-using DalneTec.Controls.ConversionModuleSubPanels.CiscoConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.CommonSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.GaldaviaGateConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.JuniperConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.LucentConvertModuleSubPanels;
 using DalneTec.Model;
 
 namespace DalneTec.Presenter
@@ -49,7 +44,7 @@ namespace DalneTec.Presenter
             {
                 IConvertResult retFirstPhase = ConverterManager.Instance.CurrentConvertJob.DoConvertForFirstPhase(VList);
                 e.Result = retFirstPhase;
-                if (retFirstPhase.OperationStatus == ConvertOperationStatus.Succeeded)
+                if (retFirstPhase.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Display VDOM physical interface, logical interface and static routes");
                     UpdateViewForFirstPhase();
@@ -80,7 +75,7 @@ namespace DalneTec.Presenter
             job.SetSourceComment = _view.SetSourceComment;
             job.EnableVPNQuickSelector = _view.EnableVPNQuickSelector;
             job.EnableLucentHostBehindZone = _view.EnableLucentHostBehindZone;
-            job.CiscoPolicyReviewMemo = _view.EnableCiscoPolicyReviewMemo;
+            job.JuniperPolicyReviewMemo = _view.EnableJuniperPolicyReviewMemo;
             job.EnableLucentZoneRuleSetMerge = _view.EnableLucentZoneRuleSetMerge;
             job.EnableLucentAdministrativeZone = _view.EnableLucentAdministrativeZone;
             job.RestrictedAddressMatch = _view.RestrictedAddressMatch;

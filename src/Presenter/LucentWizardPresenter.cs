@@ -8,11 +8,6 @@ using DevComponents.DotNetBar;
 
 using DalneTec.View;
 using DalneTec.Controls;
-using DalneTec.Controls.ConversionModuleSubPanels.CiscoConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.CommonSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.GaldaviaGateConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.JuniperConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.LucentConvertModuleSubPanels;
 using DalneTec.Model;
 
 namespace DalneTec.Presenter
@@ -179,7 +174,7 @@ namespace DalneTec.Presenter
                 ConverterManager.Instance.CurrentConvertJob.OutputDirBase = _view.OutputDir + "\\Output\\" + VList[0];
                 IConvertResult retFirstPhase = ConverterManager.Instance.CurrentConvertJob.DoConvertForFirstPhase(VList);
                 e.Result = retFirstPhase;
-                if (retFirstPhase.OperationStatus == ConvertOperationStatus.Succeeded)
+                if (retFirstPhase.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Display VDOM physical interface, logical interface and static routes");
                     UpdateViewForFirstPhase();
@@ -214,7 +209,7 @@ namespace DalneTec.Presenter
             IConvertResult retSecondPhase = ConverterManager.Instance.CurrentConvertJob.DoConvertForSecondPhase(SelectedPartitionNames);
             e.Result = retSecondPhase;
             // A Limited result is treated like success for showing the result.
-            if (retSecondPhase.OperationStatus == ConvertOperationStatus.Succeeded
+            if (retSecondPhase.OperationStatus == ConvertOperationStatus.Succeed
                 || retSecondPhase.OperationStatus == ConvertOperationStatus.Limited)
             {
                 _view.ShowResultStatus();

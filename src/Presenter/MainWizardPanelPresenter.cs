@@ -136,7 +136,7 @@ namespace DalneTec.Presenter  {
     public bool CurrentResultSucceed {
       get {
         return (CurrentConverterJob != null && CurrentConverterJob.CurrentResult != null
-          && (CurrentConverterJob.CurrentResult.OperationStatus == ConvertOperationStatus.Success
+          && (CurrentConverterJob.CurrentResult.OperationStatus == ConvertOperationStatus.Succeed
           || CurrentConverterJob.CurrentResult.OperationStatus == ConvertOperationStatus.Limited));
       }
     }
@@ -201,7 +201,7 @@ namespace DalneTec.Presenter  {
     /// such as from the empty-VDOM early return, shows nothing.
     /// </summary>
     protected void _secondPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
-      if (e.Result is IConvertResult && (e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Success) {
+      if (e.Result is IConvertResult && (e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed) {
         if ((e.Result as IConvertResult).OperationStatus == ConvertOperationStatus.Limited) {
           _view.ShowInfoMessaage((e.Result as IConvertResult).ErrorMessage);
         }
@@ -239,7 +239,7 @@ namespace DalneTec.Presenter  {
 
       IConvertResult Result = ConverterManager.Instance.CurrentConvertJob.DoConvertForSecondPhase(VDOMList);
       e.Result = Result;
-      if (Result.OperationStatus == ConvertOperationStatus.Success || Result.OperationStatus == ConvertOperationStatus.Limited) {
+      if (Result.OperationStatus == ConvertOperationStatus.Succeed || Result.OperationStatus == ConvertOperationStatus.Limited) {
         _view.ShowResultStatus();
       }
     }
@@ -254,7 +254,7 @@ namespace DalneTec.Presenter  {
     /// clean parse.
     /// </summary>
     protected void _firstPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
-      if (e.Result is IConvertResult && (e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Success) {
+      if (e.Result is IConvertResult && (e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed) {
         _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
         ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);
       }
@@ -280,7 +280,7 @@ namespace DalneTec.Presenter  {
       if (VDOMList.Count > 0) {
         IConvertResult Result = ConverterManager.Instance.CurrentConvertJob.DoConvertForFirstPhase(VDOMList);
         e.Result = Result;
-        if (Result.OperationStatus == ConvertOperationStatus.Success) {
+        if (Result.OperationStatus == ConvertOperationStatus.Succeed) {
           ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Display VDOM physical interface, logical interface and static routes");
           UpdateViewForFirstPhase();
         }

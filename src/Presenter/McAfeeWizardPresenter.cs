@@ -7,11 +7,6 @@ using DevComponents.DotNetBar;
 
 using DalneTec.View;
 using DalneTec.Controls;
-using DalneTec.Controls.ConversionModuleSubPanels.CiscoConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.CommonSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.GaldaviaGateConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.JuniperConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.LucentConvertModuleSubPanels;
 using DalneTec.Model;
 
 namespace DalneTec.Presenter
@@ -49,7 +44,7 @@ namespace DalneTec.Presenter
                 IConvertResult retFirstPhase = ConverterManager.Instance.CurrentConvertJob.DoConvertForFirstPhase(VList);
                 e.Result = retFirstPhase;
                 // The view is refreshed only after a successful parse.
-                if (retFirstPhase.OperationStatus == ConvertOperationStatus.Succeeded)
+                if (retFirstPhase.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Display VDOM physical interface, logical interface and static routes");
                     UpdateViewForFirstPhase();

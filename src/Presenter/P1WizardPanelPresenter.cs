@@ -35,6 +35,7 @@ namespace DalneTec.Presenter
         /// overwrite it ("Global", a domain name, or a firewall key), and UpdateViewForFirstPhase
         /// and the mapping handler read it later. So its value depends on which worker ran last.
         /// </summary>
+        private ConverterManager _converterManager = ConverterManager.Instance;
         private string _currentDomain = "SmartCenter";
 
         /// <summary>
@@ -201,7 +202,7 @@ namespace DalneTec.Presenter
 
             // "Limited" counts as a completed conversion, so the result view is shown for it as
             // well as for Success. Any other status leaves the view unchanged here.
-            if (result.OperationStatus == ConvertOperationStatus.Success || result.OperationStatus == ConvertOperationStatus.Limited)
+            if (result.OperationStatus == ConvertOperationStatus.Succeed || result.OperationStatus == ConvertOperationStatus.Limited)
             {
                 _view.ShowResultStatus();
             }
@@ -216,7 +217,7 @@ namespace DalneTec.Presenter
         {
             // RunWorkerCompleted runs on the thread that started the worker. e.Result is the
             // IConvertResult set in DoWork. If DoWork threw, reading e.Result throws instead.
-            if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Success)
+            if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
             {
                 _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
                 _converterManager.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);
@@ -243,7 +244,7 @@ namespace DalneTec.Presenter
 
             // The selection list is refreshed only when the parse succeeded and produced a
             // hierarchy. A failed parse leaves the previous selection in place.
-            if (result.OperationStatus == ConvertOperationStatus.Success && j.MDS != null)
+            if (result.OperationStatus == ConvertOperationStatus.Succeed && j.MDS != null)
             {
                 (_view as IP1WizardPanelView).UpdateMDSSelection(j.MDS.Keys);
             }
@@ -295,7 +296,7 @@ namespace DalneTec.Presenter
                 _cachedParseResult.Add(_currentDomain, result);
             }
 
-            if (result.OperationStatus == ConvertOperationStatus.Success)
+            if (result.OperationStatus == ConvertOperationStatus.Succeed)
             {
                 // PolicyPackageInfo must hold an entry for "Global" after a successful parse,
                 // otherwise the indexer throws. An empty package list leaves the global selection
@@ -397,7 +398,7 @@ namespace DalneTec.Presenter
                     // earlier parse result.
                     _cachedParseResult[dc.Key] = result;
 
-                    if (result.OperationStatus == ConvertOperationStatus.Success)
+                    if (result.OperationStatus == ConvertOperationStatus.Succeed)
                     {
                         // For SmartCenter the first successful domain fills the view and ends the
                         // worker. Later entries are not parsed, and the policy collection update
@@ -430,7 +431,7 @@ namespace DalneTec.Presenter
 
                         // A failed route parse is logged and reported, but the loop continues with
                         // the next domain.
-                        if (routeResult.OperationStatus != ConvertOperationStatus.Success)
+                        if (routeResult.OperationStatus != ConvertOperationStatus.Succeed)
                         {
                             _converterManager.CurrentLogger.Error("Parse Route File Failed: " + routeResult.ErrorMessage);
                             Process.Start("route.pdf");
@@ -591,7 +592,7 @@ namespace DalneTec.Presenter
 
                     // A failure is logged and reported, and the remaining firewalls are still
                     // parsed.
-                    if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Success)
+                    if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
                     {
                         _converterManager.CurrentLogger.Error("Parse Route File Failed: " + (e.Result as IConvertResult).ErrorMessage);
                         Process.Start("route.pdf");

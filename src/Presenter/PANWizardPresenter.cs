@@ -37,7 +37,7 @@ namespace DalneTec.Presenter
                 // receives failed results.
                 e.Result = retObj;
 
-                if (retObj.OperationStatus == OperationResultStatus.Success)
+                if (retObj.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Display VDOM physical interface, logical interface and static routes");
                     UpdateViewForFirstPhase();

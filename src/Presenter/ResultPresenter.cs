@@ -22,7 +22,7 @@ namespace DalneTec.Presenter
             // Removes the previous run's report tabs, so running this again after another
             // conversion never shows stale pages.
             _view.ClearAllReportTabs();
-            if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMG)
+            if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMGR)
             {
                 string key = "Firewall Objects";
                 string val = string.Format("{0}\\FMGR\\FWObject\\report.html", ConverterManager.Instance.CurrentConvertJob.OutputDir);
@@ -62,7 +62,7 @@ namespace DalneTec.Presenter
                 if (ConverterManager.Instance.CurrentConvertJob.CurrentVendor == Vendors.Checkpoint)
                 {
                     string fmgrLORNELIO = "LORNELIO";
-                    if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMG)
+                    if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMGR)
                         fmgrLORNELIO = "FMGR";
                     string val = string.Format("{0}\\{1}\\report-unconverted.html", ConverterManager.Instance.CurrentConvertJob.OutputDir, fmgrLORNELIO);
                     _view.CreateUnconverted(key, val);

@@ -4,11 +4,6 @@ using System.ComponentModel;
 using DevComponents.DotNetBar;
 
 using DalneTec.Controls;
-using DalneTec.Controls.ConversionModuleSubPanels.CiscoConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.CommonSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.GaldaviaGateConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.JuniperConvertModuleSubPanels;
-using DalneTec.Controls.ConversionModuleSubPanels.LucentConvertModuleSubPanels;
 using DalneTec.Model;
 using DalneTec.View;
 namespace DalneTec.Presenter
@@ -34,7 +29,7 @@ namespace DalneTec.Presenter
         /// </summary>
         override protected void _vsysPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeeded)
+            if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
             {
                 _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
                 ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);

@@ -2,17 +2,12 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
 using DalneTec.Model;
 using DalneTec.Model.Tuning;
-using DalneTec.Service.Juniper.Netscreen.Tuning;
-using DalneTec.Service.PaloAlto.Tuning;
-using DalneTec.Service.SonicWALL;
-using DalneTec.Service.SonicWALL.Tuning;
 using DalneTec.Utils;
 using DalneTec.View;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
-using DalneTec.Model.Imported.CheckPoint.Tuning;
 
 namespace DalneTec.Presenter
 {

@@ -38,8 +38,8 @@ namespace DalneTec.Presenter  {
     public void GetVSYSOperation() {      
       CurrentConverterJob.OutputDir = _view.OutputDir + sndOutputDir;
       (CurrentConverterJob as ConvertJob).SourceConfigFilePath = _view.SourceConfigFilePath.filePath;
-      CurrentConverterJob.FortiOutputModel = _view.FTModel;
-      CurrentConverterJob.FortiOSVer = _view.FortiOSVer;
+      CurrentConverterJob.GaldaviaOutputModel = _view.FTModel;
+      CurrentConverterJob.GaldaviaOSVer = _view.GaldaviaOSVer;
       CurrentConverterJob.VenderSeries = _view.VenderModel;
       _vsysPhaseCallWorker.RunWorkerAsync();
     }
@@ -61,7 +61,7 @@ namespace DalneTec.Presenter  {
       IConvertResult Result = (ConverterManager.Instance.CurrentConvertJob as VdomConvertJob).DoConvertForGetVDOM();
       e.Result = Result;
 
-      if (Result.OperationStatus == ConvertOperationStatus.Success) {
+      if (Result.OperationStatus == ConvertOperationStatus.Succeed) {
         ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Displaying VSYS ...");
         // An empty hook here; subclasses fill the VDOM panel.
         UpdateVdomPanelContent();      
@@ -78,7 +78,7 @@ namespace DalneTec.Presenter  {
     virtual protected void _vsysPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
       // Unlike the base handlers, there is no type check. A null Result throws here before the
       // busy state is cleared.
-      if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Success) {
+      if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed) {
         _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
         ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);
       }

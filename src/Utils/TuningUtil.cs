@@ -5,7 +5,6 @@ using DalneTec.Model;
 
 using Newtonsoft.Json;
 using System.Windows.Forms;
-using DalneTec.MyForms;
 using DalneTec.Model.Tuning;
 
 
