@@ -12,7 +12,7 @@ namespace DalneTec.Model
         /// <summary>
         /// OutputLORNELIO is the tree helper; every search and edit here goes through it.
         /// </summary>
-        private FortiGate OutputLORNELIO { get; set; }
+        private GaldaviaGate OutputLORNELIO { get; set; }
         /// <summary>
         /// Root of the whole parsed configuration.
         /// </summary>
@@ -22,7 +22,7 @@ namespace DalneTec.Model
         /// </summary>
         private FGTOBJECT CurrVdomRoot { get; set; }
 
-        public Convert50_52(FortiGate lornelio)
+        public Convert50_52(GaldaviaGate lornelio)
         {
             ConfigRoot = lornelio.ConfigRoot;
             OutputLORNELIO = lornelio;
@@ -55,7 +55,7 @@ namespace DalneTec.Model
                     {
                         // Only vdom edit entries with leaves are converted. The leaf check skips
                         // entries that merely declare a vdom name.
-                        if (childNode.nNodeType == (int)LORNELIOEntryType.editEntry && childNode.LastLeafIndex > 0)
+                        if (childNode.nNodeType == LORNELIOConstants.Root && childNode.LastLeafIndex > 0)
                         {
                             CurrVdomRoot = childNode.ChildBranch;
                             ConvertConfig();
@@ -131,7 +131,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "antivirus", "profile" };
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
 
-            if(configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if(configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -142,12 +142,12 @@ namespace DalneTec.Model
 
             foreach (FGTNODE node in configNode.ChildBranch.listChild)
             {
-                if (node.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     OutputLORNELIO.FindAndRemoveNode(node.ChildBranch, cmd, path1);
 
                     FGTNODE outNode = OutputLORNELIO.LooseFindTreeNode(node.ChildBranch, cmd2, path2);
-                    if(outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if(outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         // The value is read before the rename, because the option rename below
                         // rewrites the last token.
@@ -172,7 +172,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "antivirus", "quarantine" };
 
             FGTNODE configNode = OutputLORNELIO.LooseFindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if(configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if(configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -232,7 +232,7 @@ namespace DalneTec.Model
             //insert sub1-tree to config firewall profile-protocol-options -> x(HTTP/FTP...) -> editEntry, append original children node
             nodePath = new List<string>() { "config", "firewall", "profile-protocol-options" };
             FGTNODE cfgFPPONode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (cfgFPPONode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (cfgFPPONode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -240,7 +240,7 @@ namespace DalneTec.Model
 
             foreach (FGTNODE eNode in cfgFPPONode.ChildBranch.listChild)
             {
-                if(eNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if(eNode.nNodeType == LORNELIOConstants.Root)
                 {
                     foreach(var pair in serviceChildDict)
                     {
@@ -274,7 +274,7 @@ namespace DalneTec.Model
             //retrieve from->config application list
             List<string> nodePath = new List<string>() { "config", "application", "list" };
             FGTNODE cfgAppListNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (cfgAppListNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (cfgAppListNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -293,10 +293,10 @@ namespace DalneTec.Model
 
             foreach (FGTNODE eNode in cfgAppListNode.ChildBranch.listChild)
             {
-                if (eNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (eNode.nNodeType == LORNELIOConstants.Root)
                 {
                     FGTNODE cfgEntriesNode = OutputLORNELIO.FindTreeNode(eNode.ChildBranch, cmd, nodePath);
-                    if (cfgEntriesNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+                    if (cfgEntriesNode.nNodeType == LORNELIOConstants.Neither)
                     {
                         return;
                     }
@@ -304,7 +304,7 @@ namespace DalneTec.Model
                     //remove set node for each eNode
                     foreach (FGTNODE eNodeEntries in cfgEntriesNode.ChildBranch.listChild)
                     {
-                        if (eNodeEntries.nNodeType == (int)LORNELIOEntryType.editEntry)
+                        if (eNodeEntries.nNodeType == LORNELIOConstants.Root)
                         {
                             OutputLORNELIO.LooseFindAndRemoveNode(eNodeEntries.ChildBranch, cmd2, block_audio);
                             OutputLORNELIO.LooseFindAndRemoveNode(eNodeEntries.ChildBranch, cmd2, block_encrypt);
@@ -327,7 +327,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "client-reputation", "profile" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -349,7 +349,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "dlp", "sensor" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -363,14 +363,14 @@ namespace DalneTec.Model
 
             foreach (FGTNODE editNode in configNode.ChildBranch.listChild)
             {
-                if(editNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if(editNode.nNodeType == LORNELIOConstants.Root)
                 {
                     OutputLORNELIO.FindAndRemoveNode(editNode.ChildBranch, cmd2, extend_utm_log);
                     OutputLORNELIO.FindAndRemoveOptions(editNode.ChildBranch, cmd2, full_archive_proto, proto_lists);
                     OutputLORNELIO.FindAndRemoveOptions(editNode.ChildBranch, cmd2, summary_proto, proto_lists);
 
                     FGTNODE inDetailNode = OutputLORNELIO.FindTreeNode(editNode.ChildBranch, cmd, nodePath);
-                    if (inDetailNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (inDetailNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         // Filters are renumbered from 0 in document order within each sensor. The
                         // old edit name moves into a "set name" leaf at the top of the entry, so
@@ -378,7 +378,7 @@ namespace DalneTec.Model
                         int index = 0;
                         foreach (FGTNODE idNode in inDetailNode.ChildBranch.listChild)
                         {
-                            if (idNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                            if (idNode.nNodeType == LORNELIOConstants.Root)
                             {
                                 // The old name is read before RenameEditName replaces the last
                                 // token.
@@ -403,7 +403,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "firewall", "deep-inspection-options" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -417,7 +417,7 @@ namespace DalneTec.Model
             List<string> setNodePath = new List<string>() { "set", "ssl-invalid-server-cert-log" };
             foreach (FGTNODE editNode in configNode.ChildBranch.listChild)
             {
-                if(editNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if(editNode.nNodeType == LORNELIOConstants.Root)
                 {
                     OutputLORNELIO.RenameEditName(editNode, "deep-inspection");
                     OutputLORNELIO.LooseFindAndRemoveNode(editNode.ChildBranch, cmd, setNodePath);
@@ -434,7 +434,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "firewall", "policy" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType != (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType != LORNELIOConstants.Neither)
             {
                 ConvertConfig_Firewall_Policy_Content(configNode);
             }
@@ -442,7 +442,7 @@ namespace DalneTec.Model
             nodePath = new List<string>() { "config", "firewall", "policy6" };
 
             configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType != (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType != LORNELIOConstants.Neither)
             {
                 ConvertConfig_Firewall_Policy_Content(configNode);
             }
@@ -486,11 +486,11 @@ namespace DalneTec.Model
 
             foreach (FGTNODE editNode in Node_Config.ChildBranch.listChild)
             {
-                if(editNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if(editNode.nNodeType == LORNELIOConstants.Root)
                 {
                     // The nested block is tested before the removals below, though none of them
                     // touch the "config identity-based-policy" node.
-                    if(OutputLORNELIO.FindTreeNode(editNode.ChildBranch, rm_cmd, rm_path_8).nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if(OutputLORNELIO.FindTreeNode(editNode.ChildBranch, rm_cmd, rm_path_8).nNodeType > LORNELIOConstants.Neither)
                     {
                         nestCfgPolicys.Add(editNode);
                     }
@@ -520,7 +520,7 @@ namespace DalneTec.Model
                     OutputLORNELIO.LooseFindAndRemoveNode(editNode.ChildBranch, cmd, rm_path_12);
 
                     FGTNODE serviceNode = OutputLORNELIO.LooseFindTreeNode(editNode.ChildBranch, "set", rm_path_13);
-                    if(serviceNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if(serviceNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         // Values keep their quotes as tokens, so the match is on "\"ANY\""
                         // including the quote characters.
@@ -563,7 +563,7 @@ namespace DalneTec.Model
                 // identity-based-policy sub-config. Its children stay reachable through
                 // cfgIDPolicyNode.ChildBranch.
                 OutputLORNELIO.RemoveTreeNode(cfgIDPolicyNode);
-                List<FGTNODE> ranged_policys = cfgIDPolicyNode.ChildBranch.listChild.FindAll(x => x.nNodeType == (int)LORNELIOEntryType.editEntry);
+                List<FGTNODE> ranged_policys = cfgIDPolicyNode.ChildBranch.listChild.FindAll(x => x.nNodeType == LORNELIOConstants.Root);
                 for(int i = 0; i < ranged_policys.Count; i++)
                 {
                     // Each clone receives the nested leaves starting at the slot the removed block
@@ -575,79 +575,79 @@ namespace DalneTec.Model
                     // leaves into it. Sharing one node would mix settings from different entries.
                     FGTNODE cloneNode = nestCfgPolicy.Clone(nestCfgPolicy.ParentBranch);
                     FGTNODE outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, path_1);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
                     
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, path_2);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
                     
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, path_3);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
                     
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, path_4);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
                     
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, path_5);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
 
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, rm_path_13);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
 
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, path_13);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
 
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, squence_path_6);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
 
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, squence_path_7);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
 
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, squence_path_8);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
 
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, squence_path_9);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
 
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, squence_path_10);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
 
                     outNode = OutputLORNELIO.LooseFindTreeNode(childNode.ChildBranch, cmd, squence_path_11);
-                    if (outNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (outNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.InsertTreeNode(cloneNode, outNode, offset++);
                     }
@@ -691,7 +691,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "firewall", "profile-group" };
 
             FGTNODE profile_groupNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (profile_groupNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (profile_groupNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -702,7 +702,7 @@ namespace DalneTec.Model
             {
                 // Every child except plain command lines is processed, so non-edit sub-blocks are
                 // touched as well.
-                if(eNode.nNodeType != (int)LORNELIOEntryType.commandLine)
+                if(eNode.nNodeType != LORNELIOConstants.Field)
                 {
                     OutputLORNELIO.FindAndRenameField(eNode.ChildBranch, cmd, path, "ssl-ssh-profile");
                     List<string> old_cmd_path = new List<string>() { "set", "ssl-ssh-profile" };
@@ -721,7 +721,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "firewall", "profile-protocol-options" };
 
             FGTNODE cfgProfileProtocolOptionsNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (cfgProfileProtocolOptionsNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (cfgProfileProtocolOptionsNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -791,7 +791,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "ips", "sensor" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -800,7 +800,7 @@ namespace DalneTec.Model
 
             foreach (FGTNODE editNode in configNode.ChildBranch.listChild)
             {
-                if (editNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (editNode.nNodeType == LORNELIOConstants.Root)
                 {
                     OutputLORNELIO.LooseFindAndRemoveNode(editNode.ChildBranch, cmd, nodePath);
                 }
@@ -813,7 +813,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "log", "disk", "setting" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -821,7 +821,7 @@ namespace DalneTec.Model
             nodePath = new List<string>() { "set", "report" };
             // Without "set report" nothing is moved and the disk setting is left as it is.
             FGTNODE setReportNode = OutputLORNELIO.LooseFindTreeNode(configNode.ChildBranch, cmd, nodePath);
-            if (setReportNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (setReportNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -844,7 +844,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "log", "eventfilter" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -863,7 +863,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "log", "memory", "filter" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -890,7 +890,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "log", "setting" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -900,7 +900,7 @@ namespace DalneTec.Model
 
             FGTOBJECT parentBranch;
             // Only a command-line node is moved. A null result leaves log setting unchanged.
-            if (setUUIDNode.nNodeType == (int)LORNELIOEntryType.commandLine)
+            if (setUUIDNode.nNodeType == LORNELIOConstants.Field)
             {
                 OutputLORNELIO.RenameField(setUUIDNode, "log-uuid");
                 
@@ -922,7 +922,7 @@ namespace DalneTec.Model
             // The one old switch becomes two settings with the same value. The unicast line is
             // renamed in place, and a broadcast copy is inserted at its index, so it appears just
             // before it.
-            if (localInDenyNode.nNodeType == (int)LORNELIOEntryType.commandLine)
+            if (localInDenyNode.nNodeType == LORNELIOConstants.Field)
             {
                 OutputLORNELIO.RenameField(localInDenyNode, "local-in-deny-unicast");
                 cloneNode = localInDenyNode.Clone(localInDenyNode.ParentBranch);
@@ -940,14 +940,14 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "log", "threat-weight" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
             nodePath = new List<string>() { "config", "web" };
             // Only the web threat-weight block is touched. Without it the method stops here.
             FGTNODE cfgWebNode = OutputLORNELIO.FindTreeNode(configNode.ChildBranch, cmd, nodePath);
-            if (cfgWebNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (cfgWebNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -970,7 +970,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "router", "gwdetect" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -995,7 +995,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "system", "central-management" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1011,7 +1011,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "system", "global" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1028,7 +1028,7 @@ namespace DalneTec.Model
             FGTNODE tosNode = OutputLORNELIO.LooseFindTreeNode(configNode.ChildBranch, cmd, nodePath);
             // The tos priority line is split in two. A new "set traffic-priority tos" goes at the
             // old line's position, and the old value stays under traffic-priority-level.
-            if (tosNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (tosNode.nNodeType > LORNELIOConstants.Neither)
             {
                 nodePath = new List<string>() { "set", "traffic-priority", "tos" };
                 OutputLORNELIO.CreateLeafNode(configNode, cmd, nodePath, tosNode.LocationIndex);
@@ -1048,11 +1048,11 @@ namespace DalneTec.Model
             FGTNODE setNode5 = OutputLORNELIO.LooseFindTreeNode(configNode.ChildBranch, cmd, nodePath);
             // Any one of the USB WAN settings is enough to create a new "config system lte-modem"
             // branch, placed at the position of the global branch.
-            if (setNode1.nNodeType > (int)LORNELIOEntryType.nullEntry ||
-                setNode2.nNodeType > (int)LORNELIOEntryType.nullEntry ||
-                setNode3.nNodeType > (int)LORNELIOEntryType.nullEntry ||
-                setNode4.nNodeType > (int)LORNELIOEntryType.nullEntry ||
-                setNode5.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (setNode1.nNodeType > LORNELIOConstants.Neither ||
+                setNode2.nNodeType > LORNELIOConstants.Neither ||
+                setNode3.nNodeType > LORNELIOConstants.Neither ||
+                setNode4.nNodeType > LORNELIOConstants.Neither ||
+                setNode5.nNodeType > LORNELIOConstants.Neither)
             {
                 cmd = "config";
                 nodePath = new List<string>() { "config", "system", "lte-modem" };
@@ -1062,27 +1062,27 @@ namespace DalneTec.Model
                 // Each found setting is renamed and then appended after the last leaf of the new
                 // modem branch. The resulting order is status, authtype, password, extra-init,
                 // username, whatever the order in the source.
-                if(setNode1.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                if(setNode1.nNodeType > LORNELIOConstants.Neither)
                 {
                     OutputLORNELIO.RenameField(setNode1, "status");
                     OutputLORNELIO.MoveTreeNode(lteModemNode, setNode1, lteModemNode.LastLeafIndex);
                 }
-                if (setNode2.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                if (setNode2.nNodeType > LORNELIOConstants.Neither)
                 {
                     OutputLORNELIO.RenameField(setNode2, "authtype");
                     OutputLORNELIO.MoveTreeNode(lteModemNode, setNode2, lteModemNode.LastLeafIndex);
                 }
-                if (setNode4.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                if (setNode4.nNodeType > LORNELIOConstants.Neither)
                 {
                     OutputLORNELIO.RenameField(setNode4, "password");
                     OutputLORNELIO.MoveTreeNode(lteModemNode, setNode4, lteModemNode.LastLeafIndex);
                 }
-                if (setNode3.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                if (setNode3.nNodeType > LORNELIOConstants.Neither)
                 {
                     OutputLORNELIO.RenameField(setNode3, "extra-init");
                     OutputLORNELIO.MoveTreeNode(lteModemNode, setNode3, lteModemNode.LastLeafIndex);
                 }
-                if (setNode5.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                if (setNode5.nNodeType > LORNELIOConstants.Neither)
                 {
                     OutputLORNELIO.RenameField(setNode5, "username");
                     OutputLORNELIO.MoveTreeNode(lteModemNode, setNode5, lteModemNode.LastLeafIndex);
@@ -1093,7 +1093,7 @@ namespace DalneTec.Model
             // top of the global branch. Later additions therefore appear above earlier ones.
             nodePath = new List<string>() { "set", "gui-multiple-utm-profiles" };
             FGTNODE GuiSet1 = OutputLORNELIO.LooseFindTreeNode(configNode.ChildBranch, "set", nodePath);
-            if (GuiSet1.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (GuiSet1.nNodeType == LORNELIOConstants.Neither)
             {
                 nodePath.Add("enable");
                 OutputLORNELIO.CreateLeafNode(configNode, "set", nodePath, 0);
@@ -1101,7 +1101,7 @@ namespace DalneTec.Model
 
             nodePath = new List<string>() { "set", "gui-dynamic-routing" };
             FGTNODE GuiSet2 = OutputLORNELIO.LooseFindTreeNode(configNode.ChildBranch, "set", nodePath);
-            if (GuiSet2.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (GuiSet2.nNodeType == LORNELIOConstants.Neither)
             {
                 nodePath.Add("enable");
                 OutputLORNELIO.CreateLeafNode(configNode, "set", nodePath, 0);
@@ -1109,7 +1109,7 @@ namespace DalneTec.Model
 
             nodePath = new List<string>() { "set", "gui-replacement-message-groups" };
             FGTNODE GuiSet3 = OutputLORNELIO.LooseFindTreeNode(configNode.ChildBranch, "set", nodePath);
-            if (GuiSet3.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (GuiSet3.nNodeType == LORNELIOConstants.Neither)
             {
                 nodePath.Add("enable");
                 OutputLORNELIO.CreateLeafNode(configNode, "set", nodePath, 0);
@@ -1117,7 +1117,7 @@ namespace DalneTec.Model
 
             nodePath = new List<string>() { "set", "gui-wireless-controller" };
             FGTNODE GuiSet4 = OutputLORNELIO.LooseFindTreeNode(configNode.ChildBranch, "set", nodePath);
-            if (GuiSet4.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (GuiSet4.nNodeType == LORNELIOConstants.Neither)
             {
                 nodePath.Add("enable");
                 OutputLORNELIO.CreateLeafNode(configNode, "set", nodePath, 0);
@@ -1125,7 +1125,7 @@ namespace DalneTec.Model
 
             nodePath = new List<string>() { "set", "gui-wireless-opensecurity" };
             FGTNODE GuiSet5 = OutputLORNELIO.LooseFindTreeNode(configNode.ChildBranch, "set", nodePath);
-            if (GuiSet5.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (GuiSet5.nNodeType == LORNELIOConstants.Neither)
             {
                 nodePath.Add("enable");
                 OutputLORNELIO.CreateLeafNode(configNode, "set", nodePath, 0);
@@ -1134,7 +1134,7 @@ namespace DalneTec.Model
             // A missing admin-server-cert line gets the fixed value shown, inserted at the top.
             nodePath = new List<string>() { "set", "admin-server-cert" };
             FGTNODE ASNode = OutputLORNELIO.LooseFindTreeNode(configNode.ChildBranch, "set", nodePath);
-            if (ASNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (ASNode.nNodeType == LORNELIOConstants.Neither)
             {
                 nodePath.Add("Garleto_Firmware");
                 OutputLORNELIO.CreateLeafNode(configNode, "set", nodePath, 0);
@@ -1143,7 +1143,7 @@ namespace DalneTec.Model
             // A missing admin-maintainer line is added as "disable".
             nodePath = new List<string>() { "set", "admin-maintainer" };
             FGTNODE AMNode = OutputLORNELIO.LooseFindTreeNode(configNode.ChildBranch, "set", nodePath);
-            if (AMNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (AMNode.nNodeType == LORNELIOConstants.Neither)
             {
                 nodePath.Add("disable");
                 OutputLORNELIO.CreateLeafNode(configNode, "set", nodePath, 0);
@@ -1156,7 +1156,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "system", "interface" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1186,7 +1186,7 @@ namespace DalneTec.Model
             {
                 // Only matched edit entries are removed. Other node kinds returned by the match
                 // stay.
-                if (editNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (editNode.nNodeType == LORNELIOConstants.Root)
                 {
                     OutputLORNELIO.RemoveTreeNode(editNode);
                 }
@@ -1207,7 +1207,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "system", "session-helper" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1221,7 +1221,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "system", "settings" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1237,7 +1237,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "system", "storage" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1252,14 +1252,14 @@ namespace DalneTec.Model
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
             // Phase1 and phase1-interface tunnels share the same rewrite. Either may be missing.
-            if (configNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType > LORNELIOConstants.Neither)
             {
                 ConvertConfig_Vpn_Ipsec_Phase1_Content(configNode);
             }
 
             nodePath = new List<string>() { "config", "vpn", "ipsec", "phase1-interface" };
             configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType > LORNELIOConstants.Neither)
             {
                 ConvertConfig_Vpn_Ipsec_Phase1_Content(configNode);
             }
@@ -1274,12 +1274,12 @@ namespace DalneTec.Model
             FGTNODE psetNode;
             foreach (FGTNODE node in Node_Config.ChildBranch.listChild)
             {
-                if (node.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     // The match includes the value, so only lines set to rsa-signature are changed
                     // to signature.
                     psetNode = OutputLORNELIO.FindTreeNode(node.ChildBranch, cmd, path);
-                    if(psetNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if(psetNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         OutputLORNELIO.RenameOption(psetNode, "signature");
                     }
@@ -1296,7 +1296,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "vpn", "ssl", "settings" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1331,7 +1331,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "vpn", "ssl", "web", "portal" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1342,7 +1342,7 @@ namespace DalneTec.Model
 
             foreach (FGTNODE node in configNode.ChildBranch.listChild)
             {
-                if (node.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     setPath = new List<string>() { "set", "allow-access" };
                     OutputLORNELIO.LooseFindAndRemoveNode(node.ChildBranch, "set", setPath);
@@ -1350,7 +1350,7 @@ namespace DalneTec.Model
                     configPath = new List<string>() { "config", "widget" };
                     cfgWidgetNode = OutputLORNELIO.FindTreeNode(node.ChildBranch, cmd, configPath);
                     // The widget sub-config is removed only when the lookup reports an edit entry.
-                    if (cfgWidgetNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                    if (cfgWidgetNode.nNodeType == LORNELIOConstants.Root)
                     {
                         OutputLORNELIO.RemoveTreeNode(cfgWidgetNode);
                     }
@@ -1368,7 +1368,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "vpn", "ssl", "web", "user" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1389,21 +1389,21 @@ namespace DalneTec.Model
 
             foreach(FGTNODE node in configNode.ChildBranch.listChild)
             {
-                if (node.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     // Reset per user, so a bookmark found for one user is never moved into the
                     // next one.
                     bookPathNode = null;
                     descentNode1 = OutputLORNELIO.FindTreeNode(node.ChildBranch, cmd, widgetPath);
 
-                    if (descentNode1.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (descentNode1.nNodeType > LORNELIOConstants.Neither)
                     {
                         foreach (FGTNODE enode in descentNode1.ChildBranch.listChild)
                         {
-                            if (enode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                            if (enode.nNodeType == LORNELIOConstants.Root)
                             {
                                 bookPathNode = OutputLORNELIO.FindTreeNode(enode.ChildBranch, cmd, bookmarkPath);
-                                if (bookPathNode.nNodeType != (int)LORNELIOEntryType.nullEntry)
+                                if (bookPathNode.nNodeType != LORNELIOConstants.Neither)
                                 {
                                     // Only the first widget that holds bookmarks is kept. The
                                     // widget block, including any further bookmarks, is removed
@@ -1415,20 +1415,20 @@ namespace DalneTec.Model
                         OutputLORNELIO.RemoveTreeNode(descentNode1);
                     }
 
-                    if (bookPathNode != null && bookPathNode.nNodeType != (int)LORNELIOEntryType.nullEntry)
+                    if (bookPathNode != null && bookPathNode.nNodeType != LORNELIOConstants.Neither)
                     {
                         // The bookmarks block is moved up to become the first child of the user
                         // entry before the widget container is removed.
                         OutputLORNELIO.MoveTreeNode(node, bookPathNode, 0);
                         propertyNode2 = OutputLORNELIO.FindTreeNode(bookPathNode.ChildBranch, cmd, formdataPath);
-                        if (propertyNode2.nNodeType != (int)LORNELIOEntryType.nullEntry)
+                        if (propertyNode2.nNodeType != LORNELIOConstants.Neither)
                         {
                             foreach (FGTNODE cnode in propertyNode2.ChildBranch.listChild)
                             {
-                                if (cnode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                                if (cnode.nNodeType == LORNELIOConstants.Root)
                                 {
                                     renameNode3 = OutputLORNELIO.LooseFindTreeNode(cnode.ChildBranch, cmd2, renamePath);
-                                    if (renameNode3.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                                    if (renameNode3.nNodeType > LORNELIOConstants.Neither)
                                     {
                                         // Each form-data entry takes its name from its "set name"
                                         // line. The line is removed and the value becomes the
@@ -1452,7 +1452,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "wanopt", "storage" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1467,7 +1467,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "webfilter", "profile" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1479,12 +1479,12 @@ namespace DalneTec.Model
             FGTNODE cfgftgdNode;
             foreach (FGTNODE webProfiles in configNode.ChildBranch.listChild)
             {
-                if (webProfiles.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (webProfiles.nNodeType == LORNELIOConstants.Root)
                 {
                     OutputLORNELIO.LooseFindAndRemoveNode(webProfiles.ChildBranch, cmd2, key1);
                     OutputLORNELIO.LooseFindAndRemoveNode(webProfiles.ChildBranch, cmd2, key2);
                     cfgftgdNode = OutputLORNELIO.FindTreeNode(webProfiles.ChildBranch, cmd, key3);
-                    if (cfgftgdNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (cfgftgdNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         // exempt-ssl is removed only inside the ftgd-wf sub-config.
                         OutputLORNELIO.LooseFindAndRemoveNode(cfgftgdNode.ChildBranch, cmd2, key4);
@@ -1500,7 +1500,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "webfilter", "urlfilter" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1512,17 +1512,17 @@ namespace DalneTec.Model
             List<string> replacePath;
             foreach (FGTNODE urlFiters in configNode.ChildBranch.listChild)
             {
-                if (urlFiters.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (urlFiters.nNodeType == LORNELIOConstants.Root)
                 {
                     // URL entries are renumbered from 1 per filter. The old edit name becomes a
                     // "set url" leaf at the top of the entry.
                     index = 1;
                     entriesNode = OutputLORNELIO.FindTreeNode(urlFiters.ChildBranch, cmd, key);
-                    if (entriesNode.nNodeType != (int)LORNELIOEntryType.nullEntry)
+                    if (entriesNode.nNodeType != LORNELIOConstants.Neither)
                     {
                         foreach (FGTNODE entry in entriesNode.ChildBranch.listChild)
                         {
-                            if (entry.nNodeType == (int)LORNELIOEntryType.editEntry)
+                            if (entry.nNodeType == LORNELIOConstants.Root)
                             {
                                 // The URL is captured before RenameEditName overwrites the last
                                 // token.
@@ -1548,7 +1548,7 @@ namespace DalneTec.Model
             List<string> branch_key = new List<string>() { "config", "web-proxy", "global" };
             FGTNODE branch = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, branch_key);
 
-            if (branch.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (branch.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1561,7 +1561,7 @@ namespace DalneTec.Model
 
             List<string> leaf_key = new List<string>() { "set", "add-header-client-ip" };
             FGTNODE add_header_client_ip_Node = OutputLORNELIO.LooseFindTreeNode(branch.ChildBranch, cmd2, leaf_key);
-            if (add_header_client_ip_Node.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (add_header_client_ip_Node.nNodeType > LORNELIOConstants.Neither)
             {
                 add_header_client_ip = add_header_client_ip_Node.listValue.Last();
                 OutputLORNELIO.RemoveTreeNode(add_header_client_ip_Node);
@@ -1569,7 +1569,7 @@ namespace DalneTec.Model
 
             leaf_key = new List<string>() { "set", "add-header-via" };
             FGTNODE add_header_via_Node = OutputLORNELIO.LooseFindTreeNode(branch.ChildBranch, cmd2, leaf_key);
-            if (add_header_via_Node.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (add_header_via_Node.nNodeType > LORNELIOConstants.Neither)
             {
                 add_header_via = add_header_via_Node.listValue.Last();
                 OutputLORNELIO.RemoveTreeNode(add_header_via_Node);
@@ -1577,7 +1577,7 @@ namespace DalneTec.Model
 
             leaf_key = new List<string>() { "set", "add-header-x-forwarded-for" };
             FGTNODE add_header_x_forwarded_for_Node = OutputLORNELIO.LooseFindTreeNode(branch.ChildBranch, cmd2, leaf_key);
-            if (add_header_x_forwarded_for_Node.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (add_header_x_forwarded_for_Node.nNodeType > LORNELIOConstants.Neither)
             {
                 add_header_x_forwarded_for = add_header_x_forwarded_for_Node.listValue.Last();
                 OutputLORNELIO.RemoveTreeNode(add_header_x_forwarded_for_Node);
@@ -1585,7 +1585,7 @@ namespace DalneTec.Model
 
             leaf_key = new List<string>() { "set", "add-header-front-end-https" };
             FGTNODE add_header_front_end_https_Node = OutputLORNELIO.LooseFindTreeNode(branch.ChildBranch, cmd2, leaf_key);
-            if (add_header_front_end_https_Node.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (add_header_front_end_https_Node.nNodeType > LORNELIOConstants.Neither)
             {
                 add_header_front_end_https = add_header_front_end_https_Node.listValue.Last();
                 OutputLORNELIO.RemoveTreeNode(add_header_front_end_https_Node);
@@ -1621,7 +1621,7 @@ namespace DalneTec.Model
             // entries from an existing profile.
             foreach (FGTNODE eNode in branch.ChildBranch.listChild)
             {
-                if (eNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (eNode.nNodeType == LORNELIOConstants.Root)
                 {
                     if (add_header_client_ip == "enable")
                     {
@@ -1659,7 +1659,7 @@ namespace DalneTec.Model
             List<string> nodePath = new List<string>() { "config", "wireless-controller", "wtp-profile" };
 
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1686,7 +1686,7 @@ namespace DalneTec.Model
             List<FGTNODE> ListRad1Node22;
             foreach (FGTNODE wtpProfile in configNode.ChildBranch.listChild)
             {
-                if (wtpProfile.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (wtpProfile.nNodeType == LORNELIOConstants.Root)
                 {
                     // is_mgd marks that radio-1 already moved station-locate into a new lbs block,
                     // so radio-2 does not create a second one.
@@ -1694,10 +1694,10 @@ namespace DalneTec.Model
                     // The WTP profile name is used as the key for its wids-profile entry.
                     value = wtpProfile.listValue.Last();
                     cradio1Node = OutputLORNELIO.FindTreeNode(wtpProfile.ChildBranch, cmd, nodePath1);
-                    if (cradio1Node.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (cradio1Node.nNodeType > LORNELIOConstants.Neither)
                     {
                         setNode = OutputLORNELIO.LooseFindTreeNode(cradio1Node.ChildBranch, cmd2, nodePath3);
-                        if (setNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                        if (setNode.nNodeType > LORNELIOConstants.Neither)
                         {
                             if (setNode.listValue.Last() == "moniter")
                             {
@@ -1706,7 +1706,7 @@ namespace DalneTec.Model
                         }
 
                         setNode = OutputLORNELIO.LooseFindTreeNode(cradio1Node.ChildBranch, cmd2, nodePath4);
-                        if (setNode.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                        if (setNode.nNodeType > LORNELIOConstants.Neither)
                         {
                             index = wtpProfile.LastLeafIndex;
                             lbsNode = OutputLORNELIO.CreateBlankConfigNode(wtpProfile.ChildBranch, nodePath5, index);
@@ -1726,16 +1726,16 @@ namespace DalneTec.Model
                     }
 
                     cradio2Node = OutputLORNELIO.FindTreeNode(wtpProfile.ChildBranch, cmd, nodePath2);
-                    if (cradio2Node.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                    if (cradio2Node.nNodeType > LORNELIOConstants.Neither)
                     {
                         setNode2 = OutputLORNELIO.LooseFindTreeNode(cradio2Node.ChildBranch, cmd2, nodePath3);
-                        if (setNode2.nNodeType > (int)LORNELIOEntryType.nullEntry)
+                        if (setNode2.nNodeType > LORNELIOConstants.Neither)
                         {
                             OutputLORNELIO.RenameOption(setNode2, "sniffer");
                         }
 
                         setNode22 = OutputLORNELIO.LooseFindTreeNode(cradio2Node.ChildBranch, cmd2, nodePath4);
-                        if (setNode22.nNodeType > (int)LORNELIOEntryType.nullEntry && !is_mgd)
+                        if (setNode22.nNodeType > LORNELIOConstants.Neither && !is_mgd)
                         {
                             // The lbs block is placed at the last leaf index of the profile, and
                             // station-locate becomes its first line.
@@ -1767,7 +1767,7 @@ namespace DalneTec.Model
                     // An existing wids-profile entry of that name is reused. Otherwise a blank one
                     // is created at the top.
                     FGTNODE subConfigNode = OutputLORNELIO.FindTreeNode(configNode.ChildBranch, cname, nodePath);
-                    if (subConfigNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+                    if (subConfigNode.nNodeType == LORNELIOConstants.Neither)
                     {
                         subConfigNode = OutputLORNELIO.CreateBlankEditNode(configNode, pair.Key, 0);
                     }
@@ -1801,55 +1801,55 @@ namespace DalneTec.Model
 
             FGTNODE bgNode0;
             bgNode0 = OutputLORNELIO.LooseFindTreeNode(Node_Radio.ChildBranch, cmd, bg0);
-            if (bgNode0.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (bgNode0.nNodeType > LORNELIOConstants.Neither)
             {
                 resultNodes.Add(bgNode0);
             }
 
             bgNode0 = OutputLORNELIO.LooseFindTreeNode(Node_Radio.ChildBranch, cmd, bg1);
-            if (bgNode0.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (bgNode0.nNodeType > LORNELIOConstants.Neither)
             {
                 resultNodes.Add(bgNode0);
             }
 
             bgNode0 = OutputLORNELIO.LooseFindTreeNode(Node_Radio.ChildBranch, cmd, bg2);
-            if (bgNode0.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (bgNode0.nNodeType > LORNELIOConstants.Neither)
             {
                 resultNodes.Add(bgNode0);
             }
 
             bgNode0 = OutputLORNELIO.LooseFindTreeNode(Node_Radio.ChildBranch, cmd, bg3);
-            if (bgNode0.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (bgNode0.nNodeType > LORNELIOConstants.Neither)
             {
                 resultNodes.Add(bgNode0);
             }
 
             bgNode0 = OutputLORNELIO.LooseFindTreeNode(Node_Radio.ChildBranch, cmd, bg4);
-            if (bgNode0.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (bgNode0.nNodeType > LORNELIOConstants.Neither)
             {
                 resultNodes.Add(bgNode0);
             }
 
             bgNode0 = OutputLORNELIO.LooseFindTreeNode(Node_Radio.ChildBranch, cmd, bg5);
-            if (bgNode0.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (bgNode0.nNodeType > LORNELIOConstants.Neither)
             {
                 resultNodes.Add(bgNode0);
             }
 
             bgNode0 = OutputLORNELIO.LooseFindTreeNode(Node_Radio.ChildBranch, cmd, bg6);
-            if (bgNode0.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (bgNode0.nNodeType > LORNELIOConstants.Neither)
             {
                 resultNodes.Add(bgNode0);
             }
 
             bgNode0 = OutputLORNELIO.LooseFindTreeNode(Node_Radio.ChildBranch, cmd, fp);
-            if (bgNode0.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (bgNode0.nNodeType > LORNELIOConstants.Neither)
             {
                 resultNodes.Add(bgNode0);
             }
 
             bgNode0 = OutputLORNELIO.LooseFindTreeNode(Node_Radio.ChildBranch, cmd, scan);
-            if (bgNode0.nNodeType > (int)LORNELIOEntryType.nullEntry)
+            if (bgNode0.nNodeType > LORNELIOConstants.Neither)
             {
                 resultNodes.Add(bgNode0);
             }
@@ -1861,7 +1861,7 @@ namespace DalneTec.Model
             string cmd = "config";
             List<string> nodePath = new List<string>() { "config", "spamfilter", "profile" };
             FGTNODE configNode = OutputLORNELIO.FindTreeNode(CurrVdomRoot, cmd, nodePath);
-            if (configNode.nNodeType == (int)LORNELIOEntryType.nullEntry)
+            if (configNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1870,7 +1870,7 @@ namespace DalneTec.Model
             List<string> path = new List<string>() { "set", "options" };
             foreach (FGTNODE eNode in configNode.ChildBranch.listChild)
             {
-                if (eNode.nNodeType == (int)LORNELIOEntryType.editEntry)
+                if (eNode.nNodeType == LORNELIOConstants.Root)
                 {
                     // Within each profile's options line, spamemailbwl is renamed to spambwl.
                     OutputLORNELIO.FindAndRenameOptions(eNode.ChildBranch, "set", path, "spamemailbwl", "spambwl");

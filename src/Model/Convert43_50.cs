@@ -11,7 +11,7 @@ namespace DalneTec.Model
 {
     public class Convert43_50
     {
-        public Convert43_50(FortiGate lornelio)
+        public Convert43_50(GaldaviaGate lornelio)
         {
             this.ConfigRoot = lornelio.ConfigRoot;
             this.OutputLORNELIO = lornelio;
@@ -23,7 +23,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "antivirus", "profile" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -32,7 +32,7 @@ namespace DalneTec.Model
             List<string> listProtocol = new[] { "https", "ftps", "imaps", "smtps", "pop3s" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -53,7 +53,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "antivirus", "quarantine" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -87,7 +87,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "antivirus", "settings" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -96,7 +96,7 @@ namespace DalneTec.Model
             FGTNODE tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_1);
             // Only the value flow-based is moved into profiles. Any other default-db value is left
             // where it is.
-            if (tnode_2.nNodeType == TreeNode.NONE
+            if (tnode_2.nNodeType == LORNELIOConstants.Neither
                 || tnode_2.listValue.Last() != "flow-based")
             { // no such option, nothing needs to do
                 return;
@@ -106,7 +106,7 @@ namespace DalneTec.Model
             // find "config antivirus profile", the protocol, set "set inspection-mode flow-based"
             listCmd_1 = new[] { "config", "antivirus", "profile" }.ToList();
             FGTNODE tnode_3 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_3.nNodeType == TreeNode.NONE)
+            if (tnode_3.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -115,7 +115,7 @@ namespace DalneTec.Model
 
             foreach (FGTNODE vnode in tnode_3.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -131,7 +131,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new []{ "config", "application", "list" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -140,7 +140,7 @@ namespace DalneTec.Model
             listCmd_1 = new[]{ "set", "log"}.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -162,7 +162,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "dlp", "filepattern" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -172,18 +172,18 @@ namespace DalneTec.Model
             List<string> listCmd_4 = new[] { "set", "active" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
                 FGTNODE tnode_2 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_2);
-                if (tnode_2.nNodeType == TreeNode.NONE)
+                if (tnode_2.nNodeType == LORNELIOConstants.Neither)
                 {
                     continue;
                 }
                 foreach (FGTNODE wnode in tnode_2.ChildBranch.listChild)
                 {
-                    if (wnode.nNodeType != TreeNode.EDIT)
+                    if (wnode.nNodeType != LORNELIOConstants.Root)
                     {
                         continue;
                     }
@@ -199,7 +199,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "dlp", "rule" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -212,7 +212,7 @@ namespace DalneTec.Model
             // config dlp sensor
             listCmd_1 = new[] { "config", "dlp", "sensor" }.ToList();
             FGTNODE tnode_4 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_4.nNodeType == TreeNode.NONE)
+            if (tnode_4.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -221,7 +221,7 @@ namespace DalneTec.Model
             // keep only "set comment" among the set commands, remove the config sections
             foreach (FGTNODE vnode in tnode_4.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -276,7 +276,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "endpoint-control", "profile" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -285,7 +285,7 @@ namespace DalneTec.Model
             List<string> listRMegso = new[] { "set", "replacemsg-override-group" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -294,7 +294,7 @@ namespace DalneTec.Model
                 // found above is then put back at the top, so that is the only setting kept. The
                 // whole section is removed afterwards in any case.
                 vnode.ChildBranch.listChild.RemoveRange(0, vnode.LastLeafIndex);
-                if (tnode_2.nNodeType <= TreeNode.NONE)
+                if (tnode_2.nNodeType <= LORNELIOConstants.Neither)
                 {
                     continue;
                 }
@@ -315,7 +315,7 @@ namespace DalneTec.Model
             List<string> listCmd_1 = new[] { "config", "firewall", "interface-policy" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             // config firewall interface-policy for ip
-            if (tnode_1.nNodeType != TreeNode.NONE)
+            if (tnode_1.nNodeType != LORNELIOConstants.Neither)
             {
                 this.ConvertConfig_Firewall_InterfacePolicy_Content(tnode_1);
             }
@@ -323,7 +323,7 @@ namespace DalneTec.Model
             // config firewall interface-policy6 for ipv6
             listCmd_1 = new[] { "config", "firewall", "interface-policy6" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType != TreeNode.NONE)
+            if (tnode_1.nNodeType != LORNELIOConstants.Neither)
             {
                 this.ConvertConfig_Firewall_InterfacePolicy_Content(tnode_1);
             }
@@ -339,19 +339,19 @@ namespace DalneTec.Model
             FGTNODE tnode_dos, tnode_serv;
             foreach (FGTNODE vnode in Node_Config.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
                 tnode_dos = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strCmdSet, listDos);
-                if (tnode_dos.nNodeType > TreeNode.NONE)
+                if (tnode_dos.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RemoveTreeNode(tnode_dos);
                     listNeedDos.Add(vnode);
                 }
                 //service
                 tnode_serv = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strCmdSet, listServ);
-                if (tnode_serv.nNodeType <= TreeNode.NONE)
+                if (tnode_serv.nNodeType <= LORNELIOConstants.Neither)
                 { 
                     continue;
                 }
@@ -391,7 +391,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "firewall", "mms-profile" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -401,7 +401,7 @@ namespace DalneTec.Model
             List<string> listOpts = new[] { "strict-file" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -416,7 +416,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "firewall", "multicast-policy" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -424,7 +424,7 @@ namespace DalneTec.Model
             List<string> listName = new[] { "set", "nat" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -443,7 +443,7 @@ namespace DalneTec.Model
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
 
             // config firewall policy for ip
-            if (tnode_1.nNodeType != TreeNode.NONE)
+            if (tnode_1.nNodeType != LORNELIOConstants.Neither)
             {
                 this.ConvertConfig_Firewall_Policy50_Content(tnode_1);
             }
@@ -451,7 +451,7 @@ namespace DalneTec.Model
             // config firewall policy6 for ipv6
             listCmd_1 = new[] { "config", "firewall", "policy6" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType != TreeNode.NONE)
+            if (tnode_1.nNodeType != LORNELIOConstants.Neither)
             {
                 this.ConvertConfig_Firewall_Policy50_Content(tnode_1);
             }
@@ -472,13 +472,13 @@ namespace DalneTec.Model
             FGTNODE tnode_auth, tnode_dos, tnode_log, tnode_serv;
             foreach (FGTNODE vnode in Node_Config.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
 
                 tnode_auth = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strCmdSet, listAuth);
-                if (tnode_auth.nNodeType > TreeNode.NONE)
+                if (tnode_auth.nNodeType > LORNELIOConstants.Neither)
                 {
                     string strAuth = tnode_auth.listValue.Last();
                     // Any auth-method other than fsso becomes active-auth-method.
@@ -497,13 +497,13 @@ namespace DalneTec.Model
                 this.OutputLORNELIO.LooseFindAndRemoveNode(vnode.ChildBranch, strCmdSet, listDPrA);
 
                 tnode_dos = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strCmdSet, listDos);
-                if (tnode_dos.nNodeType > TreeNode.NONE)
+                if (tnode_dos.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RemoveTreeNode(tnode_dos);
                     listNeedDos.Add(vnode);
                 }
                 tnode_log = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strCmdSet, listLog);
-                if (tnode_log.nNodeType > TreeNode.NONE)
+                if (tnode_log.nNodeType > LORNELIOConstants.Neither)
                 { 
                     this.OutputLORNELIO.RenameOption(tnode_log, "all");
                 }
@@ -511,7 +511,7 @@ namespace DalneTec.Model
                 this.OutputLORNELIO.FindAndRenameField(vnode.ChildBranch, strCmdSet, listTcpReset, "send-deny-packet");
                 //service
                 tnode_serv = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strCmdSet, listServ);
-                if (tnode_serv.nNodeType <= TreeNode.NONE)
+                if (tnode_serv.nNodeType <= LORNELIOConstants.Neither)
                 { 
                     continue;
                 }
@@ -548,7 +548,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "firewall", "profile-protocol-options" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -568,7 +568,7 @@ namespace DalneTec.Model
             // remove commands and record it
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -577,7 +577,7 @@ namespace DalneTec.Model
                 // ssl-invalid-server-cert-log
                 strService = "set";
                 tnode_3 = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strService, listCmd_2);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 { // remove
                     this.OutputLORNELIO.RemoveTreeNode(tnode_3);
                     ConversionLog cl_1 = new ConversionLog(4, DateTime.Now.ToShortTimeString(), "Unsupported", "Conversion of \"set ssl-invalid-server-cert-log\" in \"config firewall profile-protocol-options\" is not supported.", "");
@@ -587,42 +587,42 @@ namespace DalneTec.Model
                 // ftps
                 strService = "config";
                 tnode_3 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_3);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RemoveTreeNode(tnode_3);
                     listRemoved.Add(tnode_3);
                 } // ftps
                 // https
                 tnode_3 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_4);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RemoveTreeNode(tnode_3);
                     listRemoved.Add(tnode_3);
                 } // https
                 // imaps
                 tnode_3 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_5);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RemoveTreeNode(tnode_3);
                     listRemoved.Add(tnode_3);
                 } // imaps
                 // pop3s
                 tnode_3 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_6);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RemoveTreeNode(tnode_3);
                     listRemoved.Add(tnode_3);
                 } // pop3s
                 // smtps
                 tnode_3 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_7);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RemoveTreeNode(tnode_3);
                     listRemoved.Add(tnode_3);
                 } // smtps
                 // ssl-server
                 tnode_3 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_8);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RemoveTreeNode(tnode_3);
                     listRemoved.Add(tnode_3);
@@ -662,13 +662,13 @@ namespace DalneTec.Model
                 // insert "deep-inspection-options" to config firewall policy
                 listCmd_9 = new[] { "config", "firewall", "policy" }.ToList();
                 tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_9);
-                if (tnode_1.nNodeType != TreeNode.NONE)
+                if (tnode_1.nNodeType != LORNELIOConstants.Neither)
                 {
                     this.Insert_DeepInspectionOptions_ToPolicy(tnode_1);
                 }
                 listCmd_9 = new[] { "config", "firewall", "policy6" }.ToList();
                 tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_9);
-                if (tnode_1.nNodeType != TreeNode.NONE)
+                if (tnode_1.nNodeType != LORNELIOConstants.Neither)
                 {
                     this.Insert_DeepInspectionOptions_ToPolicy(tnode_1);
                 }
@@ -697,7 +697,7 @@ namespace DalneTec.Model
             List<string> listUnSup = new[] { "set", "unsupported-ssl" }.ToList();
             int n = 0;
             FGTNODE tnode_1 = this.OutputLORNELIO.LooseFindTreeNode(tnode_chk.ChildBranch, strCmdSet, listPort);
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RenameField(tnode_1, "ports");
                 this.OutputLORNELIO.InsertTreeNode(Node_Opts, tnode_1, n++);
@@ -709,7 +709,7 @@ namespace DalneTec.Model
             listCmd_1.Add("edit");
             // allow-invalid-server-cert
             FGTNODE tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_chk.ChildBranch, strCmdSet, listOption);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 string strOpt = tnode_2.listValue.Last();
                 // Only the last value of "set options" is checked. A multi-value option whose last
@@ -729,14 +729,14 @@ namespace DalneTec.Model
             
             // set client-cert-request
             tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_chk.ChildBranch, strCmdSet, listCltCert);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.InsertTreeNode(Node_Opts, tnode_2, n++);
             }
 
             // set unsupported-ssl
             tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_chk.ChildBranch, strCmdSet, listUnSup);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.InsertTreeNode(Node_Opts, tnode_2, n++);
             }
@@ -750,7 +750,7 @@ namespace DalneTec.Model
                 int i = 0;
                 foreach (FGTNODE wnode in tnode_chk.ChildBranch.listChild)
                 {
-                    if (wnode.nNodeType > TreeNode.NONE
+                    if (wnode.nNodeType > LORNELIOConstants.Neither
                         && !wnode.listValue.First().Equals("end"))
                     {
                         this.OutputLORNELIO.InsertTreeNode(Node_Opts, wnode, i++);
@@ -765,13 +765,13 @@ namespace DalneTec.Model
             List<string> lisProt = new []{ "set", "profile-protocol-options" }.ToList();
             foreach (FGTNODE vnode in Node_Config.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
                 // if there is no profile-protocol-options, no need to insert
                 FGTNODE tnode_1 = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strCmdSet, lisProt);
-                if (tnode_1.nNodeType <= TreeNode.NONE)
+                if (tnode_1.nNodeType <= LORNELIOConstants.Neither)
                 {
                     continue;
                 }
@@ -791,7 +791,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "firewall", "service", "explicit-web" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -807,7 +807,7 @@ namespace DalneTec.Model
             FGTNODE tnode_3;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -828,7 +828,7 @@ namespace DalneTec.Model
                 { // rename "set protocol" option
                     listCmd_6 = new[] { "set", "protocol" }.ToList();
                     tnode_3 = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strService, listCmd_6);
-                    if (tnode_3.nNodeType != TreeNode.NONE)
+                    if (tnode_3.nNodeType != LORNELIOConstants.Neither)
                     { 
                         this.OutputLORNELIO.RenameOption(tnode_3, "TCP/UDP/SCTP");
                     }
@@ -847,7 +847,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "firewall", "service", "group-explicit-web" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -861,7 +861,7 @@ namespace DalneTec.Model
             strService = "set";
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -928,7 +928,7 @@ namespace DalneTec.Model
             List<string> listCmd = new[] { "config", "firewall", "policy" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd);
             int n;
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 n = tnode_1.LocationIndex;
             }
@@ -957,7 +957,7 @@ namespace DalneTec.Model
             // 確定全部插入
 
             FGTNODE tnode_chk_2 = this.OutputLORNELIO.FindTreeNode(obj, strService, listCmd);
-            if (tnode_chk_2.nNodeType == TreeNode.NONE)
+            if (tnode_chk_2.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -967,7 +967,7 @@ namespace DalneTec.Model
             strService = "edit";
             foreach (FGTNODE vnode in tnode_chk_2.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -975,7 +975,7 @@ namespace DalneTec.Model
                 FGTNODE createCateVal = this.OutputLORNELIO.FindTreeNode(tnode_chk_1.ChildBranch, strService, vnode.listValue);
                 // Existing edits with the same name are kept, and only missing defaults are added.
                 // User definitions win.
-                if (createCateVal.nNodeType != TreeNode.NONE)
+                if (createCateVal.nNodeType != LORNELIOConstants.Neither)
                 { // created
                     continue;
                 }
@@ -1387,7 +1387,7 @@ namespace DalneTec.Model
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd);
             // 確定要插在哪裡
             int n;
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 n = tnode_1.LocationIndex + 1;
             }
@@ -1398,7 +1398,7 @@ namespace DalneTec.Model
             listCmd = new[] { "config", "firewall", "service", "custom" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindOrCreateConfigNode(this.CurrVdomRoot, strService, listCmd, n);
             // The insertion is skipped unless find-or-create returns a config-block node.
-            if (tnode_1.nNodeType != TreeNode.EDIT)
+            if (tnode_1.nNodeType != LORNELIOConstants.Root)
             {
                 return;
             }
@@ -1415,7 +1415,7 @@ namespace DalneTec.Model
 
             // 確定全部插入
             FGTNODE tnode_chk_2 = this.OutputLORNELIO.FindTreeNode(obj, strService, listCmd);
-            if (tnode_chk_2.nNodeType == TreeNode.NONE)
+            if (tnode_chk_2.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1424,13 +1424,13 @@ namespace DalneTec.Model
             strService = "edit";
             foreach (FGTNODE vnode in tnode_chk_2.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
                 // check whether this list is created
                 FGTNODE createCateVal = this.OutputLORNELIO.FindTreeNode(tnode_1.ChildBranch, strService, vnode.listValue);
-                if (createCateVal.nNodeType != TreeNode.NONE)
+                if (createCateVal.nNodeType != LORNELIOConstants.Neither)
                 { // created
                     continue;
                 }
@@ -1444,7 +1444,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "firewall", "sniff-interface-policy" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1456,13 +1456,13 @@ namespace DalneTec.Model
             FGTNODE tnode_2, tnode_3;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
                 // remove "set ips-DoS-status enable"
                 tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strCmdSet, listCmd_2);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RemoveTreeNode(tnode_2);
                     listNeedDos.Add(vnode);
@@ -1470,7 +1470,7 @@ namespace DalneTec.Model
 
                 // "set logtraffic enable"
                 tnode_3 = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strCmdSet, listCmd_3);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RenameOption(tnode_3, "all");
                 }
@@ -1496,7 +1496,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "firewall", "sniff-interface-policy6" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1506,14 +1506,14 @@ namespace DalneTec.Model
             FGTNODE tnode_3;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
 
                 // "set logtraffic enable"
                 tnode_3 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strCmdSet, listCmd_3);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RenameOption(tnode_3, "all");
                 }
@@ -1527,7 +1527,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "firewall", "ssl", "setting" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1540,7 +1540,7 @@ namespace DalneTec.Model
 
             // The caname search covers the whole vdom root, not just the ssl setting block.
             FGTNODE tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(this.CurrVdomRoot, strCmdSet, listCmd_2);
-            if (tnode_2.nNodeType == TreeNode.NONE)
+            if (tnode_2.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1552,14 +1552,14 @@ namespace DalneTec.Model
             // This relies on deep-inspection-options having been created earlier by
             // ConvertConfig_Firewall_ProfileProtocolOptions50.
             FGTNODE tnode_3 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_5);
-            if (tnode_3.nNodeType == TreeNode.NONE)
+            if (tnode_3.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
             FGTNODE tnode_chk;
             foreach (FGTNODE vnode in tnode_3.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -1577,7 +1577,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "icap", "profile" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1586,7 +1586,7 @@ namespace DalneTec.Model
             List<string> listCmd_2 = new[] { "set", "request-failure" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -1598,7 +1598,7 @@ namespace DalneTec.Model
             List<string> listCmd_3 = new[] { "set", "request-path" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -1609,7 +1609,7 @@ namespace DalneTec.Model
             List<string> listCmd_4 = new[] { "set", "request-server" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -1620,7 +1620,7 @@ namespace DalneTec.Model
             List<string> listCmd_5 = new[] { "set", "response-failure" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -1631,7 +1631,7 @@ namespace DalneTec.Model
             List<string> listCmd_6 = new[] { "set", "response-path" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -1642,7 +1642,7 @@ namespace DalneTec.Model
             List<string> listCmd_7 = new[] { "set", "response-server" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -1657,14 +1657,14 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "ips", "DoS" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
             strService = "set";
             List<string> listCmd_2 = new[] { "set", "ips-DoS" }.ToList();
             FGTNODE tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(Node_Policy.ChildBranch, strService, listCmd_2);
-            if (tnode_2.nNodeType == TreeNode.NONE)
+            if (tnode_2.nNodeType == LORNELIOConstants.Neither)
             { // 沒有ips_DoS
                 return;
             }
@@ -1674,14 +1674,14 @@ namespace DalneTec.Model
             // The node has already been detached, but its values are still read for the sensor id.
             string strDosID = tnode_2.listValue.Last();
             FGTNODE tnode_3 = this.OutputLORNELIO.FindBranchNodeEdit(tnode_1.ChildBranch, strDosID);
-            if (tnode_3.nNodeType == TreeNode.NONE)
+            if (tnode_3.nNodeType == LORNELIOConstants.Neither)
             { // 已經是失效的了，所以不用轉
                 return;
             }
             string strPolicyID = Node_Policy.listValue.Last();
             // Edits are only added when the DoS-policy node is of EDIT type, which is how the tree
             // marks a config block. Either way the source policy is removed below.
-            if (Node_DoSPolicy.nNodeType == TreeNode.EDIT)
+            if (Node_DoSPolicy.nNodeType == LORNELIOConstants.Root)
             {
                 // create a blank edit node
                 //config firewall DoS-policy
@@ -1701,33 +1701,33 @@ namespace DalneTec.Model
                 List<string> listList1 = new[] { "set", "quarantine-log" }.ToList();
                 int n = 0;
                 tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1stLevel.ChildBranch, strService, listCmd_3);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.MoveTreeNode(tnode_edit, tnode_2, n++);
                 }
                 tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1stLevel.ChildBranch, strService, listCmd_4);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.MoveTreeNode(tnode_edit, tnode_2, n++);
                 }
                 tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1stLevel.ChildBranch, strService, listCmd_5);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.MoveTreeNode(tnode_edit, tnode_2, n++);
                 }
                 tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1stLevel.ChildBranch, strService, listCmd_6);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.MoveTreeNode(tnode_edit, tnode_2, n++);
                 }
                 tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1stLevel.ChildBranch, strService, listCmd_7);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.MoveTreeNode(tnode_edit, tnode_2, n++);
                 }
                 // The comment comes from the IPS DoS sensor, not the policy.
                 tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_3.ChildBranch, strService, listCmd_8);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     FGTNODE tnode_4 = tnode_2.Clone(null);
                     this.OutputLORNELIO.InsertTreeNode(tnode_edit, tnode_4, n++);
@@ -1741,7 +1741,7 @@ namespace DalneTec.Model
                 // copy the whole "config anomaly" of tnode_3 and insert to DoS-policy
                 strService = "config";
                 tnode_2 = this.OutputLORNELIO.FindTreeNode(tnode_3.ChildBranch, strService, listCmd_9);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     // 刪除quarantine-log
                     strService = "set";
@@ -1798,7 +1798,7 @@ namespace DalneTec.Model
             {
                 this.OutputLORNELIO.LooseFindAndRemoveNode(vnode.ChildBranch, strService, listCmd_3);
                 tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strService, listCmd_2);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RemoveTreeNode(tnode_2);
                     // The value is read after removal. Any "extended-traffic-log enable" in a log
@@ -1832,7 +1832,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "log", "disk", "setting" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1855,7 +1855,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "log", "eventfilter" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1895,7 +1895,7 @@ namespace DalneTec.Model
 
             int nChk = 0;
             FGTNODE tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_2);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -1904,7 +1904,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_3);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -1913,7 +1913,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_4);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -1922,7 +1922,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_5);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -1931,7 +1931,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_6);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -1950,7 +1950,7 @@ namespace DalneTec.Model
 
             nChk = 0;
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_7);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -1959,7 +1959,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_8);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -1976,7 +1976,7 @@ namespace DalneTec.Model
             this.OutputLORNELIO.LooseFindAndRemoveNode(tnode_1.ChildBranch, strService, listCmd_10);
             nChk = 0;
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_11);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -1985,7 +1985,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_12);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -1994,7 +1994,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_13);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2003,7 +2003,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_14);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2019,7 +2019,7 @@ namespace DalneTec.Model
 
             nChk = 0;
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_15);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2028,7 +2028,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_16);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2037,7 +2037,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_17);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2046,7 +2046,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_18);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2055,7 +2055,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_19);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2071,7 +2071,7 @@ namespace DalneTec.Model
 
             nChk = 0;
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_20);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2080,7 +2080,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_21);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2089,7 +2089,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_22);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2108,7 +2108,7 @@ namespace DalneTec.Model
             bool chk1 = false;
             bool chk2 = false;
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_23);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2117,7 +2117,7 @@ namespace DalneTec.Model
                 }
             }
             tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_24);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                 if (tnode_chk.listValue.Last() == "disable")
@@ -2153,7 +2153,7 @@ namespace DalneTec.Model
                 foreach (FGTNODE vnode in listLogNeedChk)
                 {
                     // Only filter nodes marked as EDIT receive the endpoint and voip leaves.
-                    if (vnode.nNodeType != TreeNode.EDIT)
+                    if (vnode.nNodeType != LORNELIOConstants.Root)
                     {
                         continue;
                     }
@@ -2182,7 +2182,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "log", "fortianalyzer", "filter" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2240,7 +2240,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "log", "syslogd", "filter" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType != TreeNode.EDIT)
+            if (tnode_1.nNodeType != LORNELIOConstants.Root)
             {
                 return;
             }
@@ -2265,7 +2265,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "log", "webtrends", "filter" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType != TreeNode.EDIT)
+            if (tnode_1.nNodeType != LORNELIOConstants.Root)
             {
                 return;
             }
@@ -2290,7 +2290,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "log", "gui" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2304,7 +2304,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "log", "memory", "setting" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2322,7 +2322,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "log", "setting" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2331,8 +2331,8 @@ namespace DalneTec.Model
             List<string> listCmd_3 = new[] { "set", "resolve-hosts" }.ToList();
             FGTNODE tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_2);
             FGTNODE tnode_3 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strService, listCmd_3);
-            if (tnode_2.nNodeType == TreeNode.NONE
-                && tnode_3.nNodeType == TreeNode.NONE)
+            if (tnode_2.nNodeType == LORNELIOConstants.Neither
+                && tnode_3.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2340,18 +2340,18 @@ namespace DalneTec.Model
             strService = "config";
             List<string> listCmd_4 = new[] { "config", "log", "gui-display" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindOrCreateConfigNode(tnode_1.ParentBranch, strService, listCmd_4, tnode_1.LocationIndex);
-            if (tnode_1.nNodeType != TreeNode.EDIT)
+            if (tnode_1.nNodeType != LORNELIOConstants.Root)
             {
                 return;
             }
             int nLimit = tnode_1.LastLeafIndex;
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 // Both leaves are appended at the end of gui-display in source order: resolve-apps
                 // first, then resolve-hosts.
                 this.OutputLORNELIO.MoveTreeNode(tnode_1, tnode_2, nLimit++);
             }
-            if (tnode_3.nNodeType > TreeNode.NONE)
+            if (tnode_3.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.MoveTreeNode(tnode_1, tnode_3, nLimit);
             }
@@ -2365,7 +2365,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "netscan", "settings" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2375,22 +2375,22 @@ namespace DalneTec.Model
             List<string> listCmd_4 = new[] { "set", "tcp-scan", "default" }.ToList();
             List<string> listCmd_5 = new[] { "set", "udp-scan", "default" }.ToList();
             FGTNODE tnode_2 = this.OutputLORNELIO.FindTreeNode(tnode_1.ChildBranch, strService, listCmd_2);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RenameOption(tnode_2, "auto");
             }
             tnode_2 = this.OutputLORNELIO.FindTreeNode(tnode_1.ChildBranch, strService, listCmd_3);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RenameOption(tnode_2, "auto");
             }
             tnode_2 = this.OutputLORNELIO.FindTreeNode(tnode_1.ChildBranch, strService, listCmd_4);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RenameOption(tnode_2, "auto");
             }
             tnode_2 = this.OutputLORNELIO.FindTreeNode(tnode_1.ChildBranch, strService, listCmd_5);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RenameOption(tnode_2, "auto");
             }
@@ -2411,7 +2411,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "report", "layout" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2419,13 +2419,13 @@ namespace DalneTec.Model
             List<string> listCmd_2 = new[] { "set", "schedule-type", "once" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
 
                 FGTNODE tnode_2 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_2);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RenameOption(tnode_2, "demand");
                 }
@@ -2448,7 +2448,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "router", "gwdetect" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2456,7 +2456,7 @@ namespace DalneTec.Model
             int n = 0;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -2481,8 +2481,8 @@ namespace DalneTec.Model
             FGTNODE tnode_email = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_1 = new[] { "config", "spamfilter", "ipbwl" }.ToList();
             FGTNODE tnode_ipbwl = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_email.nNodeType == TreeNode.NONE
-                && tnode_ipbwl.nNodeType == TreeNode.NONE)
+            if (tnode_email.nNodeType == LORNELIOConstants.Neither
+                && tnode_ipbwl.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2504,25 +2504,25 @@ namespace DalneTec.Model
             // Key string: edit value
             string strEmailVal, strIPVal;
             List<string> listCmd_entries = new[] { "config", "entries" }.ToList();
-            if (tnode_email.nNodeType > TreeNode.NONE)
+            if (tnode_email.nNodeType > LORNELIOConstants.Neither)
             {
                 FGTNODE tnode_chk;
                 List<string> Cmd_email;
                 foreach (FGTNODE vnode in tnode_email.ChildBranch.listChild)
                 {
-                    if (vnode.nNodeType != TreeNode.EDIT)
+                    if (vnode.nNodeType != LORNELIOConstants.Root)
                     {
                         continue;
                     }
                     tnode_chk = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_entries);
-                    if (tnode_chk.nNodeType > TreeNode.NONE)
+                    if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                     {
                         // Each entry is tagged with its source type so that the merged bwl can
                         // tell email rows from ip rows.
                         Cmd_email = new[] { "set", "type", "email" }.ToList();
                         foreach (FGTNODE wnode in tnode_chk.ChildBranch.listChild)
                         {
-                            if (wnode.nNodeType != TreeNode.EDIT)
+                            if (wnode.nNodeType != LORNELIOConstants.Root)
                             {
                                 continue;
                             }
@@ -2536,23 +2536,23 @@ namespace DalneTec.Model
                 this.OutputLORNELIO.RemoveTreeNode(tnode_email);
             }// nNodeType
             #region ipbwl
-            if (tnode_ipbwl.nNodeType > TreeNode.NONE)
+            if (tnode_ipbwl.nNodeType > LORNELIOConstants.Neither)
             {
                 FGTNODE tnode_chk;
                 List<string> Cmd_ip;
                 foreach (FGTNODE vnode in tnode_ipbwl.ChildBranch.listChild)
                 {
-                    if (vnode.nNodeType != TreeNode.EDIT)
+                    if (vnode.nNodeType != LORNELIOConstants.Root)
                     {
                         continue;
                     }
                     tnode_chk = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_entries);
-                    if (tnode_chk.nNodeType > TreeNode.NONE)
+                    if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                     {
                         Cmd_ip = new[] { "set", "type", "ip" }.ToList();
                         foreach (FGTNODE wnode in tnode_chk.ChildBranch.listChild)
                         {
-                            if (wnode.nNodeType != TreeNode.EDIT)
+                            if (wnode.nNodeType != LORNELIOConstants.Root)
                             {
                                 continue;
                             }
@@ -2589,7 +2589,7 @@ namespace DalneTec.Model
             // is read anyway.
             foreach (FGTNODE vnode in tnode_chk1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -2601,13 +2601,13 @@ namespace DalneTec.Model
                 tnode_chk3 = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strCmdSet, listCmd_4);
                 FGTNODE emailNode = null;
                 FGTNODE ipNode = null;
-                if (tnode_chk2.nNodeType == TreeNode.NONE
-                    && tnode_chk3.nNodeType == TreeNode.NONE)
+                if (tnode_chk2.nNodeType == LORNELIOConstants.Neither
+                    && tnode_chk3.nNodeType == LORNELIOConstants.Neither)
                 {
                     continue;
                 }
                 // remove these two first
-                if (tnode_chk2.nNodeType > TreeNode.NONE)
+                if (tnode_chk2.nNodeType > LORNELIOConstants.Neither)
                 {
                     strMailVal = tnode_chk2.listValue.Last();
                     if (dicNodeEmail.ContainsKey(strMailVal))
@@ -2616,7 +2616,7 @@ namespace DalneTec.Model
                     }
                     this.OutputLORNELIO.RemoveTreeNode(tnode_chk2);
                 }
-                if (tnode_chk3.nNodeType > TreeNode.NONE)
+                if (tnode_chk3.nNodeType > LORNELIOConstants.Neither)
                 {
                     strIPInt = tnode_chk3.listValue.Last();
                     if (dicNodeIp.ContainsKey(strIPInt))
@@ -2709,7 +2709,7 @@ namespace DalneTec.Model
             FGTNODE tnode_bwl = new FGTNODE();
             tnode_bwl.strKey = "edit";
             tnode_bwl.listValue = new[] { "edit", nId.ToString() }.ToList();
-            tnode_bwl.nNodeType = TreeNode.EDIT;
+            tnode_bwl.nNodeType = LORNELIOConstants.Root;
             tnode_bwl.ChildBranch = new FGTOBJECT();
             tnode_bwl.ChildBranch.associateNode = tnode_bwl;
             tnode_bwl.ChildBranch.listChild = new List<FGTNODE>();
@@ -2753,11 +2753,11 @@ namespace DalneTec.Model
             // get emailNode and ipNode's name's value
             string str_email_val = null;
             string str_ip_val = null;
-            if (tnode_email.nNodeType > TreeNode.NONE)
+            if (tnode_email.nNodeType > LORNELIOConstants.Neither)
             {
                 str_email_val = tnode_email.listValue.Last().RemoveQuota();
             }
-            if (tnode_ip.nNodeType > TreeNode.NONE)
+            if (tnode_ip.nNodeType > LORNELIOConstants.Neither)
             {
                 str_ip_val = tnode_ip.listValue.Last().RemoveQuota();
             }
@@ -2790,11 +2790,11 @@ namespace DalneTec.Model
 
             str_email_val = null;
             str_ip_val = null;
-            if (tnode_email2.nNodeType > TreeNode.NONE)
+            if (tnode_email2.nNodeType > LORNELIOConstants.Neither)
             {
                 str_email_val = tnode_email2.listValue.Last().RemoveQuota();
             }
-            if (tnode_ip2.nNodeType > TreeNode.NONE)
+            if (tnode_ip2.nNodeType > LORNELIOConstants.Neither)
             {
                 str_ip_val = tnode_ip2.listValue.Last().RemoveQuota();
             }
@@ -2834,12 +2834,12 @@ namespace DalneTec.Model
             // get "config entries" in "edit email"
             FGTNODE tnode_chk_email = this.OutputLORNELIO.FindTreeNode(Node_Email.ChildBranch, strService, listCmd_ent);
             // Email entries come first, then ip entries, into one list in that order.
-            if (tnode_chk_email.nNodeType > TreeNode.NONE)
+            if (tnode_chk_email.nNodeType > LORNELIOConstants.Neither)
             {
                 FGTNODE tnode_chk_email2 = tnode_chk_email.Clone(null);
                 foreach (FGTNODE vnode in tnode_chk_email2.ChildBranch.listChild)
                 {
-                    if (vnode.nNodeType != TreeNode.EDIT)
+                    if (vnode.nNodeType != LORNELIOConstants.Root)
                     {
                         continue;
                     }
@@ -2847,12 +2847,12 @@ namespace DalneTec.Model
                 }
             }
             FGTNODE tnode_chk_ip = this.OutputLORNELIO.FindTreeNode(Node_IP.ChildBranch, strService, listCmd_ent);
-            if (tnode_chk_ip.nNodeType > TreeNode.NONE)
+            if (tnode_chk_ip.nNodeType > LORNELIOConstants.Neither)
             {
                 FGTNODE tnode_chk_ip2 = tnode_chk_ip.Clone(null);
                 foreach (FGTNODE vnode in tnode_chk_ip2.ChildBranch.listChild)
                 {
-                    if (vnode.nNodeType != TreeNode.EDIT)
+                    if (vnode.nNodeType != LORNELIOConstants.Root)
                     {
                         continue;
                     }
@@ -2878,7 +2878,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "spamfilter", "profile" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2888,7 +2888,7 @@ namespace DalneTec.Model
             List<string> listCmd_4 = new[] { "config", "smtps" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -2902,7 +2902,7 @@ namespace DalneTec.Model
             List<string> listCmd_5 = new[] { "set", "options" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -2917,7 +2917,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "system", "accprofile" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2925,7 +2925,7 @@ namespace DalneTec.Model
             List<string> listCmd_3 = new[] { "unset", "menu-file" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -2945,7 +2945,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "system", "admin" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2958,10 +2958,10 @@ namespace DalneTec.Model
             List<string> listCmd_4 = new[] { "config", "log", "setting" }.ToList();
             FGTNODE tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_2);
             FGTNODE tnode_3;
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_3 = this.OutputLORNELIO.FindOrCreateConfigNode(obj1, strService, listCmd_4, tnode_1.LocationIndex);
-                if (tnode_3.nNodeType == TreeNode.EDIT)
+                if (tnode_3.nNodeType == LORNELIOConstants.Root)
                 {
                     this.OutputLORNELIO.RenameField(tnode_2, "gui-location");
                     this.OutputLORNELIO.MoveTreeNode(tnode_3, tnode_2, tnode_3.LastLeafIndex);
@@ -2971,7 +2971,7 @@ namespace DalneTec.Model
 
             List<string> listCmd_5 = new[] { "config", "dashboard" }.ToList();
             FGTNODE tnode_4 = this.OutputLORNELIO.FindTreeNode(tnode_1.ChildBranch, strService, listCmd_5);
-            if(tnode_4.nNodeType <= TreeNode.NONE)
+            if(tnode_4.nNodeType <= LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2982,7 +2982,7 @@ namespace DalneTec.Model
             List<string> listCmd_8 = new[] { "set", "widget-type", "per-ip-usage" }.ToList();
             foreach (FGTNODE vnode in tnode_4.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -2997,7 +2997,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "system", "alertemail" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3016,8 +3016,8 @@ namespace DalneTec.Model
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_1 = new[] { "config", "system", "autoupdate", "override" }.ToList();
             FGTNODE tnode_2 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE
-                && tnode_2.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither
+                && tnode_2.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3027,10 +3027,10 @@ namespace DalneTec.Model
             FGTNODE tnode_3;
             string strVal;
             // 兩個值只是相差server而已, 所以只要檢查任一項有被設定enable就可以
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_3 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_2);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 {
                     strVal = tnode_3.listValue.Last();
                     if (strVal == "enable")
@@ -3040,10 +3040,10 @@ namespace DalneTec.Model
                 }
             }
             // If clientoverride is enabled, override is not checked. One enabled status is enough.
-            if (tnode_2.nNodeType > TreeNode.NONE && !bl_central_mgr)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither && !bl_central_mgr)
             {
                 tnode_3 = this.OutputLORNELIO.LooseFindTreeNode(tnode_2.ChildBranch, strCmdSet, listCmd_2);
-                if (tnode_3.nNodeType > TreeNode.NONE)
+                if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                 {
                     strVal = tnode_3.listValue.Last();
                     if (strVal == "enable")
@@ -3057,12 +3057,12 @@ namespace DalneTec.Model
             {
                 // The new section is anchored at clientoverride if it exists, otherwise at
                 // override. Both are then removed.
-                FGTNODE tnode_4 = tnode_1.nNodeType > TreeNode.NONE ? tnode_1 : tnode_2;
+                FGTNODE tnode_4 = tnode_1.nNodeType > LORNELIOConstants.Neither ? tnode_1 : tnode_2;
                 FGTOBJECT obj = tnode_4.ParentBranch == null ? tnode_2.ParentBranch : tnode_4.ParentBranch;
                 
                 listCmd_1 = new[] { "config", "system", "central-management" }.ToList();
                 FGTNODE tnode_5 = this.OutputLORNELIO.FindOrCreateConfigNode(obj, strService, listCmd_1, tnode_4.LocationIndex);
-                if (tnode_5.nNodeType == TreeNode.EDIT)
+                if (tnode_5.nNodeType == LORNELIOConstants.Root)
                 {
                     listCmd_2 = new[] { "set", "fortimanager-fds-override", "enable" }.ToList();
                     this.OutputLORNELIO.CreateLeafNode(tnode_5, strCmdSet, listCmd_2, tnode_5.LastLeafIndex);
@@ -3081,7 +3081,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "system", "dhcp", "server" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3089,7 +3089,7 @@ namespace DalneTec.Model
             List<string> listCmd_2;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -3107,7 +3107,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "system", "fortiguard" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3124,7 +3124,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "system", "fortiguard-log" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3133,7 +3133,7 @@ namespace DalneTec.Model
 
             // if command don't exist, not create config fortiguard setting
             FGTNODE tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_3);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 // create "config log fortiguard setting"
                 listCmd_1 = new[] { "config", "log", "fortiguard", "setting" }.ToList();
@@ -3165,7 +3165,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "system", "global" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3184,12 +3184,12 @@ namespace DalneTec.Model
             // check auth-lockout-duration
             List<FGTNODE> listAccLock = new List<FGTNODE>();
             FGTNODE tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_4);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 listAccLock.Add(tnode_2);
             }
             FGTNODE tnode_3 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_5);
-            if (tnode_3.nNodeType > TreeNode.NONE)
+            if (tnode_3.nNodeType > LORNELIOConstants.Neither)
             {
                 listAccLock.Add(tnode_3);
             }
@@ -3201,7 +3201,7 @@ namespace DalneTec.Model
                 FGTOBJECT lc_obj = tnode_1.ParentBranch;
                 // The new user setting goes right after system global.
                 FGTNODE tnode_4 = this.OutputLORNELIO.FindOrCreateConfigNode(lc_obj, strService, listCmd_6, tnode_1.LocationIndex + 1);
-                if (tnode_4.nNodeType == TreeNode.EDIT)
+                if (tnode_4.nNodeType == LORNELIOConstants.Root)
                 {
                     foreach (FGTNODE vnode in listAccLock)
                     { 
@@ -3219,7 +3219,7 @@ namespace DalneTec.Model
             // remove set gui-implicit-policy
             List<string> listCmd_8 = new[] { "set", "gui-implicit-policy" }.ToList();
             tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_7);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 // An enabled gui-implicit-id-based-policy turns gui-implicit-policy on, either by
                 // changing an existing value or by adding a new leaf at the old one's position.
@@ -3227,7 +3227,7 @@ namespace DalneTec.Model
                 if (bl)
                 {
                     tnode_3 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_8);
-                    if (tnode_3.nNodeType > TreeNode.NONE)
+                    if (tnode_3.nNodeType > LORNELIOConstants.Neither)
                     {
                         this.OutputLORNELIO.RenameOption(tnode_3, "enable");
                     }
@@ -3265,27 +3265,27 @@ namespace DalneTec.Model
             List<string> listCmd_17 = new[] { "set", "loglocaldeny" }.ToList();
             List<string> listCmd_18 = new[] { "config", "log", "setting" }.ToList();
             FGTNODE tnode_5 = this.OutputLORNELIO.FindOrCreateConfigNode(this.CurrVdomRoot, strService, listCmd_18, tnode_1.LocationIndex + 1);
-            if (tnode_5.nNodeType == TreeNode.EDIT)
+            if (tnode_5.nNodeType == LORNELIOConstants.Root)
             {
                 FGTNODE tnode_6 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_14);
-                if (tnode_6.nNodeType > TreeNode.NONE)
+                if (tnode_6.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.MoveTreeNode(tnode_5, tnode_6, tnode_5.LastLeafIndex);
                 }
                 FGTNODE tnode_7 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_15);
-                if (tnode_7.nNodeType > TreeNode.NONE)
+                if (tnode_7.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.MoveTreeNode(tnode_5, tnode_7, tnode_5.LastLeafIndex);
                 }
                 FGTNODE tnode_8 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_16);
-                if (tnode_8.nNodeType > TreeNode.NONE)
+                if (tnode_8.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.MoveTreeNode(tnode_5, tnode_8, tnode_5.LastLeafIndex);
                 }
             }
             // remove loglocaldeny
             FGTNODE tnode_9 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_17);
-            if (tnode_9.nNodeType > TreeNode.NONE)
+            if (tnode_9.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_9);
                 ConversionLog cl_1 = new ConversionLog(4, DateTime.Now.ToShortTimeString(), "Unsupported", "Conversion of \"set loglocaldeny\" in \"config system global\" is not supported.", "");
@@ -3297,7 +3297,7 @@ namespace DalneTec.Model
             // enable ==> 1
             List<string> listCmd_19 = new[] { "set", "policy-auth-concurrent" }.ToList();
             FGTNODE tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_19);
-            if (tnode_chk.nNodeType > TreeNode.NONE)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
             {
                 string strValue = tnode_chk.listValue.Last();
                 if (strValue == "enable")
@@ -3321,7 +3321,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "system", "ha" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3339,7 +3339,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "system", "interface" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3350,12 +3350,12 @@ namespace DalneTec.Model
             string strRadiusDyn, strRadiusAcct;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
                 tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(vnode.ChildBranch, strService, listCmd_2);
-                if (tnode_chk.nNodeType > TreeNode.NONE)
+                if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                 {
                     // remove "dynamin-profile-radius-server"
                     // add "radius-acct"
@@ -3380,7 +3380,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "system", "npu" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3410,91 +3410,91 @@ namespace DalneTec.Model
             List<string> listCmd_1 = new[] { "config", "system", "replacemsg", "ftp", "\"ftp-dl-dlp\"" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             List<string> listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"dlp-text\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "ftp", "\"ftp-dl-infected\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"virus-text\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "http", "http-clientvirus" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"virus-text\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "http", "\"http-dlp\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"dlp-html\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "http", "\"http-virus\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"virus-html\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "http", "\"http-client-virus\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"virus-html\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "mail", "\"email-dlp-ban-sender\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"dlp-text\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "mail", "\"email-dlp\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"dlp-text\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "mail", "\"email-virus\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"virus-text\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "mail", "\"smtp-virus\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"virus-text\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "nntp", "\"nntp-dl-infected\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "utm", "\"virus-text\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "nntp", "\"nntp-dlp\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "nntp", "\"nntp-dl-blocked\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
             listCmd_1 = new[] { "config", "system", "replacemsg", "admin", "\"admin-disclaimer-text\"" }.ToList();
             tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             listCmd_2 = new[] { "config", "system", "replacemsg", "admin", "\"pre_admin-disclaimer-text\"" }.ToList();
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 tnode_1.listValue = listCmd_2;
             }
@@ -3503,12 +3503,12 @@ namespace DalneTec.Model
             List<FGTNODE> listVal = this.OutputLORNELIO.LooseMatchTreeNode(this.CurrVdomRoot, strService, listCmd_1);
             // This checks the node from the last replacemsg lookup, admin-disclaimer-text. So the
             // "ec" cleanup only runs if that rename happened.
-            if (tnode_1.nNodeType > TreeNode.NONE)
+            if (tnode_1.nNodeType > LORNELIOConstants.Neither)
             {
                 string strVal;
                 foreach (FGTNODE vnode in listVal)
                 {
-                    if (vnode.nNodeType != TreeNode.EDIT)
+                    if (vnode.nNodeType != LORNELIOConstants.Root)
                     {
                         continue;
                     }
@@ -3528,7 +3528,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "system", "session-helper" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3544,7 +3544,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "system", "session-sync" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3558,38 +3558,38 @@ namespace DalneTec.Model
             List<string> listCmd_6 = new[] { "config", "custom-service" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
                 // config filter section
                 FGTNODE tnode_2 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_3);
-                if (tnode_2.nNodeType != TreeNode.EDIT)
+                if (tnode_2.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
                 // set service service-uid, remove it but record it.
                 // set service service-name, replace tcp port uid below
                 FGTNODE tnode_3 = this.OutputLORNELIO.LooseFindTreeNode(tnode_2.ChildBranch, strCmdSet, listCmd_4);
-                if (tnode_3.nNodeType == TreeNode.NONE)
+                if (tnode_3.nNodeType == LORNELIOConstants.Neither)
                 {
                     continue;
                 }
                 // remove set service
                 this.OutputLORNELIO.RemoveTreeNode(tnode_3);
                 // set tcp-portrange x, port number
-                if (tnode_chk_3.nNodeType == TreeNode.NONE)
+                if (tnode_chk_3.nNodeType == LORNELIOConstants.Neither)
                 { // this check must be here
                     continue;
                 }
                 string strService_Txt = tnode_3.listValue.Last();
                 FGTNODE tnode_4 = this.OutputLORNELIO.FindBranchNodeEdit(tnode_chk_3.ChildBranch, strService_Txt);
-                if (tnode_4.nNodeType == TreeNode.NONE)
+                if (tnode_4.nNodeType == LORNELIOConstants.Neither)
                 {
                     continue;
                 }
                 FGTNODE tnode_5 = this.OutputLORNELIO.LooseFindTreeNode(tnode_4.ChildBranch, strCmdSet, listCmd_5);
-                if (tnode_5.nNodeType == TreeNode.NONE)
+                if (tnode_5.nNodeType == LORNELIOConstants.Neither)
                 {
                     continue;
                 }
@@ -3631,7 +3631,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "system", "storage" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3646,7 +3646,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "user", "group" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3656,12 +3656,12 @@ namespace DalneTec.Model
             FGTNODE tnode_chk;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
                 tnode_chk = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_2);
-                if (tnode_chk.nNodeType > TreeNode.NONE)
+                if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                 { 
                     this.OutputLORNELIO.RenameOption(tnode_chk, "fsso-service");
                 }
@@ -3678,7 +3678,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "user", "radius" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3699,7 +3699,7 @@ namespace DalneTec.Model
             List<string> listCmd_15 = new[] { "set", "dp-hold-time" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -3729,7 +3729,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "user", "sms-provider" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3745,7 +3745,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "vpn", "certificate", "ocsp" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3756,7 +3756,7 @@ namespace DalneTec.Model
             List<string> listCmd_2;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -3776,7 +3776,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "vpn", "ipsec", "phase1-interface" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3784,7 +3784,7 @@ namespace DalneTec.Model
             List<string> listCmd_2 = new[] { "set", "monitor-phase1" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -3799,7 +3799,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "vpn", "ssl", "web", "portal" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3812,12 +3812,12 @@ namespace DalneTec.Model
             ConversionLog cl_1;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
                 tnode_chk = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_2);
-                if (tnode_chk.nNodeType != TreeNode.NONE)
+                if (tnode_chk.nNodeType != LORNELIOConstants.Neither)
                 { 
                     this.OutputLORNELIO.RemoveTreeNode(tnode_chk);
                     cl_1 = new ConversionLog(4, DateTime.Now.ToShortTimeString(), "Unsupported", "Conversion of \"config widget\" in \"config vpn ssl web portal\" is not supported.", "");
@@ -3836,7 +3836,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "wanopt", "rule" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3862,7 +3862,7 @@ namespace DalneTec.Model
             FGTNODE tnode_2;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -3872,7 +3872,7 @@ namespace DalneTec.Model
                 vnode.ChildBranch.listChild.RemoveRange(0, vnode.LastLeafIndex);
                 // which is an isolated option now
                 tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_2);
-                if (tnode_chk.nNodeType > TreeNode.NONE)
+                if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                 {
                     // move it to vnode
                     this.OutputLORNELIO.MoveTreeNode(vnode, tnode_chk, vnode.LastLeafIndex);
@@ -3880,7 +3880,7 @@ namespace DalneTec.Model
 
                 // which is an isolated option now
                 tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_3);
-                if (tnode_chk.nNodeType > TreeNode.NONE)
+                if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                 {
                     // move it to vnode
                     this.OutputLORNELIO.MoveTreeNode(vnode, tnode_chk, vnode.LastLeafIndex);
@@ -3889,7 +3889,7 @@ namespace DalneTec.Model
 
                 // config http, ftp, tcp, cifs, mapi
                 tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_4);
-                if (tnode_chk.nNodeType != TreeNode.NONE)
+                if (tnode_chk.nNodeType != LORNELIOConstants.Neither)
                 {
                     string strProto = tnode_chk.listValue.Last();
                     List<string> listCmd_13 = new[] { "config", strProto }.ToList();
@@ -3899,56 +3899,56 @@ namespace DalneTec.Model
 
                     // byte-caching
                     tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_5);
-                    if (tnode_chk.nNodeType > TreeNode.NONE)
+                    if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                     {
                         this.OutputLORNELIO.MoveTreeNode(tnode_2, tnode_chk, tnode_2.LastLeafIndex);
                     }
 
                     // port
                     tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_6);
-                    if (tnode_chk.nNodeType > TreeNode.NONE)
+                    if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                     {
                         this.OutputLORNELIO.MoveTreeNode(tnode_2, tnode_chk, tnode_2.LastLeafIndex);
                     }
 
                     // secure-tunnel
                     tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_7);
-                    if (tnode_chk.nNodeType > TreeNode.NONE)
+                    if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                     {
                         this.OutputLORNELIO.MoveTreeNode(tnode_2, tnode_chk, tnode_2.LastLeafIndex);
                     }
 
                     // ssl
                     tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_8);
-                    if (tnode_chk.nNodeType > TreeNode.NONE)
+                    if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                     {
                         this.OutputLORNELIO.MoveTreeNode(tnode_2, tnode_chk, tnode_2.LastLeafIndex);
                     }
 
                     // status
                     tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_9);
-                    if (tnode_chk.nNodeType > TreeNode.NONE)
+                    if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                     {
                         this.OutputLORNELIO.MoveTreeNode(tnode_2, tnode_chk, tnode_2.LastLeafIndex);
                     }
 
                     // tunnel-non-http
                     tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_10);
-                    if (tnode_chk.nNodeType > TreeNode.NONE)
+                    if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                     {
                         this.OutputLORNELIO.MoveTreeNode(tnode_2, tnode_chk, tnode_2.LastLeafIndex);
                     }
 
                     // tunnel-sharing
                     tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_11);
-                    if (tnode_chk.nNodeType > TreeNode.NONE)
+                    if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                     {
                         this.OutputLORNELIO.MoveTreeNode(tnode_2, tnode_chk, tnode_2.LastLeafIndex);
                     }
 
                     // unknown-http-version
                     tnode_chk = this.OutputLORNELIO.LooseFindTreeNode(tnode_cp.ChildBranch, strCmdSet, listCmd_12);
-                    if (tnode_chk.nNodeType > TreeNode.NONE)
+                    if (tnode_chk.nNodeType > LORNELIOConstants.Neither)
                     {
                         this.OutputLORNELIO.MoveTreeNode(tnode_2, tnode_chk, tnode_2.LastLeafIndex);
                     }
@@ -3963,7 +3963,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "wanopt", "storage" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3982,7 +3982,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "wanopt", "webcache" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -3990,12 +3990,12 @@ namespace DalneTec.Model
             List<string> listCmd_3 = new[] { "config", "cache-exemption-list" }.ToList();
             
             FGTNODE tnode_2 = this.OutputLORNELIO.LooseFindTreeNode(tnode_1.ChildBranch, strCmdSet, listCmd_2);
-            if (tnode_2.nNodeType > TreeNode.NONE)
+            if (tnode_2.nNodeType > LORNELIOConstants.Neither)
             {
                 this.OutputLORNELIO.RemoveTreeNode(tnode_2);
             }
             FGTNODE tnode_chk = this.OutputLORNELIO.FindTreeNode(tnode_1.ChildBranch, strService, listCmd_3);
-            if (tnode_chk.nNodeType == TreeNode.NONE)
+            if (tnode_chk.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -4008,17 +4008,17 @@ namespace DalneTec.Model
             FGTNODE tnode_3 = this.OutputLORNELIO.CreateBlankConfigNode(tnode_1.ParentBranch, listNewUrlM, tnode_1.LocationIndex + 1);
             
             FGTNODE tnode_4;
-            if (tnode_3.nNodeType == TreeNode.EDIT)
+            if (tnode_3.nNodeType == LORNELIOConstants.Root)
             { 
                 // moving
                 foreach (FGTNODE vnode in tnode_chk.ChildBranch.listChild)
                 {
-                    if (vnode.nNodeType != TreeNode.EDIT)
+                    if (vnode.nNodeType != LORNELIOConstants.Root)
                     {
                         continue;
                     }
                     // insert "set cache-exemption enable" to vnode
-                    if (tnode_2.nNodeType > TreeNode.NONE)
+                    if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                     { 
                         tnode_4 = tnode_2.Clone(null);
                         this.OutputLORNELIO.InsertTreeNode(vnode, tnode_4, 0);
@@ -4035,7 +4035,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "webfilter", "profile" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -4047,7 +4047,7 @@ namespace DalneTec.Model
             FGTNODE tnode_2;
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -4057,7 +4057,7 @@ namespace DalneTec.Model
                 // 2.1 rename "set enable" to "set category-override"
                 // 2.2 remove "set disable", which is the default action
                 tnode_2 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strService, listCmd_3);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.FindAndRenameField(tnode_2.ChildBranch, strCmdSet, listCmd_4, "category-override");
                     this.OutputLORNELIO.LooseFindAndRemoveNode(tnode_2.ChildBranch, strCmdSet, listCmd_5);
@@ -4065,7 +4065,7 @@ namespace DalneTec.Model
 
                 // 3. rename option https-scan to https-url-scan
                 tnode_2 = this.OutputLORNELIO.FindTreeNode(vnode.ChildBranch, strCmdSet, listCmd_6);
-                if (tnode_2.nNodeType > TreeNode.NONE)
+                if (tnode_2.nNodeType > LORNELIOConstants.Neither)
                 {
                     this.OutputLORNELIO.RenameOption(tnode_2, "https-url-scan");
                 }
@@ -4087,7 +4087,7 @@ namespace DalneTec.Model
             string strService = "config";
             List<string> listCmd_1 = new[] { "config", "wireless-controller", "global" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -4123,7 +4123,7 @@ namespace DalneTec.Model
             string strCmdSet = "set";
             List<string> listCmd_1 = new[] { "config", "wireless-controller", "vap" }.ToList();
             FGTNODE tnode_1 = this.OutputLORNELIO.FindTreeNode(this.CurrVdomRoot, strService, listCmd_1);
-            if (tnode_1.nNodeType == TreeNode.NONE)
+            if (tnode_1.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -4135,7 +4135,7 @@ namespace DalneTec.Model
             List<string> listCmd_7 = new[] { "config", "mac-filter-list" }.ToList();
             foreach (FGTNODE vnode in tnode_1.ChildBranch.listChild)
             {
-                if (vnode.nNodeType != TreeNode.EDIT)
+                if (vnode.nNodeType != LORNELIOConstants.Root)
                 {
                     continue;
                 }
@@ -4270,7 +4270,7 @@ namespace DalneTec.Model
             // present, global runs first, then each vdom edit that has content runs with
             // CurrVdomRoot switched to it.
             List<FGTNODE> listVdom = this.OutputLORNELIO.StrictMatchTreeNode(this.ConfigRoot, strService, listCmd_2);
-            if (tnode_chk.nNodeType > TreeNode.NONE && listVdom.Count > 0)
+            if (tnode_chk.nNodeType > LORNELIOConstants.Neither && listVdom.Count > 0)
             { // 有判斷 "config global" 主要用來分辨 LORNELIO/FWF 的型號    
 
                 // set current vdom root is global
@@ -4283,7 +4283,7 @@ namespace DalneTec.Model
                     { 
                          // An edit whose LastLeafIndex is 0 holds no leaves before its end, so it
                          // is skipped rather than converted as an empty vdom.
-                         if (wnode.nNodeType == TreeNode.EDIT && wnode.LastLeafIndex > 0)
+                         if (wnode.nNodeType == LORNELIOConstants.Root && wnode.LastLeafIndex > 0)
                         {
                             CurrVdomRoot = wnode.ChildBranch;
                             ConvertConfig();
@@ -4295,7 +4295,7 @@ namespace DalneTec.Model
 
             }
 
-            else if (listVdom.Count == 0 && tnode_chk.nNodeType == TreeNode.NONE)
+            else if (listVdom.Count == 0 && tnode_chk.nNodeType == LORNELIOConstants.Neither)
             { // LORNELIO/FWF 4.x "config global" and "config vdom" are not existed
                 this.CurrVdomRoot = this.ConfigRoot;
                 this.ConvertConfig();
@@ -4304,7 +4304,7 @@ namespace DalneTec.Model
         }
 
 
-        private FortiGate OutputLORNELIO
+        private GaldaviaGate OutputLORNELIO
         {
             get;
             set;

@@ -11,7 +11,7 @@ namespace DalneTec.Model {
     /// the type instead of checking for null.
     /// </summary>
     public class Convert52_54 {
-        private FortiGate   OutputLORNELIO { get; set; }
+        private GaldaviaGate   OutputLORNELIO { get; set; }
         private FGTOBJECT ConfigRoot { get; set; }
         private FGTOBJECT CurrVdomRoot { get; set; }
 
@@ -19,7 +19,7 @@ namespace DalneTec.Model {
         /// The converter edits the same tree the FortiGate object holds, so every change made here
         /// shows up in that object's output.
         /// </summary>
-        public Convert52_54(FortiGate lornelio) {
+        public Convert52_54(GaldaviaGate lornelio) {
             ConfigRoot  = lornelio.ConfigRoot;
             OutputLORNELIO   = lornelio;
         }

@@ -237,8 +237,21 @@ namespace DalneTec.Model
     /// </summary>
     public enum LORNELIOVdomStatus
     {
+        FGTVDOM_STATUS_OTHER = 0,   //VDOM 之外
         FGTVDOM_STATUS_CONFIG = 1,  //VDOM 处于配置中
         FGTVDOM_STATUS_EDIT = 2,    //VDOM 处于编辑中
+    }
+
+    /// <summary>
+    /// Values of FGTNODE.nNodeType: Neither is a lookup that found nothing, Field a single line and
+    /// Root a section with children; TypeConfig is the key of a "config" section.
+    /// </summary>
+    public static class LORNELIOConstants
+    {
+        public const int Neither = 0;
+        public const int Field = 1;
+        public const int Root = 2;
+        public const string TypeConfig = "config";
     }
 
     public enum ScopeType

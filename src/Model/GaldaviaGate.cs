@@ -1289,13 +1289,13 @@ namespace DalneTec.Model
 
             FGTNODE currentNode = FindTreeNode(this.ConfigRoot, strKeyword, listKeyword);
 
-            if (currentNode.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH)
+            if (currentNode.nNodeType == LORNELIOConstants.Root)
             {
                 List<FGTNODE> listTodelete = new List<FGTNODE>();
 
                 foreach (FGTNODE branch in currentNode.ChildBranch.listChild)
                 {
-                    if (branch.nNodeType != LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH)
+                    if (branch.nNodeType != LORNELIOConstants.Root)
                     {
                         continue;
                     }
@@ -1393,7 +1393,7 @@ namespace DalneTec.Model
             foreach (FGTNODE node in Root.listChild)
             {
                 // edit <interface_name>
-                if (node.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH && node.strKey == "edit")
+                if (node.nNodeType == LORNELIOConstants.Root && node.strKey == "edit")
                 {
                     if (node.listValue.Count > 1)
                     {
@@ -1404,7 +1404,7 @@ namespace DalneTec.Model
                         }
                     }
                 }
-                else if ((node.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_SINGLE) && (node.strKey == "set") && (node.listValue.Count > 2))
+                else if ((node.nNodeType == LORNELIOConstants.Field) && (node.strKey == "set") && (node.listValue.Count > 2))
                 {
                     for (int i = 2; i < node.listValue.Count; ++i)
                     {
@@ -1416,7 +1416,7 @@ namespace DalneTec.Model
                     }
                 }
 
-                if (node.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     ReplaceInterfaceName(node.ChildBranch, dicMapping, dicCount);
                 }
@@ -1681,7 +1681,7 @@ namespace DalneTec.Model
                     strActionKeyWord = "config";
                     listValue = new List<string>() { "set", "password" };
                     FGTNODE node_admin = FindBranchNodeEdit(node.ChildBranch, "\"admin\"");
-                    if (node_admin.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH)
+                    if (node_admin.nNodeType == LORNELIOConstants.Root)
                     {
                         LooseFindAndRemoveNode(node_admin.ChildBranch, "set", listValue);
                     }
@@ -1706,7 +1706,7 @@ namespace DalneTec.Model
             //	end
             List<string> listValue = new List<string>() { "config", "system", "global" };
             FGTNODE Node_Global = FindTreeNode(this.ConfigRoot, strActionKeyWord, listValue);
-            if (Node_Global.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH && Node_Global.ChildBranch.listChild.Count > 0)
+            if (Node_Global.nNodeType == LORNELIOConstants.Root && Node_Global.ChildBranch.listChild.Count > 0)
             {
                 listValue = new List<string> { "set", "admin-maintainer" };
                 this.LooseFindAndRemoveNode(Node_Global.ChildBranch, strSubActionKeyWord, listValue);
@@ -1722,7 +1722,7 @@ namespace DalneTec.Model
             //
             List<string> listValue_ = new List<string>() { "config", "system", "admin" };
             FGTNODE Node_Admin = FindTreeNode(this.ConfigRoot, strActionKeyWord, listValue_);
-            if (Node_Admin.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH && Node_Admin.ChildBranch.listChild.Count > 0)
+            if (Node_Admin.nNodeType == LORNELIOConstants.Root && Node_Admin.ChildBranch.listChild.Count > 0)
             {
                 listValue_ = new List<string> { "edit", "\"admin\"" };
                 // If that entry is the only one in the block, RemoveTreeNode takes out the whole
@@ -1825,7 +1825,7 @@ namespace DalneTec.Model
                 string[] expression = iter.configTrace.ToArray();
                 FGTNODE node = GetLeafNode(expression);
 
-                if (iter.actionType == RuleActionType.Insert)
+                if (iter.actionType == RuleActionType.Add)
                 {
                     if (node != null)
                     {
@@ -1931,7 +1931,7 @@ namespace DalneTec.Model
 
             FGTNODE foundNode = FindTreeNode(this.ConfigRoot, keyword, config_system_global);
 
-            if ((foundNode.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH) && (foundNode.ChildBranch.listChild.Count > 0))
+            if ((foundNode.nNodeType == LORNELIOConstants.Root) && (foundNode.ChildBranch.listChild.Count > 0))
             {
                 List<string> listWord = new List<string>();
                 listWord.Add("set");
@@ -1958,7 +1958,7 @@ namespace DalneTec.Model
                 List<string> listValue = new List<string>() { "config", "vdom" };
                 FGTNODE foundNode = FindTreeNode(this.ConfigRoot, strKeyWord, listValue);
 
-                if (foundNode.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH)
+                if (foundNode.nNodeType == LORNELIOConstants.Root)
                 {
                     if (foundNode.ChildBranch.listChild.Count > 0)
                     {
@@ -2220,7 +2220,7 @@ namespace DalneTec.Model
 
             foreach (FGTNODE node in listNode)
             {
-                if (node.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     foreach (FGTNODE branch in node.ChildBranch.listChild)
                     {
@@ -2286,7 +2286,7 @@ namespace DalneTec.Model
 
             FGTNODE foundNode = FindTreeNode(this.ConfigRoot, strKeyWord, listValue);
 
-            if (foundNode.nNodeType != LORNELIONode_TYPE.FGTNODE_TYPE_BRANCH)
+            if (foundNode.nNodeType != LORNELIOConstants.Root)
             {
                 return dicVLan;
             }
@@ -3739,7 +3739,7 @@ namespace DalneTec.Model
                 Node.listValue = TuningUtil.ListSubtract(Node.listValue, listToBeRemoved);
 
                 // Single NODE  if no change => None.
-                if (Node.listValue.Count == 2 && Node.nNodeType == LORNELIONode_TYPE.FGTNODE_TYPE_SINGLE)
+                if (Node.listValue.Count == 2 && Node.nNodeType == LORNELIOConstants.Field)
                 {
                     RemoveTreeNode(Node);
                 }

@@ -506,7 +506,7 @@ namespace DalneTec.Model
                 convResult.SetCachedRouteData(this.CurrentResult.CacheRouteData);
 
                 ConversionLog log = new ConversionLog(
-                    LogType.Error,
+                    5,
                     System.DateTime.Now.ToShortTimeString(),
                     "Generate Report",
                     this.OutputSubDir,

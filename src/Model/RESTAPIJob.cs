@@ -80,7 +80,7 @@ namespace DalneTec.Model
             try
             {
                 Connector.Login(UserName, Password);
-                string response = Connector.Get("monitor", "system", "firmware");
+                string response = Connector.Get("monitor", "system", "firmware", "", "", null);
                 Connector.Logout();
 
                 // An empty response gives "", which fails the later "v5.4" checks.
@@ -108,7 +108,7 @@ namespace DalneTec.Model
             try
             {
                 Connector.Login(UserName, Password);
-                string response = Connector.Get("cmdb", "system", "interface");
+                string response = Connector.Get("cmdb", "system", "interface", "", "", null);
                 Connector.Logout();
 
                 // Errors such as a null response or a missing "results" field are caught below and
