@@ -91,6 +91,7 @@ namespace DevComponents.AdvTree
         public string Name { get; set; }
         public object Tag { get; set; }
         public eNodeExpandVisibility ExpandVisibility { get; set; }
+        public eCheckBoxStyle CheckBoxStyle { get; set; }
         public ElementStyle Style { get; set; }
         public ElementStyle StyleSelected { get; set; }
         public string Text { get { return Cells[0].Text; } set { Cells[0].Text = value; } }
@@ -346,8 +347,9 @@ namespace DevComponents.AdvTree
                 Node n = r.Node;
                 bool check = n.CheckBoxVisible;
                 if (HasChildren(n)) DrawExpander(g, ExpanderBounds(r), n.Expanded);
-                if (check)
-                    ControlPaint.DrawCheckBox(g, CheckBounds(r), (n.Checked ? ButtonState.Checked : ButtonState.Normal) | (n.Enabled ? 0 : ButtonState.Inactive));
+                ButtonState state = (n.Checked ? ButtonState.Checked : ButtonState.Normal) | (n.Enabled ? 0 : ButtonState.Inactive);
+                if (check && n.CheckBoxStyle == eCheckBoxStyle.RadioButton) ControlPaint.DrawRadioButton(g, CheckBounds(r), state);
+                else if (check) ControlPaint.DrawCheckBox(g, CheckBounds(r), state);
                 if (n == _selected)
                     g.FillRectangle(SystemBrushes.Highlight, x, r.Y + 1, Math.Max(r.Widths.Length > 0 ? r.Widths[0] : 0, 4), r.Height - 2);
                 for (int i = 0; i < r.Widths.Length; i++)
