@@ -16,7 +16,7 @@ namespace DevComponents.DotNetBar
     /// <summary>The expand button sits at the right end of the title; clicking it toggles Expanded.</summary>
     public class ExpandablePanel : PanelEx
     {
-        private bool _expanded = true;
+        private bool _expanded = true, _hide;
         private int _expandedHeight;
 
         public ExpandablePanel()
@@ -31,7 +31,7 @@ namespace DevComponents.DotNetBar
         public PanelEx TitlePanel { get; }
         public ItemStyle TitleStyle { get { return TitlePanel.Style; } }
         public string TitleText { get { return TitlePanel.Text; } set { TitlePanel.Text = value; } }
-        public bool HideControlsWhenCollapsed { get; set; }
+        public bool HideControlsWhenCollapsed { get { return _hide; } set { _hide = value; ShowBody(); } }
         public Rectangle ExpandedBounds { get; set; }
 
         public Rectangle ExpandButtonBounds
@@ -47,12 +47,17 @@ namespace DevComponents.DotNetBar
                 if (value == _expanded) return;
                 _expanded = value;
                 if (!value) _expandedHeight = Height;
-                foreach (Control c in Controls)
-                    if (c != TitlePanel && HideControlsWhenCollapsed) c.Visible = value;
+                ShowBody();
                 Height = value ? Math.Max(_expandedHeight, ExpandedBounds.Height) : TitlePanel.Height;
                 TitlePanel.Invalidate();
                 ExpandedChanged?.Invoke(this, new ExpandedChangeEventArgs(value));
             }
+        }
+
+        private void ShowBody()
+        {
+            foreach (Control c in Controls)
+                if (c != TitlePanel && _hide) c.Visible = _expanded;
         }
 
         protected override void OnControlAdded(ControlEventArgs e)
