@@ -31,7 +31,7 @@ namespace DevComponents.DotNetBar
         public PanelEx TitlePanel { get; }
         public ItemStyle TitleStyle { get { return TitlePanel.Style; } }
         public string TitleText { get { return TitlePanel.Text; } set { TitlePanel.Text = value; } }
-        public bool HideControlsWhenCollapsed { get { return _hide; } set { _hide = value; ShowBody(); } }
+        public bool HideControlsWhenCollapsed { get { return _hide; } set { _hide = value; if (!_expanded) ShowBody(); } }
         public Rectangle ExpandedBounds { get; set; }
 
         public Rectangle ExpandButtonBounds
