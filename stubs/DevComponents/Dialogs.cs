@@ -167,7 +167,7 @@ namespace DevComponents.DotNetBar
     /// </summary>
     public class SuperTooltip : System.ComponentModel.Component
     {
-        private readonly Dictionary<object, SuperTooltipInfo> _infos = new Dictionary<object, SuperTooltipInfo>();
+        private readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, SuperTooltipInfo> _infos = new System.Runtime.CompilerServices.ConditionalWeakTable<object, SuperTooltipInfo>();
         private readonly Timer _timer = new Timer { Interval = 200 };
         private Form _popup;
         private DateTime _shown;
@@ -184,12 +184,14 @@ namespace DevComponents.DotNetBar
         public void SetSuperTooltip(object component, SuperTooltipInfo info)
         {
             var provider = component as ISuperTooltipInfoProvider;
-            if (provider != null && !_infos.ContainsKey(component))
+            SuperTooltipInfo old;
+            if (provider != null && !_infos.TryGetValue(component, out old))
             {
                 provider.DisplayTooltip += (s, e) => ShowTooltip(component);
                 provider.HideTooltip += (s, e) => HideTooltip();
             }
-            if (info == null) _infos.Remove(component); else _infos[component] = info;
+            _infos.Remove(component);
+            _infos.Add(component, info);
         }
 
         public void HideTooltip()
@@ -201,7 +203,7 @@ namespace DevComponents.DotNetBar
         private void ShowTooltip(object component)
         {
             SuperTooltipInfo info;
-            if (!_infos.TryGetValue(component, out info)) return;
+            if (!_infos.TryGetValue(component, out info) || info == null) return;
             HideTooltip();
             _popup = new TooltipForm();
             var flow = new FlowLayoutPanel { AutoSize = true, FlowDirection = FlowDirection.TopDown, WrapContents = false, Padding = new Padding(4) };
