@@ -125,6 +125,24 @@ static json_t *first_phase_intf(json_t *e, const char *vdom)
         "MarkedAsVLan", 0, "AggregateMember");
 }
 
+static uint32_t ip4(const char *s)
+{
+    unsigned a = 0, b = 0, c = 0, d = 0;
+    if (s) sscanf(s, "%u.%u.%u.%u", &a, &b, &c, &d);
+    return a << 24 | b << 16 | c << 8 | d;
+}
+
+/* the interface whose subnet holds the gateway */
+static json_t *intf_for_gateway(json_t *m, const char *gw)
+{
+    size_t i; json_t *e;
+    json_array_foreach(json_object_get(m, "interfaces"), i, e) {
+        uint32_t mk = ip4(G(e, "mask"));
+        if (gw && G(e, "ip") && mk && (ip4(G(e, "ip")) & mk) == (ip4(gw) & mk)) return e;
+    }
+    return NULL;
+}
+
 static json_t *route_json(json_t *r, const char *intf)
 {
     const char *gw = G(r, "gw");
@@ -353,7 +371,7 @@ static json_t *convert_model(Conv *c, Args *a, const char *mode, const char *ser
         json_array_foreach(json_object_get(e, "dstintf"), q, v) json_array_append_new(di, json_string(intf_ref(c, S(v))));
         if (!json_array_size(si)) json_array_append_new(si, json_string("any"));
         if (!json_array_size(di)) json_array_append_new(di, json_string("any"));
-        json_t *po = json_pack("{s:i,s:s,s:o,s:o,s:o,s:o,s:o,s:s,s:s,s:s,s:s,s:s?}", "nIndex", ++idx, "strName", G(e, "name"),
+        json_t *po = json_pack("{s:i,s:s,s:o,s:o,s:o,s:o,s:o,s:s,s:s,s:s,s:s,s:s,s:s?}", "nIndex", ++idx, "strName", G(e, "name"),
             "listSrcIntf", si, "listDstIntf", di, "listSrcAddr", names(c, json_object_get(e, "src"), 0, used, "all"),
             "listDstAddr", names(c, json_object_get(e, "dst"), 0, used, "all"),
             "listService", names(c, json_object_get(e, "svc"), 1, used, "ALL"), "strAction", G(e, "action"),
@@ -469,7 +487,7 @@ static json_t *convert_routes(Conv *c, const char *routejson, int cp)
         }
     } else {
         json_array_foreach(json_object_get(c->m, "routes"), i, e) {
-            json_t *x = G(e, "intf") ? model_intf(c, G(e, "intf")) : NULL;
+            json_t *x = G(e, "intf") ? model_intf(c, G(e, "intf")) : intf_for_gateway(c->m, G(e, "gw"));
             json_array_append_new(out, route_json(e, x ? mapped_name(c, x) : G(e, "intf")));
         }
     }

@@ -913,7 +913,7 @@ int read_lucent(Parse *p, const char *taglist, json_t *assign)
                             json_array_append_new(rows, row);
                         }
                     } else if (EQ(k, "route") && w.n >= 5) {
-                        const char *part = EQ(wd(&w, 6), "partition") ? wd(&w, 7) : "root";
+                        const char *part = EQ(wd(&w, 7), "partition") ? wd(&w, 8) : "root";
                         m_route(vd(p, part), a, wd(&w, 2), EQ(wd(&w, 3), "gateway") ? wd(&w, 4) : NULL,
                                 EQ(wd(&w, 5), "port") ? wd(&w, 6) : NULL, NULL);
                     } else ok = 0;

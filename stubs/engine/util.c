@@ -160,25 +160,25 @@ EXPORT Engine_Info ConversionEngineInfo(Engine_Info in)
 /* ---- text ---- */
 Words split_words(const char *line)
 {
+    /* whitespace-separated words; a quote (" or ') at a word's start or after '=' quotes up to its match */
     Words w = { NULL, 0 };
     const char *c = line;
+    char *b = malloc(strlen(line) + 1);
     while (*c) {
         while (*c && isspace((unsigned char)*c)) c++;
         if (!*c) break;
-        const char *s = c;
-        size_t n;
-        if (*c == '"') {
-            s = ++c;
-            while (*c && *c != '"') c++;
-            n = c - s;
-            if (*c) c++;
-        } else {
-            while (*c && !isspace((unsigned char)*c)) c++;
-            n = c - s;
+        size_t n = 0;
+        char q = 0;
+        while (*c && (q || !isspace((unsigned char)*c))) {
+            if (q && *c == q) q = 0;
+            else if (!q && (*c == '"' || *c == '\'') && (n == 0 || b[n - 1] == '=')) q = *c;
+            else b[n++] = *c;
+            c++;
         }
         w.w = realloc(w.w, sizeof(char *) * (w.n + 1));
-        w.w[w.n++] = strndup(s, n);
+        w.w[w.n++] = strndup(b, n);
     }
+    free(b);
     return w;
 }
 

@@ -1,0 +1,5 @@
+(
+	: (domain-1
+		:global_policy (assigned)
+	)
+)
