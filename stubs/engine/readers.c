@@ -792,7 +792,7 @@ int read_sonicwall(Parse *p, const char *file)
 {
     char *raw = read_file(file, NULL);
     if (!raw) return -1;
-    char *text = strchr(raw, '=') ? strdup(raw) : b64dec(raw);
+    char *text = strchr(raw, '&') ? strdup(raw) : b64dec(raw);
     free(raw);
     json_t *kvs = json_object(), *m = vd(p, "root");
     m_set(m, "zonebased", "1");
@@ -900,7 +900,9 @@ int read_lucent(Parse *p, const char *taglist, json_t *assign)
                         json_t *m = vd(p, wd(&w, 9));
                         m_set(m, "zonebased", "1");
                         const char *vl = wd(&w, 7);
-                        m_intf(m, a, wd(&w, 11), wd(&w, 3), wd(&w, 5), EQ(vl, "0") ? "physical" : "vlan", NULL, EQ(vl, "0") ? NULL : vl);
+                        char *parent = strchr(a, '.') ? strndup(a, strcspn(a, ".")) : NULL;
+                        m_intf(m, a, wd(&w, 11), wd(&w, 3), wd(&w, 5), EQ(vl, "0") ? "physical" : "vlan", parent, EQ(vl, "0") ? NULL : vl);
+                        free(parent);
                         if (EQ(wd(&w, 12), "ruleset")) {
                             json_object_set(rulesets, wd(&w, 13), m);
                             json_t *row = json_pack("{s:s,s:s,s:s,s:i,s:s,s:s,s:s,s:s,s:[s]}", "Index",

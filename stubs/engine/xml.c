@@ -150,7 +150,7 @@ static void pan_vsys(Parse *p, XNode *vs, XNode *dev)
         for (int j = 0; j < sec->nkid; j++) {
             XNode *e = sec->kid[j];
             const char *nm = x_attr(e, "name");
-            if (!nm) continue;
+            if (!nm && !EQ(sec->name, "rulebase")) continue;
             if (EQ(sec->name, "address")) {
                 const char *v;
                 if ((v = x_text(e, "ip-netmask"))) {
@@ -176,7 +176,7 @@ static void pan_vsys(Parse *p, XNode *vs, XNode *dev)
             } else if (EQ(sec->name, "service-group")) {
                 XNode *mb = x_child(e, "members");
                 m_member(m, "svcgrps", nm, NULL);
-                for (int k = 0; mb && k < mb->nkid; k++) m_member(m, "svcgrps", nm, mb->kid[k]->text);
+                for (int k = 0; mb && k < mb->nkid; k++) if (mb->kid[k]->text) m_member(m, "svcgrps", nm, svc_ref(m, mb->kid[k]->text));
             } else if (EQ(sec->name, "zone")) {
                 XNode *l3 = x_path(e, "network/layer3");
                 for (int k = 0; l3 && k < l3->nkid; k++) {
@@ -199,18 +199,8 @@ static void pan_vsys(Parse *p, XNode *vs, XNode *dev)
                     if (x_attr(re, "name")) json_object_set_new(r, "comment", json_string(x_attr(re, "name")));
                     members(r, "srcintf", x_child(re, "from")); members(r, "dstintf", x_child(re, "to"));
                     members(r, "src", x_child(re, "source")); members(r, "dst", x_child(re, "destination"));
-                    json_t *svcs = json_object();
-                    members(svcs, "svc", x_child(re, "service"));
-                    size_t q; json_t *s;
-                    json_array_foreach(json_object_get(svcs, "svc"), q, s) {
-                        const char *sv = json_string_value(s);
-                        r_add(r, "svc", EQ(sv, "any") || EQ(sv, "application-default") ? "ALL" : sv);
-                        if (!EQ(sv, "any") && !EQ(sv, "application-default") && !m_find(m, "services", sv) && !m_find(m, "svcgrps", sv)) {
-                            if (!strcmp(sv, "service-http")) m_svc(m, sv, "tcp", "80");
-                            else if (!strcmp(sv, "service-https")) m_svc(m, sv, "tcp", "443");
-                        }
-                    }
-                    json_decref(svcs);
+                    XNode *sv = x_child(re, "service");
+                    for (int q = 0; sv && q < sv->nkid; q++) if (sv->kid[q]->text) r_add(r, "svc", svc_ref(m, sv->kid[q]->text));
                     const char *act = x_text(re, "action");
                     json_object_set_new(r, "action", json_string(act && EQ(act, "allow") ? "accept" : "deny"));
                     const char *dis = x_text(re, "disabled");
