@@ -52,7 +52,8 @@ static EngineResult failure(const char *fmt, const char *what)
     return result(-1, msg, NULL, NULL, json_object());
 }
 
-/* read one vendor's source into p; returns 0, or -1 when unreadable, -2 when the vendor has no reader */
+/* read one vendor's source into p; returns 0, or -1 when unreadable, -2 when the vendor has no reader,
+ * -3 when the file is not in the vendor's syntax */
 static int parse_source(Parse *p, const char *mode, const char *series, const char *cfg, const char *ctx, const Args *a,
                         json_t *extra)
 {
@@ -73,6 +74,7 @@ static int parse_source(Parse *p, const char *mode, const char *series, const ch
 static EngineResult parse_failed(int rc, const char *mode, const char *cfg)
 {
     if (rc == -2) return failure("The source vendor \"%s\" is not implemented by this engine build.", mode);
+    if (rc == -3) return failure("The source configuration is not in a format this engine reads for its vendor: %s", cfg);
     return failure("Unable to read the source configuration: %s", cfg);
 }
 

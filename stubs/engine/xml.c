@@ -218,7 +218,7 @@ int read_pan(Parse *p, const char *file)
     XNode *root = xml_parse(buf);
     free(buf);
     XNode *devs = x_path(root, "devices");
-    if (!root || !EQ(root->name, "config") || !devs) { xml_free(root); return -1; }
+    if (!root || !EQ(root->name, "config") || !devs) { xml_free(root); return -3; }
     for (int d = 0; d < devs->nkid; d++) {
         XNode *dev = devs->kid[d];
         json_t *tmp = vd(p, "#dev");
@@ -267,7 +267,7 @@ int read_pan(Parse *p, const char *file)
         json_object_del(p->vdoms, "#dev");
     }
     xml_free(root);
-    return json_object_size(p->vdoms) ? 0 : -1;
+    return json_object_size(p->vdoms) ? 0 : -3;
 }
 
 /* ================= StoneSoft export ================= */
@@ -277,7 +277,7 @@ int read_stonesoft(Parse *p, const char *file)
     if (!buf) return -1;
     XNode *root = xml_parse(buf);
     free(buf);
-    if (!root) return -1;
+    if (!root) return -3;
     json_t *m = vd(p, "root");
     m_set(m, "zonebased", "1");
     int seq = 0;
