@@ -613,7 +613,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }
@@ -658,7 +658,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         private List<string> GetSrcAddrOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.None)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return new List<string>();
             }

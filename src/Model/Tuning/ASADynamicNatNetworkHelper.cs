@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DalneTec.View.Misc;
-using DalneTec.View.Child;
-using DalneTec.Model.Runtime;
 using DalneTec.Utils;
 
 namespace DalneTec.Model.Tuning
@@ -131,7 +128,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.Disable)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }
@@ -624,7 +621,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         private List<string> GetSrcAddrOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.Disable)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return new List<string>();
             }

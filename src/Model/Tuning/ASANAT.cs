@@ -1,5 +1,4 @@
 using DevComponents.DotNetBar;
-using DalneTec.MyList;
 using DalneTec.Utils;
 using System;
 using System.Collections.Generic;

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DalneTec.Utils;
-using DalneTec.Model.Runtime;
-using DalneTec.View.Misc;
 using System.Windows.Forms;
-using DalneTec.View.Child;
 
 namespace DalneTec.Model.Tuning
 {

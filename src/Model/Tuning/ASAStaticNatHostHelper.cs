@@ -261,7 +261,7 @@ namespace DalneTec.Model.Tuning
             try
             {
                 // When the depth is Non, no host static NAT is merged into any policy.
-                if (natMergeDepth == NATMergeDepth.Non)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

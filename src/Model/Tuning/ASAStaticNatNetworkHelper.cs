@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using DalneTec.Utils;
-using DalneTec.Gui.IPAddrEditor;
 using System.Collections.Generic;
 
 namespace DalneTec.Model.Tuning
@@ -263,7 +262,7 @@ namespace DalneTec.Model.Tuning
             try
             {
                 // With merge depth None this NAT is never matched against any policy.
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

@@ -68,7 +68,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public override bool CheckOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.Ignore)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }

@@ -102,7 +102,7 @@ namespace DalneTec.Model.Tuning
         public override bool CheckOverlap()
         {
             // With Disable, nothing is tested.
-            if (natMergeDepth == NATMergeDepth.Disable)
+            if (natMergeDepth == NATMergeDepth.Off)
                 return false;
 
             if (natMergeDepth == NATMergeDepth.Name

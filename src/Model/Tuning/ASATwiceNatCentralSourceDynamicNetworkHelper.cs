@@ -137,7 +137,7 @@ namespace DalneTec.Model.Tuning
 
         public override bool CheckOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.Disable)
+            if (natMergeDepth == NATMergeDepth.Off)
                 return false;
 
             if (natMergeDepth == NATMergeDepth.Name
@@ -279,7 +279,7 @@ namespace DalneTec.Model.Tuning
                     NewPolicy = fwRule.Clone();
                     // The NAT type is reset before UpdateNATType, so the clone does not inherit
                     // NAT flags from fwRule.
-                    NewPolicy.nNATType = NatType.None;
+                    NewPolicy.nNATType = 0;
 
                     NewPolicy.listSrcAddr = NewPolicySrcAddr;
 
@@ -391,7 +391,7 @@ namespace DalneTec.Model.Tuning
                 NewPolicy = fwRule.Clone();
                 // The policy only overlaps the NAT, so a clone narrowed to the overlap is inserted
                 // and the original stays for the rest of the traffic.
-                NewPolicy.nNATType = NatType.None;
+                NewPolicy.nNATType = 0;
 
                 System.Collections.Generic.List<string> NewPolicySrcAddr = CalculateAddress(natTwice.SrcRealAddr, fwRule.listSrcAddr);
                 NewPolicy.listSrcAddr = NewPolicySrcAddr;

@@ -193,7 +193,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (this.natMergeDepth == NATMergeDepth.None)
+                if (this.natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

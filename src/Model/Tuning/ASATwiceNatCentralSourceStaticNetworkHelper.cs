@@ -1,4 +1,3 @@
-using DalneTec.Service;
 using DalneTec.Utils;
 using System;
 using System.Collections.Generic;
@@ -231,7 +230,7 @@ namespace DalneTec.Model.Tuning
         }
         public override bool CheckOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.None)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }

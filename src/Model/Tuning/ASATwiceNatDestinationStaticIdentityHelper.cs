@@ -1,4 +1,3 @@
-using DalneTec.Service;
 using DalneTec.Utils;
 using System;
 using System.Collections.Generic;
@@ -133,7 +132,7 @@ namespace DalneTec.Model.Tuning
         public override bool CheckOverlap()
         {
             // With depth None the rule is never merged into a policy.
-            if (natMergeDepth == NATMergeDepth.None)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }

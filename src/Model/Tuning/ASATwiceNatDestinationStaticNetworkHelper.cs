@@ -68,7 +68,7 @@ namespace DalneTec.Model.Tuning
 
         public override bool CheckOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.Non)
+            if (natMergeDepth == NATMergeDepth.Off)
                 return false;
 
             if (natMergeDepth == NATMergeDepth.Name || natMergeDepth == NATMergeDepth.Content)

@@ -33,7 +33,7 @@ namespace DalneTec.Model.Tuning
                 // Central NAT merge needs both the job option and an OS version of OS_V5_2 or
                 // later. The cast assumes that the current job is a CiscoConvertJob.
                 return (ConverterManager.Instance.CurrentConvertJob as CiscoConvertJob).EnableCentralNATMerge
-                        && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= Utils.GaldaviaOSVersion.OS_V5_2;
+                        && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52;
             }
         }
 

@@ -357,7 +357,7 @@ namespace DalneTec.Model.Tuning
         public override bool CheckOverlap()
         {
             // With depth none, no overlap is reported at all.
-            if (natMergeDepth == NATMergeDepth.none)
+            if (natMergeDepth == NATMergeDepth.Off)
                 return false;
 
             // name equal in service and address 

@@ -719,7 +719,7 @@ namespace DalneTec.Model.Tuning
             {
                 // NotMerge turns folding off for this NAT type, and a source real address of "any"
                 // is never folded. Both cases return false before any policy check runs.
-                if (natMergeDepth == NATMergeDepth.NotMerge)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

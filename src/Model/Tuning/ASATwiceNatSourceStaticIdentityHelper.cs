@@ -43,7 +43,7 @@ namespace DalneTec.Model.Tuning
         }
         public override bool CheckOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.None)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }

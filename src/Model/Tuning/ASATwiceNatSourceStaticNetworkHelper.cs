@@ -755,7 +755,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public override bool CheckOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.Disable)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }

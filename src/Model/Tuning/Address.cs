@@ -47,7 +47,7 @@ namespace DalneTec.Model.Tuning
                 return;
 
             ConversionLog log = new ConversionLog(
-                (int) LogSeverity.Notification,
+                4,
                 DateTime.Now.ToShortTimeString(),
                 "Address",
                 "Remove unreferenced address ipmask object " + Name,

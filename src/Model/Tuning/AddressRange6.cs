@@ -32,7 +32,7 @@ namespace DalneTec.Model.Tuning
         public override void LogCleanup()
         {
             ConversionLog log = new ConversionLog(
-                (int)LogSeverity.Notification,
+                4,
                 DateTime.Now.ToShortTimeString(),
                 "Address",
                 "Remove unreferenced address range object " + Name,

@@ -1,4 +1,3 @@
-using DalneTec.Model.Cisco;
 using System;
 using System.Collections.Generic;
 using System.Linq;

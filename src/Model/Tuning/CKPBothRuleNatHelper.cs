@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DalneTec.GUI;
 using DalneTec.Model;
 using DalneTec.Utils;
 
@@ -83,7 +82,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         private bool CheckSourceOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.None)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }
@@ -170,7 +169,7 @@ namespace DalneTec.Model.Tuning
 
         private bool CheckDestinationOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.None)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }
@@ -265,7 +264,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return listNatPolicy;
                 }

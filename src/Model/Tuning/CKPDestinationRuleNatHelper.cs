@@ -160,7 +160,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public override bool CheckOverlap()
         {
-          if (natMergeDepth == NATMergeDepth.None)
+          if (natMergeDepth == NATMergeDepth.Off)
           {
             return false;
           }
@@ -1269,7 +1269,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public List<PolicyOrg> ApplyDestinationNatByRuleSet(string package)
         {
-          if (natMergeDepth == NATMergeDepth.None)
+          if (natMergeDepth == NATMergeDepth.Off)
           {
             return listNatPolicy;
           }

@@ -74,7 +74,7 @@ namespace DalneTec.Model.Tuning
             
 
             // Only IPv4 policies are handled; every other version yields an empty list.
-            if((int)(policy.nIPvType) != (int)NATTuningBase.IPVERSION_4 )
+            if(policy.nIPvType != PolicyIPvType.Policy4)
                 return new List<PolicyOrg>();
 
             // The object type picks the helper; a type other than host, network or range produces

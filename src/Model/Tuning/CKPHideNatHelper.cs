@@ -37,7 +37,7 @@ namespace DalneTec.Model.Tuning
             get
             {
                 return (((ConverterManager.Instance.CurrentConvertJob as CheckpointConvertJob).EnableCentralNATMerge) &&
-                    (ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.v5_0) &&
+                    (ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52) &&
                     (natHide.MappedType != "interface"));
             }
         }
@@ -415,7 +415,7 @@ namespace DalneTec.Model.Tuning
         {
             // Name rules are tried before content rules. Content_Rule3 and Content_Rule4 are never
             // used here.
-            if (natMergeDepth == NATMergeDepth.None)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return new List<string>();
             }

@@ -127,7 +127,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public override bool CheckOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.None)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }

@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using DalneTec.View;
-using DalneTec.View.DataSet;
 using DevComponents.AdvTree;
-using DalneTec.View.Utils;
-using NetTools;
 using DevComponents.Editors;
-using DalneTec.View.TuneGUI;
 
 namespace DalneTec.Model.Tuning
 {

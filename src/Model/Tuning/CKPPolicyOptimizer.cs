@@ -8,14 +8,14 @@ namespace DalneTec.Model.Tuning
     {
         /// <summary>
         /// Central NAT merging needs two things: the job option must be on and the target OS
-        /// version must be at least FOS_V6_0. If either fails, the non-central pass sequence runs.
+        /// version must be above OS56. If either fails, the non-central pass sequence runs.
         /// </summary>
         protected bool UseCentralNat
         {
             get
             {
                 return ConverterManager.Instance.CurrentConvertJob.EnableCentralNATMerge &&
-                       ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= FOSVersion.FOS_V6_0;
+                       ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer > GaldaviaOSVersion.OS56;
             }
         }
         public int nInputPolicyNum;

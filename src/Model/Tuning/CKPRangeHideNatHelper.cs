@@ -576,7 +576,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         private List<string> GetSrcAddrOverlap()
         {
-            if ((int)natMergeDepth == (int)NATMergeDepth.None)
+            if ((int)natMergeDepth == (int)NATMergeDepth.Off)
             {
                 return new List<string>();
             }

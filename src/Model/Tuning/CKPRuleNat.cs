@@ -62,7 +62,7 @@ namespace DalneTec.Model.Tuning
 
             // Central NAT merge needs both the job switch and an OS at V500 or above. The cast
             // assumes the current job is a CheckpointConvertJob.
-            bool bCentralNATMerge = (ConverterManager.Instance.CurrentConvertJob as CheckpointConvertJob).EnableCentralNATMerge && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.V500;
+            bool bCentralNATMerge = (ConverterManager.Instance.CurrentConvertJob as CheckpointConvertJob).EnableCentralNATMerge && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52;
             // Only one branch runs, and identity is tested first. An identity rule has no
             // translated source, destination or service, so IsSourceNat and IsDestinationNat are
             // both false for it.

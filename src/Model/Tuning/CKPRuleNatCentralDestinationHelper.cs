@@ -198,7 +198,7 @@ namespace DalneTec.Model.Tuning
 
         public override bool CheckOverlap()
         {
-            if (this.natMergeDepth == NATMergeDepth.None)
+            if (this.natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }
@@ -1297,7 +1297,7 @@ namespace DalneTec.Model.Tuning
 
         public List<PolicyOrg> ApplyDestinationNatByRuleSet(string package)
         {
-            if (this.natMergeDepth == NATMergeDepth.None)
+            if (this.natMergeDepth == NATMergeDepth.Off)
             {
                 // At depth None nothing is merged. listNatPolicy is the same instance on every
                 // call, created empty in the constructor.

@@ -1,4 +1,3 @@
-using DalneTec.Model.Log;
 using DalneTec.Model.Tuning;
 using DalneTec.Utils;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DalneTec.GUI;
 using DalneTec.Model;
 using DalneTec.Utils;
 
@@ -26,14 +25,14 @@ namespace DalneTec.Model.Tuning
         public abstract bool CheckOverlap();
         
         /// <summary>
-        /// Central NAT needs both the job option and target firmware at V510 or later.
+        /// Central NAT needs both the job option and target firmware at OS52 or later.
         /// </summary>
         public bool UseCentralNat
         {
             get
             {
                 return (ConverterManager.Instance.CurrentConvertJob as CheckpointConvertJob).EnableCentralNATMerge &&
-                       ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= FOSVer.V510;
+                       ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52;
             }
         }
 

@@ -27,7 +27,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.Ignore)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }
@@ -74,7 +74,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.Ignore)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }
@@ -399,7 +399,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         private List<string> GetSrcAddrOverlap()
         {
-            if (this.natMergeDepth == NATMergeDepth.Ignore)
+            if (this.natMergeDepth == NATMergeDepth.Off)
             {
                 return new List<string>();
             }

@@ -24,7 +24,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.Ignore)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }
@@ -167,7 +167,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.Ignore)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

@@ -1,4 +1,3 @@
-using DalneTec.Service;
 using DalneTec.Utils;
 using System;
 using System.Collections.Generic;
@@ -243,7 +242,7 @@ namespace DalneTec.Model.Tuning
             // The checks run from strictest to loosest. An exact range match keeps full cover, and
             // name or subset overlaps force a narrowed clone. Content depth adds the range-based
             // rules after the name rules.
-            if (natMergeDepth == NATMergeDepth.No) { return false; }
+            if (natMergeDepth == NATMergeDepth.Off) { return false; }
             if (natMergeDepth == NATMergeDepth.Name || natMergeDepth == NATMergeDepth.Content)
             {
                 bool funcExist = NatExemptionSrc_Policy_1();
@@ -334,7 +333,7 @@ namespace DalneTec.Model.Tuning
 
         public bool CheckDstAddrOverlap()
         {
-            if (natMergeDepth == NATMergeDepth.No) { return false; }
+            if (natMergeDepth == NATMergeDepth.Off) { return false; }
             // An ACL destination of "all" covers any policy destination, so the other rules are
             // skipped and the flag is left as it is.
             if (natACL.DstAddr == "all") { return true; }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DalneTec.Utils;
-using DalneTec.Global;
 
 namespace DalneTec.Model.Tuning
 {
@@ -62,7 +61,7 @@ namespace DalneTec.Model.Tuning
             get
             {
                 return (ConverterManager.Instance.CurrentConvertJob as CiscoConvertJob).EnableCentralNATMerge
-                    && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= ConstValue.FOS_VER52;
+                    && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52;
             }
         }
 

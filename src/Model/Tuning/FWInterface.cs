@@ -758,7 +758,7 @@ namespace DalneTec.Model.Tuning
 
         public override void LogCleanup()
         {
-            ConversionLog l = new ConversionLog((int)LogType.Finish,
+            ConversionLog l = new ConversionLog(4,
                DateTime.Now.ToShortTimeString(),
                "Interface",
                "Remove unreferenced interface object " + OrigName,
@@ -804,7 +804,7 @@ namespace DalneTec.Model.Tuning
 
         public override void LogCleanup()
         {
-            ConversionLog l = new ConversionLog((int)LogType.Finish,
+            ConversionLog l = new ConversionLog(4,
                 DateTime.Now.ToShortTimeString(),
                 "Zone",
                 "Remove unreferenced zone object " + Name,
@@ -888,7 +888,7 @@ namespace DalneTec.Model.Tuning
 
         public override void LogCleanup()
         {
-            ConversionLog l = new ConversionLog((int)LogType.Finish,
+            ConversionLog l = new ConversionLog(4,
                DateTime.Now.ToShortTimeString(),
                "IP Pool",
                "Remove unreferenced IPPool object " + Name,

@@ -456,7 +456,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.NoMerge)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {//no merge
                     return false;
                 }

@@ -1,10 +1,7 @@
-using ConverterBase.Model;
-using ConverterBase.Model.Cisco;
 using DalneTec.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FG_BaseHelper = ConverterBase.Model.Fortinet.BaseHelper;
 
 namespace DalneTec.Model.Tuning
 {
@@ -66,7 +63,7 @@ namespace DalneTec.Model.Tuning
             {
                 // Throws if the current job is not a CiscoConvertJob.
                 return (ConverterManager.Instance.CurrentConvertJob as CiscoConvertJob).EnableCentralNATMerge 
-                    && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= Fortinet.GaldaviaOSVersion.V540
+                    && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS54
                     && natDynamic.MappedType != "interface";
             }
         }

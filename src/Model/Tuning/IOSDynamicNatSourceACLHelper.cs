@@ -461,7 +461,7 @@ namespace DalneTec.Model.Tuning
             try
             {
                 // With merge depth None, no rule is checked, so no policy gets translation.
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

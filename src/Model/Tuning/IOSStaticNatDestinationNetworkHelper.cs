@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BranoRex;
 using DalneTec.Utils;
 using DalneTec.Model.Tuning;
-using DalneTec.Model.Tuning.NAT;
-using DalneTec.Config.lornelio;
 
 namespace DalneTec.Model.Tuning
 {
@@ -150,7 +147,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

@@ -679,7 +679,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (this.natMergeDepth == NATMergeDepth.Disable)
+                if (this.natMergeDepth == NATMergeDepth.Off)
                     return false;
 
                 bool bRestrictedAddressMatch = ConverterManager.Instance.CurrentConvertJob.RestrictedAddressMatch;

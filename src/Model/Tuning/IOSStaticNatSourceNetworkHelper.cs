@@ -1,11 +1,7 @@
-using ConverterBase.Model;
-using ConverterBase.Model.Cisco;
 using DalneTec.Model;
-using DalneTec.Utils.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FG_BaseHelper = ConverterBase.Model.Fortinet.BaseHelper;
 
 namespace DalneTec.Model.Tuning
 {
@@ -222,7 +218,7 @@ namespace DalneTec.Model.Tuning
             try
             {
                 bool bOverlap;
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

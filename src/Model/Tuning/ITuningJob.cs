@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DalneTec.Model.FMG;
 using System;
 
 namespace DalneTec.Model.Tuning {

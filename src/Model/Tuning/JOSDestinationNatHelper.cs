@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BranoRex;
 using DalneTec.Utils;
-using DalneTec.Config.lornelio;
 
 namespace DalneTec.Model.Tuning
 {
@@ -41,7 +39,7 @@ namespace DalneTec.Model.Tuning
                 // makes this throw. It also requires target version 5.0 or later and a translated
                 // destination that is not an interface.
                 return (ConverterManager.Instance.CurrentConvertJob as JuniperConvertJob).EnableCentralNATMerge
-                    && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersions.V5_0
+                    && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52
                     && natDestination.TransDstAddrType != "interface";
             }
         }

@@ -1,4 +1,3 @@
-using DalneTec.Common;
 using DalneTec.Model.Tuning;
 using DalneTec.Utils;
 using Newtonsoft.Json.Linq;
@@ -518,7 +517,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

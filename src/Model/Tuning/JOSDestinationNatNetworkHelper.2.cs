@@ -479,7 +479,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

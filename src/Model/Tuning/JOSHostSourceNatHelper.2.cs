@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DalneTec.Exceptions;
 
 namespace DalneTec.Model.Tuning
 {
@@ -420,7 +419,7 @@ namespace DalneTec.Model.Tuning
             try
             {
                 //（合并深度-地址名称）
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

@@ -402,7 +402,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.Disable)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DalneTec.Model;
-using DalneTec.Repository;
 using DalneTec.Utils;
 
 namespace DalneTec.Model.Tuning
@@ -44,7 +43,7 @@ namespace DalneTec.Model.Tuning
                 // and the source translation is not interface-based. The cast expects a
                 // JuniperConvertJob; any other job type throws here.
                 return ((ConverterManager.Instance.CurrentConvertJob as JuniperConvertJob).EnableCentralNATMerge &&
-                    ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.FOS_520 &&
+                    ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52 &&
                     natSource.TransSrcAddrType != "interface");
             }
         }

@@ -41,7 +41,7 @@ namespace DalneTec.Model.Tuning
             get
             {
                 return (((ConverterManager.Instance.CurrentConvertJob as JuniperConvertJob).EnableCentralNATMerge) &&
-                    (ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.v5_0));
+                    (ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52));
             }
         }
 
@@ -350,7 +350,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }
@@ -557,7 +557,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (natMergeDepth == NATMergeDepth.None)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

@@ -90,10 +90,10 @@ namespace DalneTec.Model.Tuning
                 cfgBase.nMinorVersion = TuningObjects.nMinorVersion;
                 cfgBase.ObjectSort = TuningObjects.ObjectSort;
 
-                // Unrecognised product strings fall through with Fortinet as the vendor, which
+                // Unrecognised product strings fall through with Garleto as the vendor, which
                 // leaves the convert job's vendor series unchanged and skips every NAT branch
                 // below.
-                Vendors eProduct = Vendors.Fortinet;
+                Vendors eProduct = Vendors.Garleto;
                 // These product strings must match exactly the ones the export side compares
                 // against; a spelling change on either side silently drops the NAT data.
                 if (TuningObjects.strProduct == "Cisco PIX")

@@ -71,7 +71,7 @@ namespace DalneTec.Model.Tuning
                 }
 
                 // We will skip IPv6 here
-                if (policy.nIPvType != IPvType.IPV4)
+                if (policy.nIPvType != PolicyIPvType.Policy4)
                 {
                     return NewPolicyList;
                 }

@@ -58,7 +58,7 @@ namespace DalneTec.Model.Tuning
                     return newPList;
                 }
 
-                if (policy.nIPvType != PolicyOrg.IPvTpev4)
+                if (policy.nIPvType != PolicyIPvType.Policy4)
                 {
                     return newPList;
                 }

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NLog;
 using DalneTec.Utils;
-using DalneTec.Model.Tuning.Junos;
-using DalneTec.Model.Tuning.Cisco;
-using DalneTec.Model.Tuning.Palo;
 using System.Windows.Forms;
 
 namespace DalneTec.Model.Tuning

@@ -245,8 +245,8 @@ namespace DalneTec.Model.Tuning
             }
 
             // Same condition as UseCentralNat: activation policies are added only when central
-            // translation is off or the OS version is below V_54.
-            bool useCentralNat = (ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.V_54 
+            // translation is off or the OS version is below OS54.
+            bool useCentralNat = (ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS54 
                                 && (ConverterManager.Instance.CurrentConvertJob as CheckpointConvertJob).EnableCentralNATMerge);
 
             if (!useCentralNat)
@@ -376,7 +376,7 @@ namespace DalneTec.Model.Tuning
         {
             get {
                 return (ConverterManager.Instance.CurrentConvertJob as CheckpointConvertJob).EnableCentralNATMerge
-                        && (ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.V_54);
+                        && (ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS54);
             }
         }
         #endregion properties

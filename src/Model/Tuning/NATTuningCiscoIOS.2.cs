@@ -4,7 +4,6 @@ using System.Linq;
 
 using DalneTec.Model.Tuning;
 using DalneTec.Model;
-using DalneTec.Model.OptimizePolicy;
 using DalneTec.Utils;
 
 namespace DalneTec.Model.Tuning
@@ -91,7 +90,7 @@ namespace DalneTec.Model.Tuning
         public override List<PolicyOrg> AppendExtraPolicy(List<PolicyOrg> OriginalList, List<PolicyOrg> MergedList)
         {
             // unless central NAT merge is in use, we create a policy to enable src nat vip forward
-            bool centralNatMerge = ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.v4_0
+            bool centralNatMerge = ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52
                 && (ConverterManager.Instance.CurrentConvertJob as CiscoConvertJob).EnableCentralNATMerge;
             // Central NAT merge needs firewall version 4.0 or later and the job option both set.
             // Otherwise extra policies must be added so traffic to source-NAT VIPs is forwarded.

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using GaldaviaMigration.Utility;
 using System;
-using Utility;
 
 namespace DalneTec.Model.Tuning
 {
@@ -303,7 +301,7 @@ namespace DalneTec.Model.Tuning
 		{
 			// A central NAT merge needs OS version V52 or later and the job's own flag. In every
 			// other case, extra policies are appended to activate the source-NAT VIPs.
-			bool EnableCentralNATMerge = ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= Utility.Utility.GaldaviaOSVersion.V52 &&
+			bool EnableCentralNATMerge = ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52 &&
 					( ConverterManager.Instance.CurrentConvertJob as CiscoConvertJob ).EnableCentralNATMerge;
 			
 			// This was designed for ASA transferring only, but CISCO/ASA transferring are using the same class, so function verified again.

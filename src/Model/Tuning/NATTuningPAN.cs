@@ -198,7 +198,7 @@ namespace DalneTec.Model.Tuning
 
             // The cast is evaluated only when the version is 5.0 or later. The current job must
             // then be a PANConvertJob, or the null result throws.
-            bool bUseMerge = ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOS.VER5_0 && (ConverterManager.Instance.CurrentConvertJob as PANConvertJob).EnableCentralNATMerge;
+            bool bUseMerge = ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52 && (ConverterManager.Instance.CurrentConvertJob as PANConvertJob).EnableCentralNATMerge;
             if (!bUseMerge)
             {
                 List<PolicyOrg> extraList = CreatePolicyToActivateSrcNatVIP(MergedList);

@@ -165,7 +165,7 @@ namespace DalneTec.Model.Tuning
             }
             // If the first test is false, the job must be a SonicwallConvertJob. Otherwise the
             // cast gives null and EnableCentralNATMerge throws.
-            if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer <= FortinetOSVersion.OS520 || 
+            if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer <= GaldaviaOSVersion.OS52 || 
                 !(ConverterManager.Instance.CurrentConvertJob as SonicwallConvertJob).EnableCentralNATMerge)
             {
                 List<PolicyOrg> extraPolicies = CreatePolicyToActivateSrcNatVIP(MergedList);

@@ -7,10 +7,7 @@ using System.Linq;
 using DalneTec.Model;
 using DalneTec.Utils;
 using DalneTec.View;
-using DalneTec.Controller;
 
-using DalneTec.Model.FWItemBase;
-using DalneTec.Controller.Event.EventModel;
 
 namespace DalneTec.Model.Tuning
 {

@@ -58,7 +58,7 @@ namespace DalneTec.Model.Tuning
                 }
 
                 // Only IPv4 policies are merged.
-                if (policy.nIPvType != IPvType.IPv4)
+                if (policy.nIPvType != PolicyIPvType.Policy4)
                 {
                     return newPlocies;
                 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using DalneTec.Utils;
-using DalneTec.Devices.Palo_Alto_Networks;
 
 namespace DalneTec.Model.Tuning
 {

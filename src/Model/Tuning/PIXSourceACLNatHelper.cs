@@ -1,4 +1,3 @@
-using DalneTec.Global;
 using DalneTec.Utils;
 using System;
 using System.Collections.Generic;
@@ -350,7 +349,7 @@ namespace DalneTec.Model.Tuning
         {
             bool bResult;            
 
-            if (this.natMergeDepth == NATMergeDepth.Disable)
+            if (this.natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }
@@ -430,7 +429,7 @@ namespace DalneTec.Model.Tuning
         {
             bool bResult;
 
-            if (this.natMergeDepth == NATMergeDepth.Disable)
+            if (this.natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }

@@ -177,7 +177,7 @@ namespace DalneTec.Model.Tuning
         public override bool CheckOverlap()
         {
             //merge-depth = NoMerge.
-            if (natMergeDepth == NATMergeDepth.NoMerge)
+            if (natMergeDepth == NATMergeDepth.Off)
                 return false;
 
             // interface match.

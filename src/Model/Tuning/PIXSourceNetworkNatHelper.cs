@@ -112,7 +112,7 @@ namespace DalneTec.Model.Tuning
         public override bool CheckOverlap()
         {
             // A None depth disables merging for dynamic NAT entirely.
-            if (natMergeDepth == NATMergeDepth.None)
+            if (natMergeDepth == NATMergeDepth.Off)
                 return false;
 
             bool ret = natSource.CheckSrcIntfMatch(fwRule, natSource.RealIF, natBase);
@@ -174,11 +174,11 @@ namespace DalneTec.Model.Tuning
                 if(natpolicy.listPoolName == null)
                     natpolicy.listPoolName = new List<string>();      
                 natpolicy.listPoolName.Add(natSource.IPPoolName);
-                natpolicy.UpdateNATType(true, false, DalneTec.SNATType.IPPool);
+                natpolicy.UpdateNATType(true, false, SNATType.IPPool);
             }
             else if (natSource.MappedType == "interface")
             {
-                natpolicy.UpdateNATType(true, false, DalneTec.SNATType.Interface);
+                natpolicy.UpdateNATType(true, false, SNATType.Interface);
             }
         }
 

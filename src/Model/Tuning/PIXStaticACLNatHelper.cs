@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DalneTec.Utils;
-using TelnetGUI.Consts;
 
 namespace DalneTec.Model.Tuning
 {
@@ -606,7 +605,7 @@ namespace DalneTec.Model.Tuning
                 // NoMerge has to be tested here. CheckForwardDstAddrOverlap and
                 // CheckInverseSrcAddrOverlap return true for an "all" ACL destination before they
                 // look at the depth.
-                if (natMergeDepth == NATMergeDepth.NoMerge)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

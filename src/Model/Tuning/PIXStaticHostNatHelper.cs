@@ -289,7 +289,7 @@ namespace DalneTec.Model.Tuning
         public override bool CheckOverlap()
         {
             // With depth None, no NAT is merged into this policy.
-            if (natMergeDepth == NATMergeDepth.None)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DalneTec.Manager;
 using DalneTec.Utils;
 
 namespace DalneTec.Model.Tuning
@@ -15,7 +14,7 @@ namespace DalneTec.Model.Tuning
         public PIXStaticIdentityNatHelper(CiscoPIXStaticNat nat, PolicyOrg policy, NATTuningBase Base)
             :base(nat, policy, Base)
         {
-            natMergeDepth = natBase.PIXNatMergeDepth[NATManager.CiscoPIXNATType.StaticNat];
+            natMergeDepth = natBase.PIXNatMergeDepth[CiscoPIXNATType.StaticNat];
         }
         #region Check Overlap
 
@@ -135,7 +134,7 @@ namespace DalneTec.Model.Tuning
         {
             // Disable depth turns off merging for this NAT entirely, before any interface or
             // address check runs.
-            if (natMergeDepth == NATTuningBase.NATMergeDepth.Disable)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DalneTec.Manager;
 using DalneTec.Utils;
 
 namespace DalneTec.Model.Tuning
@@ -16,7 +15,7 @@ namespace DalneTec.Model.Tuning
         public PIXStaticNetworkNatHelper(CiscoPIXStaticNat nat, PolicyOrg policy, NATTuningBase Base)
             : base(nat, policy, Base)
         {
-            natMergeDepth = natBase.PIXNatMergeDepth[NATManager.CiscoPIXNATType.StaticNat];
+            natMergeDepth = natBase.PIXNatMergeDepth[CiscoPIXNATType.StaticNat];
             // RealAddrRange and MappedAddrRange must already work at this point, because the
             // constructor reads them to create named address objects from literal IPs or interface
             // mappings.
@@ -198,7 +197,7 @@ namespace DalneTec.Model.Tuning
             bool rtn = false;
             // Name depth allows only exact or contained matches. Content depth adds partial
             // overlap and "all", and these are tried last so exact matches win.
-            if (natMergeDepth == NATTuningBase.NATMergeDepth.Name || natMergeDepth == NATTuningBase.NATMergeDepth.Content)
+            if (natMergeDepth == NATMergeDepth.Name || natMergeDepth == NATMergeDepth.Content)
             {
                 rtn = StaticNatNetworkForward_Policy_1();
                 if(rtn)
@@ -213,7 +212,7 @@ namespace DalneTec.Model.Tuning
                 }
                 
                 // Checks 3 to 5 need range overlap calculations and run only at Content depth.
-                if (natMergeDepth == NATTuningBase.NATMergeDepth.Content)
+                if (natMergeDepth == NATMergeDepth.Content)
                 {
 
                     rtn = StaticNatNetworkForward_Policy_3();
@@ -295,7 +294,7 @@ namespace DalneTec.Model.Tuning
                 }
             }
             bool rtn = false;
-            if (natMergeDepth == NATTuningBase.NATMergeDepth.Name || natMergeDepth == NATTuningBase.NATMergeDepth.Content)
+            if (natMergeDepth == NATMergeDepth.Name || natMergeDepth == NATMergeDepth.Content)
             {
                 rtn = StaticNatNetworkInverse_Policy_1();
                 if(rtn)
@@ -309,7 +308,7 @@ namespace DalneTec.Model.Tuning
                     return true;
                 }
                 
-                if (natMergeDepth == NATTuningBase.NATMergeDepth.Content)
+                if (natMergeDepth == NATMergeDepth.Content)
                 {
                     rtn = StaticNatNetworkInverse_Policy_3();
                     if(rtn)
@@ -341,7 +340,7 @@ namespace DalneTec.Model.Tuning
         /// <returns></returns>
         public override bool CheckOverlap()
         {
-            if (natMergeDepth == NATTuningBase.NATMergeDepth.Disable)
+            if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
             }
@@ -586,7 +585,7 @@ namespace DalneTec.Model.Tuning
         private bool MergeForwardAddress(PolicyOrg natpolicy)
         {
             bool rtn = false;
-            if (natMergeDepth == NATTuningBase.NATMergeDepth.Name || natMergeDepth == NATTuningBase.NATMergeDepth.Content)
+            if (natMergeDepth == NATMergeDepth.Name || natMergeDepth == NATMergeDepth.Content)
             {
 
                 rtn = StaticNatNetworkForward_Policy_1();
@@ -604,7 +603,7 @@ namespace DalneTec.Model.Tuning
                     return true;
                 }
                 
-                if (natMergeDepth == NATTuningBase.NATMergeDepth.Content)
+                if (natMergeDepth == NATMergeDepth.Content)
                 {
                     rtn = StaticNatNetworkForward_Policy_3();
                     if(rtn)
@@ -663,7 +662,7 @@ namespace DalneTec.Model.Tuning
 
             // Forward NAT is carried out as interface source NAT on the clone, before the
             // interfaces and services are merged.
-            natpolicy.UpdateNATType(SrcNat: true, DstNat: false, sNatType: PolicyOrg.SNATType.Interface);
+            natpolicy.UpdateNATType(true, false, SNATType.Interface);
             natStatic.MergeInterface(natpolicy, natStatic.RealIF, natStatic.MappedIF, natBase);
             natStatic.MergeNetworkService(natpolicy, natBase, false);
             InsertNatPolicy(package, fwRule.strOrigName, natpolicy, natBase);
@@ -677,14 +676,14 @@ namespace DalneTec.Model.Tuning
             string strVIP = GenerateNatRangeVIP();
             natpolicy.listDstAddr.Clear();
             natpolicy.listDstAddr.Add(strVIP);
-            natpolicy.UpdateNATType(SrcNat: false, DstNat: true, sNatType: PolicyOrg.SNATType.Non);
+            natpolicy.UpdateNATType(false, true, SNATType.Non);
         }
         public void ApplyInverseStaticNat_ExactPolicyAddr(PolicyOrg natpolicy)
         {
             string strVIP = GeneratePolicyDstRangeVIP();
             natpolicy.listDstAddr.Clear();
             natpolicy.listDstAddr.Add(strVIP);
-            natpolicy.UpdateNATType(SrcNat: false, DstNat: true, sNatType: PolicyOrg.SNATType.Non);
+            natpolicy.UpdateNATType(false, true, SNATType.Non);
         }
         private void ApplyInverseStaticNat_Content(PolicyOrg natpolicy)
         {
@@ -696,13 +695,13 @@ namespace DalneTec.Model.Tuning
                 string vip = GenerateVIP(strIPs[0], strIPs[1], strStartIP);
                 listOverlapVIP.Add(vip);
             }
-            natpolicy.UpdateNATType(SrcNat: false, DstNat: true, sNatType: PolicyOrg.SNATType.Non);
+            natpolicy.UpdateNATType(false, true, SNATType.Non);
             natpolicy.listDstAddr = listOverlapVIP;
         }
         private bool MergeInverseAddress(PolicyOrg natpolicy)
         {
             bool rtn = false;
-            if (natMergeDepth == NATTuningBase.NATMergeDepth.Name || natMergeDepth == NATTuningBase.NATMergeDepth.Content)
+            if (natMergeDepth == NATMergeDepth.Name || natMergeDepth == NATMergeDepth.Content)
             {
                 rtn = StaticNatNetworkInverse_Policy_1();
                 if(rtn)
@@ -724,7 +723,7 @@ namespace DalneTec.Model.Tuning
                     //POLICY_MERGE_0
                     return true;
                 }
-                if (natMergeDepth == NATTuningBase.NATMergeDepth.Content)
+                if (natMergeDepth == NATMergeDepth.Content)
                 {
                     rtn = StaticNatNetworkInverse_Policy_4();
                     if(rtn)

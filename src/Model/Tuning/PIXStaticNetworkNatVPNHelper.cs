@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DalneTec.Manager;
 using DalneTec.Utils;
 
 namespace DalneTec.Model.Tuning

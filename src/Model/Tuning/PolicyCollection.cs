@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DalneTec.Model.Tuning;
 using DalneTec;
-using GaldaviaManager.Utility;
 
 namespace DalneTec.Model.Tuning
 {

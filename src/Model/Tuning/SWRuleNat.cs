@@ -51,7 +51,7 @@ namespace DalneTec.Model.Tuning
                     return newPlocies;
                 }
 
-                if (policy.nIPvType != IPvType.IPv4)
+                if (policy.nIPvType != PolicyIPvType.Policy4)
                 {
                     return newPlocies;
                 }

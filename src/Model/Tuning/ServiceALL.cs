@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BranoRex;
-using DalneTec.Common.Command;
-using DalneTec.Galdavia.Utility;
 using NLog;
 
 namespace DalneTec.Model.Tuning

@@ -3,10 +3,8 @@ using System.Linq;
 using System.Text;
 using System.Collections.Generic;
 using DalneTec.Model;
-using DalneTec.Adaptor;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
-using DalneTec.Controller;
 using DalneTec.Utils;
 
 namespace DalneTec.Model.Tuning
@@ -160,7 +158,7 @@ namespace DalneTec.Model.Tuning
             VPNManual = FWConfig.VPNManual;
             Concentrator = FWConfig.Concentrator;
             VPNVPDN = FWConfig.VPNVPDN;
-            VPNGaldaviaClient = FWConfig.VPNGaldaviaClient;
+            VPNGaldaviaClient = FWConfig.VPNFortiClient;
 
             Global = FWConfig.Global;
             HA = FWConfig.HA;
@@ -2096,7 +2094,7 @@ namespace DalneTec.Model.Tuning
             FWConfig.VPNManual = VPNManual;
             FWConfig.VPNVPDN = VPNVPDN;
             FWConfig.Concentrator = Concentrator;
-            FWConfig.VPNGaldaviaClient = VPNGaldaviaClient;
+            FWConfig.VPNFortiClient = VPNGaldaviaClient;
             FWConfig.Global = Global;
             FWConfig.DNS = DNS;
             FWConfig.HA = HA;
