@@ -2,9 +2,138 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DalneTec.Utils;
+using Newtonsoft.Json;
 
 namespace DalneTec.Model.Tuning
 {
+    /// <summary>
+    /// Dynamic NAT (or PAT) rule from an ASA object definition: sources in RealAddr leaving
+    /// through MappedIF are hidden behind the interface, an address or a pool.
+    /// </summary>
+    [Serializable()]
+    public class CiscoASADynamicNat : ASANAT
+    {
+        /// <summary>
+        /// The pool built for "ip" and "ippool" mapping, shared by every policy this rule merges into.
+        /// </summary>
+        [JsonIgnore]
+        public IPPool IPPool;
+        [JsonIgnore]
+        private List<string> _listRealAddrRange;
+        public string ObjectName { get; set; }
+        public string RealIF { get; set; }
+        public string MappedIF { get; set; }
+        public string RealAddr { get; set; }
+        public string MappedType { get; set; }
+        public string MappedAddr { get; set; }
+        public List<string> Comment { get; set; }
+
+        [JsonIgnore]
+        public List<string> listRealAddrRange
+        {
+            get
+            {
+                if (_listRealAddrRange == null)
+                {
+                    _listRealAddrRange = ConverterManager.Instance.CurrentTuningJob.NatBase._FWAddressCollections.GetRangeFormatAddress(this.RealAddr);
+                }
+                return _listRealAddrRange;
+            }
+        }
+
+        [JsonIgnore]
+        public bool UseCentralNat
+        {
+            get { return (ConverterManager.Instance.CurrentConvertJob as CiscoConvertJob).EnableCentralNATMerge; }
+        }
+
+        public override List<PolicyOrg> ApplyNatToPolicy(string package, PolicyOrg policy, NATTuningBase natBase)
+        {
+            if (policy.strAction == "deny" || policy.strStatus == "disable" || policy.nIPvType != 0)
+            {
+                return new List<PolicyOrg>();
+            }
+
+            bool isHost = IsHostType(natBase);
+            if (UseCentralNat)
+            {
+                if (isHost)
+                {
+                    ASADynamicNatCentralHostHelper central = new ASADynamicNatCentralHostHelper(this, policy, natBase);
+                    return central.CheckOverlap() ? central.ApplyCentralNatByRuleSet(package) : new List<PolicyOrg>();
+                }
+                ASADynamicNatCentralNetworkHelper centralNet = new ASADynamicNatCentralNetworkHelper(this, policy, natBase);
+                return centralNet.CheckOverlap() ? centralNet.ApplyCentralNatByRuleSet(package) : new List<PolicyOrg>();
+            }
+
+            if (isHost)
+            {
+                ASADynamicNatHostHelper helper = new ASADynamicNatHostHelper(this, policy, natBase);
+                return helper.CheckOverlap() ? helper.ApplyDynamicNatByRuleSet(package) : new List<PolicyOrg>();
+            }
+            else
+            {
+                ASADynamicNatNetworkHelper helper = new ASADynamicNatNetworkHelper(this, policy, natBase);
+                return helper.CheckOverlap() ? helper.ApplyDynamicNatByRuleSet(package) : new List<PolicyOrg>();
+            }
+        }
+
+        public bool IsHostType(NATTuningBase natBase)
+        {
+            List<string> realAddrList = natBase._FWAddressCollections.GetRangeFormatAddress(RealAddr);
+            if (realAddrList.Count == 1)
+            {
+                string[] sArray = realAddrList[0].Split('-');
+                return sArray.Length == 2 && sArray[0] == sArray[1];
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The mapped side as "start-end" ranges: the interface address, a literal IP, or the
+        /// ranges of the mapped object.
+        /// </summary>
+        public List<string> GetMappedAddrRange(string strMappedAddr, string strMappedType, NATTuningBase natBase)
+        {
+            if (strMappedType.Equals("interface"))
+            {
+                Dictionary<string, ASANatIF> natIF = (natBase as NATTuningCiscoASA).ASANatIF;
+                if (natIF != null && natIF.ContainsKey(MappedIF) && !string.IsNullOrEmpty(natIF[MappedIF].IP))
+                {
+                    return new List<string> { natIF[MappedIF].IP + "-" + natIF[MappedIF].IP };
+                }
+                return new List<string>();
+            }
+            if (TuningUtil.IsIPAddress(strMappedAddr))
+            {
+                return new List<string> { strMappedAddr + "-" + strMappedAddr };
+            }
+            return natBase._FWAddressCollections.GetRangeFormatAddress(strMappedAddr);
+        }
+
+        /// <summary>
+        /// Builds an overload pool from the first mapped range and registers it. Returns null when
+        /// the mapped address resolves to no range.
+        /// </summary>
+        public IPPool GenerateIPPool(NATTuningBase natBase)
+        {
+            List<string> ranges = GetMappedAddrRange(MappedAddr, MappedType, natBase);
+            if (ranges.Count == 0)
+            {
+                ConverterManager.Instance.CurrentLogger.Error("Cisco Dynamic Object Nat " + ObjectName + " mapped to unknown address " + MappedAddr);
+                return null;
+            }
+            string[] strIP = ranges[0].Split('-');
+            IPPool pool = new IPPool();
+            pool.Type = "overload";
+            pool.Name = strIP[0].Equals(strIP[1]) ? "ippool-" + strIP[0] : "ippool-" + ranges[0];
+            pool.StartIP = strIP[0];
+            pool.EndIP = strIP[1];
+            natBase.InsertNatIPPool(pool.Name, pool);
+            return pool;
+        }
+    }
+
     /// <summary>
     /// Helper for a dynamic object NAT on a single host. In the code shown it never reports an
     /// overlap and it adds no policies of its own.

@@ -7,7 +7,6 @@ namespace DalneTec.Model.Tuning
     using System.Collections.Generic;
     using System.IO;
     using NLog;
-    using Common;
 
     /// <summary>
     /// Sonicwall NAT tuning. All rule NAT entries go under NATType.SonicwallRule and are merged at
