@@ -346,7 +346,7 @@ namespace DalneTec
             /// </summary>
             public override bool CheckOverlap()
             {
-                if (natMergeDepth == NATMergeDepth.Unknown)
+                if (natMergeDepth == NATMergeDepth.Off)
                 {
                     return false;
                 }

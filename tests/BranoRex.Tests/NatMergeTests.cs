@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DalneTec.Model;
+using DalneTec.Model.Tuning;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace DalneTec.Tests
+{
+    /// <summary>
+    /// NAT merge after a conversion, per source vendor: the tuning job is built from the engine's
+    /// configuration and NAT JSON the way ConvertJob's second phase does, then merged.
+    /// </summary>
+    [Collection("ConverterManager")]
+    public class NatMergeTests
+    {
+        // Policy in the engine's JSON form; quotes are written as ' and swapped.
+        static string Policy(string name, string src, string dst, string srcIntf = "port1", string dstIntf = "port2", string service = "ALL")
+        {
+            return ("{'strName':'" + name + "','listSrcIntf':['" + srcIntf + "'],'listDstIntf':['" + dstIntf + "'],'listSrcAddr':['" + src +
+                "'],'listDstAddr':['" + dst + "'],'listService':['" + service + "'],'strAction':'accept','strStatus':'enable','strSchedule':'always'," +
+                "'strLogTraffic':'enable','strOriginal':'firewall rule','strGlobalLocation':'middle','strComment':'','strAutoGenComment':''}").Replace('\'', '"');
+        }
+
+        static string Config(string extra, string addresses, params string[] policies)
+        {
+            return ("{" + extra + "'Vdoms':['root'],'CurrVDOM':'root','AddressesIP':{" + addresses + "},'PolicyPackages':{'root':[" +
+                string.Join(",", policies) + "]}}").Replace('\'', '"');
+        }
+
+        static string Addr(string name, string ip, string mask)
+        {
+            return ("'" + name + "':{'Name':'" + name + "','IP':'" + ip + "','Netmask':'" + mask + "'}").Replace('\'', '"');
+        }
+
+        static ITuningJob Merge(Vendors vendor, VendorModels series, Action<IConvertJob> options, string config, string nat)
+        {
+            IConvertJob job = ConverterManager.Instance.MakeANewConversionJob(vendor);
+            job.VenderSeries = series;
+            options(job);
+            ConverterManager.Instance.SetTuningJob(JsonConvert.DeserializeObject<ConfigurationCollection>(config));
+            ITuningJob tuning = ConverterManager.Instance.CurrentTuningJob;
+            tuning.SetNatTuningJob(job.CurrentVendor, JsonConvert.DeserializeObject<NATConfigurationCollection>(nat.Replace('\'', '"')));
+            tuning.MergeNatTuningJob();
+            System.IO.File.AppendAllText("/tmp/tmodel-dump.txt", "=== " + vendor + "\n" + Dump(tuning) + "\n"); //DBG
+            return tuning;
+        }
+
+        static List<PolicyOrg> Policies(ITuningJob tuning)
+        {
+            return tuning.PolicyPackages["root"][GlobalLocationType.Middle];
+        }
+
+        static string Dump(ITuningJob tuning)
+        {
+            return string.Join("\n", Policies(tuning).Select(p => p.strName + " " + p.strOriginal + " " + string.Join(",", p.listSrcIntf) + ">" + string.Join(",", p.listDstIntf) + " " +
+                string.Join(",", p.listSrcAddr) + ">" + string.Join(",", p.listDstAddr) + " nat" + p.nNATType + " pool:" + string.Join(",", p.listPoolName ?? new List<string>()) + " " + p.strStatus + " " + p.strAction))
+                + "\nVIP:" + string.Join(",", tuning.VIPs.Keys) + "\nPOOL:" + string.Join(",", tuning.IPPools.Keys);
+        }
+
+        const string PIXIF = "'PIXNatIF':{'inside':{'Alias':'inside','Name':'inside','MappedName':'port1','Security':'100','IP':'10.0.0.1','Mask':'255.255.255.0'}," +
+            "'outside':{'Alias':'outside','Name':'outside','MappedName':'port2','Security':'0','IP':'1.1.1.1','Mask':'255.255.255.0'}}";
+
+        [Theory]
+        [InlineData(NATMergeDepth.Off)]
+        [InlineData(NATMergeDepth.Name)]
+        [InlineData(NATMergeDepth.Content)]
+        public void CiscoPIX_SourceNat_MergesByDepth(NATMergeDepth depth)
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"),
+                Policy("1", "n-inside", "all"), Policy("2", "all", "all"));
+            string nat = "{" + PIXIF + ",'PIXSource':{'root':[{'RealIF':'inside','MappedIF':'outside','NatID':'1','RealType':'network','RealAddr':'10.0.0.0','RealMask':'255.255.255.0'," +
+                "'MappedType':'ippool','MappedStartIP':'1.1.1.10','MappedEndIP':'1.1.1.20','CommentLine':['nat (inside) 1 10.0.0.0 255.255.255.0','global (outside) 1 1.1.1.10-1.1.1.20']}]}}";
+
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoDynamicNatMergeDepth = depth, config, nat);
+            Assert.Equal("", Dump(tuning));
+        }
+
+        [Fact]
+        public void CiscoASA_ObjectNat()
+        {
+            string config = Config("'nMajorVersion':9,'nMinorVersion':1,", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-web", "10.0.0.5", "255.255.255.255"),
+                Policy("1", "n-inside", "all"), Policy("2", "all", "h-web", "port2", "port1"));
+            string nat = "{'ASANatIF':{'inside':{'MappedName':'port1','IP':'10.0.0.1','Mask':'255.255.255.0'},'outside':{'MappedName':'port2','IP':'1.1.1.1','Mask':'255.255.255.0'}}," +
+                "'ASADynamic':{'root':[{'ObjectName':'n-inside','RealIF':'inside','MappedIF':'outside','RealAddr':'n-inside','MappedType':'interface','Comment':['object network n-inside','nat (inside,outside) dynamic interface']}]}," +
+                "'ASAStatic':{'root':[{'ObjectName':'h-web','RealIF':'inside','MappedIF':'outside','RealAddr':'h-web','MappedType':'ip','MappedAddr':'1.1.1.5','Comment':['object network h-web','nat (inside,outside) static 1.1.1.5']}]}}";
+
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.ASA, j =>
+            {
+                var c = (CiscoConvertJob)j;
+                c.CiscoObjectDynamicNatMergeDepth = NATMergeDepth.Name;
+                c.CiscoObjectStaticNatMergeDepth = NATMergeDepth.Name;
+            }, config, nat);
+            Assert.Equal("", Dump(tuning));
+        }
+
+        [Fact]
+        public void CiscoIOS_DynamicNat()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "n-inside", "all"));
+            string nat = "{'IOSNatIF':{'Gi0/0':{'Name':'Gi0/0','MappedName':'port1','IP':'10.0.0.1','Mask':'255.255.255.0'},'Gi0/1':{'Name':'Gi0/1','MappedName':'port2','IP':'1.1.1.1','Mask':'255.255.255.0'}}," +
+                "'IOSNatACL':{'NAT':[{'ACLName':'NAT','Action':'permit','SrcAddr':'n-inside','DstAddr':'all','Service':'ALL','AutoGenComment':'access-list NAT permit 10.0.0.0 0.0.0.255'}]}," +
+                "'IOSDynamic':{'root':[{'Zone':['Gi0/0'],'Type':'source','ACLName':'NAT','MappedType':'interface','MappedIF':'Gi0/1','Comment':'ip nat inside source list NAT interface Gi0/1 overload'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.IOS, j => ((CiscoConvertJob)j).CiscoIOSDynamicNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal("", Dump(tuning));
+        }
+
+        [Fact]
+        public void Checkpoint_HideStaticAndRuleNat()
+        {
+            string config = Config("'VIPs':{'vip-h-web':{'Name':'vip-h-web','ExtInterface':'any','ExtIPStart':'1.1.1.5','ExtIPEnd':'1.1.1.5','MappedIPStart':'10.0.0.5','MappedIPEnd':'10.0.0.5'}},",
+                Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-web", "10.0.0.5", "255.255.255.255") + "," +
+                Addr("h-mail", "10.0.0.6", "255.255.255.255") + "," + Addr("h-mail-pub", "1.1.1.6", "255.255.255.255"),
+                Policy("1", "n-inside", "all"), Policy("2", "all", "h-web", "port2", "port1"), Policy("3", "all", "h-mail-pub", "port2", "port1"));
+            string nat = "{'CKPHide':{'root':[{'ObjectName':'n-inside','ObjectType':'network','RealAddr':'10.0.0.0/24','MappedType':'ip','MappedAddr':'1.1.1.1','Comment':'hide'}]}," +
+                "'CKPStatic':{'root':[{'ObjectName':'h-web','ObjectType':'host','RealAddr':'10.0.0.5','MappedAddr':'1.1.1.5','Comment':'static'}]}," +
+                "'CKPRule':{'root':[{'SrcOrigAddr':'Any','DstOrigAddr':'h-mail-pub','OrigService':'Any','SrcTransAddr':'Any','DstTransAddr':'h-mail','TransService':'Any','Disabled':'false','Comment':'rule','AutoGenComment':'','Firewall':[]}]}}";
+            ITuningJob tuning = Merge(Vendors.Checkpoint, VendorModels.SmartCenter, j =>
+            {
+                var c = (CheckpointConvertJob)j;
+                c.CheckPointHideNatMergeDepth = NATMergeDepth.Name;
+                c.CheckPointStaticNatMergeDepth = NATMergeDepth.Name;
+                c.CheckPointRuleNatMergeDepth = NATMergeDepth.Name;
+            }, config, nat);
+            Assert.Equal("", Dump(tuning));
+        }
+
+        [Fact]
+        public void JuniperJunos_SourceNat()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "n-inside", "all", "trust", "untrust"));
+            string nat = "{'JOSNatIF':{'root':{'ge-0/0/0':{'Name':'ge-0/0/0','MappedName':'port1','IP':'10.0.0.1/24'},'ge-0/0/1':{'Name':'ge-0/0/1','MappedName':'port2','IP':'1.1.1.1/24'}}}," +
+                "'JOSNatZone':{'root':{'trust':{'Name':'trust','listMappedIF':['port1'],'listOrigIF':['ge-0/0/0']},'untrust':{'Name':'untrust','listMappedIF':['port2'],'listOrigIF':['ge-0/0/1']}}}," +
+                "'JOSSource':{'root':[{'RuleSetName':'rs1','RuleName':'r1','SrcAddrType':'address book','SrcAddr':['n-inside'],'DstAddrType':'ip','DstAddr':['0.0.0.0/0'],'TransSrcAddrType':'interface'," +
+                "'FromType':'zone','From':['trust'],'ToType':'zone','To':['untrust'],'LogicalSystem':'root'}]}}";
+            ITuningJob tuning = Merge(Vendors.Juniper, VendorModels.JunOS, j => ((JuniperConvertJob)j).JuniperSourceNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal("", Dump(tuning));
+        }
+
+        [Fact]
+        public void PaloAlto_SourceNat()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "n-inside", "all", "trust", "untrust"));
+            string nat = "{'PANatIntf':{'ethernet1/1':{'OrigName':'ethernet1/1','MappedName':'port1','IP':'10.0.0.1','Netmask':'255.255.255.0'},'ethernet1/2':{'OrigName':'ethernet1/2','MappedName':'port2','IP':'1.1.1.1','Netmask':'255.255.255.0'}}," +
+                "'PANatZone':{'trust':{'Name':'trust','MappedIntf':['port1'],'OrigIntf':['ethernet1/1']},'untrust':{'Name':'untrust','MappedIntf':['port2'],'OrigIntf':['ethernet1/2']}}," +
+                "'PANatRule':{'root':[{'RuleName':'snat','SrcAddr':['n-inside'],'DstAddr':['any'],'From':['trust'],'To':['untrust'],'Service':'any','Disable':'no'," +
+                "'SrcNatEnable':'yes','SrcNatType':'dynamic-ip-and-port','HideBehindIntf':'yes','HideIntf':'ethernet1/2','IntfAddr':'','SrcTransAddr':[],'DstNatEnable':'no'}]}}";
+            ITuningJob tuning = Merge(Vendors.PAN, VendorModels.PAN, j => { }, config, nat);
+            Assert.Equal("", Dump(tuning));
+        }
+
+        [Fact]
+        public void SonicWall_RuleNat()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-pub", "1.1.1.10", "255.255.255.255"), Policy("1", "n-inside", "all", "LAN", "WAN"));
+            string nat = "{'SonicwallNatIF':{'X0':{'Name':'X0','MappedName':'port1','IP':'10.0.0.1','Zone':'LAN'},'X1':{'Name':'X1','MappedName':'port2','IP':'1.1.1.1','Zone':'WAN'}}," +
+                "'SonicwallRule':{'root':[{'SrcOrigAddr':'n-inside','DstOrigAddr':'all','OrigService':'all','SrcTransAddr':'h-pub','DstTransAddr':'original','TransService':'original'," +
+                "'FromIF':'X0','ToIF':'any','Enable':'1','Comment':'snat','AutoGenComment':'','NonDeletable':'0'}]}}";
+            ITuningJob tuning = Merge(Vendors.Sonicwall, VendorModels.SonicOS, j => { }, config, nat);
+            Assert.Equal("", Dump(tuning));
+        }
+
+        [Fact]
+        public void McAfeeStoneSoft_RuleNat()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-pub", "1.1.1.10", "255.255.255.255"), Policy("1", "n-inside", "all"));
+            string nat = "{'SSNatRule':{'root':[{'Name':'snat','Comment':'','SrcAddr':['n-inside'],'DstAddr':['ANY'],'Service':'ANY','Disabled':false,'Action':'allow'," +
+                "'SrcNatEnable':'yes','SrcNatType':'dynamic','SrcTransPort':'','SrcTransAddr':'h-pub','DstNatEnable':'no'}]}}";
+            ITuningJob tuning = Merge(Vendors.McAfee, VendorModels.StoneSoft, j => { }, config, nat);
+            Assert.Equal("", Dump(tuning));
+        }
+    }
+}
