@@ -43,20 +43,14 @@ namespace DalneTec.Tests
             ITuningJob tuning = ConverterManager.Instance.CurrentTuningJob;
             tuning.SetNatTuningJob(job.CurrentVendor, JsonConvert.DeserializeObject<NATConfigurationCollection>(nat.Replace('\'', '"')));
             tuning.MergeNatTuningJob();
-            System.IO.File.AppendAllText("/tmp/tmodel-dump.txt", "=== " + vendor + "\n" + Dump(tuning) + "\n"); //DBG
             return tuning;
         }
 
-        static List<PolicyOrg> Policies(ITuningJob tuning)
+        // One line per merged policy: name, source>destination, NAT type and IP pools.
+        static string[] Rows(ITuningJob tuning)
         {
-            return tuning.PolicyPackages["root"][GlobalLocationType.Middle];
-        }
-
-        static string Dump(ITuningJob tuning)
-        {
-            return string.Join("\n", Policies(tuning).Select(p => p.strName + " " + p.strOriginal + " " + string.Join(",", p.listSrcIntf) + ">" + string.Join(",", p.listDstIntf) + " " +
-                string.Join(",", p.listSrcAddr) + ">" + string.Join(",", p.listDstAddr) + " nat" + p.nNATType + " pool:" + string.Join(",", p.listPoolName ?? new List<string>()) + " " + p.strStatus + " " + p.strAction))
-                + "\nVIP:" + string.Join(",", tuning.VIPs.Keys) + "\nPOOL:" + string.Join(",", tuning.IPPools.Keys);
+            return tuning.PolicyPackages["root"][GlobalLocationType.Middle].Select(p => (p.strName + " " + string.Join(",", p.listSrcAddr) + ">" +
+                string.Join(",", p.listDstAddr) + " nat" + p.nNATType + " " + string.Join(",", p.listPoolName ?? new List<string>())).Trim()).ToArray();
         }
 
         const string PIXIF = "'PIXNatIF':{'inside':{'Alias':'inside','Name':'inside','MappedName':'port1','Security':'100','IP':'10.0.0.1','Mask':'255.255.255.0'}," +
@@ -74,16 +68,24 @@ namespace DalneTec.Tests
                 "'MappedType':'ippool','MappedStartIP':'1.1.1.10','MappedEndIP':'1.1.1.20','CommentLine':['nat (inside) 1 10.0.0.0 255.255.255.0','global (outside) 1 1.1.1.10-1.1.1.20']}]}}";
 
             ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoDynamicNatMergeDepth = depth, config, nat);
-            Assert.Equal("", Dump(tuning));
+            const string pool = "ippool-1.1.1.10-1.1.1.20";
+            string[] expected = depth == NATMergeDepth.Off ? new[] { "1 n-inside>all nat0", "2 all>all nat0" }
+                : depth == NATMergeDepth.Name ? new[] { "1 n-inside>all nat2 " + pool, "2 all>all nat0" }
+                // Content also takes the "all" source, as a new NAT policy narrowed to the real network ahead of policy 2.
+                : new[] { "1 n-inside>all nat2 " + pool, "12 n-10.0.0.0_24>all nat2 " + pool, "2 all>all nat0" };
+            Assert.Equal(expected, Rows(tuning));
+            Assert.Equal("1.1.1.10", tuning.IPPools[pool].StartIP);
+            Assert.Equal("1.1.1.20", tuning.IPPools[pool].EndIP);
         }
 
         [Fact]
         public void CiscoASA_ObjectNat()
         {
-            string config = Config("'nMajorVersion':9,'nMinorVersion':1,", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-web", "10.0.0.5", "255.255.255.255"),
-                Policy("1", "n-inside", "all"), Policy("2", "all", "h-web", "port2", "port1"));
+            string config = Config("'nMajorVersion':9,'nMinorVersion':1,", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-web", "10.0.0.5", "255.255.255.255") + "," +
+                Addr("h-db", "10.0.0.7", "255.255.255.255"), Policy("1", "n-inside", "all"), Policy("2", "all", "h-web", "port2", "port1"), Policy("3", "h-db", "all"));
             string nat = "{'ASANatIF':{'inside':{'MappedName':'port1','IP':'10.0.0.1','Mask':'255.255.255.0'},'outside':{'MappedName':'port2','IP':'1.1.1.1','Mask':'255.255.255.0'}}," +
-                "'ASADynamic':{'root':[{'ObjectName':'n-inside','RealIF':'inside','MappedIF':'outside','RealAddr':'n-inside','MappedType':'interface','Comment':['object network n-inside','nat (inside,outside) dynamic interface']}]}," +
+                "'ASADynamic':{'root':[{'ObjectName':'n-inside','RealIF':'inside','MappedIF':'outside','RealAddr':'n-inside','MappedType':'interface','Comment':['object network n-inside','nat (inside,outside) dynamic interface']}," +
+                "{'ObjectName':'h-db','RealIF':'inside','MappedIF':'outside','RealAddr':'h-db','MappedType':'ip','MappedAddr':'1.1.1.7','Comment':['object network h-db','nat (inside,outside) dynamic 1.1.1.7']}]}," +
                 "'ASAStatic':{'root':[{'ObjectName':'h-web','RealIF':'inside','MappedIF':'outside','RealAddr':'h-web','MappedType':'ip','MappedAddr':'1.1.1.5','Comment':['object network h-web','nat (inside,outside) static 1.1.1.5']}]}}";
 
             ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.ASA, j =>
@@ -92,7 +94,10 @@ namespace DalneTec.Tests
                 c.CiscoObjectDynamicNatMergeDepth = NATMergeDepth.Name;
                 c.CiscoObjectStaticNatMergeDepth = NATMergeDepth.Name;
             }, config, nat);
-            Assert.Equal("", Dump(tuning));
+            // Dynamic PAT to the interface on the network, dynamic NAT to an address on the host, static NAT as a VIP.
+            Assert.Equal(new[] { "1 n-inside>all nat1", "2 all>vip-1.1.1.5 nat3", "3 h-db>all nat2 ippool-1.1.1.7" }, Rows(tuning));
+            Assert.Equal("10.0.0.5", tuning.VIPs["vip-1.1.1.5"].MappedIPStart);
+            Assert.Equal("1.1.1.7", tuning.IPPools["ippool-1.1.1.7"].StartIP);
         }
 
         [Fact]
@@ -103,7 +108,7 @@ namespace DalneTec.Tests
                 "'IOSNatACL':{'NAT':[{'ACLName':'NAT','Action':'permit','SrcAddr':'n-inside','DstAddr':'all','Service':'ALL','AutoGenComment':'access-list NAT permit 10.0.0.0 0.0.0.255'}]}," +
                 "'IOSDynamic':{'root':[{'Zone':['Gi0/0'],'Type':'source','ACLName':'NAT','MappedType':'interface','MappedIF':'Gi0/1','Comment':'ip nat inside source list NAT interface Gi0/1 overload'}]}}";
             ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.IOS, j => ((CiscoConvertJob)j).CiscoIOSDynamicNatMergeDepth = NATMergeDepth.Name, config, nat);
-            Assert.Equal("", Dump(tuning));
+            Assert.Equal(new[] { "1 n-inside>all nat1" }, Rows(tuning));
         }
 
         [Fact]
@@ -123,7 +128,9 @@ namespace DalneTec.Tests
                 c.CheckPointStaticNatMergeDepth = NATMergeDepth.Name;
                 c.CheckPointRuleNatMergeDepth = NATMergeDepth.Name;
             }, config, nat);
-            Assert.Equal("", Dump(tuning));
+            Assert.Equal(new[] { "1 n-inside>all nat2 ippool-1.1.1.1", "2 all>vip-h-web nat0", "3 all>vip-h-mail-pub nat0" }, Rows(tuning));
+            Assert.Equal("1.1.1.1", tuning.IPPools["ippool-1.1.1.1"].StartIP);
+            Assert.Equal("10.0.0.6", tuning.VIPs["vip-h-mail-pub"].MappedIPStart);
         }
 
         [Fact]
@@ -135,7 +142,7 @@ namespace DalneTec.Tests
                 "'JOSSource':{'root':[{'RuleSetName':'rs1','RuleName':'r1','SrcAddrType':'address book','SrcAddr':['n-inside'],'DstAddrType':'ip','DstAddr':['0.0.0.0/0'],'TransSrcAddrType':'interface'," +
                 "'FromType':'zone','From':['trust'],'ToType':'zone','To':['untrust'],'LogicalSystem':'root'}]}}";
             ITuningJob tuning = Merge(Vendors.Juniper, VendorModels.JunOS, j => ((JuniperConvertJob)j).JuniperSourceNatMergeDepth = NATMergeDepth.Name, config, nat);
-            Assert.Equal("", Dump(tuning));
+            Assert.Equal(new[] { "1 n-inside>all nat1" }, Rows(tuning));
         }
 
         [Fact]
@@ -147,7 +154,7 @@ namespace DalneTec.Tests
                 "'PANatRule':{'root':[{'RuleName':'snat','SrcAddr':['n-inside'],'DstAddr':['any'],'From':['trust'],'To':['untrust'],'Service':'any','Disable':'no'," +
                 "'SrcNatEnable':'yes','SrcNatType':'dynamic-ip-and-port','HideBehindIntf':'yes','HideIntf':'ethernet1/2','IntfAddr':'','SrcTransAddr':[],'DstNatEnable':'no'}]}}";
             ITuningJob tuning = Merge(Vendors.PAN, VendorModels.PAN, j => { }, config, nat);
-            Assert.Equal("", Dump(tuning));
+            Assert.Equal(new[] { "1 n-inside>all nat1" }, Rows(tuning));
         }
 
         [Fact]
@@ -155,20 +162,21 @@ namespace DalneTec.Tests
         {
             string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-pub", "1.1.1.10", "255.255.255.255"), Policy("1", "n-inside", "all", "LAN", "WAN"));
             string nat = "{'SonicwallNatIF':{'X0':{'Name':'X0','MappedName':'port1','IP':'10.0.0.1','Zone':'LAN'},'X1':{'Name':'X1','MappedName':'port2','IP':'1.1.1.1','Zone':'WAN'}}," +
-                "'SonicwallRule':{'root':[{'SrcOrigAddr':'n-inside','DstOrigAddr':'all','OrigService':'all','SrcTransAddr':'h-pub','DstTransAddr':'original','TransService':'original'," +
+                "'SonicwallRule':{'root':[{'SrcOrigAddr':'n-inside','DstOrigAddr':'all','OrigService':'ALL','SrcTransAddr':'h-pub','DstTransAddr':'original','TransService':'original'," +
                 "'FromIF':'X0','ToIF':'any','Enable':'1','Comment':'snat','AutoGenComment':'','NonDeletable':'0'}]}}";
             ITuningJob tuning = Merge(Vendors.Sonicwall, VendorModels.SonicOS, j => { }, config, nat);
-            Assert.Equal("", Dump(tuning));
+            Assert.Equal(new[] { "1 n-inside>all nat2 ippool-1.1.1.10" }, Rows(tuning));
+            Assert.Equal("1.1.1.10", tuning.IPPools["ippool-1.1.1.10"].StartIP);
         }
 
         [Fact]
         public void McAfeeStoneSoft_RuleNat()
         {
             string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-pub", "1.1.1.10", "255.255.255.255"), Policy("1", "n-inside", "all"));
-            string nat = "{'SSNatRule':{'root':[{'Name':'snat','Comment':'','SrcAddr':['n-inside'],'DstAddr':['ANY'],'Service':'ANY','Disabled':false,'Action':'allow'," +
-                "'SrcNatEnable':'yes','SrcNatType':'dynamic','SrcTransPort':'','SrcTransAddr':'h-pub','DstNatEnable':'no'}]}}";
+            string nat = "{'SSNatRule':{'root':[{'Name':'snat','Comment':'','SrcAddr':['n-inside'],'DstAddr':['all'],'Service':'ANY','Disabled':false,'Action':'allow'," +
+                "'SrcNatEnable':'yes','SrcNatType':'dynamic-ip-and-port','SrcTransPort':'','SrcTransAddr':'1.1.1.10-1.1.1.20','DstNatEnable':'no'}]}}";
             ITuningJob tuning = Merge(Vendors.McAfee, VendorModels.StoneSoft, j => { }, config, nat);
-            Assert.Equal("", Dump(tuning));
+            Assert.Equal(new[] { "1 n-inside>all nat2 ippool-1.1.1.10-1.1.1.20" }, Rows(tuning));
         }
     }
 }
