@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using DalneTec.Model;
 using DalneTec.Model.Tuning;
 using Newtonsoft.Json;
@@ -36,7 +37,12 @@ namespace DalneTec.Tests
 
         static ITuningJob Merge(Vendors vendor, VendorModels series, Action<IConvertJob> options, string config, string nat)
         {
+            // The manager starts its statistics worker when first built; built outside xunit's
+            // context, the test does not wait for that worker to end.
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
             IConvertJob job = ConverterManager.Instance.MakeANewConversionJob(vendor);
+            SynchronizationContext.SetSynchronizationContext(context);
             job.VenderSeries = series;
             options(job);
             ConverterManager.Instance.SetTuningJob(JsonConvert.DeserializeObject<ConfigurationCollection>(config));
@@ -172,7 +178,7 @@ namespace DalneTec.Tests
         [Fact]
         public void McAfeeStoneSoft_RuleNat()
         {
-            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-pub", "1.1.1.10", "255.255.255.255"), Policy("1", "n-inside", "all"));
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "n-inside", "all"));
             string nat = "{'SSNatRule':{'root':[{'Name':'snat','Comment':'','SrcAddr':['n-inside'],'DstAddr':['all'],'Service':'ANY','Disabled':false,'Action':'allow'," +
                 "'SrcNatEnable':'yes','SrcNatType':'dynamic-ip-and-port','SrcTransPort':'','SrcTransAddr':'1.1.1.10-1.1.1.20','DstNatEnable':'no'}]}}";
             ITuningJob tuning = Merge(Vendors.McAfee, VendorModels.StoneSoft, j => { }, config, nat);
