@@ -336,8 +336,12 @@ namespace DevComponents.DotNetBar.SuperGrid
 
         private int FirstVisibleColumn()
         {
-            DataGridViewColumn column = _view.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
-            return column == null ? -1 : column.Index;
+            for (int i = 0; i < _view.Columns.Count; i++)
+            {
+                if (_view.Columns[i].Visible)
+                    return i;
+            }
+            return -1;
         }
 
         private MouseEventArgs ToControl(DataGridViewCellMouseEventArgs e)
