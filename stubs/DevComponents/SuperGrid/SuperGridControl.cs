@@ -51,6 +51,8 @@ namespace DevComponents.DotNetBar.SuperGrid
             _view.CellValueNeeded += OnViewCellValueNeeded;
             _view.CellFormatting += OnViewCellFormatting;
             _view.RowPostPaint += OnViewRowPostPaint;
+            _view.MouseDown += OnViewMouseDown;
+            _view.MouseUp += OnViewMouseUp;
             _view.CellMouseDown += OnViewCellMouseDown;
             _view.CellMouseClick += OnViewCellMouseClick;
             _view.CellMouseDoubleClick += OnViewCellMouseDoubleClick;
@@ -97,7 +99,7 @@ namespace DevComponents.DotNetBar.SuperGrid
         public void ArrangeGrid()
         {
             _arrangePending = false;
-            if (_arrangedVersion == _panel.Version)
+            if (_arrangedVersion == _panel.Version || !IsHandleCreated)
                 return;
             EndEdit(true);
             _arrangedVersion = _panel.Version;
@@ -257,14 +259,15 @@ namespace DevComponents.DotNetBar.SuperGrid
         internal void ShowActive(GridRow row, int columnIndex)
         {
             ArrangeGrid();
-            ApplySelection(columnIndex);
+            if (IsHandleCreated)
+                ApplySelection(columnIndex);
         }
 
         internal void ScrollTo(GridRow row, bool center)
         {
             ArrangeGrid();
             int index = row.ViewIndex;
-            if (index < 0 || index >= _view.RowCount)
+            if (!IsHandleCreated || index < 0 || index >= _view.RowCount)
                 return;
             int shown = Math.Max(1, _view.DisplayedRowCount(false));
             _view.FirstDisplayedScrollingRowIndex = Math.Max(0, center ? index - shown / 2 : index);
@@ -366,14 +369,14 @@ namespace DevComponents.DotNetBar.SuperGrid
         {
             GridContainer item = _panel.ViewItem(e.RowIndex);
             GridColumn column = e.ColumnIndex < _panel.Columns.Count ? _panel.Columns[e.ColumnIndex] : null;
-            if (column == null || item == null)
-                return;
-            if (column.IsCheck)
+            if (column != null && column.IsCheck)
             {
                 GridRow checkRow = item as GridRow;
                 e.Value = checkRow != null && GridCell.IsTrue(checkRow.CellValue(e.ColumnIndex));
                 return;
             }
+            if (column == null || item == null)
+                return;
             string prefix = e.ColumnIndex == FirstVisibleColumn() && (item.Depth > 0 || item.Rows.Count > 0)
                 ? new string(' ', item.Depth * 4) + (item.Rows.Count == 0 ? "    " : item.Expanded ? "\u25BE " : "\u25B8 ")
                 : "";
@@ -443,15 +446,27 @@ namespace DevComponents.DotNetBar.SuperGrid
                 handler(this, new GridCellEventArgs(_panel, cell));
         }
 
+        private void OnViewMouseDown(object sender, MouseEventArgs e)
+        {
+            DataGridView.HitTestInfo hit = _view.HitTest(e.X, e.Y);
+            GridRow row = RowAt(hit.RowIndex);
+            _dragRow = hit.Type == DataGridViewHitTestType.RowHeader && e.Button == MouseButtons.Left
+                && _panel.RowDragBehavior != RowDragBehavior.None && row != null && !row.IsInsertRow ? row : null;
+        }
+
+        private void OnViewMouseUp(object sender, MouseEventArgs e)
+        {
+            GridRow dragged = _dragRow;
+            _dragRow = null;
+            GridRow target = RowAt(_view.HitTest(e.X, e.Y).RowIndex);
+            if (dragged != null && target != null && target != dragged)
+                MoveRow(dragged, target);
+        }
+
         private void OnViewCellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
-            _dragRow = null;
             GridRow row = RowAt(e.RowIndex);
-            if (row == null || row.IsInsertRow)
-                return;
-            if (e.ColumnIndex < 0 && e.Button == MouseButtons.Left && _panel.RowDragBehavior != RowDragBehavior.None)
-                _dragRow = row;
-            else if (e.Button == MouseButtons.Right && !row.Selected && e.ColumnIndex >= 0)
+            if (row != null && !row.IsInsertRow && e.Button == MouseButtons.Right && !row.Selected && e.ColumnIndex >= 0)
             {
                 _panel.Activate(row, e.ColumnIndex);
                 OnSelectionChanged();
@@ -503,14 +518,6 @@ namespace DevComponents.DotNetBar.SuperGrid
 
         private void OnViewCellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
         {
-            GridRow dragged = _dragRow;
-            _dragRow = null;
-            GridRow target = RowAt(e.RowIndex);
-            if (dragged != null && target != null && target != dragged)
-            {
-                MoveRow(dragged, target);
-                return;
-            }
             GridCell cell = CellAt(e.RowIndex, e.ColumnIndex);
             if (cell != null && CellMouseUp != null)
                 CellMouseUp(this, new GridCellMouseEventArgs(_panel, cell, ToControl(e)));
@@ -532,7 +539,7 @@ namespace DevComponents.DotNetBar.SuperGrid
             if (IsFilterable(column) && (e.Button == MouseButtons.Right || e.X > width - 20))
                 ShowFilterPopup(column);
             else if (e.Button == MouseButtons.Left && _panel.ColumnHeaderClickBehavior == ColumnHeaderClickBehavior.SortAndReorder
-                && column.ColumnSortMode != ColumnSortMode.None)
+                && column.ColumnSortMode != ColumnSortMode.None && !_panel.VirtualMode)
             {
                 _panel.SortDescending = _panel.SortColumn == column && !_panel.SortDescending;
                 _panel.SortColumn = _panel.SortColumn == column && !_panel.SortDescending ? null : column;
@@ -620,6 +627,9 @@ namespace DevComponents.DotNetBar.SuperGrid
             editor.Visible = true;
             editor.BringToFront();
             editor.Focus();
+            TextBoxBase text = editor as TextBoxBase;
+            if (text != null)
+                text.SelectAll();
         }
 
         private void OnEditorKeyDown(object sender, KeyEventArgs e)
