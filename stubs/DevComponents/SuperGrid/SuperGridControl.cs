@@ -114,12 +114,13 @@ namespace DevComponents.DotNetBar.SuperGrid
                 _view.Rows.Clear();
                 _view.RowHeadersVisible = _panel.ShowRowHeaders;
                 _view.MultiSelect = _panel.MultiSelect;
-                _view.AutoSizeRowsMode = autoHeight ? DataGridViewAutoSizeRowsMode.AllCells : DataGridViewAutoSizeRowsMode.None;
                 _view.DefaultCellStyle.WrapMode = autoHeight ? DataGridViewTriState.True : DataGridViewTriState.False;
                 _view.RowTemplate.MinimumHeight = Math.Max(2, _panel.MinRowHeight);
                 _view.RowTemplate.Height = autoHeight ? Math.Max(22, _panel.MinRowHeight) : _panel.DefaultRowHeight;
                 if (count > 0)
                     _view.RowCount = count;
+                if (autoHeight)
+                    FitRowHeights();
                 if (first >= 0 && first < count)
                     _view.FirstDisplayedScrollingRowIndex = first;
                 ApplySelection(-1);
@@ -127,6 +128,24 @@ namespace DevComponents.DotNetBar.SuperGrid
             finally
             {
                 _syncing = false;
+            }
+        }
+
+        /// <summary>DefaultRowHeight 0: each row as high as its longest (multi-line) text.</summary>
+        private void FitRowHeights()
+        {
+            for (int row = 0; row < _view.RowCount; row++)
+            {
+                int height = _view.RowTemplate.Height;
+                foreach (DataGridViewColumn column in _view.Columns)
+                {
+                    if (!column.Visible || column is DataGridViewCheckBoxColumn)
+                        continue;
+                    string text = Convert.ToString(_view[column.Index, row].FormattedValue);
+                    Size size = TextRenderer.MeasureText(text, _view.Font, new Size(Math.Max(10, column.Width - 4), int.MaxValue), TextFormatFlags.WordBreak);
+                    height = Math.Max(height, size.Height + 6);
+                }
+                _view.Rows[row].Height = height;
             }
         }
 
@@ -142,6 +161,12 @@ namespace DevComponents.DotNetBar.SuperGrid
         {
             base.OnHandleCreated(e);
             ArrangeGrid();
+        }
+
+        protected override void OnGotFocus(EventArgs e)
+        {
+            base.OnGotFocus(e);
+            _view.Focus();
         }
 
         protected override void OnContextMenuStripChanged(EventArgs e)
