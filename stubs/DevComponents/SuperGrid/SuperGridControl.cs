@@ -59,7 +59,7 @@ namespace DevComponents.DotNetBar.SuperGrid
             _view.CellMouseUp += OnViewCellMouseUp;
             _view.CellMouseEnter += (s, e) => RaiseCellEvent(CellMouseEnter, e.RowIndex, e.ColumnIndex);
             _view.CellMouseLeave += (s, e) => RaiseCellEvent(CellMouseLeave, e.RowIndex, e.ColumnIndex);
-            _view.RowHeaderMouseClick += OnViewRowHeaderMouseClick;
+            _view.MouseClick += OnViewMouseClick;
             _view.ColumnHeaderMouseClick += OnViewColumnHeaderMouseClick;
             _view.SelectionChanged += OnViewSelectionChanged;
             _view.CurrentCellChanged += OnViewCurrentCellChanged;
@@ -548,9 +548,11 @@ namespace DevComponents.DotNetBar.SuperGrid
                 CellMouseUp(this, new GridCellMouseEventArgs(_panel, cell, ToControl(e)));
         }
 
-        private void OnViewRowHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+        /// <summary>Row header clicks, found by hit test (Mono raises no RowHeaderMouseClick).</summary>
+        private void OnViewMouseClick(object sender, MouseEventArgs e)
         {
-            GridRow row = RowAt(e.RowIndex);
+            DataGridView.HitTestInfo hit = _view.HitTest(e.X, e.Y);
+            GridRow row = hit.Type == DataGridViewHitTestType.RowHeader ? RowAt(hit.RowIndex) : null;
             if (row != null && !row.IsInsertRow && RowHeaderClick != null)
                 RowHeaderClick(this, new GridRowHeaderClickEventArgs(_panel, row));
         }
