@@ -106,12 +106,12 @@ namespace DevComponents.DotNetBar.SuperGrid
             _syncing = true;
             try
             {
-                ArrangeCaption();
-                ArrangeColumns();
                 int first = _view.FirstDisplayedScrollingRowIndex;
                 int count = _panel.ViewCount;
                 bool autoHeight = _panel.DefaultRowHeight <= 0;
                 _view.Rows.Clear();
+                ArrangeCaption();
+                ArrangeColumns();
                 _view.RowHeadersVisible = _panel.ShowRowHeaders;
                 _view.MultiSelect = _panel.MultiSelect;
                 _view.DefaultCellStyle.WrapMode = autoHeight ? DataGridViewTriState.True : DataGridViewTriState.False;
