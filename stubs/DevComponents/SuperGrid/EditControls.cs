@@ -21,7 +21,7 @@ namespace DevComponents.DotNetBar.SuperGrid
 
     public class GridIpAddressInputEditControl : GridTextBoxXEditControl { }
 
-    public class GridComboBoxExEditControl : ComboBox, IGridCellEditControl
+    public class GridComboBoxExEditControl : DevComponents.DotNetBar.Controls.ComboBoxEx, IGridCellEditControl
     {
         public object EditorValue
         {
