@@ -43,9 +43,9 @@ namespace DalneTec.Controls
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            // For Fortinet sources the port list is not filled here; it is left to
+            // For Garleto sources the port list is not filled here; it is left to
             // SetLORNELIOPortNameList.
-            if (ConverterManager.Instance.CurrentConvertJob.CurrentVendor != Vendors.Fortinet)
+            if (ConverterManager.Instance.CurrentConvertJob.CurrentVendor != Vendors.Garleto)
                 (sgdInterface.PrimaryGrid.Columns["sColInterfacePort"].EditControl as GridComboBoxExEditControl).Items.AddRange(Constants.InterfaceList);
             (sgdInterface.PrimaryGrid.Columns["sColInterfacePort"].EditControl as GridComboBoxExEditControl).AutoCompleteSource = AutoCompleteSource.ListItems;
             (sgdInterface.PrimaryGrid.Columns["sColInterfacePort"].EditControl as GridComboBoxExEditControl).AutoCompleteMode = AutoCompleteMode.SuggestAppend;

@@ -292,9 +292,10 @@ namespace DalneTec.Presenter
                     if(index2 >= 0)
                     {
                         string dirname = kvp.Value.Substring(0, index2);
-                        // Each directory is collected once and removed recursively after all files
-                        // are parsed. For a zip it must also resolve inside the working directory.
-                        if(!routeDir.Contains(dirname) && (!convertSourcePath.Contains(".zip") || IsInsideWorkingDirectory(dirname)))
+                        // Each directory extracted from a zip is collected once and removed
+                        // recursively after all files are parsed; it must resolve inside the
+                        // working directory. A single route file's own folder is never removed.
+                        if(!routeDir.Contains(dirname) && convertSourcePath.Contains(".zip") && IsInsideWorkingDirectory(dirname))
                             routeDir.Add(dirname);
                     }
                     if (convertSourcePath.Contains(".zip"))

@@ -198,6 +198,8 @@ namespace DalneTec.Presenter
 
             List<string> VList = (_view as MainWizardPanel).GetVDOMList();
             (CurrentConverterJob as LucentConvertJob).KeepSelectedVDOMList(VList);
+            // The selected device is what the result summary shows as "Firewall".
+            (CurrentConverterJob as LucentConvertJob).KeepSelectedFirewallList(VList);
             List<string> SelectedPartitionNames = (_view as MainWizardPanel).GetSelectedPartitionNames();
             // With no partitions selected the method returns and e.Result stays null.
             if (SelectedPartitionNames.Count == 0)

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Configuration;
 using System.Windows.Forms;
-using System.Reflection;
 
 using DalneTec.Model;
 using DalneTec.View;
@@ -177,7 +176,7 @@ namespace DalneTec.Presenter  {
     /// </summary>
     public void Initialize() {
       CurrentConverterJob = ConverterManager.Instance.MakeANewConversionJob(CurrentVender);
-      CurrentConverterJob.FortiOutputModel = _view.FTModel;
+      CurrentConverterJob.GaldaviaOutputModel = _view.FTModel;
 
       // These app settings are parsed strictly. A missing or malformed value makes int.Parse or
       // bool.Parse throw here.
@@ -294,7 +293,7 @@ namespace DalneTec.Presenter  {
     protected virtual void UpdateViewForFirstPhase() {
       //update interface content
       if (ConverterManager.Instance.CurrentConvertJob.InterfaceMappingListDictionary != null
-        && ConverterManager.Instance.CurrentConvertJob.InterfaceMappingListDictionary.Count > 0 && ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == FortiModels.LORNELIO) {
+        && ConverterManager.Instance.CurrentConvertJob.InterfaceMappingListDictionary.Count > 0 && ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.LORNELIO) {
         _view.IsPhysicalInterfacebuttonAvailable = true;
       }
       else {
@@ -303,7 +302,7 @@ namespace DalneTec.Presenter  {
 
       //update VLAN Content
       if (ConverterManager.Instance.CurrentConvertJob.VLanLoopbackListDictionary != null
-        && ConverterManager.Instance.CurrentConvertJob.VLanLoopbackListDictionary.Count > 0 && ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == FortiModels.LORNELIO) {
+        && ConverterManager.Instance.CurrentConvertJob.VLanLoopbackListDictionary.Count > 0 && ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.LORNELIO) {
         _view.IsVInterfaceButtonAvailable = true;
       } else {
         _view.IsVInterfaceButtonAvailable = false;
@@ -311,7 +310,7 @@ namespace DalneTec.Presenter  {
 
       // Update VPN List
       if (ConverterManager.Instance.CurrentConvertJob.VPNList != null
-        && ConverterManager.Instance.CurrentConvertJob.VPNList.Count > 0 && ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == FortiModels.LORNELIO) {
+        && ConverterManager.Instance.CurrentConvertJob.VPNList.Count > 0 && ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.LORNELIO) {
         _view.isVPNbuttonAvailable = true;
         _view.UpdateVpnContent(ConverterManager.Instance.CurrentConvertJob.VPNList);
       } else {
@@ -320,7 +319,7 @@ namespace DalneTec.Presenter  {
 
       // Update route content
       if (ConverterManager.Instance.CurrentConvertJob.RouteList != null
-        && ConverterManager.Instance.CurrentConvertJob.RouteList.Count > 0 && ConverterManager.Instance.CurrentConvertJob.FortiOutputModel == FortiModels.LORNELIO) {
+        && ConverterManager.Instance.CurrentConvertJob.RouteList.Count > 0 && ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.LORNELIO) {
         _view.IsRouteButtonVisible = true;
         _view.UpdateRouteContent(ConverterManager.Instance.CurrentConvertJob.RouteList);
       }
@@ -385,8 +384,8 @@ namespace DalneTec.Presenter  {
     /// </summary>
     public void FirstConvertOperation() {
       CurrentConverterJob.OutputDir = _view.OutputDir + sndOutputDir;
-      CurrentConverterJob.FortiOutputModel = _view.FTModel;
-      CurrentConverterJob.FortiOSVer = _view.FortiOSVer;
+      CurrentConverterJob.GaldaviaOutputModel = _view.FTModel;
+      CurrentConverterJob.GaldaviaOSVer = _view.GaldaviaOSVer;
       CurrentConverterJob.VenderSeries = _view.VenderModel;
       _firstPhaseCallWorker.RunWorkerAsync();
     }
@@ -407,7 +406,7 @@ namespace DalneTec.Presenter  {
       CurrentConverterJob.LucentPolicyResolve = _view.GetLucentPartitionPolicy();
       CurrentConverterJob.VDOMMapping = _view.GetVdomMapping();
       (CurrentConverterJob as ConvertJob).DiscardUnreferencedObj = _view.DiscardUnreferencedObj;
-      (CurrentConverterJob as ConvertJob).FortiOSVer = _view.FortiOSVer;
+      (CurrentConverterJob as ConvertJob).GaldaviaOSVer = _view.GaldaviaOSVer;
       (CurrentConverterJob as ConvertJob).SetSourceComment = _view.SetSourceComment;
 
       (CurrentConverterJob as ConvertJob).EnableVPNQuickSelector = _view.EnableVPNQuickSelector;

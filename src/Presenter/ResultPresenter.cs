@@ -25,11 +25,11 @@ namespace DalneTec.Presenter
             if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMGR)
             {
                 string key = "Firewall Objects";
-                string val = string.Format("{0}\\FMGR\\FWObject\\report.html", ConverterManager.Instance.CurrentConvertJob.OutputDir);
+                string val = string.Format("{0}\\FMGR\\FWObject\\report-fwobject.html", ConverterManager.Instance.CurrentConvertJob.OutputDir);
                 _view.CreateFMGRObjects(key, val);
 
                 string key1 = "Other";
-                string val1 = string.Format("{0}\\FMGR\\Other\\report.html", ConverterManager.Instance.CurrentConvertJob.OutputDir);
+                string val1 = string.Format("{0}\\FMGR\\Other\\report-other.html", ConverterManager.Instance.CurrentConvertJob.OutputDir);
                 // The "Other" report is optional, so its tab is added only when the file exists.
                 // The object report above is added without such a check.
                 if (File.Exists(val1))
@@ -43,7 +43,7 @@ namespace DalneTec.Presenter
                 // order as pkgs, and the view can pair them by index.
                 foreach (string pkg in pkgs)
                 {
-                    string temp = string.Format("{0}\\FMGR\\Policy\\{1}\\report.html", ConverterManager.Instance.CurrentConvertJob.OutputDir, pkg);
+                    string temp = string.Format("{0}\\FMGR\\Policy\\{1}\\report-{1}.html", ConverterManager.Instance.CurrentConvertJob.OutputDir, pkg);
                     paths.Add(temp);
                 }
 
@@ -57,14 +57,11 @@ namespace DalneTec.Presenter
             }
             {
                 string key = "Unconverted";
-                // Only Checkpoint conversions get an Unconverted tab. Its folder follows the
-                // output model, "FMGR" for FMG and "LORNELIO" for anything else.
+                // Only Checkpoint conversions get an Unconverted tab. ConvertJob writes its page
+                // into the domain's html folder for both output models.
                 if (ConverterManager.Instance.CurrentConvertJob.CurrentVendor == Vendors.Checkpoint)
                 {
-                    string fmgrLORNELIO = "LORNELIO";
-                    if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMGR)
-                        fmgrLORNELIO = "FMGR";
-                    string val = string.Format("{0}\\{1}\\report-unconverted.html", ConverterManager.Instance.CurrentConvertJob.OutputDir, fmgrLORNELIO);
+                    string val = string.Format("{0}\\html\\report-unconverted.html", ConverterManager.Instance.CurrentConvertJob.OutputDir);
                     _view.CreateUnconverted(key, val);
                 }
                 _view.UpdateView();
