@@ -250,6 +250,7 @@ namespace DalneTec.Forms
             this.cmbVdom.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
             this.cmbVdom.TabIndex = 1;
             this.cmbVdom.TabStop = false;
+            this.cmbVdom.SelectedIndexChanged += new System.EventHandler(this.cmbVdom_SelectedIndexChanged);
             // 
             // lbVdom
             // 
@@ -427,7 +428,6 @@ namespace DalneTec.Forms
             this.cmbMember2.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
             this.cmbMember2.TabIndex = 1;
             this.cmbMember2.TabStop = false;
-            this.cmbMember2.SelectedIndexChanged += new System.EventHandler(this.cmbVdom_SelectedIndexChanged);
             // 
             // cmbMember3
             // 
@@ -445,7 +445,6 @@ namespace DalneTec.Forms
             this.cmbMember3.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
             this.cmbMember3.TabIndex = 1;
             this.cmbMember3.TabStop = false;
-            this.cmbMember3.SelectedIndexChanged += new System.EventHandler(this.cmbVdom_SelectedIndexChanged);
             // 
             // cmbMember4
             // 
@@ -463,7 +462,6 @@ namespace DalneTec.Forms
             this.cmbMember4.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
             this.cmbMember4.TabIndex = 1;
             this.cmbMember4.TabStop = false;
-            this.cmbMember4.SelectedIndexChanged += new System.EventHandler(this.cmbVdom_SelectedIndexChanged);
             // 
             // InterfaceMappingItemDialog
             // 

@@ -232,9 +232,16 @@ namespace DalneTec.Forms
             this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         }
 
+        /// <summary>
+        /// Offers the source interfaces of the chosen VDOM.
+        /// </summary>
         private void cmbVdom_SelectedIndexChanged(object sender, EventArgs e)
         {
-
+            cmbInterface.Items.Clear();
+            if (cmbVdom.SelectedItem != null)
+            {
+                cmbInterface.Items.AddRange(OrigInterfaceList[cmbVdom.SelectedItem.ToString()].Select(x => x.OrigName).ToArray());
+            }
         }
 
         private void cmbInterface_SelectedIndexChanged(object sender, EventArgs e)
