@@ -119,6 +119,12 @@ namespace DalneTec
         {
             get
             {
+                // A path typed into the box, rather than browsed to, is taken as it stands.
+                if (_ConfigFilePath == null || _ConfigFilePath.filePath != txtConfigFile.Text)
+                {
+                    string path = txtConfigFile.Text.Trim();
+                    return new ConfigPath { filePath = path, fileName = _vendor == Vendors.Lucent ? "" : path.Substring(path.LastIndexOfAny(new char[] { '\\', '/' }) + 1) };
+                }
                 return _ConfigFilePath;
             }
             set
