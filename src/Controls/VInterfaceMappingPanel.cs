@@ -202,14 +202,74 @@ namespace DalneTec.Controls
             this.sgdVInterface.PrimaryGrid.Rows.Clear();
         }
 
+        private static readonly string[] ItemColumns = { "sColInterfacePort", "sColVlanName", "sColVlanID", "sColInterfaceIP", "sColInterfaceNetmask", "sColInterfaceAlias", "sColInterfaceStatus", "sColVdom" };
+        private static readonly string[] ItemLabels = { "GaldaviaGate Interface", "Name", "VLAN ID", "IP", "Netmask", "Alias", "Status", "VDOM" };
+
+        /// <summary>
+        /// Adds a VLAN or loopback interface to the VDOM given in the dialog (the first listed
+        /// VDOM by default).
+        /// </summary>
         private void btnAdd_Click(object sender, EventArgs e)
         {
-
+            string vdom = "root";
+            if (sgdVInterface.PrimaryGrid.Rows.Count > 0)
+                vdom = (sgdVInterface.PrimaryGrid.Rows[0] as DevComponents.DotNetBar.SuperGrid.GridGroup).PlainText;
+            string[] values = ShowItemDialog(new string[] { "", "", "", "", "", "", "up", vdom }, true);
+            if (values == null)
+                return;
+            DevComponents.DotNetBar.SuperGrid.GridRow row = new DevComponents.DotNetBar.SuperGrid.GridRow(values);
+            row.Tag = ToVLanLoopback(values);
+            sgdVInterface.PrimaryGrid.Rows.Add(row);
         }
 
         private void btnEdit_Click(object sender, EventArgs e)
         {
+            if (sgdVInterface.PrimaryGrid.SelectedRowCount <= 0)
+                return;
+            DevComponents.DotNetBar.SuperGrid.GridRow row = sgdVInterface.PrimaryGrid.GetSelectedRows()[0] as DevComponents.DotNetBar.SuperGrid.GridRow;
+            string[] values = ShowItemDialog(ItemColumns.Select(col => row.Cells[col].Value as String).ToArray(), false);
+            if (values == null)
+                return;
+            // The VDOM stays as it is: the row belongs to its VDOM group.
+            for (int i = 0; i < ItemColumns.Length - 1; i++)
+                row.Cells[ItemColumns[i]].Value = values[i];
+            row.Tag = ToVLanLoopback(values);
+        }
 
+        private static VLanLoopback ToVLanLoopback(string[] values)
+        {
+            return new VLanLoopback { Name = values[1], VLanID = values[2], IP = values[3], NetMask = values[4], Alias = values[5], Status = values[6], Firewall = values[7] };
+        }
+
+        /// <summary>
+        /// Asks for the fields of one entry, in ItemColumns order; null when cancelled. The VDOM
+        /// can only be chosen for a new entry.
+        /// </summary>
+        private string[] ShowItemDialog(string[] values, bool newItem)
+        {
+            using (Form form = new Form { Text = "VLAN and Loopback Interface", FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false, ClientSize = new Size(360, 300) })
+            {
+                TableLayoutPanel table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2 };
+                TextBox[] boxes = new TextBox[values.Length];
+                for (int i = 0; i < values.Length; i++)
+                {
+                    table.Controls.Add(new Label { Text = ItemLabels[i], AutoSize = true, Anchor = AnchorStyles.Left }, 0, i);
+                    boxes[i] = new TextBox { Text = values[i] ?? "", Width = 200, Name = ItemColumns[i] };
+                    table.Controls.Add(boxes[i], 1, i);
+                }
+                boxes[values.Length - 1].Enabled = newItem;
+                Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+                Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+                FlowLayoutPanel bar = new FlowLayoutPanel { AutoSize = true };
+                bar.Controls.AddRange(new Control[] { ok, cancel });
+                table.Controls.Add(bar, 1, values.Length);
+                form.AcceptButton = ok;
+                form.CancelButton = cancel;
+                form.Controls.Add(table);
+                if (form.ShowDialog(FindForm()) != DialogResult.OK)
+                    return null;
+                return boxes.Select(box => box.Text.Trim()).ToArray();
+            }
         }
 
         private void btnDelete_Click(object sender, EventArgs e)
@@ -408,7 +468,6 @@ namespace DalneTec.Controls
             this.pnlSaveIntfMapping.Padding = new System.Windows.Forms.Padding(0, 0, 6, 0);
             this.pnlSaveIntfMapping.Size = new System.Drawing.Size(782, 56);
             this.pnlSaveIntfMapping.TabIndex = 18;
-            this.pnlSaveIntfMapping.Visible = false;
             // 
             // btnDelete
             // 
