@@ -387,7 +387,6 @@ namespace DalneTec.Controls
                         ShowStep(EditSteps.Partition);
                         return;
                     }
-                    _currentStep = EditSteps.Source;
                     if (_vendor == Vendors.Cisco && !string.IsNullOrEmpty(CiscoRouteFilePath))
                     {
                         _pending = Operation.RouteParse;
@@ -395,15 +394,28 @@ namespace DalneTec.Controls
                             RouteUploadedEvent(this, EventArgs.Empty);
                         return;
                     }
-                    GoForward(NextStepAfter(EditSteps.Partition));
+                    ContinueAfterParse();
                     break;
                 case Operation.RouteParse:
                     _presenter.UpdateRouteContent();
                     var routes = ConverterManager.Instance.CurrentConvertJob.RouteList;
                     IsRouteButtonVisible = routes != null && routes.Count > 0;
-                    GoForward(NextStepAfter(EditSteps.Partition));
+                    ContinueAfterParse();
                     break;
             }
+        }
+
+        private void ContinueAfterParse()
+        {
+            EditSteps next = NextStepAfter(EditSteps.Partition);
+            if (next != EditSteps.Status)
+                _currentStep = EditSteps.Source;
+            GoForward(next);
+        }
+
+        internal EditSteps CurrentStep
+        {
+            get { return _currentStep; }
         }
         #endregion
 

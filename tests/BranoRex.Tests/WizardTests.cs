@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using DalneTec.Controls;
+using DalneTec.Model;
+using DalneTec.Presenter;
+using Xunit;
+
+namespace DalneTec.Tests
+{
+    /// <summary>
+    /// The conversion wizard per vendor, through MainWizardPanel and its presenter as MainWindow
+    /// starts them, with the engine stand-in and the bundled demo sources.
+    /// </summary>
+    public class WizardTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "wizardtests-" + Guid.NewGuid().ToString("N"));
+        private readonly Form _host = new Form();
+
+        public WizardTests()
+        {
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            _host.Dispose();
+            Directory.Delete(_dir, true);
+        }
+
+        private static string Demo(string name)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "demo", name);
+        }
+
+        private static void PumpUntil(Func<bool> done, string what)
+        {
+            DateTime end = DateTime.Now.AddSeconds(60);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < end, "Timed out waiting for " + what);
+                Application.DoEvents();
+                Thread.Sleep(5);
+            }
+        }
+
+        private MainWizardPanel Open(Vendors vendor, VendorModels model, string source)
+        {
+            var wizard = new MainWizardPanel(vendor) { Dock = DockStyle.Fill };
+            _host.Controls.Add(wizard);
+            _host.Show();
+            wizard.OutputDir = _dir;
+            wizard.pnlStart.VendorModel = model;
+            wizard.GoNext();
+            Assert.Equal(EditSteps.Source, wizard.CurrentStep);
+            wizard.pnlSource.ConfigFilePath = new ConfigPath { filePath = source, fileName = vendor == Vendors.Lucent ? "" : Path.GetFileName(source) };
+            return wizard;
+        }
+
+        /// <summary>
+        /// Presses Next on every step, giving each physical interface a port, until the result.
+        /// </summary>
+        private static void StepToResult(MainWizardPanel wizard)
+        {
+            for (int i = 0; i < 12 && wizard.CurrentStep != EditSteps.Status; i++)
+            {
+                EditSteps step = wizard.CurrentStep;
+                if (step == EditSteps.InterfaceMapping)
+                {
+                    var mapping = ConverterManager.Instance.CurrentConvertJob.InterfaceMappingListDictionary;
+                    int port = 1;
+                    foreach (InterfaceMapping item in mapping.Values.SelectMany(x => x))
+                        item.FGPort = "port" + port++;
+                    wizard.UpdateInterfaceContent(mapping);
+                }
+                wizard.GoNext();
+                PumpUntil(() => wizard.CurrentStep != step && !wizard.IsInLongtimeWorkingStatus, "the step after " + step);
+            }
+            Assert.Equal(EditSteps.Status, wizard.CurrentStep);
+        }
+
+        /// <summary>
+        /// The converted configuration is in the output folder and the report opens in tabs.
+        /// </summary>
+        private void AssertOutputAndReport()
+        {
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(_dir, "Output"), "*", SearchOption.AllDirectories)
+                .Where(f => !f.Contains(Path.DirectorySeparatorChar + "html" + Path.DirectorySeparatorChar)));
+            var report = new ResultPanel(SlidePanels.MainWizard);
+            new ResultPresenter(report).ShowResult();
+            TabControl tabs = report.Controls.OfType<TabControl>().Single();
+            Assert.NotEmpty(tabs.TabPages.Cast<TabPage>());
+            string text = tabs.TabPages[0].Controls.OfType<TextBox>().Single().Text;
+            Assert.DoesNotContain("Report not found", text);
+            Assert.NotEqual("", text.Trim());
+        }
+
+        [Theory]
+        [InlineData(Vendors.Cisco, VendorModels.ASA, "cisco-asa.txt")]
+        [InlineData(Vendors.Juniper, VendorModels.ScreenOS, "juniper-screenos.txt")]
+        [InlineData(Vendors.PAN, VendorModels.PAN, "PAN/pan.xml")]
+        [InlineData(Vendors.McAfee, VendorModels.Sidewinder, "mcafee-sidewinder.txt")]
+        [InlineData(Vendors.Sonicwall, VendorModels.SonicOS, "sonicwall.exp")]
+        [InlineData(Vendors.TippingPoint, VendorModels.TPS, "tippingpoint.txt")]
+        public void VendorSourceConvertsThroughEveryStepToTheReport(Vendors vendor, VendorModels model, string sample)
+        {
+            MainWizardPanel wizard = Open(vendor, model, Demo(sample));
+            StepToResult(wizard);
+
+            Assert.Equal(vendor.ToString(), wizard.pnlStatus.GeneralInfo["Vendor"]);
+            AssertOutputAndReport();
+        }
+
+        [Fact]
+        public void LucentDeviceAndPartitionsConvert()
+        {
+            MainWizardPanel wizard = Open(Vendors.Lucent, VendorModels.LucentBrick, Demo("Lucent"));
+            wizard.GoNext();
+            Assert.Equal(EditSteps.Partition, wizard.CurrentStep);
+            wizard.GoNext();
+            PumpUntil(() => wizard.GetSelectedPartitionNames().Count > 0 && !wizard.IsInLongtimeWorkingStatus, "the partitions");
+
+            Assert.NotEmpty(wizard.GetLucentPartitionPolicy());
+            StepToResult(wizard);
+            var job = ConverterManager.Instance.CurrentConvertJob as LucentConvertJob;
+            Assert.Equal(wizard.GetVDOMList(), job.FirewallList);
+            Assert.Equal(wizard.GetSelectedPartitionNames().OrderBy(x => x), job.LucentPolicyResolve.Keys.OrderBy(x => x));
+            AssertOutputAndReport();
+        }
+
+        [Fact]
+        public void CiscoRouteFileIsImportedAndKept()
+        {
+            string routeFile = Path.Combine(_dir, "routes.txt");
+            File.WriteAllText(routeFile, "S    10.9.9.0 255.255.255.0 [1/0] via 192.168.1.254, inside\n");
+            MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, Demo("cisco-asa.txt"));
+            wizard.pnlSource.CiscoRouteFile = routeFile;
+            StepToResult(wizard);
+
+            Assert.True(File.Exists(routeFile));
+            Assert.Contains(ConverterManager.Instance.CurrentConvertJob.RouteList.Values.SelectMany(x => x), r => r.Network == "10.9.9.0");
+        }
+
+        [Fact]
+        public void EmptySourcePathIsRefused()
+        {
+            MainWizardPanel wizard = Open(Vendors.Juniper, VendorModels.JunOS, "");
+            wizard.GoNext();
+            Application.DoEvents();
+
+            Assert.Equal(EditSteps.Source, wizard.CurrentStep);
+            Assert.False(wizard.IsInLongtimeWorkingStatus);
+            Assert.Null(wizard.SourceConfigFilePath);
+        }
+    }
+}
