@@ -382,9 +382,10 @@ namespace DalneTec.Controls
                     if (_vendor == Vendors.Lucent && !_lucentParsed)
                     {
                         _lucentParsed = true;
-                        _presenter.UpdateLucentPartitionPolicyContent();
                         _history.Push(EditSteps.Source);
+                        // Shown first: the partition panel fills itself only once it has a handle.
                         ShowStep(EditSteps.Partition);
+                        _presenter.UpdateLucentPartitionPolicyContent();
                         return;
                     }
                     if (_vendor == Vendors.Cisco && !string.IsNullOrEmpty(CiscoRouteFilePath))
