@@ -8,7 +8,6 @@ using DevComponents.DotNetBar.Controls;
 using DevComponents.Editors;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using DevComponents.Editors.DateTimeAdv;
-using BranoRex;
 namespace DalneTec.Controls
 {
     /// <summary>
