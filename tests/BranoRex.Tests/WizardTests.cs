@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using DalneTec.Controls;
 using DalneTec.Model;
 using DalneTec.Presenter;
+using DevComponents.DotNetBar.SuperGrid;
 using Xunit;
 
 namespace DalneTec.Tests
@@ -65,7 +66,12 @@ namespace DalneTec.Tests
         /// </summary>
         private static void StepToResult(MainWizardPanel wizard)
         {
-            for (int i = 0; i < 12 && wizard.CurrentStep != EditSteps.Status; i++)
+            StepTo(wizard, EditSteps.Status);
+        }
+
+        private static void StepTo(MainWizardPanel wizard, EditSteps target)
+        {
+            for (int i = 0; i < 12 && wizard.CurrentStep != target; i++)
             {
                 EditSteps step = wizard.CurrentStep;
                 if (step == EditSteps.InterfaceMapping)
@@ -79,7 +85,29 @@ namespace DalneTec.Tests
                 wizard.GoNext();
                 PumpUntil(() => wizard.CurrentStep != step && !wizard.IsInLongtimeWorkingStatus, "the step after " + step);
             }
-            Assert.Equal(EditSteps.Status, wizard.CurrentStep);
+            Assert.Equal(target, wizard.CurrentStep);
+        }
+
+        /// <summary>
+        /// Acts on the next modal dialog once it is shown.
+        /// </summary>
+        private static void WhenDialogShows(Action<Form> act)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                act(dialog);
+            };
+            timer.Start();
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
         }
 
         /// <summary>
@@ -142,6 +170,43 @@ namespace DalneTec.Tests
 
             Assert.True(File.Exists(routeFile));
             Assert.Contains(ConverterManager.Instance.CurrentConvertJob.RouteList.Values.SelectMany(x => x), r => r.Network == "10.9.9.0");
+        }
+
+        [Fact]
+        public void InterfaceMappingRowsAreDeletedAddedAndEdited()
+        {
+            MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, Demo("cisco-asa.txt"));
+            StepTo(wizard, EditSteps.InterfaceMapping);
+            SuperGridControl grid = Find<SuperGridControl>(wizard.pnlInterface, "sgdInterface");
+            Func<List<GridRow>> rows = () => grid.PrimaryGrid.Rows.Cast<GridGroup>().SelectMany(g => g.Rows.Cast<GridRow>()).ToList();
+            int count = rows().Count;
+            GridRow first = rows()[0];
+            string name = first.Cells["sColInterfaceName"].Value as string;
+
+            first.IsSelected = true;
+            Find<Button>(wizard.pnlInterface, "btnDelete").PerformClick();
+            Assert.Equal(count - 1, rows().Count);
+
+            WhenDialogShows(dialog =>
+            {
+                Find<ComboBox>(dialog, "cmbVdom").SelectedIndex = 0;
+                Find<ComboBox>(dialog, "cmbInterface").SelectedItem = name;
+                Find<ComboBox>(dialog, "cmbOutsideItf").Text = "port9";
+                Find<Button>(dialog, "btnOK").PerformClick();
+            });
+            Find<Button>(wizard.pnlInterface, "btnAdd").PerformClick();
+            GridRow added = rows().Single(r => r.Cells["sColInterfaceName"].Value as string == name);
+            Assert.Equal("port9", added.Cells["sColInterfacePort"].Value);
+
+            added.IsSelected = true;
+            WhenDialogShows(dialog =>
+            {
+                Find<TextBox>(dialog, "txtAlias").Text = "edited";
+                Find<Button>(dialog, "btnOK").PerformClick();
+            });
+            Find<Button>(wizard.pnlInterface, "btnEdit").PerformClick();
+            Assert.Equal("edited", added.Cells["sColInterfaceAlias"].Value);
+            Assert.Equal("edited", (added.Tag as InterfaceMapping).Alias);
         }
 
         [Fact]
