@@ -37,8 +37,8 @@ namespace DalneTec.Presenter
 
         void _view_GotoOutputEvent(object sender, SlideEventArgs e)
         {
-            // Opens the output folder in Windows Explorer.
-            Process.Start("explorer", ConverterManager.Instance.CurrentConvertJob.OutputDir);
+            // Opens the output folder in the system's file manager.
+            Process.Start(ConverterManager.Instance.CurrentConvertJob.OutputDir.Replace('\\', System.IO.Path.DirectorySeparatorChar));
         }
 
         /// <summary>
