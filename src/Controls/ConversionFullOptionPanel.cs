@@ -29,7 +29,7 @@ namespace DalneTec.Controls
         private static readonly string[] CiscoPIXDepths = { "NAT Exemption", "Dynamic NAT", "Dynamic ACL NAT", "Static NAT", "Static ACL NAT" };
         private static readonly string[] CiscoASA83Depths = { "Twice Dynamic NAT", "Object Dynamic NAT", "Twice Static NAT", "Object Static NAT" };
         private static readonly string[] CiscoIOSDepths = { "IOS Dynamic NAT", "IOS Static NAT" };
-        private static readonly string[] JuniperDepths = { "Source NAT", "Destination NAT", "Static NAT" };
+        private static readonly string[] JuniperDepths = { "Source NAT", "Destination NAT", "Static" };
 
         public ConversionFullOptionPanel(Vendors vendor)
         {

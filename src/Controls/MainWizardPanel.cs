@@ -680,7 +680,7 @@ namespace DalneTec.Controls
         public bool JuniperRouteBasedIPSec { get { return OnUi(() => pnlFullOption.RouteBasedIPSec); } }
         public NATMergeDepth JuniperSourceNATMergeDepth { get { return Depth("Source NAT"); } }
         public NATMergeDepth JuniperDestinationNATMergeDepth { get { return Depth("Destination NAT"); } }
-        public NATMergeDepth JuniperStaticNATMergeDepth { get { return Depth("Static NAT"); } }
+        public NATMergeDepth JuniperStaticNATMergeDepth { get { return Depth("Static"); } }
 
         private NATMergeDepth Depth(string name)
         {
