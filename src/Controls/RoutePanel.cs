@@ -58,17 +58,24 @@ namespace DalneTec.Controls
         }
 
         /// <summary>
-        /// Every route needs its VDOM, network, netmask and interface.
+        /// Every route needs its VDOM, network, netmask, and a gateway or an interface.
         /// </summary>
         public bool CheckInputs()
         {
             foreach (DataGridViewRow row in grdRoute.Rows)
-                foreach (int col in new[] { 0, 1, 2, 4 })
+            {
+                foreach (int col in new[] { 0, 1, 2 })
                     if (Cell(row, col) == "")
                     {
                         grdRoute.CurrentCell = row.Cells[col];
                         return false;
                     }
+                if (Cell(row, 3) == "" && Cell(row, 4) == "")
+                {
+                    grdRoute.CurrentCell = row.Cells[3];
+                    return false;
+                }
+            }
             return true;
         }
 
