@@ -116,7 +116,7 @@ namespace DalneTec.Tests
         private void AssertOutputAndReport()
         {
             Assert.NotEmpty(Directory.GetFiles(Path.Combine(_dir, "Output"), "*", SearchOption.AllDirectories)
-                .Where(f => !f.Contains(Path.DirectorySeparatorChar + "html" + Path.DirectorySeparatorChar)));
+                .Where(f => !f.EndsWith(".html") && !f.Contains(Path.DirectorySeparatorChar + "html" + Path.DirectorySeparatorChar)));
             var report = new ResultPanel(SlidePanels.MainWizard);
             new ResultPresenter(report).ShowResult();
             TabControl tabs = report.Controls.OfType<TabControl>().Single();
