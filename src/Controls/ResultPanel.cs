@@ -107,6 +107,7 @@ namespace DalneTec.Controls
         {
             string text = Regex.Replace(html, "<(script|style)[^>]*>.*?</\\1>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             text = Regex.Replace(text, "<br\\s*/?>|</p>|</tr>|</div>|</h\\d>", Environment.NewLine, RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, "</td>|</th>", "\t", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, "<[^>]+>", "");
             return System.Net.WebUtility.HtmlDecode(text).Trim();
         }
