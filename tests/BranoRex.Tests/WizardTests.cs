@@ -219,6 +219,7 @@ namespace DalneTec.Tests
             Assert.Equal(EditSteps.Source, wizard.CurrentStep);
             Assert.False(wizard.IsInLongtimeWorkingStatus);
             Assert.Null(wizard.SourceConfigFilePath);
+            Assert.Contains(Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.Cast<Control>()), c => c.Text == Constants.MESSAGE_WARNING_INVALID_FILE);
         }
     }
 }
