@@ -209,6 +209,41 @@ namespace DalneTec.Tests
             Assert.Equal("edited", (added.Tag as InterfaceMapping).Alias);
         }
 
+        /// <summary>
+        /// Mono's file dialogs are managed forms: the second plain combo box holds the file name.
+        /// </summary>
+        private static void ChooseFile(string path, string button)
+        {
+            WhenDialogShows(dialog =>
+            {
+                Func<Control, IEnumerable<Control>> all = null;
+                all = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(all(x)));
+                all(dialog).Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1).Text = path;
+                all(dialog).OfType<Button>().First(b => b.Text == button).PerformClick();
+            });
+        }
+
+        [Fact]
+        public void InterfaceMappingFileIsExportedAndImportedBack()
+        {
+            MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, Demo("cisco-asa.txt"));
+            StepTo(wizard, EditSteps.InterfaceMapping);
+            var mapping = ConverterManager.Instance.CurrentConvertJob.InterfaceMappingListDictionary;
+            foreach (InterfaceMapping item in mapping.Values.SelectMany(x => x))
+                item.FGPort = "port7";
+            wizard.UpdateInterfaceContent(mapping);
+            string file = Path.Combine(_dir, "mapping.txt");
+
+            ChooseFile(file, "Save");
+            Find<Button>(wizard.pnlInterface, "btnExportIntfMap").PerformClick();
+            Assert.Contains("port7", File.ReadAllText(file));
+
+            File.WriteAllText(file, File.ReadAllText(file).Replace("port7", "port8"));
+            ChooseFile(file, "Open");
+            Find<Button>(wizard.pnlInterface, "btnImportIntfMap").PerformClick();
+            Assert.All(wizard.GetInterfaceList().Values.SelectMany(x => x), i => Assert.Equal("port8", i.MapName));
+        }
+
         [Fact]
         public void EmptySourcePathIsRefused()
         {
