@@ -209,6 +209,37 @@ namespace DalneTec.Tests
             Assert.Equal("edited", (added.Tag as InterfaceMapping).Alias);
         }
 
+        [Fact]
+        public void VlanRowsAreAddedAndEdited()
+        {
+            MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, Demo("cisco-asa.txt"));
+            StepTo(wizard, EditSteps.VInterfaceMapping);
+            SuperGridControl grid = Find<SuperGridControl>(wizard.pnlVInterface, "sgdVInterface");
+            Func<List<GridRow>> rows = () => grid.PrimaryGrid.Rows.Cast<GridGroup>().SelectMany(g => g.Rows.Cast<GridRow>()).ToList();
+            int count = rows().Count;
+
+            WhenDialogShows(dialog =>
+            {
+                Find<TextBox>(dialog, "sColInterfacePort").Text = "port1.77";
+                Find<TextBox>(dialog, "sColVlanName").Text = "vlan77";
+                Find<TextBox>(dialog, "sColVlanID").Text = "77";
+                dialog.AcceptButton.PerformClick();
+            });
+            Find<Button>(wizard.pnlVInterface, "btnAdd").PerformClick();
+            Assert.Equal(count + 1, rows().Count);
+            GridRow added = rows().Single(r => r.Cells["sColVlanName"].Value as string == "vlan77");
+
+            added.IsSelected = true;
+            WhenDialogShows(dialog =>
+            {
+                Find<TextBox>(dialog, "sColInterfaceIP").Text = "10.77.0.1";
+                dialog.AcceptButton.PerformClick();
+            });
+            Find<Button>(wizard.pnlVInterface, "btnEdit").PerformClick();
+            Assert.Equal("10.77.0.1", added.Cells["sColInterfaceIP"].Value);
+            Assert.Equal("10.77.0.1", (added.Tag as VLanLoopback).IP);
+        }
+
         /// <summary>
         /// Mono's file dialogs are managed forms: the second plain combo box holds the file name.
         /// </summary>
