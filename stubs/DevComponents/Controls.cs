@@ -221,8 +221,10 @@ namespace DevComponents.DotNetBar.Metro
 namespace DevComponents.Editors
 {
     /// <summary>A dotted IPv4 address entry; Value is null when empty.</summary>
-    public class IpAddressInput : TextBox
+    public class IpAddressInput : TextBox, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public bool AutoOverwrite { get; set; }
         public DevComponents.DotNetBar.ElementStyle BackgroundStyle { get; } = new DevComponents.DotNetBar.ElementStyle();
         public DevComponents.DotNetBar.eDotNetBarStyle Style { get; set; }

@@ -223,8 +223,10 @@ namespace DevComponents.DotNetBar
     }
 
     /// <summary>A tool bar: its items side by side.</summary>
-    public class Bar : FlowLayoutPanel
+    public class Bar : FlowLayoutPanel, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public Bar()
         {
             WrapContents = false;
