@@ -63,8 +63,13 @@ namespace DalneTec
             string strCSN;
 
             DateTime expireDate;
-            EngineInvoker.Instance.InvokeEngineValidation(license.LicenseTerms, license.Signature,
+            int result = EngineInvoker.Instance.InvokeEngineValidation(license.LicenseTerms, license.Signature,
                 ConverterManager.Instance.HWID, out strPurchaseDate, out expireDate, out strCSN, out strErrorCode);
+            // Only the codes that carry an expiry date count; a key the engine refuses has none.
+            if (result != 0 && result != -201)
+            {
+                return DateTime.MinValue;
+            }
             return expireDate;
         }
 

@@ -27,6 +27,7 @@ namespace DalneTec.Controls
             this.metroTileItemSys = new DevComponents.DotNetBar.Metro.MetroTileItem();
             this.panelEx1 = new DevComponents.DotNetBar.PanelEx();
             this.metroTileItemTippingPoint = new DevComponents.DotNetBar.Metro.MetroTileItem();
+            this.metroTileItemGaldavia = new DevComponents.DotNetBar.Metro.MetroTileItem();
             this.panelEx1.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -42,7 +43,7 @@ namespace DalneTec.Controls
             this.itemPanel1.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
             this.itemPanel1.Location = new System.Drawing.Point(19, 80);
             this.itemPanel1.Name = "itemPanel1";
-            this.itemPanel1.Size = new System.Drawing.Size(700, 351);
+            this.itemPanel1.Size = new System.Drawing.Size(700, 470);
             this.itemPanel1.TabIndex = 3;
             this.itemPanel1.Text = "itemPanel1";
             // 
@@ -50,7 +51,7 @@ namespace DalneTec.Controls
             // 
             this.itemContainer1.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             this.itemContainer1.ItemSpacing = 9;
-            this.itemContainer1.MinimumSize = new System.Drawing.Size(700, 320);
+            this.itemContainer1.MinimumSize = new System.Drawing.Size(700, 440);
             this.itemContainer1.MultiLine = true;
             this.itemContainer1.Name = "itemContainer1";
             this.itemContainer1.ResizeItemsToFit = false;
@@ -63,6 +64,7 @@ namespace DalneTec.Controls
             this.metroTileItemMcAfee,
             this.metroTileItemSonicwall,
             this.metroTileItemLicense,
+            this.metroTileItemGaldavia,
             this.metroTileItemSys});
             this.itemContainer1.TitleStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             // 
@@ -231,6 +233,18 @@ namespace DalneTec.Controls
             this.metroTileItemTippingPoint.TitleTextFont = new System.Drawing.Font("Arial", 11.25F);
             this.metroTileItemTippingPoint.Click += new System.EventHandler(this.metroTileTippingPoint_Click);
             // 
+            // metroTileItemGaldavia
+            // 
+            this.metroTileItemGaldavia.Name = "metroTileItemGaldavia";
+            this.metroTileItemGaldavia.SymbolColor = System.Drawing.Color.Empty;
+            this.metroTileItemGaldavia.TileColor = DevComponents.DotNetBar.Metro.eMetroTileColor.Green;
+            this.metroTileItemGaldavia.TileSize = new System.Drawing.Size(220, 110);
+            this.metroTileItemGaldavia.TileStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+            this.metroTileItemGaldavia.TitleText = "GaldaviaGate to GaldaviaGate";
+            this.metroTileItemGaldavia.TitleTextAlignment = System.Drawing.ContentAlignment.BottomRight;
+            this.metroTileItemGaldavia.TitleTextFont = new System.Drawing.Font("Arial", 11.25F);
+            this.metroTileItemGaldavia.Click += new System.EventHandler(this.metroTileItemGaldavia_Click);
+            // 
             // HomePanel3
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
@@ -258,5 +272,6 @@ namespace DalneTec.Controls
         private DevComponents.DotNetBar.PanelEx panelEx1;
         private DevComponents.DotNetBar.Metro.MetroTileItem metroTileItemSys;
         private DevComponents.DotNetBar.Metro.MetroTileItem metroTileItemTippingPoint;
+        private DevComponents.DotNetBar.Metro.MetroTileItem metroTileItemGaldavia;
     }
 }

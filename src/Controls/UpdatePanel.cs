@@ -22,7 +22,7 @@ namespace DalneTec.Controls
             InitializeComponent();
             // Exact, case-sensitive match, so "True" or a missing key leaves the check off and the
             // controls keep their designer values.
-            if (System.Configuration.ConfigurationManager.AppSettings["AutoUpdate"] == "true")
+            if (AppConfigHelper.GetAppSettingValue("AutoUpdate") == "true")
             {
                 Initialize();
             }
@@ -34,10 +34,10 @@ namespace DalneTec.Controls
         {
             try
             {
-                txtUpdateUri.Text = System.Configuration.ConfigurationManager.AppSettings["UpdateDescriptionFile"]; ;
+                txtUpdateUri.Text = AppConfigHelper.GetAppSettingValue("UpdateDescriptionFile"); ;
                 // Setting Checked raises chkAutoupdate_CheckedChanged when the value changes,
                 // which writes the same value back to the settings.
-                if (System.Configuration.ConfigurationManager.AppSettings["AutoUpdate"] == "true")
+                if (AppConfigHelper.GetAppSettingValue("AutoUpdate") == "true")
                 {
                     chkAutoupdate.Checked = true;
                 }
@@ -47,10 +47,10 @@ namespace DalneTec.Controls
                 }
                 // Replaces the designer placeholder with the running build.
                 textBoxCurrentVer.Text = Constants.Version + " Build " + Constants.BuildNumber;
-                textBoxLatestVer.Text = System.Configuration.ConfigurationManager.AppSettings["LatestVersion"];
+                textBoxLatestVer.Text = AppConfigHelper.GetAppSettingValue("LatestVersion");
                 // Same format as the date saved after a check and as compare_date expects.
                 string current_date = DateTime.Now.ToString("yyyy-MM-dd");
-                string last_update = System.Configuration.ConfigurationManager.AppSettings["LastUpdate"];
+                string last_update = AppConfigHelper.GetAppSettingValue("LastUpdate");
                 ConverterManager.Instance.CurrentLogger.Info("Initialize last update date " + last_update + " current date " + current_date + "\r\n");
 
                 // Only a stored date earlier than today triggers the check; a successful check
@@ -151,7 +151,16 @@ namespace DalneTec.Controls
             bool readAllowed = false;
             bool readDenied = false;
             // Throws if the path does not exist, so callers check Directory.Exists first.
-            DirectorySecurity accessControlList = Directory.GetAccessControl(path);
+            DirectorySecurity accessControlList;
+            try
+            {
+                accessControlList = Directory.GetAccessControl(path);
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // No ACLs to inspect (Mono on Linux): the folder that exists counts as readable.
+                return true;
+            }
             if (accessControlList == null)
                 return false;
             AuthorizationRuleCollection accessRules = accessControlList.GetAccessRules(true, true, typeof(System.Security.Principal.SecurityIdentifier));
@@ -222,11 +231,9 @@ namespace DalneTec.Controls
                         textBoxLatestVer.Text = version + " Build " + build;
 
                         string temp_date = System.DateTime.Now.ToString("yyyy-MM-dd");
-                        // Updates the in-memory setting and the saved file together so later reads
+                        // Saved to the settings file, which every read above goes to, so later reads
                         // in this session see the new value.
-                        ConfigurationManager.AppSettings["LastUpdate"] = temp_date;
                         AppConfigHelper.SaveAppSettingValue("LastUpdate", temp_date);
-                        ConfigurationManager.AppSettings["LatestVersion"] = textBoxLatestVer.Text;
                         AppConfigHelper.SaveAppSettingValue("LatestVersion", textBoxLatestVer.Text);
                         ConverterManager.Instance.CurrentLogger.Info("Set last update date " + temp_date + ", latest version " + textBoxLatestVer.Text + "\r\n");
                     }
@@ -240,9 +247,7 @@ namespace DalneTec.Controls
                         textBoxLatestVer.Text = version + " Build " + build;
 
                         string temp_date = System.DateTime.Now.ToString("yyyy-MM-dd");
-                        ConfigurationManager.AppSettings["LastUpdate"] = temp_date;
                         AppConfigHelper.SaveAppSettingValue("LastUpdate", temp_date);
-                        ConfigurationManager.AppSettings["LatestVersion"] = textBoxLatestVer.Text;
                         AppConfigHelper.SaveAppSettingValue("LatestVersion", textBoxLatestVer.Text);
                     }
                 }
@@ -276,7 +281,6 @@ namespace DalneTec.Controls
                 {
                     
                     //save the update uri information.
-                    ConfigurationManager.AppSettings["UpdateDescriptionFile"] = txtUpdateUri.Text;
                     AppConfigHelper.SaveAppSettingValue("UpdateDescriptionFile", txtUpdateUri.Text);
 
                     ConverterManager.Instance.CurrentLogger.Info("Update url " + txtUpdateUri + "\r\n");
@@ -289,7 +293,6 @@ namespace DalneTec.Controls
                         if (CanRead(downloaddir))
                         {
                             //save the downloaded local directory 
-                            ConfigurationManager.AppSettings["DownloadPath"] = downloaddir;
                             AppConfigHelper.SaveAppSettingValue("DownloadPath", downloaddir);
                         }
                     }
@@ -313,9 +316,7 @@ namespace DalneTec.Controls
                         textBoxLatestVer.Text = version + " Build " + build;
 
                         string temp_date = System.DateTime.Now.ToString("yyyy-MM-dd");
-                        ConfigurationManager.AppSettings["LastUpdate"] = temp_date;
                         AppConfigHelper.SaveAppSettingValue("LastUpdate", temp_date);
-                        ConfigurationManager.AppSettings["LatestVersion"] = textBoxLatestVer.Text;
                         AppConfigHelper.SaveAppSettingValue("LatestVersion", textBoxLatestVer.Text);
                         ConverterManager.Instance.CurrentLogger.Info("Set last update date " + temp_date + ", latest version " + textBoxLatestVer.Text + "\r\n");
                         //if there is a new version then popup form to prepare download with proper value.
@@ -385,9 +386,7 @@ namespace DalneTec.Controls
                         textBoxLatestVer.Text = version + " Build " + build;
 
                         string temp_date = System.DateTime.Now.ToString("yyyy-MM-dd");
-                        ConfigurationManager.AppSettings["LastUpdate"] = temp_date;
                         AppConfigHelper.SaveAppSettingValue("LastUpdate", temp_date);
-                        ConfigurationManager.AppSettings["LatestVersion"] = textBoxLatestVer.Text;
                         AppConfigHelper.SaveAppSettingValue("LatestVersion", textBoxLatestVer.Text);
 
                         if (result == -1)
@@ -454,12 +453,10 @@ namespace DalneTec.Controls
         {
             if (chkAutoupdate.Checked)
             {
-                ConfigurationManager.AppSettings["AutoUpdate"] = "true";
                 AppConfigHelper.SaveAppSettingValue("AutoUpdate", "true");
             }
             else
             {
-                ConfigurationManager.AppSettings["AutoUpdate"] = "false";
                 AppConfigHelper.SaveAppSettingValue("AutoUpdate", "false");
             }
         }
