@@ -2,6 +2,8 @@ using DalneTec.Model;
 using DalneTec.MessageProcessor;
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -9,6 +11,8 @@ namespace DalneTec
 {
     static class Program
     {
+        private const int InstanceGuardPort = 47391;
+
         /// <summary>
         /// The main entry point for the application.
         /// </summary>
@@ -19,6 +23,21 @@ namespace DalneTec
             // Named mutex enforces one running instance; the first owner holds it until the main
             // window closes.
             Mutex instance = new Mutex(true, "DalneTec", out createNew);
+            // Mono keeps a named mutex inside its own process, so there the first instance also
+            // holds a listening port on this machine, which a second process cannot take.
+            TcpListener instanceGuard = null;
+            if (createNew && Type.GetType("Mono.Runtime") != null)
+            {
+                try
+                {
+                    instanceGuard = new TcpListener(IPAddress.Loopback, InstanceGuardPort);
+                    instanceGuard.Start();
+                }
+                catch (SocketException)
+                {
+                    createNew = false;
+                }
+            }
             if (!createNew)
             {
                 string message = string.Format("{0} is running!", "BranoRex");
@@ -37,6 +56,10 @@ namespace DalneTec
             Initialize();
             Application.Run(new MainWindow());
             instance.ReleaseMutex();
+            if (instanceGuard != null)
+            {
+                instanceGuard.Stop();
+            }
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace DalneTec.Controls
             this.itemPanel1.LicenseKey = "YOUR-DOTNETBAR-LICENSE-KEY";
             this.itemPanel1.Location = new System.Drawing.Point(19, 80);
             this.itemPanel1.Name = "itemPanel1";
-            this.itemPanel1.Size = new System.Drawing.Size(700, 470);
+            this.itemPanel1.Size = new System.Drawing.Size(730, 500);
             this.itemPanel1.TabIndex = 3;
             this.itemPanel1.Text = "itemPanel1";
             // 
