@@ -143,9 +143,9 @@ namespace DalneTec.Presenter
 
         private void _view_DomainPolicySelectedEvent(object sender, EventArgs e)
         {
-            // Domain conversion starts only when the output model is LORNELIO. For any other model,
-            // selecting a domain policy starts no work.
-            if (this._view.FTModel == GaldaviaModels.LORNELIO)
+            // Domain conversion starts only for FMGR output. For LORNELIO output the firewall
+            // selection (filled by UpdateViewForFirstPhase) and SingleFirewallMappedEvent convert.
+            if (this._view.FTModel == GaldaviaModels.FMGR)
             {
                 _domainConvertCallWorker.RunWorkerAsync();
             }
@@ -184,7 +184,7 @@ namespace DalneTec.Presenter
 
             this.PrepareForSecondSession();
 
-            _converterManager.CurrentConvertJob.OutputDirBase = _view.OutputDir + this.sndOutputDir;
+            _converterManager.CurrentConvertJob.OutputDirBase = _view.OutputDir + sndOutputDir;
 
             List<string> fwList = new List<string>();
 
@@ -373,7 +373,7 @@ namespace DalneTec.Presenter
                     // The base directory is rebuilt on every pass so the vendor suffix is never
                     // appended twice. For example, OutputDir "C:\out" with SmartCenter gives
                     // "C:\out" + sndOutputDir + "\SmartCenter\".
-                    j.OutputDirBase = _view.OutputDir + this.sndOutputDir;
+                    j.OutputDirBase = _view.OutputDir + sndOutputDir;
 
                     if (_view.VenderModel == VendorModels.SmartCenter)
                         j.OutputDirBase += @"\" + VendorModels.SmartCenter + @"\";
@@ -471,7 +471,7 @@ namespace DalneTec.Presenter
             _view.IsInLongtimeWorkingStatus = false;
 
             CheckpointConvertJob j = _converterManager.CurrentConvertJob as CheckpointConvertJob;
-            j.OutputDir = _view.OutputDir + this.sndOutputDir;
+            j.OutputDir = _view.OutputDir + sndOutputDir;
         }
 
         private void _domainConvertCallWorker_DoWork(object sender, DoWorkEventArgs e)
@@ -479,7 +479,7 @@ namespace DalneTec.Presenter
             _view.IsInLongtimeWorkingStatus = true;
 
             CheckpointConvertJob j = _converterManager.CurrentConvertJob as CheckpointConvertJob;
-            j.OutputDir = _view.OutputDir + this.sndOutputDir;
+            j.OutputDir = _view.OutputDir + sndOutputDir;
 
             Dictionary<string, List<string>> dps = (_view as IP1WizardPanelView).GetDomainSelectedPolicyPackage();
 
@@ -595,8 +595,8 @@ namespace DalneTec.Presenter
                     if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
                     {
                         _converterManager.CurrentLogger.Error("Parse Route File Failed: " + (e.Result as IConvertResult).ErrorMessage);
+                        (_view as IP1WizardPanelView).RouteParseFailed((e.Result as IConvertResult).ErrorMessage);
                         Process.Start("route.pdf");
-                        _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
                     }
                     else if(_cachedParseResult.ContainsKey(item.Key))
                     {
@@ -610,7 +610,7 @@ namespace DalneTec.Presenter
                     }
                 }
             }
-            
+            UpdateViewForCPRouteParsePhase();
         }
 
         public override bool IsDemoMode
@@ -653,6 +653,7 @@ namespace DalneTec.Presenter
         public void UpdateCurrentSelectedFirewall(Dictionary<string, string> fw)
         {
             _selectedFirewall = fw;
+            (_converterManager.CurrentConvertJob as CheckpointConvertJob).ResolvedFirewalls = fw.Keys.ToList();
 
             // Only the first entry in enumeration order becomes the job's current firewall. The
             // whole map is kept for the route and conversion workers.
@@ -699,7 +700,12 @@ namespace DalneTec.Presenter
 
         protected void UpdateViewForCPRouteParsePhase()
         {
-
+            Dictionary<string, List<Route>> routes = _converterManager.CurrentConvertJob.RouteList;
+            this._view.IsRouteButtonVisible = routes != null && routes.Count > 0;
+            if (this._view.IsRouteButtonVisible)
+            {
+                this._view.UpdateRouteContent(routes);
+            }
         }
 
         protected  override void UpdateViewForFirstPhase()
