@@ -43,7 +43,7 @@ namespace DalneTec.Controls
         /// Nodes[0], so the row must stay the first child. The button's Tag is the TextBox and the
         /// TextBox's Tag is the domain key, which is how the click handlers find both.
         /// </summary>
-        private Node CreateFileUploadNode(string dName, string text, EventHandler btnEvt, bool IsMust)
+        private Node CreateFileUploadNode(string dName, string text, EventHandler btnEvt, bool IsMust, Action<DomainConfigFilePath, string> setPath)
         {
             Node nodeHasText = new Node();
             nodeHasText.Expanded = true;
@@ -58,6 +58,15 @@ namespace DalneTec.Controls
             txt.Tag = dName;
             txt.Width = 550;
             txt.Text = "";
+            // A typed path is kept like a browsed one.
+            txt.TextChanged += (s, e) =>
+            {
+                if (!_domainConfigs.ContainsKey(dName))
+                    return;
+                if (_domainConfigs[dName] == null)
+                    _domainConfigs[dName] = new DomainConfigFilePath();
+                setPath(_domainConfigs[dName], txt.Text.Trim());
+            };
             txtFile1.HostedControl = txt;
 
             Cell cell1File2 = new Cell();
@@ -122,9 +131,9 @@ namespace DalneTec.Controls
 
                     // The child order object, policy, user is relied on by the demo code, which
                     // reaches these rows as Nodes[0], Nodes[1] and Nodes[2].
-                    Node nodeObject = CreateFileUploadNode(p1Domain, "Object Definition File (objects_5_0.C)", ObjUpload_Click, true);
-                    Node nodePolicy = CreateFileUploadNode(p1Domain, "Policy Information File (Standard.W or rulebases_5_0.fws)", RulebaseUpload_Click, true);
-                    Node nodeUser = CreateFileUploadNode(p1Domain, "[Optional] User and User Groups File (fwauth.NDB)", UserUpload_Click,false);
+                    Node nodeObject = CreateFileUploadNode(p1Domain, "Object Definition File (objects_5_0.C)", ObjUpload_Click, true, (c, path) => c.ObjectFilePath = path);
+                    Node nodePolicy = CreateFileUploadNode(p1Domain, "Policy Information File (Standard.W or rulebases_5_0.fws)", RulebaseUpload_Click, true, (c, path) => c.RulebaseFilePath = path);
+                    Node nodeUser = CreateFileUploadNode(p1Domain, "[Optional] User and User Groups File (fwauth.NDB)", UserUpload_Click, false, (c, path) => c.UserFilePath = path);
 
                     nodeDomain.Nodes.AddRange(new Node[] { nodeObject, nodePolicy, nodeUser });
 
@@ -132,7 +141,7 @@ namespace DalneTec.Controls
                     // optional, its empty box passes.
                     if (mode == VendorModels.Provider1)
                     {
-                        Node nodeRoute = CreateFileUploadNode(p1Domain, "[Optional] Route File", RouteUpload_Click, false);
+                        Node nodeRoute = CreateFileUploadNode(p1Domain, "[Optional] Route File", RouteUpload_Click, false, (c, path) => c.RouteFilePath = path);
                         nodeRoute.Visible = false;
                         nodeDomain.Nodes.Add(nodeRoute);
                     }
@@ -160,9 +169,9 @@ namespace DalneTec.Controls
                 advTree1.Nodes.Add(nodeDomain);
 
 
-                Node nodeObject = CreateFileUploadNode("SmartCenter", "Object Definition File (objects_5_0.C)", ObjUpload_Click, true);
-                Node nodePolicy = CreateFileUploadNode("SmartCenter", "Policy Information File (Standard.W or rulebases_5_0.fws)", RulebaseUpload_Click, true);
-                Node nodeUser = CreateFileUploadNode("SmartCenter", "[Optional] User and User Groups File (fwauth.NDB)", UserUpload_Click, false);
+                Node nodeObject = CreateFileUploadNode("SmartCenter", "Object Definition File (objects_5_0.C)", ObjUpload_Click, true, (c, path) => c.ObjectFilePath = path);
+                Node nodePolicy = CreateFileUploadNode("SmartCenter", "Policy Information File (Standard.W or rulebases_5_0.fws)", RulebaseUpload_Click, true, (c, path) => c.RulebaseFilePath = path);
+                Node nodeUser = CreateFileUploadNode("SmartCenter", "[Optional] User and User Groups File (fwauth.NDB)", UserUpload_Click, false, (c, path) => c.UserFilePath = path);
 
                 nodeDomain.Nodes.AddRange(new Node[] { nodeObject, nodePolicy, nodeUser });
 
