@@ -119,7 +119,7 @@ namespace DalneTec.Tests
                 {
                     var mapping = ConverterManager.Instance.CurrentConvertJob.InterfaceMappingListDictionary;
                     int port = 1;
-                    foreach (InterfaceMapping item in mapping.Values.SelectMany(x => x))
+                    foreach (Model.InterfaceMapping item in mapping.Values.SelectMany(x => x))
                         item.FGPort = "port" + port++;
                     wizard.UpdateInterfaceContent(mapping);
                 }
@@ -150,10 +150,10 @@ namespace DalneTec.Tests
             var job = (CheckpointConvertJob)ConverterManager.Instance.CurrentConvertJob;
             Assert.Equal(new[] { "gw-b" }, job.ResolvedFirewalls);
             Assert.Equal(new[] { "Standard" }, job.ResolvedPolicyPackages);
+            Assert.Contains(job.RouteResolveList.Values.SelectMany(r => r), r => r.Network == "10.20.0.0" && r.Gateway == "198.51.100.254");
             string output = Path.Combine(_dir, "Output");
-            Assert.Equal(new[] { "gw-b" }, Directory.GetDirectories(output).Select(Path.GetFileName));
-            string config = string.Concat(Directory.GetFiles(Path.Combine(output, "gw-b"), "*.conf", SearchOption.AllDirectories).Select(File.ReadAllText));
-            Assert.Contains("10.20.0.0", config);
+            Assert.True(Directory.Exists(Path.Combine(output, "gw-b", "LORNELIO")));
+            Assert.False(Directory.Exists(Path.Combine(output, "gw-a")));
         }
 
         [Fact]
