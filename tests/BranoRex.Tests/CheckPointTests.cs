@@ -157,6 +157,27 @@ namespace DalneTec.Tests
         }
 
         [Fact]
+        public void UnreadableRouteFileKeepsTheFirewallStepWithTheEnginesMessage()
+        {
+            string[] source = Source("sc-", "Standard", Gateway("gw-a", "192.0.2.1", "eth0"));
+            P1WizardPanel wizard = Open(VendorModels.SmartCenter, GaldaviaModels.LORNELIO);
+            Next(wizard, P1EditSteps.DomainSource);
+            SetDomainFiles(wizard, "SmartCenter", source);
+            Next(wizard, P1EditSteps.DomainPolicySelection);
+            Next(wizard, P1EditSteps.FirewallSelection);
+            Find<TextBox>(wizard.pnlFirewall, t => t.Name == "txtRouteFile").Text = Path.Combine(_dir, "missing.route");
+            wizard.GoNext();
+            PumpUntil(() => !wizard.IsInLongtimeWorkingStatus && ConverterManager.Instance.CurrentConvertJob.CurrentResult.OperationStatus != ConvertOperationStatus.Succeed, "the route parse");
+            for (int i = 0; i < 20; i++)
+                Application.DoEvents();
+
+            Assert.Equal(P1EditSteps.FirewallSelection, wizard.CurrentStep);
+            string message = ConverterManager.Instance.CurrentConvertJob.CurrentResult.ErrorMessage;
+            Assert.Contains("missing.route", message);
+            Assert.Contains(Application.OpenForms.Cast<Form>(), f => Find<Label>(f, l => l.Text == message) != null);
+        }
+
+        [Fact]
         public void Provider1ConvertsGlobalPolicyAndEachDomain()
         {
             string mds = Write("mdss.C", "(\n: (mds-1 :type (mds) :ipaddr (192.0.2.200) )\n)\n");
