@@ -154,12 +154,11 @@ namespace DalneTec.Controls
             }
             else
             {
-                // These paths are relative, so File.Exists in ValidateInput resolves them against
-                // the process working directory.
+                // Resolved against the application start directory, like the other demo files.
                 DomainConfigFilePath configFile = new DomainConfigFilePath();
 
-                configFile.ObjectFilePath = @"demo\CPProvider-1\mds\opt\CPmds-R76\customers\domain-1_Management_Server\CPsuite-R76\fw1\conf\objects_5_0.C";
-                configFile.RulebaseFilePath = @"demo\CPProvider-1\mds\opt\CPmds-R76\customers\domain-1_Management_Server\CPsuite-R76\fw1\conf\rulebases_5_0.fws";
+                configFile.ObjectFilePath = Path.Combine(Application.StartupPath, @"demo\CPProvider-1\mds\opt\CPmds-R76\customers\domain-1_Management_Server\CPsuite-R76\fw1\conf\objects_5_0.C");
+                configFile.RulebaseFilePath = Path.Combine(Application.StartupPath, @"demo\CPProvider-1\mds\opt\CPmds-R76\customers\domain-1_Management_Server\CPsuite-R76\fw1\conf\rulebases_5_0.fws");
 
                 Node nodeDomain = new Node("SmartCenter");
                 nodeDomain.CheckBoxVisible = true;

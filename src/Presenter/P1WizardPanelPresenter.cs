@@ -639,12 +639,11 @@ namespace DalneTec.Presenter
 
         public DomainConfigFilePath GetDemoDomainSourceFile()
         {
-            // These paths are relative and are not combined with the start directory, so they
-            // resolve against the process working directory.
+            // Like the MDS demo files, these are resolved against the application start directory.
             DomainConfigFilePath p = new DomainConfigFilePath()
             {
-                ObjectFilePath = "demo\\CPProvider-1\\mds\\opt\\CPmds-R76\\customers\\domain-1_Management_Server\\CPsuite-R76\\fw1\\conf\\objects_5_0.C",
-                RulebaseFilePath = "demo\\CPProvider-1\\mds\\opt\\CPmds-R76\\customers\\domain-1_Management_Server\\CPsuite-R76\\fw1\\conf\\rulebases_5_0.fws"
+                ObjectFilePath = Path.Combine(Application.StartupPath, "demo\\CPProvider-1\\mds\\opt\\CPmds-R76\\customers\\domain-1_Management_Server\\CPsuite-R76\\fw1\\conf\\objects_5_0.C"),
+                RulebaseFilePath = Path.Combine(Application.StartupPath, "demo\\CPProvider-1\\mds\\opt\\CPmds-R76\\customers\\domain-1_Management_Server\\CPsuite-R76\\fw1\\conf\\rulebases_5_0.fws")
             };
 
             return p;
