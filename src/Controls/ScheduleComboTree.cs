@@ -7,7 +7,6 @@ using DevComponents.DotNetBar;
 
 using DalneTec.Model;
 using DalneTec.Model.Tuning;
-using DalneTec.Service;
 
 using ColumnHeader = DevComponents.AdvTree.ColumnHeader;
 

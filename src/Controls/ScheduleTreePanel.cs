@@ -8,7 +8,6 @@ using DevComponents.DotNetBar;
 
 using DalneTec.Model;
 using DalneTec.Model.Tuning;
-using DalneTec.Service;
 
 namespace DalneTec.Controls
 {

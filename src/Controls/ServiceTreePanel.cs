@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DalneTec.Controller;
 using DalneTec.Model;
-using DalneTec.Common;
 using DalneTec.Model.Tuning;
 using DevComponents.AdvTree;
 using DevComponents.DotNetBar;
-using BranoRex;
 
 
 namespace DalneTec.Controls

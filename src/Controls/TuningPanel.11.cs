@@ -20,7 +20,7 @@ namespace DalneTec.Controls
         /// </summary>
         public void CreateTraceableMergeReviewPanel(VendorModels vendorModel)
         {
-            if ((vendorModel == VendorModels.CheckPoint))
+            if ((vendorModel == VendorModels.SmartCenter))
             {
                 _traceableNatPan = new CheckpointNATFlow();
             }
@@ -175,12 +175,12 @@ namespace DalneTec.Controls
             // NatTabIndex still holds the row from the most recent cell click, even if that click
             // was on another row.
             ConverterManager.Instance.CurrentLogger.Debug("Disable Network Hide Nat " + NatTabIndex);
-            ce.Invoke(this, e);
+            DisableCKPNetworkHideNatEvent.Invoke(this, e);
         }
 
         private void copyNetworkHideNatItem_Click(object sender, EventArgs e)
         {
-            cf(sender, e);
+            CopyCKPNetworkHideNatEvent(sender, e);
         }
 
         #endregion

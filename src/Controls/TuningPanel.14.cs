@@ -17,10 +17,6 @@ using DalneTec.Model;
 using DalneTec.Model.Tuning;
 using DalneTec.Presenter;
 using DalneTec.View;
-using DalneTec.Config;
-using DalneTec.Utilities;
-using BranoRexBase;
-using BranoRex.services;
 
 namespace DalneTec.Controls
 {
@@ -291,9 +287,9 @@ namespace DalneTec.Controls
                         // The three handlers are raised only after the JSON has been imported, in
                         // the order cb, ca, cc. An import that throws raises none of them.
                         parser.ImportFromJSONString(buf);
-                        cb(this, new EventArgs());
-                        ca(this, new EventArgs());
-                        cc(this, new EventArgs());
+                        PolicyPackageLoadEvent(this, new EventArgs());
+                        FirewallObjectLoadEvent(this, new EventArgs());
+                        NatObjectLoadEvent(this, new EventArgs());
                         fs.Close();
                     }
                 }
@@ -331,13 +327,13 @@ namespace DalneTec.Controls
                 // a NAT policy is deleted.
                 if(sender as SuperGridControl == sgNATPolicy)
                     args = new PolicyDeleteEventArgs(nPolicyId, ViewPolicyType.NATPolicy, glt);
-                bw(sender, args);
+                PolicyDeleteEvent(sender, args);
             }
 
             // The content view is refreshed for the active grid even when no row was selected.
             if (_ActiveFWGrid != null)
             {
-                be(null, new ContentShowEventArgs(FWObjectAndGridMapping(_ActiveFWGrid)));
+                FWObjectShowEvent(null, new ContentShowEventArgs(FWObjectAndGridMapping(_ActiveFWGrid)));
             }
             // A top-level row is removed from the primary grid. A nested row is removed from its
             // parent row's collection instead, because it is not in the primary grid's rows.
@@ -375,7 +371,7 @@ namespace DalneTec.Controls
                                          + "VPN tunnel,VPN group,NAT outbound,NAT inbound,NAT IP,NAT IP mask,Label,Comments,Implied Object";
                     // The Scope column is only present for the SingleManagement output model.
                     // ExportPolicyToCSV appends the matching field under the same condition.
-                    if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == OutputModel.SingleManagement)
+                    if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMGR)
                         headerLines += ",Scope";
                     sw.WriteLine(headerLines);
 
@@ -499,7 +495,7 @@ namespace DalneTec.Controls
             // This extra field lines up with the ",Scope" header column, which is added under the
             // same output-model condition. The two checks must stay in step or every row shifts
             // against the header.
-            if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == OutputModel.SingleManagement)
+            if (ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel == GaldaviaModels.FMGR)
             {
                 if (policy.listInstall == null || policy.listInstall.Count == 0)
                     PolicyAttrList.Add("");

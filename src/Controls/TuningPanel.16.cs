@@ -189,6 +189,31 @@ namespace DalneTec.Controls
         }
 
         /// <summary>
+        /// No object grid is shown until a node of the object tree is chosen.
+        /// </summary>
+        private void InitializeControlsStyle()
+        {
+            ShowNetworkObjectGrid(null);
+        }
+
+        /// <summary>
+        /// Loads the packages and objects of the conversion, as after a JSON import.
+        /// </summary>
+        private void LoadConvertOutput(object sender, EventArgs e)
+        {
+            PolicyPackageLoadEvent(sender, e);
+            FirewallObjectLoadEvent(sender, e);
+        }
+
+        /// <summary>
+        /// Loads the NAT review of the source vendor into the NAT tabs.
+        /// </summary>
+        private void ShowSupportFeature(object sender, EventArgs e)
+        {
+            NatObjectLoadEvent(sender, e);
+        }
+
+        /// <summary>
         /// Fills the interface grid with one row per interface, in list order, and shows each
         /// interface's policy reference count for the current domain and SelectedPolicyPackage.
         /// Interfaces must not be null, because it is iterated without a check.

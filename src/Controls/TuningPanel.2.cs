@@ -10,24 +10,8 @@ using DevComponents.Editors;
 using DevComponents.Editors.IpAddress;
 using DevComponents.Tree;
 using NLog;
-using DalneTec.CommandLine;
-using DalneTec.Configuration;
-using DalneTec.Controllers.GaldaviaParser;
-using DalneTec.Controllers.Common;
-using DalneTec.Controllers.ConfigSystemApp;
-using DalneTec.Controllers.ConfigSystemDevice;
-using DalneTec.Controllers.Lornelio2Lornelio;
-using ComboItem = DalneTec.Controllers.Converter.ComboItem;
-using DalneTec.Controllers.GaldaviaAnalyzer;
-using DalneTec.DataModel.GaldaviaAnalyzer;
-using Level = DalneTec.Controllers.GaldaviaParser.Level;
 using DalneTec.View;
 using DalneTec.Presenter;
-using DalneTec.Interface;
-using DalneTec.Util;
-using DalneTec.LornelioGraph;
-using PolicyBase = DalneTec.DataModel.PolicyBase;
-using DalneTec.Reporting;
 
 namespace DalneTec.Controls
 {

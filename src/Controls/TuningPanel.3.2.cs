@@ -4,11 +4,9 @@ using DevComponents.DotNetBar.SuperGrid;
 using DalneTec.Model;
 using DalneTec.Utils;
 using DalneTec.Model.Tuning;
-using DalneTec.Model.Data;
 using DalneTec.View;
 using DalneTec.Forms;
 using DevComponents.DotNetBar;
-using DalneTec.Utils.Tuning;
 
 namespace DalneTec.Controls
 {

@@ -1,13 +1,6 @@
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
-using Garleto;
 using DalneTec.Forms;
-using DalneTec.GridEx.Editors;
-using DalneTec.GridEx.Editors.Combo;
-using DalneTec.GridEx.Editors.Ip;
-using DalneTec.GridEx.Editors.MultiPort;
-using DalneTec.GridEx.Editors.MultiSelect;
-using DalneTec.GridEx.Editors.Port;
 using DalneTec.Model;
 using DalneTec.Model.Tuning;
 using DalneTec.Utils;
@@ -105,7 +98,7 @@ namespace DalneTec.Controls
 		private void treeViewPolicyPackage_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
 		{
 			this.SelectedPolicyPackage = e.Node.Text;
-			this.ContentShowEvent.Invoke(null, new ContentShowEventArgs("Policy"));
+			this.FWObjectShowEvent.Invoke(null, new ContentShowEventArgs("Policy"));
 			this.ShowNetworkObjectGrid(null);
 		}
 
@@ -113,9 +106,9 @@ namespace DalneTec.Controls
 		{
 			this.SelectedObjNode = e.Node.Name;
 			ContentShowEventArgs e2 = new ContentShowEventArgs(e.Node.Name);
-			if (this.ContentShowEvent != null)
+			if (this.FWObjectShowEvent != null)
 			{
-				this.ContentShowEvent.Invoke(sender, e2);
+				this.FWObjectShowEvent.Invoke(sender, e2);
 			}
 		}
 
@@ -166,7 +159,7 @@ namespace DalneTec.Controls
 			}
 			if (contentEditEventArgs != null)
 			{
-				this.ContentEditEvent.Invoke(sender, contentEditEventArgs);
+				this.FWObjectEditEvent.Invoke(sender, contentEditEventArgs);
 			}
 		}
 
@@ -209,10 +202,10 @@ namespace DalneTec.Controls
 					}
 				}
 				ContentDeleteEventArgs e2 = new ContentDeleteEventArgs(text, text2, providorObjName);
-				this.ContentDeleteEvent.Invoke(sender, e2);
+				this.FWObjectDeleteEvent.Invoke(sender, e2);
 			}
 			// Deletion is always cancelled here, even when no event is raised; the grid row is
-			// only removed when the content is reloaded after ContentDeleteEvent handles it.
+			// only removed when the content is reloaded after FWObjectDeleteEvent handles it.
 			e.Cancel = true;
 		}
 
@@ -264,7 +257,7 @@ namespace DalneTec.Controls
 						List<string> c = this._dayOfWeekEditForm.GetChecked();
 						string text = Convert.ToString(e.GridCell.GridRow["Name"].Value);
 						ContentEditEventArgs e3 = new ContentEditEventArgs(text, null, c, false, "ScheduleRecur", "WeekdayList", false);
-						this.ContentEditEvent(sender, e3);
+						this.FWObjectEditEvent(sender, e3);
 					}
 				}
 				else
@@ -286,10 +279,10 @@ namespace DalneTec.Controls
 							// The form is created before the edit event is raised so that handlers
 							// can fill it with the group's current members before it is shown.
 							this._addressGroupEditForm = new AddressGroupEditForm();
-							this.AddressGroupEditEvent(sender, e4);
+							this.AddressGroupEditingEvent(sender, e4);
 							if (this._addressGroupEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 							{
-								this.AddressGroupCompleteEvent.Invoke(sender, e4);
+								this.AddressGroupEditedEvent.Invoke(sender, e4);
 							}
 						}
 						else
@@ -297,10 +290,10 @@ namespace DalneTec.Controls
 							if (myFWObjectType == "ServiceGroup")
 							{
 								this._serviceGroupEditForm = new ServiceGroupEditForm();
-								this.ServiceGroupEditEvent(sender, e4);
+								this.ServiceGroupEditingEvent(sender, e4);
 								if (this._serviceGroupEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 								{
-									this.ServiceGroupCompleteEvent.Invoke(sender, e4);
+									this.ServiceGroupEditedEvent.Invoke(sender, e4);
 								}
 							}
 							else
@@ -308,10 +301,10 @@ namespace DalneTec.Controls
 								if (myFWObjectType == "ScheduleGroup")
 								{
 									this._scheduleGroupEditForm = new ScheduleGroupEditForm();
-									this.ScheduleGroupEditEvent(sender, e4);
+									this.ScheduleGroupEditingEvent(sender, e4);
 									if (this._scheduleGroupEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 									{
-										this.ScheduleGroupCompleteEvent.Invoke(sender, e4);
+										this.ScheduleGroupEditedEvent.Invoke(sender, e4);
 									}
 								}
 							}
@@ -334,10 +327,10 @@ namespace DalneTec.Controls
 							// it, then report completion only on OK.
 							this._zoneEditForm = new ZoneEditForm();
 							GroupEditEventArgs e5 = new GroupEditEventArgs(text);
-							this.ZoneEditEvent.Invoke(sender, e5);
+							this.ZoneEditingEvent.Invoke(sender, e5);
 							if (this._zoneEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 							{
-								this.ZoneCompleteEvent.Invoke(sender, e5);
+								this.ZoneEditedEvent.Invoke(sender, e5);
 							}
 						}
 					}
@@ -366,15 +359,15 @@ namespace DalneTec.Controls
 			{
 				e2 = new PolicyEditEventArgs(nIndex, ViewPolicyType.NATPolicy, gLocation);
 			}
-			this.PolicyEditEvent.Invoke(sender, e2);
+			this.PolicyEditingEvent.Invoke(sender, e2);
 			if (this._policyEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 			{
-				this.PolicyEditCompleteEvent.Invoke(sender, e2);
+				this.PolicyEditedEvent.Invoke(sender, e2);
 				// After a policy edit the open object grid is refreshed, since objects can show
 				// which policies refer to them.
 				if (this._ActiveFWGrid != null)
 				{
-					this.ContentShowEvent.Invoke(null, new ContentShowEventArgs(this.FWObjectAndGridMapping(this._ActiveFWGrid)));
+					this.FWObjectShowEvent.Invoke(null, new ContentShowEventArgs(this.FWObjectAndGridMapping(this._ActiveFWGrid)));
 				}
 			}
 		}

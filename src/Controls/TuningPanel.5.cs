@@ -29,23 +29,23 @@ namespace DalneTec.Controls
                 args = new PolicyAddEventArgs(new PolicyOrg(), ViewPolicyType.NATPolicy, GlobalLocationType.Middle);
             }
 
-            // EvPolicyCreating is raised before the edit dialog opens, so its handler can work
+            // PolicyAddingEvent is raised before the edit dialog opens, so its handler can work
             // with _policyEditForm. The form is created above for that reason and must not be
             // created after this call. The event fires even when the user later cancels the
             // dialog.
-            EvPolicyCreating.Invoke(sender, new PolicyEvent(GlobalLocationType.Middle));
+            PolicyAddingEvent.Invoke(sender, new PolicyEvent(GlobalLocationType.Middle));
 
             if (_policyEditForm.ShowDialog(this.FindForm()) == DialogResult.OK)
             {
                 // The policy is added only when the dialog returns OK, and then the active grid is
                 // redrawn so it shows the new entry.
-                EvPolicyAdd.Invoke(sender,args);
+                PolicyAddedEvent.Invoke(sender,args);
 
                 if (_ActiveFWGrid != null)
                 {
                     // The refresh runs only when a grid is active. FWObjectAndGridMapping picks
                     // the content to show for that grid.
-                    EvTargetContentShow.Invoke(null, new
+                    FWObjectShowEvent.Invoke(null, new
                                               ContentShowEventArgs(FWObjectAndGridMapping(_ActiveFWGrid)));
                 }
             }
@@ -66,13 +66,13 @@ namespace DalneTec.Controls
             if (policyIndexForm.ShowDialog(this.FindForm()) == DialogResult.OK)
             {
                 // SelectedIndex is passed on as it is, with no range check here; the
-                // EvPolicyConfigIndex handler gets the raw value together with the middle
+                // PolicyConfigIndexEvent handler gets the raw value together with the middle
                 // location.
                 int index = policyIndexForm.SelectedIndex;
 
                 PolicyConfigIndexEventArgs confInexArgs = new PolicyConfigIndexEventArgs(index, GlobalLocationType.Middle);
 
-                EvPolicyConfigIndex.Invoke(sender, confInexArgs);
+                PolicyConfigIndexEvent.Invoke(sender, confInexArgs);
             }
         }
         private void sgPolicy_RowDeleting(object sender, GridRowDeletingEventArgs e)
@@ -101,18 +101,18 @@ namespace DalneTec.Controls
 
                 }
 
-                EvPolicyDelete.Invoke(sender, args);
+                PolicyDeleteEvent.Invoke(sender, args);
             }
 
             // Cancelling stops the grid from removing the row itself; removal happens only through
-            // the EvPolicyDelete handler, and the grid is rebuilt from the model by the
-            // EvTargetContentShow refresh below. Dropping this line would let the grid delete the
+            // the PolicyDeleteEvent handler, and the grid is rebuilt from the model by the
+            // FWObjectShowEvent refresh below. Dropping this line would let the grid delete the
             // row on its own before the model has checked the delete.
             e.Cancel = true; //remove by this object not superGrid
 
             if (_ActiveFWGrid != null)
             {
-                EvTargetContentShow.Invoke(null, new
+                FWObjectShowEvent.Invoke(null, new
                                       ContentShowEventArgs(FWObjectAndGridMapping(_ActiveFWGrid)));
             }
         }
@@ -122,7 +122,7 @@ namespace DalneTec.Controls
         {
             // Each RowAdded handler reads the new row by its index and sends one
             // ContentAddEventArgs to the model. The last argument is the string key the
-            // EvContentAdd handler uses to pick the content type, so it must match that handler
+            // FWObjectAddEvent handler uses to pick the content type, so it must match that handler
             // exactly. Convert.ToString turns a null cell value into an empty string, so empty
             // cells arrive as "" and do not throw.
             GridRow Row = e.GridPanel.Rows[e.Index] as GridRow;
@@ -140,7 +140,7 @@ namespace DalneTec.Controls
 
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(Intr.MappedName, Intr, "Interface");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
 
         private void sgZone_RowAdded(object sender, GridRowAddedEventArgs e)
@@ -153,7 +153,7 @@ namespace DalneTec.Controls
 
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(Convert.ToString(Row["Name"].Value), zone, "Zone");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
 
         private void sgAddressIP_RowAdded(object sender, GridRowAddedEventArgs e)
@@ -169,7 +169,7 @@ namespace DalneTec.Controls
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, address, "AddressIP");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
         private void sgAddressRange_RowAdded(object sender, GridRowAddedEventArgs e)
         {
@@ -183,7 +183,7 @@ namespace DalneTec.Controls
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, addressRange, "AddressRange");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
         private void sgAddressDomain_RowAdded(object sender, GridRowAddedEventArgs e)
         {
@@ -197,7 +197,7 @@ namespace DalneTec.Controls
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, addressDomain, "AddressDomain");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
 
         private void sgAddressGroup_RowAdded(object sender, GridRowAddedEventArgs e)
@@ -209,7 +209,7 @@ namespace DalneTec.Controls
 
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(Convert.ToString(Row["Name"].Value), Grp, "AddressGroup");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
 
         private void sgIPPool_RowAdded(object sender, GridRowAddedEventArgs e)
@@ -222,7 +222,7 @@ namespace DalneTec.Controls
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, IP, "IPPool");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
 
         private void sgVIP_RowAdded(object sender, GridRowAddedEventArgs e)
@@ -239,7 +239,7 @@ namespace DalneTec.Controls
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, VirtIP, "VIP");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
         #endregion Layer3
         #region Layer4
@@ -255,7 +255,7 @@ namespace DalneTec.Controls
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, service, "ServiceTCPUDP");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
 
         private void sgServiceICMP_RowAdded(object sender, GridRowAddedEventArgs e)
@@ -270,7 +270,7 @@ namespace DalneTec.Controls
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, service, "ServiceICMP");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
 
         private void sgServiceProtocol_RowAdded(object sender, GridRowAddedEventArgs e)
@@ -282,7 +282,7 @@ namespace DalneTec.Controls
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, service, "ServiceProtocol");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
 
         private void sgServiceGroup_RowAdded(object sender, GridRowAddedEventArgs e)
@@ -293,7 +293,7 @@ namespace DalneTec.Controls
 
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(Convert.ToString(Row["Name"].Value), sg, "ServiceGroup");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
         #endregion Layer4
         #region Layer5
@@ -335,7 +335,7 @@ namespace DalneTec.Controls
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, scheduleOnce, "ScheduleOnce");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
 
         private void sgScheduleRecur_RowAdded(object sender, GridRowAddedEventArgs e)
@@ -369,7 +369,7 @@ namespace DalneTec.Controls
 
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(Convert.ToString(Row["Name"].Value), scheduleRecur, "ScheduleRecur");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
 
         private void sgScheduleGroup_RowAdded(object sender, GridRowAddedEventArgs e)
@@ -382,7 +382,7 @@ namespace DalneTec.Controls
 
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(Convert.ToString(Row["Name"].Value), sg, "ScheduleGroup");
 
-            EvContentAdd.Invoke(sender, contentArgs);
+            FWObjectAddEvent.Invoke(sender, contentArgs);
         }
         #endregion
 

@@ -151,7 +151,7 @@ namespace DalneTec.Controls
             // Order is saved before subscribers are notified, so generation sees the order
             // currently shown in the grids.
             SaveObjectOrder();
-            EventHandler handler = this.tbGenerateClick;
+            EventHandler handler = this.GoToReportEvent;
             // Subscribers receive null event args.
             if (handler != null) handler(this, null);
         }
@@ -443,7 +443,7 @@ namespace DalneTec.Controls
             int index = Convert.ToInt32(e.GridRow.GridPanel.GetCell(e.GridRow.Index, 0).Value);
 
             NATPolicyEventArgs arg = new NATPolicyEventArgs(t, index);
-            RaiseNATPolicyRowHeaderEvent(sender, arg);
+            NATPolicyEvent(sender, arg);
         }
 
         private void sgPolicy_FilterPopupLoaded(object sender, GridFilterPopupLoadedEventArgs e)
@@ -580,7 +580,7 @@ namespace DalneTec.Controls
             }
 
             PolicyReOrderEventArgs arg = new PolicyReOrderEventArgs(policyKey, dropAfterIndex, pType, gt);
-            RaisePolicyReOrderEvent(sender, arg);
+            PolicyReOrderEvent(sender, arg);
         }
 
         private void superTooltip1_MarkupLinkClick(object sender, MarkupLinkClickEventArgs e)

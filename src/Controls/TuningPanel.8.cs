@@ -5,11 +5,9 @@ using System.Linq;
 using System.Windows.Forms;
 using DalneTec.Model.Tuning;
 using DalneTec.Model;
-using DalneTec.Properties;
 using DalneTec.Controls;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
-using DalneTec.Utilities;
 using DalneTec.View;
 using DevComponents.DotNetBar;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using DalneTec.Model;
-using DalneTec.Controller;
 
 using DalneTec.Model.Tuning;
 using DalneTec.View;

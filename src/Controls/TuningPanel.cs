@@ -3,28 +3,11 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using DevComponents.AdvTree;
-using DalneTec.Logic;
 using DalneTec.View;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
-using BranoRex.Data;
-using BranoRex;
-using BranoRex.Lib;
-using BranoRex.Parser;
-using BranoRex.Administration;
-using BranoRex.AccessList;
-using BranoRex.Firewall;
-using DalneTec.Helper;
-using DalneTec.MessageConfig;
-using DalneTec.ViewModel;
-using DalneTec.Report;
-using BranoRex.Tools;
 using DevComponents.DotNetBar.Layout;
-using DalneTec.Export.Layout;
 using NLog;
-using DalneTec.Converter.DataPro7;
-using DalneTec.Object;
-using DalneTec.Converter.ObjHandler;
 using System.Net.Sockets;
 
 namespace DalneTec.Controls

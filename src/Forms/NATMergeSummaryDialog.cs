@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Metro;
-using DalneTec.Model.ModelObject.FlagsModel;
 using DalneTec.Model.ModelObject.TuningModel.NatTuning;
 using DalneTec.Model.Tuning;
 using DevComponents.DotNetBar.SuperGrid;

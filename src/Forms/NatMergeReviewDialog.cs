@@ -17,7 +17,7 @@ namespace DalneTec.Forms
                 case DalneTec.Model.VendorModels.PIX:
                     this._NatSet = new DalneTec.Model.Tuning.CiscoPIXNatReviewSet();
                     break;
-                case DalneTec.Model.VendorModels.CheckPoint:
+                case DalneTec.Model.VendorModels.SmartCenter:
                 case DalneTec.Model.VendorModels.Provider1:
                     this._NatSet = new DalneTec.Model.Tuning.CKPNatReviewSet();
                     break;
