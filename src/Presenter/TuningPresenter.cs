@@ -123,9 +123,11 @@ namespace DalneTec.Presenter
 
             ConverterManager.Instance.CurrentLogger.Info("Load nat object");
             _TuningJob = ConverterManager.Instance.CurrentTuningJob;
-            // The traceable NAT panel is filled only for Cisco PIX, Cisco FWSM, Cisco ASA up to
-            // 8.2, Juniper Junos and Checkpoint. Every other product, including unknown names,
-            // leaves the panel as it is. Names are compared exactly and case-sensitively.
+            // The traceable NAT panel is filled for Cisco PIX, Cisco FWSM, Cisco ASA up to 8.2,
+            // Juniper Junos and Checkpoint; the NAT grids of Cisco IOS, Cisco ASA from 8.3,
+            // Sonicwall and Paloalto get the NAT of the current domain's package. Every other
+            // product, including unknown names, leaves the NAT tab as it is. Names are compared
+            // exactly and case-sensitively.
             if (_TuningJob.strProduct.Equals("Cisco PIX"))
             {
                 _TuningView.UpdateTraceableNatPanel(_TuningJob.CurrVDOM,_TuningJob.NatBase);
@@ -134,20 +136,18 @@ namespace DalneTec.Presenter
                 _TuningView.UpdateTraceableNatPanel(_TuningJob.CurrVDOM, _TuningJob.NatBase);
             } else if (_TuningJob.strProduct.Equals("Cisco IOS"))
             {
-                return;
+                _TuningView.UpdateViewIOSDynamicNat(NatOfDomain(_TuningJob.IOSDynamicNat));
+                _TuningView.UpdateViewIOSStaticNat(NatOfDomain(_TuningJob.IOSStaticNat));
             } else if (_TuningJob.strProduct.Equals("Cisco ASA"))
             {
-                // ASA versions after 8.2 return here. For example, 9.0 and 8.3 return, while 8.2
-                // and 7.x fill the panel.
-                if (_TuningJob.nMajorVersion > 8)
+                // ASA versions after 8.2 fill the object NAT grids. For example, 9.0 and 8.3 fill
+                // the grids, while 8.2 and 7.x fill the panel.
+                if (_TuningJob.nMajorVersion > 8 || (_TuningJob.nMajorVersion == 8 && _TuningJob.nMinorVersion > 2))
                 {
+                    _TuningView.UpdateViewASADynamicNat(NatOfDomain(_TuningJob.ASADynamicNat));
+                    _TuningView.UpdateViewASAStaticNat(NatOfDomain(_TuningJob.ASAStaticNat));
+                    _TuningView.UpdateViewASATwiceNat(NatOfDomain(_TuningJob.ASATwiceNat));
                     return;
-                } else if(_TuningJob.nMajorVersion == 8)
-                {
-                    if(_TuningJob.nMinorVersion > 2)
-                    {
-                        return;
-                    }
                 }
                _TuningView.UpdateTraceableNatPanel(_TuningJob.CurrVDOM, _TuningJob.NatBase);
             } else if (_TuningJob.strProduct.Equals("Juniper Junos"))
@@ -161,15 +161,28 @@ namespace DalneTec.Presenter
                 _TuningView.UpdateTraceableNatPanel(_TuningJob.CurrVDOM, _TuningJob.NatBase);
             }  else if (_TuningJob.strProduct.Equals("Sonicwall"))
             {
-                return;
+                _TuningView.UpdateViewSWRuleNat(NatOfDomain(_TuningJob.SWRuleNat));
             } else if (_TuningJob.strProduct.Equals("Paloalto"))
             {
-                return;
+                _TuningView.UpdateViewPARuleNat(NatOfDomain(_TuningJob.PARuleNat));
             } else
             {
                 return;
             }
    
+        }
+
+        /// <summary>
+        /// The NAT entries of the package named after the current domain, or an empty list.
+        /// </summary>
+        private List<T> NatOfDomain<T>(Dictionary<string, List<T>> natByPackage)
+        {
+            List<T> list;
+            if (natByPackage.TryGetValue(_TuningJob.CurrVDOM, out list))
+            {
+                return list;
+            }
+            return new List<T>();
         }
 
         void _TuningView_DisableCKPNetworkHideNatEvent(object sender, EventArgs e)
