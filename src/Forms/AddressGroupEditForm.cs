@@ -12,7 +12,7 @@ namespace DalneTec.Forms
     /// </summary>
     public class AddressGroupEditForm : DevComponents.DotNetBar.Metro.MetroForm
     {
-        private CheckedListBox lstMembers = new CheckedListBox() { Name = "lstMembers", CheckOnClick = true };
+        internal CheckedListBox lstMembers = new CheckedListBox() { Name = "lstMembers", CheckOnClick = true };
 
         public AddressGroupEditForm()
         {

@@ -14,7 +14,7 @@ namespace DalneTec.Forms
     /// </summary>
     public class PolicyEditForm : DevComponents.DotNetBar.Metro.MetroForm
     {
-        private TextBox txtName = new TextBox() { Name = "txtName" };
+        internal TextBox txtName = new TextBox() { Name = "txtName" };
         private CheckedListBox lstSrcIntf = new CheckedListBox() { Name = "lstSrcIntf", CheckOnClick = true };
         private CheckedListBox lstDstIntf = new CheckedListBox() { Name = "lstDstIntf", CheckOnClick = true };
         private CheckedListBox lstSrcAddr = new CheckedListBox() { Name = "lstSrcAddr", CheckOnClick = true };

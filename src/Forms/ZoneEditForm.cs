@@ -10,7 +10,7 @@ namespace DalneTec.Forms
     /// </summary>
     public class ZoneEditForm : DevComponents.DotNetBar.Metro.MetroForm
     {
-        private InterfaceTreePanel treeInterface = new InterfaceTreePanel() { Name = "treeInterface" };
+        internal InterfaceTreePanel treeInterface = new InterfaceTreePanel() { Name = "treeInterface" };
 
         public ZoneEditForm()
         {
