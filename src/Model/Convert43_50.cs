@@ -2755,11 +2755,11 @@ namespace DalneTec.Model
             string str_ip_val = null;
             if (tnode_email.nNodeType > LORNELIOConstants.Neither)
             {
-                str_email_val = tnode_email.listValue.Last().RemoveQuota();
+                str_email_val = TuningUtil.RemoveQuota(tnode_email.listValue.Last());
             }
             if (tnode_ip.nNodeType > LORNELIOConstants.Neither)
             {
-                str_ip_val = tnode_ip.listValue.Last().RemoveQuota();
+                str_ip_val = TuningUtil.RemoveQuota(tnode_ip.listValue.Last());
             }
             string str_resolve = "";
             if (str_email_val == null)
@@ -2792,11 +2792,11 @@ namespace DalneTec.Model
             str_ip_val = null;
             if (tnode_email2.nNodeType > LORNELIOConstants.Neither)
             {
-                str_email_val = tnode_email2.listValue.Last().RemoveQuota();
+                str_email_val = TuningUtil.RemoveQuota(tnode_email2.listValue.Last());
             }
             if (tnode_ip2.nNodeType > LORNELIOConstants.Neither)
             {
-                str_ip_val = tnode_ip2.listValue.Last().RemoveQuota();
+                str_ip_val = TuningUtil.RemoveQuota(tnode_ip2.listValue.Last());
             }
             
             str_resolve = "";
