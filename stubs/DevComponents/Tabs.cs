@@ -179,8 +179,10 @@ namespace DevComponents.DotNetBar
         public BaseItem NewValue { get; }
     }
 
-    public class SuperTabControl : Control
+    public class SuperTabControl : Control, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         private readonly FlowLayoutPanel _strip = TabStrip.Create();
         private SuperTabItem _selected;
         private int _selectedIndex;
