@@ -71,6 +71,9 @@ namespace DalneTec.Tests
         [Fact]
         public void LicenceFileRefusedByTheEngineIsNotActivatedInAnyTimeZone()
         {
+            // Built first: a control installs the Windows Forms synchronization context, so the
+            // statistics worker that ConverterManager starts is not an operation the test waits on.
+            LicensePanel panel = new LicensePanel();
             string licence = Path.Combine(_dir, "made.lic");
             new LicenseKey("terms", "signature").Save(licence);
             string stored = ConverterManager.Instance.LicenseFile;
@@ -81,7 +84,7 @@ namespace DalneTec.Tests
             TimeZoneInfo.ClearCachedData();
             try
             {
-                Assert.False(new LicensePanel().Activate(licence));
+                Assert.False(panel.Activate(licence));
             }
             finally
             {
