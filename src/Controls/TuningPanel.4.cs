@@ -46,6 +46,8 @@ namespace DalneTec.Controls
 			{
 				this._traceableNatPan.SetData(this.cbADOM.Text, ConverterManager.Instance.CurrentTuningJob.NatBase);
 			}
+			// The NAT grids show the NAT of the domain just selected.
+			this.NatObjectLoadEvent(this, EventArgs.Empty);
 		}
 
 		private void tabNATConversion_Click(object sender, EventArgs e)

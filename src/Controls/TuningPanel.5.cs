@@ -23,10 +23,12 @@ namespace DalneTec.Controls
 
             // The default is a security policy added at the middle location. The NAT tab switches
             // it to a NAT policy; other tabs keep the security type.
-            PolicyAddEventArgs args = new PolicyAddEventArgs(new PolicyOrg(), ViewPolicyType.Policy, GlobalLocationType.Middle);
+            // The args' policy only names the add in the log, which reads its interface lists.
+            PolicyOrg newPolicy = new PolicyOrg() { listSrcIntf = new System.Collections.Generic.List<string>(), listDstIntf = new System.Collections.Generic.List<string>() };
+            PolicyAddEventArgs args = new PolicyAddEventArgs(newPolicy, ViewPolicyType.Policy, GlobalLocationType.Middle);
             if (tabControl1.SelectedTab.Name == "tabNATConversion")
             {
-                args = new PolicyAddEventArgs(new PolicyOrg(), ViewPolicyType.NATPolicy, GlobalLocationType.Middle);
+                args = new PolicyAddEventArgs(newPolicy, ViewPolicyType.NATPolicy, GlobalLocationType.Middle);
             }
 
             // PolicyAddingEvent is raised before the edit dialog opens, so its handler can work

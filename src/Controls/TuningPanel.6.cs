@@ -548,9 +548,11 @@ namespace DalneTec.Controls
 
         private void sgPolicy_RowMoved(object sender, GridRowMovedEventArgs e)
         {
-            // Column 0 holds the policy key. FullIndex is read after the move, so it already
-            // reflects the row's new position.
-            int policyKey = int.Parse(e.GridContainer.GetCell(e.GridRow.FullIndex, 0).Value.ToString());
+            // The "nIndex" column holds the policy's place in its section, which PolicyReOrder
+            // takes. FullIndex is read after the move, so it already reflects the row's new
+            // position.
+            int nIndexCol = e.GridRow.GridPanel.Columns["nIndex"].ColumnIndex;
+            int policyKey = int.Parse(e.GridContainer.GetCell(e.GridRow.FullIndex, nIndexCol).Value.ToString());
             GlobalLocationType gt = (GlobalLocationType)int.Parse(e.GridContainer.GetCell(e.GridRow.FullIndex, 10).Value.ToString());
 
             int dropAfterIndex = -1;
@@ -560,13 +562,13 @@ namespace DalneTec.Controls
             // has key 5, the drop is after 4.
             if (e.GridRow.PrevVisibleRow != null)
             {
-                dropAfterIndex = int.Parse(e.GridContainer.GetCell(e.GridRow.PrevVisibleRow.FullIndex, 0).Value.ToString());
+                dropAfterIndex = int.Parse(e.GridContainer.GetCell(e.GridRow.PrevVisibleRow.FullIndex, nIndexCol).Value.ToString());
             }
             else
             {
                 // This assumes at least one other visible row exists; if the grid holds only the
                 // moved row, NextVisibleRow is null.
-                dropAfterIndex = int.Parse(e.GridContainer.GetCell(e.GridRow.NextVisibleRow.FullIndex, 0).Value.ToString()) - 1;
+                dropAfterIndex = int.Parse(e.GridContainer.GetCell(e.GridRow.NextVisibleRow.FullIndex, nIndexCol).Value.ToString()) - 1;
             }
 
             SuperGridControl sg = sender as SuperGridControl;

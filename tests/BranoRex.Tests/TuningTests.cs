@@ -19,6 +19,13 @@ namespace DalneTec.Tests
     [Collection("ConverterManager")]
     public class TuningTests
     {
+        public TuningTests()
+        {
+            // Controls made on the test thread must not swap xunit's synchronization context for
+            // one that needs a message loop to finish the test.
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
+        }
+
         /// <summary>
         /// A converted Cisco IOS configuration of domain "root": interfaces port1/port2, a zone,
         /// hosts h1/h2, group g1 = {h1}, a recurring schedule and two policies (h1 -> all, h2 -> all).
@@ -40,7 +47,9 @@ namespace DalneTec.Tests
             { Name = "work", WeekdayList = new List<string>() { "monday" } };
             cc.PolicyPackages["root"] = new List<PolicyOrg>() { NewPolicy("1", "h1"), NewPolicy("2", "h2") };
             ConverterManager.Instance.SetTuningJob(cc);
-            return (TuningJob)ConverterManager.Instance.CurrentTuningJob;
+            TuningJob job = (TuningJob)ConverterManager.Instance.CurrentTuningJob;
+            job.SetNatTuningJob(Vendors.Cisco, new NATConfigurationCollection());
+            return job;
         }
 
         private static PolicyOrg NewPolicy(string name, string src)
@@ -154,17 +163,19 @@ namespace DalneTec.Tests
 
             view.PolicyForm = new PolicyEditForm();
             view.Raise("PolicyEditingEvent", new PolicyEditEventArgs(0, ViewPolicyType.Policy, GlobalLocationType.Middle));
-            view.PolicyForm.txtName.Text = "renamed";
+            view.PolicyForm.txtName.Text = "10";
             view.Raise("PolicyEditedEvent", new PolicyEditEventArgs(0, ViewPolicyType.Policy, GlobalLocationType.Middle));
-            Assert.Equal("renamed", Middle(job)[0].strName);
+            Assert.Equal("10", Middle(job)[0].strName);
             Assert.Equal(new List<string>() { "h1" }, Middle(job)[0].listSrcAddr);
 
             view.PolicyForm = new PolicyEditForm();
             view.Raise("PolicyAddingEvent", new PolicyEvent(GlobalLocationType.Middle));
-            view.Raise("PolicyAddedEvent", new PolicyAddEventArgs(new PolicyOrg(), ViewPolicyType.Policy, GlobalLocationType.Middle));
+            PolicyOrg placeholder = new PolicyOrg() { listSrcIntf = new List<string>(), listDstIntf = new List<string>() };
+            view.Raise("PolicyAddedEvent", new PolicyAddEventArgs(placeholder, ViewPolicyType.Policy, GlobalLocationType.Middle));
             Assert.Equal(3, Middle(job).Count);
 
-            view.Raise("PolicyDeleteEvent", new PolicyDeleteEventArgs(2, ViewPolicyType.Policy, GlobalLocationType.Middle));
+            // The policy grid hands the policy's name (numeric) as the key of a delete.
+            view.Raise("PolicyDeleteEvent", new PolicyDeleteEventArgs(1000002, ViewPolicyType.Policy, GlobalLocationType.Middle));
             Assert.Equal(2, Middle(job).Count);
 
             // Policy 0 dropped after policy 1.
