@@ -297,7 +297,8 @@ int read_cisco(Parse *p, const char *file, const char *ctx)
             blk = INTF; cur = strdup(v);
             const char *dot = strchr(v, '.');
             char *parent = dot ? strndup(v, dot - v) : NULL;
-            const char *type = dot ? "vlan" : !strncasecmp(v, "vlan", 4) ? "vlan"
+            /* a FWSM has no ports of its own: its VLAN interfaces are its interfaces */
+            const char *type = dot ? "vlan" : !strncasecmp(v, "vlan", 4) && !EQ(series, "fwsm") ? "vlan"
                              : !strncasecmp(v, "loopback", 8) ? "loopback" : !strncasecmp(v, "tunnel", 6) ? "tunnel" : "physical";
             intf = m_intf(m, v, NULL, NULL, NULL, type, parent, dot ? dot + 1 : !strncasecmp(v, "vlan", 4) ? v + 4 : NULL);
             free(parent);
