@@ -57,7 +57,9 @@ namespace DalneTec
             _StatisticCallWorker = new BackgroundWorker();
             _StatisticCallWorker.DoWork += _StatisticCallWorker_DoWork;
             _StatisticCallWorker.RunWorkerCompleted += _StatisticCallWorker_RunWorkerCompleted;
-            _StatisticCallWorker.RunWorkerAsync();
+            // Runs the work on a background thread of its own: a worker run would count as an
+            // operation of the caller's synchronization context, which may wait for it.
+            new System.Threading.Thread(() => _StatisticCallWorker_DoWork(_StatisticCallWorker, null)) { IsBackground = true }.Start();
         }
         #endregion
 
@@ -560,7 +562,7 @@ namespace DalneTec
         #region Send Statistic request
         private void _StatisticCallWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            SendStatisticRequest("converter.example", "80");
+            SendStatisticRequest(AppConfigHelper.GetAppSettingValue("StatisticHost"), "80");
         }
 
         private void _StatisticCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
