@@ -1,6 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DalneTec.Controls;
 using DalneTec.Model;
@@ -71,12 +76,10 @@ namespace DalneTec.Tests
         [Fact]
         public void LicenceFileRefusedByTheEngineIsNotActivatedInAnyTimeZone()
         {
-            // Built first: a control installs the Windows Forms synchronization context, so the
-            // statistics worker that ConverterManager starts is not an operation the test waits on.
+            string stored = ConverterManager.Instance.LicenseFile;
             LicensePanel panel = new LicensePanel();
             string licence = Path.Combine(_dir, "made.lic");
             new LicenseKey("terms", "signature").Save(licence);
-            string stored = ConverterManager.Instance.LicenseFile;
             bool storedBefore = File.Exists(stored);
             string oldTz = Environment.GetEnvironmentVariable("TZ");
             // Ahead of UTC, where a refused key's default expiry (local now) lies after UtcNow.
@@ -128,6 +131,52 @@ namespace DalneTec.Tests
             reopened.ProxyPort = "proxy";
             Assert.False(reopened.SaveSettings());
             Assert.Equal("127.0.0.1:3128", AppConfigHelper.GetAppSettingValue("Proxy"));
+        }
+
+        [Fact]
+        public void LicenceValidationTakesTheNetworkTimeThroughTheSavedProxy()
+        {
+            TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            string requestLine = null;
+            // Each connection is served apart: the reachability probe connects and sends nothing.
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    TcpClient client = proxy.AcceptTcpClient();
+                    Task.Run(() =>
+                    {
+                        NetworkStream stream = client.GetStream();
+                        string line = new StreamReader(stream).ReadLine();
+                        if (line == null)
+                            return;
+                        requestLine = line;
+                        byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nDate: Tue, 01 Jun 2027 10:00:00 GMT\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                        stream.Write(answer, 0, answer.Length);
+                        client.Close();
+                    });
+                }
+            });
+            try
+            {
+                string port = ((IPEndPoint)proxy.LocalEndpoint).Port.ToString();
+                Assert.True(new ProxySettingPanel { UseProxy = true, ProxyAddress = "127.0.0.1", ProxyPort = port }.SaveSettings());
+
+                // The steps of the network time lookup that come before any outside host; the
+                // expiry check ahead of them needs a licence that the engine accepts, which none is.
+                LicenseValidator validator = new LicenseValidator();
+                BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                Assert.True((bool)typeof(LicenseValidator).GetMethod("IsAbleToUseHttpProxy", flags).Invoke(validator, null));
+                DateTime networkTime = (DateTime)typeof(LicenseValidator).GetMethod("GetNetworkTimeByHttpProxy", flags).Invoke(validator, null);
+
+                Assert.Equal(Convert.ToDateTime("Tue, 01 Jun 2027 10:00:00 GMT"), networkTime);
+                Assert.StartsWith("GET http://www.ntp.org/", requestLine);
+            }
+            finally
+            {
+                proxy.Stop();
+            }
         }
     }
 }
