@@ -99,10 +99,13 @@ namespace DevComponents.DotNetBar
         public static void Show(Control parent, string message, Image image, int timeoutMs, eToastGlowColor glowColor, eToastPosition position)
         {
             var f = new ToastForm { BackColor = ToastBackColor, ForeColor = Color.White };
-            var label = new Label { Text = MarkupText.Strip(message), Image = image, ImageAlign = ContentAlignment.MiddleLeft, AutoSize = true,
-                MaximumSize = new Size(500, 0), Padding = new Padding(image == null ? 8 : image.Width + 12, 8, 8, 8), Font = ToastFont ?? f.Font };
+            var label = new Label { Text = MarkupText.Strip(message), Image = image, ImageAlign = ContentAlignment.MiddleLeft,
+                Padding = new Padding(image == null ? 8 : image.Width + 12, 8, 8, 8), Font = ToastFont ?? f.Font };
+            // Measured here: Mono's AutoSize label does not wrap a long message within a maximum width.
+            Size text = TextRenderer.MeasureText(label.Text, label.Font, new Size(500 - label.Padding.Horizontal, 0), TextFormatFlags.WordBreak);
+            label.Size = new Size(text.Width + label.Padding.Horizontal, text.Height + label.Padding.Vertical);
             f.Controls.Add(label);
-            f.ClientSize = label.PreferredSize;
+            f.ClientSize = label.Size;
             Rectangle area = parent != null && parent.IsHandleCreated && parent.Visible
                 ? parent.RectangleToScreen(parent.ClientRectangle) : Screen.PrimaryScreen.WorkingArea;
             f.Location = new Point(area.X + (area.Width - f.Width) / 2, area.Y + (area.Height - f.Height) / 2);
