@@ -235,8 +235,9 @@ namespace DalneTec.Controls
                     Start(Operation.DomainParse, DomainConfigUploadedEvent);
                     return;
                 case P1EditSteps.DomainPolicySelection:
-                    // FMGR output converts whole domains; LORNELIO output goes on to the firewall.
-                    if (FTModel == GaldaviaModels.FMGR)
+                    // FMGR output and Provider-1 convert whole domains; a SmartCenter LORNELIO
+                    // conversion goes on to the firewall.
+                    if (FTModel == GaldaviaModels.FMGR || VenderModel == VendorModels.Provider1)
                         StartConversion(DomainPolicySelectedEvent);
                     else
                         GoForward(P1EditSteps.FirewallSelection);

@@ -143,9 +143,10 @@ namespace DalneTec.Presenter
 
         private void _view_DomainPolicySelectedEvent(object sender, EventArgs e)
         {
-            // Domain conversion starts only for FMGR output. For LORNELIO output the firewall
-            // selection (filled by UpdateViewForFirstPhase) and SingleFirewallMappedEvent convert.
-            if (this._view.FTModel == GaldaviaModels.FMGR)
+            // Domain conversion starts for FMGR output and for every Provider-1 set. A SmartCenter
+            // LORNELIO source converts through the firewall selection (filled by
+            // UpdateViewForFirstPhase) and SingleFirewallMappedEvent instead.
+            if (this._view.FTModel == GaldaviaModels.FMGR || this._view.VenderModel == VendorModels.Provider1)
             {
                 _domainConvertCallWorker.RunWorkerAsync();
             }
@@ -462,16 +463,13 @@ namespace DalneTec.Presenter
         }
 
         /// <summary>
-        /// The job's output directory is reset to the base output path after conversion, after the
-        /// per-domain paths set during DoWork.
+        /// The job's output directory stays on the last converted domain, where the report tabs
+        /// read their pages.
         /// </summary>
         private void _domainConvertCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             (_view as P1WizardPanel).getLongTimeTaskPanel().getlabelX1().Text = "";
             _view.IsInLongtimeWorkingStatus = false;
-
-            CheckpointConvertJob j = _converterManager.CurrentConvertJob as CheckpointConvertJob;
-            j.OutputDir = _view.OutputDir + sndOutputDir;
         }
 
         private void _domainConvertCallWorker_DoWork(object sender, DoWorkEventArgs e)

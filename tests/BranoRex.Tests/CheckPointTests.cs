@@ -144,6 +144,8 @@ namespace DalneTec.Tests
 
             Find<CheckBox>(wizard.pnlFirewall, c => c.Text == "gw-b").Checked = true;
             Find<TextBox>(wizard.pnlFirewall, t => t.Name == "txtRouteFile").Text = route;
+            Find<CheckBox>(wizard.pnlFirewall, c => c.Name == "chkVdomMap").Checked = true;
+            Find<TextBox>(wizard.pnlFirewall, t => t.Name == "txtVDOM").Text = "vd1";
             Next(wizard, P1EditSteps.InterfaceMapping);
             StepMappingToResult(wizard);
 
@@ -152,7 +154,7 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "Standard" }, job.ResolvedPolicyPackages);
             Assert.Contains(job.RouteResolveList.Values.SelectMany(r => r), r => r.Network == "10.20.0.0" && r.Gateway == "198.51.100.254");
             string output = Path.Combine(_dir, "Output");
-            Assert.True(Directory.Exists(Path.Combine(output, "gw-b", "LORNELIO")));
+            Assert.Contains("edit \"vd1\"", File.ReadAllText(Path.Combine(output, "gw-b", "LORNELIO", "converted.conf")));
             Assert.False(Directory.Exists(Path.Combine(output, "gw-a")));
         }
 
@@ -177,8 +179,10 @@ namespace DalneTec.Tests
             Assert.Contains(Application.OpenForms.Cast<Form>(), f => Find<Label>(f, l => l.Text == message) != null);
         }
 
-        [Fact]
-        public void Provider1ConvertsGlobalPolicyAndEachDomain()
+        [Theory]
+        [InlineData(GaldaviaModels.FMGR)]
+        [InlineData(GaldaviaModels.LORNELIO)]
+        public void Provider1ConvertsGlobalPolicyAndEachDomain(GaldaviaModels outputModel)
         {
             string mds = Write("mdss.C", "(\n: (mds-1 :type (mds) :ipaddr (192.0.2.200) )\n)\n");
             string mdsObjects = Write("mds-objects_5_0.C", "(\n:network_objects (network_objects\n"
@@ -189,7 +193,7 @@ namespace DalneTec.Tests
             string[] domain1 = Source("d1-", "D1Policy", Gateway("gw-1", "192.0.2.1", "eth0"));
             string[] domain2 = Source("d2-", "D2Policy", Gateway("gw-2", "198.51.100.1", "eth0"));
 
-            P1WizardPanel wizard = Open(VendorModels.Provider1, GaldaviaModels.FMGR);
+            P1WizardPanel wizard = Open(VendorModels.Provider1, outputModel);
             Next(wizard, P1EditSteps.MDSSource);
             wizard.MDSFilePath = mds;
             wizard.MDSObjectFilePath = mdsObjects;
@@ -209,7 +213,10 @@ namespace DalneTec.Tests
             string output = Path.Combine(_dir, "Output", "Provider1");
             foreach (string domain in new[] { "Global", "domain-1", "domain-2" })
                 Assert.NotEmpty(Directory.GetFiles(Path.Combine(output, domain), "*.conf", SearchOption.AllDirectories));
-            Assert.Equal(new[] { "Global", "domain-1", "domain-2" }, ((CheckpointConvertJob)ConverterManager.Instance.CurrentConvertJob).CurrentDomainCol);
+            var job = (CheckpointConvertJob)ConverterManager.Instance.CurrentConvertJob;
+            Assert.Equal(new[] { "Global", "domain-1", "domain-2" }, job.CurrentDomainCol);
+            // The report tabs read their pages under the job's output folder.
+            Assert.True(File.Exists(Path.Combine(job.OutputDir.Replace('\\', '/'), "html", "report-unconverted.html")), job.OutputDir);
         }
 
         [Fact]
