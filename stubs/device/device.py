@@ -82,11 +82,12 @@ class Device(BaseHTTPRequestHandler):
             if ok:
                 state['tokens'].add(token)
             return self.answer(200, '1' if ok else '0', ['ccsrftoken="%s"; path=/' % token])
-        if not self.authorised():
-            return self.answer(401, '')
         if url.path.rstrip('/') == '/logout':
+            # A logout ends well even for a session already closed (RESTAPIJob.ValidateInput logs out twice).
             state['tokens'].discard(self.headers.get('X-CSRFTOKEN', ''))
             return self.answer(200, '')
+        if not self.authorised():
+            return self.answer(401, '')
         if url.path.rstrip('/') == '/api/v2/monitor/system/config/restore':
             self.read_body()
             return self.answer(200, json.dumps({'status': 'success'}))
