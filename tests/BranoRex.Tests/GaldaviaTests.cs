@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
+using System.Threading;
 using DalneTec.Model;
 using Xunit;
 
@@ -130,7 +130,12 @@ end
         /// </summary>
         private GaldaviaGateConvertJob Parse(bool split, RESTAPIJob apiJob = null)
         {
+            // Made outside xunit's context, which would otherwise wait for the manager's statistics
+            // worker.
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
             var job = (GaldaviaGateConvertJob)ConverterManager.Instance.MakeANewConversionJob(Vendors.Garleto);
+            SynchronizationContext.SetSynchronizationContext(context);
             job.SourceConfigFilePath = Write("fw43.conf", Source43);
             job.TargetConfigFilePath = apiJob == null ? Write("fw54.conf", Target54) : "";
             job.IsAPIMode = apiJob != null;
