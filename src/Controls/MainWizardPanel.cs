@@ -47,6 +47,8 @@ namespace DalneTec.Controls
         internal RoutePanel pnlRoute;
         internal VPNPanel pnlVPN;
         internal ResultStatusPanel pnlStatus;
+        internal GaldaviaModePanel pnlGaldaviaMode;
+        internal AdditionalRulePanel pnlRules;
         private LongTimeTaskPanel pnlLongTask;
         private Panel pnlContent;
         private Label lblTitle;
@@ -66,6 +68,8 @@ namespace DalneTec.Controls
             _presenter = CreatePresenter(vendor);
             _presenter.Initialize();
             pnlInterface.MainWzPresenter = _presenter;
+            if (pnlRules != null)
+                pnlRules.Presenter = (GaldaviaWizardPresenter)_presenter;
             _statusPresenter = new ResultStatusPresenter(pnlStatus);
             ShowStep(EditSteps.Start);
         }
@@ -76,6 +80,9 @@ namespace DalneTec.Controls
         /// </summary>
         internal static List<EditSteps> StepsOf(Vendors vendor)
         {
+            if (vendor == Vendors.Garleto)
+                return new List<EditSteps> { EditSteps.Start, EditSteps.Source, EditSteps.Partition, EditSteps.InterfaceMapping,
+                    EditSteps.AdditionalRule, EditSteps.Status };
             return new List<EditSteps> { EditSteps.Start, EditSteps.Source, EditSteps.Partition, EditSteps.InterfaceMapping,
                 EditSteps.VInterfaceMapping, EditSteps.Route, EditSteps.VPN, EditSteps.Status };
         }
@@ -111,6 +118,7 @@ namespace DalneTec.Controls
                 case EditSteps.VInterfaceMapping: return pnlVInterface;
                 case EditSteps.Route: return pnlRoute;
                 case EditSteps.VPN: return pnlVPN;
+                case EditSteps.AdditionalRule: return pnlRules;
                 default: return pnlStatus;
             }
         }
@@ -127,6 +135,7 @@ namespace DalneTec.Controls
                 case EditSteps.VInterfaceMapping: return "VLAN and Loopback Interfaces";
                 case EditSteps.Route: return "Static Routes";
                 case EditSteps.VPN: return "IPsec VPN";
+                case EditSteps.AdditionalRule: return "Additional Rules";
                 default: return "Conversion Result";
             }
         }
@@ -186,6 +195,12 @@ namespace DalneTec.Controls
             }
             if (step == EditSteps.InterfaceMapping)
                 _presenter.UpdateInterfaceContent();
+            if (step == EditSteps.InterfaceMapping && _vendor == Vendors.Garleto)
+            {
+                // The target's own ports: from its configuration file, or asked from the device.
+                var job = (GaldaviaGateConvertJob)ConverterManager.Instance.CurrentConvertJob;
+                pnlInterface.SetLORNELIOPortNameList(IsAPIMode ? job.GetInterfaceListByAPI() : job.listTargetDevIntfName.ToArray());
+            }
             if (step == EditSteps.VInterfaceMapping)
             {
                 pnlVInterface.SetPhysicalInterfaceMapping(pnlInterface.GetInterfaceMappingResoveList());
@@ -204,6 +219,8 @@ namespace DalneTec.Controls
                     return;
                 case EditSteps.Start:
                     pnlStart.Loader.SetValueOfOptions(pnlStart);
+                    if (pnlGaldaviaMode != null)
+                        pnlGaldaviaMode.Apply(this);
                     pnlSource.VenderModel = pnlStart.VendorModel;
                     pnlSource.SetSecondPanel(IsAPIMode);
                     if (pnlStart.IsDemoMode != _demoApplied)
@@ -241,6 +258,19 @@ namespace DalneTec.Controls
                         ShowErrorMessaage(Constants.MESSAGE_WARNING_MISSING_VPN);
                         return;
                     }
+                    break;
+                case EditSteps.AdditionalRule:
+                    CollectAdditionalRuleResult rules = pnlRules.CollectRules();
+                    if (rules.resultID < 0)
+                    {
+                        ShowErrorMessaage(rules.errMsg);
+                        return;
+                    }
+                    // The upgrade runs afresh on the mapped interfaces, then the rules change its output.
+                    var galdavia = (GaldaviaWizardPresenter)_presenter;
+                    galdavia.UpdateInterface();
+                    galdavia.DoLORNELIOConversion();
+                    galdavia.ApplyRuleSet(rules.ruleList);
                     break;
             }
             GoForward(NextStepAfter(_currentStep));
@@ -305,6 +335,9 @@ namespace DalneTec.Controls
             }
             else
             {
+                // In API mode the device's login is checked, and the job keeps it for the backup.
+                if (_vendor == Vendors.Garleto && IsAPIMode && !pnlSource.ValidateAPIInput())
+                    return;
                 _pending = Operation.Parse;
                 _presenter.FirstConvertOperation();
             }
@@ -340,6 +373,13 @@ namespace DalneTec.Controls
             if (pnlVdom.SelectedVdoms.Count == 0)
             {
                 ShowErrorMessaage(Constants.MESSAGE_WARNING_MISSING_SELECTION);
+                return;
+            }
+            // The target-OS upgrade parses first, so the chosen VDOMs only narrow the parsed job.
+            if (_vendor == Vendors.Garleto)
+            {
+                (_presenter as GaldaviaWizardPresenter).UpdateCurrentSelectedVDOM(pnlVdom.SelectedVdoms);
+                GoForward(NextStepAfter(EditSteps.Partition));
                 return;
             }
             (_presenter as VdomWizardPresenter).UpdateCurrentSelectedVDOM(pnlVdom.SelectedVdoms);
@@ -386,6 +426,11 @@ namespace DalneTec.Controls
                         // Shown first: the partition panel fills itself only once it has a handle.
                         ShowStep(EditSteps.Partition);
                         _presenter.UpdateLucentPartitionPolicyContent();
+                        return;
+                    }
+                    if (_vendor == Vendors.Garleto && pnlVdom.Count > 1)
+                    {
+                        GoForward(EditSteps.Partition);
                         return;
                     }
                     if (_vendor == Vendors.Cisco && !string.IsNullOrEmpty(CiscoRouteFilePath))
@@ -717,6 +762,12 @@ namespace DalneTec.Controls
             pnlRoute = new RoutePanel();
             pnlVPN = new VPNPanel();
             pnlStatus = new ResultStatusPanel(SlidePanels.MainWizard);
+            if (_vendor == Vendors.Garleto)
+            {
+                pnlGaldaviaMode = new GaldaviaModePanel { Dock = DockStyle.Bottom };
+                pnlStart.Controls.Add(pnlGaldaviaMode);
+                pnlRules = new AdditionalRulePanel();
+            }
             pnlLongTask = new LongTimeTaskPanel { Dock = DockStyle.Fill, Visible = false };
 
             lblTitle = new Label { Dock = DockStyle.Top, Height = 36, Font = new Font("Arial", 12F, FontStyle.Bold), TextAlign = ContentAlignment.MiddleLeft };
