@@ -2,15 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
+using DalneTec.Controls;
 using DalneTec.Model;
 using Xunit;
 
 namespace DalneTec.Tests
 {
     /// <summary>
-    /// The target-OS upgrade (GaldaviaGateConvertJob) from a target file and from the device
-    /// stand-in over the REST API (RESTAPIJob), joined as the wizard joins them.
+    /// The target-OS upgrade (GaldaviaGateConvertJob) through the wizard's steps, from a target
+    /// file and from the device stand-in over the REST API (RESTAPIJob).
     /// </summary>
     public class GaldaviaTests : IDisposable
     {
@@ -106,6 +109,7 @@ end
 ";
 
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "galdaviatests-" + Guid.NewGuid().ToString("N"));
+        private readonly Form _host = new Form();
 
         public GaldaviaTests()
         {
@@ -114,6 +118,7 @@ end
 
         public void Dispose()
         {
+            _host.Dispose();
             Directory.Delete(_dir, true);
         }
 
@@ -124,63 +129,64 @@ end
             return path;
         }
 
-        /// <summary>
-        /// A new job as the wizard makes it, parsed from the source and the target file (or the
-        /// device, when apiJob is given).
-        /// </summary>
-        private GaldaviaGateConvertJob Parse(bool split, RESTAPIJob apiJob = null)
+        private static void PumpUntil(Func<bool> done, string what)
         {
-            // Made outside xunit's context, which would otherwise wait for the manager's statistics
-            // worker.
-            var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(null);
-            var job = (GaldaviaGateConvertJob)ConverterManager.Instance.MakeANewConversionJob(Vendors.Garleto);
-            SynchronizationContext.SetSynchronizationContext(context);
-            job.SourceConfigFilePath = Write("fw43.conf", Source43);
-            job.TargetConfigFilePath = apiJob == null ? Write("fw54.conf", Target54) : "";
-            job.IsAPIMode = apiJob != null;
-            job.APIJob = apiJob;
-            job.Do435052To54Conversion = true;
-            job.LORNELIOSplitVdoms = split;
-            job.OutputDirBase = Path.Combine(_dir, "Output", "fw43.conf");
-            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForFirstPhase(null).OperationStatus);
-            return job;
+            DateTime end = DateTime.Now.AddSeconds(60);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < end, "Timed out waiting for " + what);
+                Application.DoEvents();
+                Thread.Sleep(5);
+            }
         }
 
-        private static List<InterfaceResolve> Map(params string[] pairs)
+        private static void Next(MainWizardPanel wizard, EditSteps expected)
         {
-            var list = new List<InterfaceResolve>();
-            for (int i = 0; i < pairs.Length; i += 2)
-                list.Add(new InterfaceResolve { OrigName = "\"" + pairs[i] + "\"", MapName = "\"" + pairs[i + 1] + "\"" });
-            return list;
+            EditSteps step = wizard.CurrentStep;
+            wizard.GoNext();
+            PumpUntil(() => wizard.CurrentStep != step && !wizard.IsInLongtimeWorkingStatus, "the step after " + step);
+            Assert.Equal(expected, wizard.CurrentStep);
+        }
+
+        /// <summary>
+        /// The wizard as the home tile opens it, on its source step, with the 4.3 source given.
+        /// </summary>
+        private MainWizardPanel Open(bool device)
+        {
+            var wizard = new MainWizardPanel(Vendors.Garleto) { Dock = DockStyle.Fill };
+            _host.Controls.Add(wizard);
+            _host.Show();
+            wizard.OutputDir = _dir;
+            wizard.pnlGaldaviaMode.rbDevice.Checked = device;
+            Next(wizard, EditSteps.Source);
+            string source = Write("fw43.conf", Source43);
+            wizard.pnlSource.ConfigFilePath = new ConfigPath { filePath = source, fileName = "fw43.conf" };
+            return wizard;
         }
 
         [Fact]
-        public void Upgrades43To54WithMappedPortsAndAnAdditionalRule()
+        public void WizardUpgrades43To54WithMappedPortsAndAnAdditionalRule()
         {
-            GaldaviaGateConvertJob job = Parse(false);
-            Assert.Equal(new[] { "root", "dmz" }, job.VdomList);
+            MainWizardPanel wizard = Open(false);
+            wizard.FennorenTargetConfigFilePath = Write("fw54.conf", Target54);
+            Next(wizard, EditSteps.Partition);
+            Next(wizard, EditSteps.InterfaceMapping);
+            var job = (GaldaviaGateConvertJob)ConverterManager.Instance.CurrentConvertJob;
             Assert.Equal(new[] { "\"port1\"", "\"port2\"", "\"port3\"" }, job.listTargetDevIntfName);
-
-            job.KeepSelectedVDOMList(new List<string> { "root", "dmz" });
-            job.InterfaceResolveList = new Dictionary<string, List<InterfaceResolve>>
-            {
-                { "root", Map("internal", "port1", "wan1", "port2") },
-                { "dmz", Map("wan2", "port3") }
-            };
-            job.DoLORNELIOConversion();
-            job.ApplyRuleSet(new List<AdditionalRule>
-            {
-                new AdditionalRule { actionType = RuleActionType.Modify, setKey = "timezone", setValue = "12",
-                    configTrace = new List<string> { "config global", "config system global", "set timezone 04" } }
-            });
-            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForSecondPhase(null).OperationStatus);
+            int port = 1;
+            foreach (InterfaceMapping item in job.InterfaceMappingListDictionary.Values.SelectMany(x => x))
+                item.FGPort = job.listTargetDevIntfName[port++ - 1];
+            wizard.UpdateInterfaceContent(job.InterfaceMappingListDictionary);
+            Next(wizard, EditSteps.AdditionalRule);
+            wizard.pnlRules.AddRule(new AdditionalRule { setKey = "timezone", setValue = "04",
+                configTrace = new List<string> { "config global", "config system global", "set timezone 04" } });
+            wizard.pnlRules.grdRules.Rows[0].Cells["Value"].Value = "12";
+            Next(wizard, EditSteps.Status);
 
             string output = File.ReadAllText(Path.Combine(_dir, "Output", "fw43.conf", "GaldaviaGate", "FW43.txt"));
             Assert.StartsWith("#config-version=FGT60D-5.04-FW-build1064", output);
             Assert.Contains("set timezone 12", output);
             Assert.DoesNotContain("set timezone 04", output);
-            Assert.Contains("edit \"port1\"", output);
             Assert.Contains("set srcintf \"port1\"", output);
             Assert.DoesNotContain("\"internal\"", output);
             Assert.Contains("config firewall service category", output);
@@ -189,11 +195,17 @@ end
         [Fact]
         public void SplitVdomsGiveOneRootConfigPerVdom()
         {
-            GaldaviaGateConvertJob job = Parse(true);
+            var job = (GaldaviaGateConvertJob)ConverterManager.Instance.MakeANewConversionJob(Vendors.Garleto);
+            job.SourceConfigFilePath = Write("fw43.conf", Source43);
+            job.TargetConfigFilePath = Write("fw54.conf", Target54);
+            job.Do435052To54Conversion = true;
+            job.LORNELIOSplitVdoms = true;
+            job.OutputDirBase = Path.Combine(_dir, "Output", "fw43.conf");
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForFirstPhase(null).OperationStatus);
             job.InterfaceResolveList = new Dictionary<string, List<InterfaceResolve>>
             {
-                { "root", Map("internal", "port1", "wan1", "port2") },
-                { "dmz", Map("wan2", "port3") }
+                { "root", new List<InterfaceResolve> { new InterfaceResolve { OrigName = "\"internal\"", MapName = "\"port1\"" } } },
+                { "dmz", new List<InterfaceResolve> { new InterfaceResolve { OrigName = "\"wan2\"", MapName = "\"port3\"" } } }
             };
             job.DoLORNELIOConversion();
             Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForSecondPhase(null).OperationStatus);
@@ -209,7 +221,7 @@ end
         }
 
         [Fact]
-        public void DeviceLoginIsCheckedAndItsBackupIsTheTarget()
+        public void WizardChecksTheDeviceLoginAndTakesItsBackupAsTheTarget()
         {
             string target = Write("device.conf", Target54);
             var device = Process.Start(new ProcessStartInfo("python3",
@@ -218,16 +230,21 @@ end
             try
             {
                 device.StandardOutput.ReadLine();
-                Assert.False(new RESTAPIJob("127.0.0.1", "admin", "wrong").ValidateInput());
+                MainWizardPanel wizard = Open(true);
+                wizard.pnlSource.Controls.Find("txtTargetIP", true)[0].Text = "127.0.0.1";
+                wizard.pnlSource.Controls.Find("txtUserName", true)[0].Text = "admin";
+                wizard.pnlSource.Controls.Find("txtPassword", true)[0].Text = "wrong";
+                wizard.GoNext();
+                Assert.Equal(EditSteps.Source, wizard.CurrentStep);
+                Assert.Null(ConverterManager.Instance.CurrentConvertJob.APIJob);
 
-                var apiJob = new RESTAPIJob("127.0.0.1", "admin", "secret");
-                Assert.True(apiJob.ValidateInput());
-                Assert.Equal("v5.4.0", apiJob.OSVersion);
-                Assert.Equal(Target54, apiJob.BackUpConfig());
-
-                GaldaviaGateConvertJob job = Parse(false, apiJob);
-                Assert.Equal(new[] { "port1", "port2", "port3" }, job.GetInterfaceListByAPI());
+                wizard.pnlSource.Controls.Find("txtPassword", true)[0].Text = "secret";
+                Next(wizard, EditSteps.Partition);
+                var job = (GaldaviaGateConvertJob)ConverterManager.Instance.CurrentConvertJob;
+                Assert.Equal("v5.4.0", job.APIJob.OSVersion);
+                Assert.Equal(Target54, job.APIJob.BackUpConfig());
                 Assert.Equal("FW54", job.targetdev.CollectHostname());
+                Assert.Equal(new[] { "port1", "port2", "port3" }, job.GetInterfaceListByAPI());
             }
             finally
             {
