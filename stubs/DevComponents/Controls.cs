@@ -102,6 +102,8 @@ namespace DevComponents.DotNetBar.Controls
     public class ComboBoxEx : ComboBox
     {
         public eDotNetBarStyle Style { get; set; }
+        /// <summary>Kept but not applied: the stand-in draws its items as a plain combo box does.</summary>
+        public new DrawMode DrawMode { get; set; }
     }
 
     /// <summary>A check box whose CheckValue is "Y" when checked and "N" when not.</summary>
@@ -113,6 +115,9 @@ namespace DevComponents.DotNetBar.Controls
         public eDotNetBarStyle Style { get; set; }
         public Color TextColor { get { return ForeColor; } set { ForeColor = value; } }
         public event EventHandler CheckValueChanged;
+
+        /// <summary>Shown as plain text, like LabelX: markup tags are stripped.</summary>
+        public override string Text { get { return base.Text; } set { base.Text = MarkupText.Strip(value); } }
 
         public object CheckValue
         {
