@@ -109,7 +109,8 @@ namespace DalneTec.Controls
             text = Regex.Replace(text, "<br\\s*/?>|</p>|</tr>|</div>|</h\\d>", Environment.NewLine, RegexOptions.IgnoreCase);
             text = Regex.Replace(text, "</td>|</th>", "\t", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, "<[^>]+>", "");
-            return System.Net.WebUtility.HtmlDecode(text).Trim();
+            // A browser also reads "&nbsp" without its semicolon, as the generated pages write it.
+            return System.Net.WebUtility.HtmlDecode(Regex.Replace(text, "&nbsp(?!;)", "&nbsp;")).Trim();
         }
 
         private static string LocalPath(string path)
