@@ -197,7 +197,7 @@ namespace DalneTec.Forms
             }
             // An empty port, or the panel's default port name compared in lower case, counts as no
             // choice.
-            if (cmbOutsideItf.Text.Trim().Equals("") || cmbOutsideItf.Text.Trim().ToLower().Equals(InterfaceMappingPanel.default_lornelio_port))
+            if (cmbOutsideItf.Text.Trim().Equals("") || cmbOutsideItf.Text.Trim().ToLower().Equals(InterfaceMappingPanel.default_lornelio_port.ToLower()))
             {
                 WindowManager.ShowNotificationWarning("Please Select a GaldaviaGate interface");
                 return false;

@@ -999,7 +999,7 @@ json_t *parse_routes_output(const char *file, json_t *log)
         if (w.n >= 4 && is_ipv4(wd(&w, 0)) && is_ipv4(wd(&w, 1)) && is_ipv4(wd(&w, 2)) && strchr(wd(&w, 3), 'G'))
             r = json_pack("{s:s,s:s,s:s,s:s,s:s,s:b}", "Interface", wd(&w, w.n - 1), "Network", wd(&w, 0),
                           "NetMask", wd(&w, 2), "Gateway", wd(&w, 1), "Distance", "10", "BlackHole", 0);
-        else if (via > 0 && (EQ(wd(&w, 0), "S") || EQ(wd(&w, 0), "S*")) && is_ipv4(wd(&w, 1))) {
+        else if (via > 0 && (EQ(wd(&w, 0), "S") || EQ(wd(&w, 0), "S*")) && (is_ipv4(wd(&w, 1)) || strchr(wd(&w, 1), '/'))) {
             char *gw = strndup(wd(&w, via + 1), strcspn(wd(&w, via + 1), ","));
             char *mask = is_ipv4(wd(&w, 2)) ? strdup(wd(&w, 2)) : NULL, *ip = strdup(wd(&w, 1));
             if (!mask) { free(ip); split_prefix(wd(&w, 1), &ip, &mask); }

@@ -163,13 +163,14 @@ namespace DalneTec.Tests
         public void CiscoRouteFileIsImportedAndKept()
         {
             string routeFile = Path.Combine(_dir, "routes.txt");
-            File.WriteAllText(routeFile, "S    10.9.9.0 255.255.255.0 [1/0] via 192.168.1.254, inside\n");
+            File.WriteAllText(routeFile, "S    10.9.9.0 255.255.255.0 [1/0] via 192.168.1.254, inside\nS    10.8.0.0/16 [1/0] via 192.168.1.254, inside\n");
             MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, Demo("cisco-asa.txt"));
             wizard.pnlSource.CiscoRouteFile = routeFile;
             StepToResult(wizard);
 
             Assert.True(File.Exists(routeFile));
             Assert.Contains(ConverterManager.Instance.CurrentConvertJob.RouteList.Values.SelectMany(x => x), r => r.Network == "10.9.9.0");
+            Assert.Contains(ConverterManager.Instance.CurrentConvertJob.RouteList.Values.SelectMany(x => x), r => r.Network == "10.8.0.0" && r.NetMask == "255.255.0.0");
         }
 
         [Fact]
