@@ -14,6 +14,8 @@ namespace DalneTec.Controls
     {
         private DataGridView grdRoute;
         private static readonly string[] Columns = { "Vdom", "Network", "Netmask", "Gateway", "Interface" };
+        // The VDOMs loaded, so that one whose routes were all deleted is still sent, with none.
+        private readonly List<string> _vdoms = new List<string>();
 
         public RoutePanel()
         {
@@ -37,8 +39,10 @@ namespace DalneTec.Controls
         public void UpdateRouteContent(Dictionary<string, List<Route>> rowList)
         {
             grdRoute.Rows.Clear();
+            _vdoms.Clear();
             if (rowList == null)
                 return;
+            _vdoms.AddRange(rowList.Keys);
             foreach (var vdom in rowList)
                 foreach (Route route in vdom.Value)
                     grdRoute.Rows.Add(vdom.Key, route.Network, route.NetMask, route.Gateway, route.Interface);
@@ -47,6 +51,8 @@ namespace DalneTec.Controls
         public Dictionary<string, List<RouteResolve>> GetRouteList()
         {
             var result = new Dictionary<string, List<RouteResolve>>();
+            foreach (string vdom in _vdoms)
+                result[vdom] = new List<RouteResolve>();
             foreach (DataGridViewRow row in grdRoute.Rows)
             {
                 string vdom = Cell(row, 0);
