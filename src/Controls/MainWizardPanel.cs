@@ -530,9 +530,23 @@ namespace DalneTec.Controls
             return new Dictionary<string, string>();
         }
 
+        /// <summary>
+        /// The physical interfaces, then the reviewed VLAN and loopback interfaces of each VDOM.
+        /// </summary>
         public Dictionary<string, List<InterfaceResolve>> GetInterfaceList()
         {
-            return OnUi(() => pnlInterface.GetInterfaceList());
+            return OnUi(() =>
+            {
+                Dictionary<string, List<InterfaceResolve>> list = pnlInterface.GetInterfaceList();
+                foreach (var vdom in pnlVInterface.GetInterfaceList())
+                {
+                    if (list.ContainsKey(vdom.Key))
+                        list[vdom.Key].AddRange(vdom.Value);
+                    else
+                        list.Add(vdom.Key, vdom.Value);
+                }
+                return list;
+            });
         }
 
         public Dictionary<string, List<RouteResolve>> GetRouteList()

@@ -274,13 +274,12 @@ namespace DalneTec.Controls
 
         private void btnDelete_Click(object sender, EventArgs e)
         {
-            // MultiSelect is off, so only the first selected row is removed.
-            if (sgdVInterface.PrimaryGrid.Rows.Count > 1 && sgdVInterface.PrimaryGrid.SelectedRowCount > 0)
+            // MultiSelect is off, so only the first selected row is removed, from its VDOM group.
+            if (sgdVInterface.PrimaryGrid.SelectedRowCount > 0)
             {
-
-
                 DevComponents.DotNetBar.SuperGrid.GridRow r = sgdVInterface.PrimaryGrid.GetSelectedRows()[0] as DevComponents.DotNetBar.SuperGrid.GridRow;
-                sgdVInterface.PrimaryGrid.Rows.Remove(r);
+                if (r != null)
+                    ((DevComponents.DotNetBar.SuperGrid.GridContainer)r.Parent).Rows.Remove(r);
             }
         }
 

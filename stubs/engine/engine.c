@@ -332,7 +332,7 @@ static json_t *convert_model(Conv *c, Args *a, const char *mode, const char *ser
         const char *st = r && G(r, "Status") && *G(r, "Status") ? G(r, "Status") : G(e, "status");
         json_t *parent = G(e, "parent") ? model_intf(c, G(e, "parent")) : NULL;
         json_t *fi = json_pack("{s:s,s:s,s:s?,s:s,s:s?,s:s?,s:s?,s:s?,s:s?,s:s?,s:s?,s:s?}", "OrigName", G(e, "name"),
-            "MappedName", mapped_name(c, e), "Alias", G(e, "alias"), "Vdom", c->domain, "IP", ip, "Mask", mask, "Status", st,
+            "MappedName", mapped_name(c, e), "Alias", r && G(r, "Alias") && *G(r, "Alias") ? G(r, "Alias") : G(e, "alias"), "Vdom", c->domain, "IP", ip, "Mask", mask, "Status", st,
             "IType", G(e, "type"), "VlanIntf", parent ? mapped_name(c, parent) : G(e, "parent"), "VlanID", G(e, "vlanid"),
             "Description", G(e, "description"), "Firewall", G(e, "fw"));
         json_array_append_new(ifs, fi);

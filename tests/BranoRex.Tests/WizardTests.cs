@@ -211,7 +211,7 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void VlanRowsAreAddedAndEdited()
+        public void VlanRowsAreAddedEditedAndDeleted()
         {
             MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, Demo("cisco-asa.txt"));
             StepTo(wizard, EditSteps.VInterfaceMapping);
@@ -239,6 +239,10 @@ namespace DalneTec.Tests
             Find<Button>(wizard.pnlVInterface, "btnEdit").PerformClick();
             Assert.Equal("10.77.0.1", added.Cells["sColInterfaceIP"].Value);
             Assert.Equal("10.77.0.1", (added.Tag as VLanLoopback).IP);
+            Assert.Contains(wizard.GetInterfaceList().Values.SelectMany(x => x), i => i.MapName == "port1.77");
+
+            Find<Button>(wizard.pnlVInterface, "btnDelete").PerformClick();
+            Assert.Equal(count, rows().Count);
         }
 
         /// <summary>
