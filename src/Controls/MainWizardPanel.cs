@@ -538,12 +538,11 @@ namespace DalneTec.Controls
             return OnUi(() =>
             {
                 Dictionary<string, List<InterfaceResolve>> list = pnlInterface.GetInterfaceList();
-                foreach (var vdom in pnlVInterface.GetInterfaceList())
+                foreach (var vdom in pnlVInterface.GetInterfaceMappingResoveList())
                 {
-                    if (list.ContainsKey(vdom.Key))
-                        list[vdom.Key].AddRange(vdom.Value);
-                    else
-                        list.Add(vdom.Key, vdom.Value);
+                    if (!list.ContainsKey(vdom.Key))
+                        list.Add(vdom.Key, new List<InterfaceResolve>());
+                    list[vdom.Key].AddRange(vdom.Value);
                 }
                 return list;
             });
