@@ -334,6 +334,8 @@ namespace DalneTec.Controls
                     ShowErrorMessaage(Constants.MESSAGE_ERROR_LUCENT_PARTITION);
                     return;
                 }
+                // Only the interfaces of the chosen partitions are mapped and reviewed.
+                pnlInterface.selectedVdom = pnlVInterface.selectedVdom = pnlLucentPartition.GetSelectedPartitionName();
                 GoForward(NextStepAfter(EditSteps.Partition));
                 return;
             }
