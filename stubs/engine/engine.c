@@ -178,7 +178,7 @@ EXPORT EngineResult ParseTest(int32_t argc, char **argv, int32_t numVDOM, char *
     Parse p = { json_object(), series };
     int rc = parse_source(&p, mode, series, cfg, ctx, &a, extra);
     if (rc) { json_decref(p.vdoms); json_decref(extra); EngineResult r = parse_failed(rc, mode, cfg); free(cfg); return r; }
-    json_t *intf = json_object(), *routes = json_object(), *vlist = json_array(), *log = json_object();
+    json_t *intf = json_object(), *routes = json_object(), *vpns = json_object(), *vlist = json_array(), *log = json_object();
     const char *version = "", *key; json_t *m;
     json_object_foreach(p.vdoms, key, m) {
         int selected = numVDOM <= 0 || cp || lucent || (mode && EQ(mode, "cisco"));
@@ -196,10 +196,14 @@ EXPORT EngineResult ParseTest(int32_t argc, char **argv, int32_t numVDOM, char *
         json_t *rl = json_array();
         json_array_foreach(json_object_get(m, "routes"), i, e) json_array_append_new(rl, route_json(e, G(e, "intf")));
         json_object_set_new(routes, key, rl);
+        const char *vk; json_t *vl = json_array();
+        json_object_foreach(json_object_get(m, "vpns"), vk, e) json_array_append(vl, e);
+        if (json_array_size(vl)) json_object_set(vpns, key, vl);
+        json_decref(vl);
         log_unconverted(log, m, key);
     }
     json_t *data = json_pack("{s:i,s:s,s:o,s:o,s:o,s:o}", "Product", 0, "Version", version, "VdomList", vlist,
-                             "Interface", intf, "Route", routes, "VPNPhase2", json_object());
+                             "Interface", intf, "Route", routes, "VPNPhase2", vpns);
     if (lucent) json_object_set(data, "LucentPolicyAssign", json_object_get(extra, "LucentPolicyAssign"));
     if (cp) {
         json_object_set_new(data, "CMA", json_string(ctx));
@@ -497,6 +501,27 @@ static json_t *convert_routes(Conv *c, const char *routejson, int cp)
     return out;
 }
 
+/* IPsec VPNs: a phase 1 and a phase 2 per crypto map entry; the ISAKMP mode the user gave wins */
+static void convert_vpns(Conv *c, json_t *cc)
+{
+    json_t *p1 = json_object(), *p2 = json_object(), *rl = json_object_get(json_object_get(c->resolve, "VPNPhase2"), c->domain), *e, *r;
+    const char *k;
+    json_object_foreach(json_object_get(c->m, "vpns"), k, e) {
+        const char *mode = G(e, "ISAKMPMethod");
+        size_t i;
+        json_array_foreach(rl, i, r)
+            if (G(r, "ISAKMPMethod") && EQ(G(r, "Name"), G(e, "Name")) && EQ(G(r, "Priority"), G(e, "Priority"))) mode = G(r, "ISAKMPMethod");
+        char name[300];
+        snprintf(name, sizeof name, "%s_%s", G(e, "Name"), G(e, "Priority"));
+        json_t *x = G(e, "Interface") ? model_intf(c, G(e, "Interface")) : NULL;
+        json_object_set_new(p1, name, json_pack("{s:s,s:s,s:s?,s:s?,s:s?,s:s}", "Name", name, "OrigName", k, "Interface",
+            x ? mapped_name(c, x) : G(e, "Interface"), "RemoteGateway", G(e, "Peer"), "Mode", mode, "RemoteGateType", G(e, "Dynamic") ? "dynamic" : "static"));
+        json_object_set_new(p2, name, json_pack("{s:s,s:s,s:s}", "Name", name, "OrigName", k, "Phase1", name));
+    }
+    json_object_set_new(cc, "VPNPhase1", p1);
+    json_object_set_new(cc, "VPNPhase2", p2);
+}
+
 static char *html_esc(const char *s)
 {
     size_t n = 0;
@@ -574,6 +599,7 @@ EXPORT EngineResult ConvertTest(int32_t argc, char **argv, const char *resolvedJ
     Conv c = { m, resolve, json_object(), json_object(), G(m, "zonebased") != NULL, domain, json_object_get(resolve, "SelectedFirewall") };
     json_t *cc = convert_model(&c, &a, mode, series);
     json_object_set_new(cc, "StaticRoute", convert_routes(&c, cachedRouteJson, EQ(mode, "checkpoint")));
+    convert_vpns(&c, cc);
     log_unconverted(c.log, m, domain);
     if (EQ(mode, "cisco") || EQ(mode, "checkpoint")) write_unconverted_table(arg(&a, "-dstdir") ? arg(&a, "-dstdir") : ".", c.log);
     json_decref(c.zones);
@@ -697,6 +723,21 @@ static void write_config(FILE *f, json_t *j, int vdom)
             if (G(e, "Distance")) fprintf(f, "        set distance %s\n", G(e, "Distance"));
             fprintf(f, "    next\n");
         }
+        fprintf(f, "end\n");
+    }
+    const char *vk;
+    if (json_object_size(json_object_get(j, "VPNPhase1"))) {
+        fprintf(f, "config vpn ipsec phase1-interface\n");
+        json_object_foreach(json_object_get(j, "VPNPhase1"), vk, e) {
+            fprintf(f, "    edit \"%s\"\n", vk);
+            if (G(e, "Interface")) fprintf(f, "        set interface \"%s\"\n", G(e, "Interface"));
+            if (G(e, "Mode")) fprintf(f, "        set mode %s\n", G(e, "Mode"));
+            if (G(e, "RemoteGateway")) fprintf(f, "        set remote-gw %s\n", G(e, "RemoteGateway"));
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\nconfig vpn ipsec phase2-interface\n");
+        json_object_foreach(json_object_get(j, "VPNPhase2"), vk, e)
+            fprintf(f, "    edit \"%s\"\n        set phase1name \"%s\"\n    next\n", vk, G(e, "Phase1") ? G(e, "Phase1") : vk);
         fprintf(f, "end\n");
     }
     if (vdom && cur) fprintf(f, "end\n");

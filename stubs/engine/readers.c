@@ -1,6 +1,6 @@
 /* Stand-in for the native conversion engine: one small reader per source syntax. Each reads only
  * the lines that name a hostname, a virtual system/context, an interface and its address, a static
- * route, an address object or group, a service and an access rule; every other line is handed
+ * route, a Cisco crypto map, an address object or group, a service and an access rule; every other line is handed
  * back as unconverted. Not the vendor's engine; written from the C# callers. */
 #include "engine.h"
 #include <stdlib.h>
@@ -193,6 +193,32 @@ static void cisco_bind(json_t *m, const char *acl, const char *dir, const char *
     }
 }
 
+/* "crypto map NAME SEQ ..." -> one IPsec VPN entry per map and sequence; "crypto map NAME interface IF"
+ * binds every entry of the map to the interface */
+static int cisco_crypto(json_t *m, const Words *w)
+{
+    json_t *vpns = json_object_get(m, "vpns"), *e;
+    if (!vpns) json_object_set_new(m, "vpns", vpns = json_object());
+    const char *key;
+    if (EQ(wd(w, 3), "interface")) {
+        json_object_foreach(vpns, key, e) if (EQ(json_string_value(json_object_get(e, "Name")), wd(w, 2)))
+            json_object_set_new(e, "Interface", json_string(wd(w, 4)));
+        return 1;
+    }
+    char k[300];
+    snprintf(k, sizeof k, "%s %s", wd(w, 2), wd(w, 3));
+    if (!(e = json_object_get(vpns, k))) json_object_set_new(vpns, k, e = json_pack("{s:s,s:s}", "Name", wd(w, 2), "Priority", wd(w, 3)));
+    const char *a = wd(w, 4), *b = wd(w, 5), *field = NULL, *val = wd(w, 6);
+    if (EQ(a, "set") && EQ(b, "peer")) field = "Peer";
+    else if (EQ(a, "set") && EQ(b, "transform-set")) field = "TransformSet";
+    else if (EQ(a, "match") && EQ(b, "address")) field = "MatchAddress";
+    else if (EQ(a, "ipsec-isakmp") && EQ(b, "dynamic")) field = "Dynamic";
+    else if (EQ(a, "set") && EQ(b, "ikev1") && EQ(val, "phase1-mode")) { field = "ISAKMPMethod"; val = wd(w, 7); }
+    else return EQ(a, "ipsec-isakmp");
+    json_object_set_new(e, field, json_string(val));
+    return 1;
+}
+
 int read_cisco(Parse *p, const char *file, const char *ctx)
 {
     char *buf; int n;
@@ -313,6 +339,7 @@ int read_cisco(Parse *p, const char *file, const char *ctx)
             m_route(m, ip, mask, wd(&w, 3), NULL, wd(&w, 4));
             free(ip); free(mask);
         } else if (EQ(k, "name") && is_ipv4(v)) m_addr(m, wd(&w, 2), v, "255.255.255.255", NULL);
+        else if (EQ(k, "crypto") && EQ(v, "map") && w.n >= 5) ok = cisco_crypto(m, &w);
         else if (EQ(k, "object") && EQ(v, "network")) { blk = ONET; cur = strdup(wd(&w, 2)); }
         else if (EQ(k, "object") && EQ(v, "service")) { blk = OSVC; cur = strdup(wd(&w, 2)); }
         else if (EQ(k, "object-group") && EQ(v, "network")) { blk = GNET; cur = strdup(wd(&w, 2)); m_member(m, "addrgrps", cur, NULL); }

@@ -174,6 +174,25 @@ namespace DalneTec.Tests
         }
 
         [Fact]
+        public void VpnStepWantsTheIsakmpModeAndConvertsIt()
+        {
+            string source = Path.Combine(_dir, "vpn.txt");
+            File.WriteAllText(source, "ASA Version 9.2(4)\nhostname vpn\ninterface GigabitEthernet0/0\n nameif outside\n ip address 192.0.2.2 255.255.255.0\n"
+                + "crypto map out_map 10 set peer 198.51.100.7\ncrypto map out_map interface outside\n");
+            MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, source);
+            StepTo(wizard, EditSteps.VPN);
+            DataGridView grid = wizard.pnlVPN.Controls.OfType<DataGridView>().Single();
+            Assert.Equal("?", grid.Rows[0].Cells[5].Value);
+
+            wizard.GoNext();
+            Assert.Equal(EditSteps.VPN, wizard.CurrentStep);
+            grid.Rows[0].Cells[5].Value = "aggressive";
+            StepToResult(wizard);
+            string conf = Directory.GetFiles(Path.Combine(_dir, "Output"), "converted.conf", SearchOption.AllDirectories).Single();
+            Assert.Contains("set mode aggressive", File.ReadAllText(conf));
+        }
+
+        [Fact]
         public void InterfaceMappingRowsAreDeletedAddedAndEdited()
         {
             MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, Demo("cisco-asa.txt"));
