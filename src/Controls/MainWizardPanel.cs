@@ -367,6 +367,8 @@ namespace DalneTec.Controls
                     ShowErrorMessaage(Constants.MESSAGE_ERROR_LUCENT_PARTITION);
                     return;
                 }
+                // Only the interfaces of the chosen partitions are mapped and reviewed.
+                pnlInterface.selectedVdom = pnlVInterface.selectedVdom = pnlLucentPartition.GetSelectedPartitionName();
                 GoForward(NextStepAfter(EditSteps.Partition));
                 return;
             }
@@ -575,9 +577,22 @@ namespace DalneTec.Controls
             return new Dictionary<string, string>();
         }
 
+        /// <summary>
+        /// The physical interfaces, then the reviewed VLAN and loopback interfaces of each VDOM.
+        /// </summary>
         public Dictionary<string, List<InterfaceResolve>> GetInterfaceList()
         {
-            return OnUi(() => pnlInterface.GetInterfaceList());
+            return OnUi(() =>
+            {
+                Dictionary<string, List<InterfaceResolve>> list = pnlInterface.GetInterfaceList();
+                foreach (var vdom in pnlVInterface.GetInterfaceMappingResoveList())
+                {
+                    if (!list.ContainsKey(vdom.Key))
+                        list.Add(vdom.Key, new List<InterfaceResolve>());
+                    list[vdom.Key].AddRange(vdom.Value);
+                }
+                return list;
+            });
         }
 
         public Dictionary<string, List<RouteResolve>> GetRouteList()

@@ -163,13 +163,33 @@ namespace DalneTec.Tests
         public void CiscoRouteFileIsImportedAndKept()
         {
             string routeFile = Path.Combine(_dir, "routes.txt");
-            File.WriteAllText(routeFile, "S    10.9.9.0 255.255.255.0 [1/0] via 192.168.1.254, inside\n");
+            File.WriteAllText(routeFile, "S    10.9.9.0 255.255.255.0 [1/0] via 192.168.1.254, inside\nS    10.8.0.0/16 [1/0] via 192.168.1.254, inside\n");
             MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, Demo("cisco-asa.txt"));
             wizard.pnlSource.CiscoRouteFile = routeFile;
             StepToResult(wizard);
 
             Assert.True(File.Exists(routeFile));
             Assert.Contains(ConverterManager.Instance.CurrentConvertJob.RouteList.Values.SelectMany(x => x), r => r.Network == "10.9.9.0");
+            Assert.Contains(ConverterManager.Instance.CurrentConvertJob.RouteList.Values.SelectMany(x => x), r => r.Network == "10.8.0.0" && r.NetMask == "255.255.0.0");
+        }
+
+        [Fact]
+        public void VpnStepWantsTheIsakmpModeAndConvertsIt()
+        {
+            string source = Path.Combine(_dir, "vpn.txt");
+            File.WriteAllText(source, "ASA Version 9.2(4)\nhostname vpn\ninterface GigabitEthernet0/0\n nameif outside\n ip address 192.0.2.2 255.255.255.0\n"
+                + "crypto map out_map 10 set peer 198.51.100.7\ncrypto map out_map interface outside\n");
+            MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, source);
+            StepTo(wizard, EditSteps.VPN);
+            DataGridView grid = wizard.pnlVPN.Controls.OfType<DataGridView>().Single();
+            Assert.Equal("?", grid.Rows[0].Cells[5].Value);
+
+            wizard.GoNext();
+            Assert.Equal(EditSteps.VPN, wizard.CurrentStep);
+            grid.Rows[0].Cells[5].Value = "aggressive";
+            StepToResult(wizard);
+            string conf = Directory.GetFiles(Path.Combine(_dir, "Output"), "converted.conf", SearchOption.AllDirectories).Single();
+            Assert.Contains("set mode aggressive", File.ReadAllText(conf));
         }
 
         [Fact]
@@ -210,7 +230,7 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void VlanRowsAreAddedAndEdited()
+        public void VlanRowsAreAddedEditedAndDeleted()
         {
             MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, Demo("cisco-asa.txt"));
             StepTo(wizard, EditSteps.VInterfaceMapping);
@@ -238,6 +258,10 @@ namespace DalneTec.Tests
             Find<Button>(wizard.pnlVInterface, "btnEdit").PerformClick();
             Assert.Equal("10.77.0.1", added.Cells["sColInterfaceIP"].Value);
             Assert.Equal("10.77.0.1", (added.Tag as VLanLoopback).IP);
+            Assert.Contains(wizard.GetInterfaceList().Values.SelectMany(x => x), i => i.MapName == "port1.77");
+
+            Find<Button>(wizard.pnlVInterface, "btnDelete").PerformClick();
+            Assert.Equal(count, rows().Count);
         }
 
         /// <summary>
