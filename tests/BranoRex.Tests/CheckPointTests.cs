@@ -70,6 +70,10 @@ namespace DalneTec.Tests
 
         private P1WizardPanel Open(VendorModels model, GaldaviaModels output)
         {
+            // The workers end on the UI thread, as under Application.Run, whether or not an earlier
+            // test turned WindowsFormsSynchronizationContext.AutoInstall off. xunit puts its own
+            // context back after the test.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             var wizard = new P1WizardPanel { Dock = DockStyle.Fill };
             _host.Controls.Add(wizard);
             _host.Show();

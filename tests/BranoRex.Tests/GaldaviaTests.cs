@@ -153,6 +153,10 @@ end
         /// </summary>
         private MainWizardPanel Open(bool device)
         {
+            // The workers end on the UI thread, as under Application.Run, whether or not an earlier
+            // test turned WindowsFormsSynchronizationContext.AutoInstall off. xunit puts its own
+            // context back after the test.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             var wizard = new MainWizardPanel(Vendors.Garleto) { Dock = DockStyle.Fill };
             _host.Controls.Add(wizard);
             _host.Show();
