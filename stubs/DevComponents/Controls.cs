@@ -177,10 +177,15 @@ namespace DevComponents.DotNetBar.Controls
         public bool IsRunning
         {
             get { return _running; }
-            set { _running = value; _timer.Enabled = value; Invalidate(); }
+            set { _running = value; _timer.Enabled = value; Reshow(); Invalidate(); }
         }
 
-        public int Value { get { return _value; } set { _value = Math.Max(0, Math.Min(100, value)); Invalidate(); } }
+        public int Value { get { return _value; } set { _value = Math.Max(0, Math.Min(100, value)); Reshow(); Invalidate(); } }
+
+        /// <summary>Idle with no value the control shows nothing, so it stays hidden and never covers what lies under it.</summary>
+        private bool _shown = true;
+        protected override void SetVisibleCore(bool value) { _shown = value; Reshow(); }
+        private void Reshow() { base.SetVisibleCore(_shown && (_running || _value > 0)); }
         public string ProgressText { get { return _text; } set { _text = value; Invalidate(); } }
         public bool ProgressTextVisible { get { return _textVisible; } set { _textVisible = value; Invalidate(); } }
 
