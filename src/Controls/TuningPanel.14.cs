@@ -306,9 +306,8 @@ namespace DalneTec.Controls
         private void btnGotoOutput_Click(object sender, EventArgs e)
         {
             string strOutputDir = ConverterManager.Instance.GetCurrentOutputDir();
-            // The output directory is opened in Explorer; the path is passed as Explorer's
-            // argument.
-            Process.Start("explorer", strOutputDir);
+            // The output directory is opened with the system's file manager, as on the result page.
+            Process.Start(strOutputDir.Replace('\\', Path.DirectorySeparatorChar));
         }
         
         private void deletePolicyToolStripMenuItem_Click(object sender, EventArgs e)

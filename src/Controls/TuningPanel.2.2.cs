@@ -376,7 +376,9 @@ namespace DalneTec.Controls
                     {
                         strViewMergeCbx = "<a>View Merge</a>";
                     }
-                    GridRow currentRow = new GridRow(displayName, p.nIndex, 
+                    // The NAT policy grid lists nIndex before the name.
+                    bool indexFirst = tp == ViewPolicyType.NATPolicy;
+                    GridRow currentRow = new GridRow(indexFirst ? (object)p.nIndex : displayName, indexFirst ? (object)displayName : p.nIndex,
                         displaySrcIntf, displayDstIntf, displaySrcAddr, displayDstAddr, displayService, p.strAction,
                         p.SourceNATEnable, p.SourceNATEnable ? displayIPPool : "", (int)p.gLocation, strViewMergeCbx);
                     currentRow.Tag = p;
@@ -431,7 +433,7 @@ namespace DalneTec.Controls
                 // Layout is suspended while many cells are rewritten, so the grid redraws once
                 // when ResumeLayout runs.
                 sgCurrent.SuspendLayout();
-                // A row matches a policy only when both its first cell and its gLocation cell
+                // A row matches a policy only when both its nIndex cell and its gLocation cell
                 // agree. The break stops at the first matching policy for each row.
                 foreach (GridRow row in panelCurrent.Rows)
                 {
@@ -449,11 +451,11 @@ namespace DalneTec.Controls
                         {
                             displayDstIntf = this.GetListStr(p.listDstIntf);
                         }
-                        if (Convert.ToString(row.Cells[0].Value) == p.strName)
+                        if (Convert.ToString(row.Cells["nIndex"].Value) == p.nIndex.ToString())
                         {
                             if (Convert.ToString(row.Cells["gLocation"].Value) == ((int)p.gLocation).ToString())
                             {
-                                row.Cells[1].Value = p.strName;
+                                row.Cells["strName"].Value = p.strName;
                                 row.Cells[2].Value = displaySrcIntf;
                                 row.Cells[3].Value = displayDstIntf;
                                 row.Cells[4].Value = this.GetListStr(p.listSrcAddr);
@@ -500,9 +502,13 @@ namespace DalneTec.Controls
                     // Every policy is inserted at the same fullIndex. Each insert pushes the
                     // earlier ones down, so the policies end up in reverse order of the list.
                     // fullIndex must lie between 0 and the current row count.
-                    panelCurrent.Rows.Insert(fullIndex, new GridRow(p.nIndex, p.strName, displaySrcIntf, displayDstIntf,
+                    // The NAT policy grid lists nIndex before the name, the policy grid after it.
+                    bool indexFirst = tp == ViewPolicyType.NATPolicy;
+                    GridRow row = new GridRow(indexFirst ? (object)p.nIndex : p.strName, indexFirst ? (object)p.strName : p.nIndex, displaySrcIntf, displayDstIntf,
                         this.GetListStr(p.listSrcAddr), this.GetListStr(p.listDstAddr), this.GetListStr(p.listService), p.strAction,
-                        p.SourceNATEnable, p.SourceNATEnable ? this.GetListStr(p.listPoolName) : ""));
+                        p.SourceNATEnable, p.SourceNATEnable ? this.GetListStr(p.listPoolName) : "", (int)p.gLocation);
+                    row.Tag = p;
+                    panelCurrent.Rows.Insert(fullIndex, row);
                 }
             }
         }

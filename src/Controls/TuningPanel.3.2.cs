@@ -29,9 +29,9 @@ namespace DalneTec.Controls
             {
                 GridRow gRow = (GridRow)e;
 
-                // Both sides are compared as text, so the first cell must hold a value whose
-                // ToString matches the decimal index; a null first cell throws here.
-                if (gRow.Cells[0].Value.ToString() == index.ToString())
+                // Both sides are compared as text, so the nIndex cell must hold a value whose
+                // ToString matches the decimal index; a null cell throws here.
+                if (gRow.Cells["nIndex"].Value.ToString() == index.ToString())
                 {
                     // Convert.ToString turns a null gLocation into an empty string, so such rows
                     // never match; the enum is compared by its integer value, not its name.

@@ -85,11 +85,11 @@ namespace DalneTec.Controls
             // is still cancelled and the view is still refreshed.
             if (Row != null)
             {
-                int ID = int.Parse(((GridRow)Row).Cells[0].Value.ToString());
+                int ID = int.Parse(((GridRow)Row).Cells["strName"].Value.ToString());
 
-                // Cell 10 holds the location enum as an integer string, and cell 0 holds the
-                // policy ID. Both int.Parse calls throw if either cell is null or not numeric, so
-                // any change to the column order must keep these indexes in step.
+                // Cell 10 holds the location enum as an integer string, and the strName cell holds
+                // the policy ID, which the model looks policies up by. Both int.Parse calls throw
+                // if either cell is null or not numeric.
                 GlobalLocationType globalLocationType = (GlobalLocationType)int.Parse(((GridRow)Row).Cells[10].Value.ToString());
 
                 PolicyDeleteEventArgs args = new PolicyDeleteEventArgs(ID, ViewPolicyType.Policy, globalLocationType);

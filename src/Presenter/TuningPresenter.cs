@@ -301,7 +301,7 @@ namespace DalneTec.Presenter
         }
 
         /// <summary>
-        /// The view is not refreshed here. Showing the new object depends on a later show or load.
+        /// On success the view is not refreshed here. Showing the new object depends on a later show or load.
         /// </summary>
         void _TuningView_FWObjectAddEvent(object sender, ContentAddEventArgs e)
         {
@@ -314,6 +314,12 @@ namespace DalneTec.Presenter
                 if (!string.IsNullOrEmpty(key))
                 {
                     result = _TuningJob.AddFWObject(key, e.Key, e.NewObject);
+                }
+                // A refused add drops the new row again.
+                if (result.ResultID != 0)
+                {
+                    _TuningView.RaiseError(result.ErrorMessage);
+                    UpdateFWObjectView(e.ObjectName);
                 }
             }
             catch (Exception ex)
