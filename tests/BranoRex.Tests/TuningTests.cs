@@ -167,6 +167,9 @@ namespace DalneTec.Tests
             view.Raise("PolicyEditedEvent", new PolicyEditEventArgs(0, ViewPolicyType.Policy, GlobalLocationType.Middle));
             Assert.Equal("10", Middle(job)[0].strName);
             Assert.Equal(new List<string>() { "h1" }, Middle(job)[0].listSrcAddr);
+            // The edited policy replaces the old one in its objects' references.
+            view.Raise("PolicyLocateEvent", new PolicyLocateEventArgs("AddressIP", "h1"));
+            Assert.Equal("10", view.Policies.Single().strName);
 
             view.PolicyForm = new PolicyEditForm();
             view.Raise("PolicyAddingEvent", new PolicyEvent(GlobalLocationType.Middle));
@@ -174,13 +177,16 @@ namespace DalneTec.Tests
             view.Raise("PolicyAddedEvent", new PolicyAddEventArgs(placeholder, ViewPolicyType.Policy, GlobalLocationType.Middle));
             Assert.Equal(3, Middle(job).Count);
 
-            // The policy grid hands the policy's name (numeric) as the key of a delete.
-            view.Raise("PolicyDeleteEvent", new PolicyDeleteEventArgs(1000002, ViewPolicyType.Policy, GlobalLocationType.Middle));
+            // The policy grid hands the policy's name (numeric) as the key of a delete; the
+            // policies after it move up and keep their objects' references.
+            view.Raise("PolicyDeleteEvent", new PolicyDeleteEventArgs(10, ViewPolicyType.Policy, GlobalLocationType.Middle));
             Assert.Equal(2, Middle(job).Count);
+            view.Raise("PolicyLocateEvent", new PolicyLocateEventArgs("AddressIP", "h2"));
+            Assert.Equal("2", view.Policies.Single().strName);
 
             // Policy 0 dropped after policy 1.
             view.Raise("PolicyReOrderEvent", new PolicyReOrderEventArgs(0, 1, ViewPolicyType.Policy, GlobalLocationType.Middle));
-            Assert.Equal("2", Middle(job)[0].strName);
+            Assert.Equal("1000002", Middle(job)[0].strName);
 
             view.Raise("PolicyConfigIndexEvent", new PolicyConfigIndexEventArgs(100, GlobalLocationType.Middle));
             Assert.Equal(new[] { "100", "101" }, Middle(job).Select(p => p.strName));
@@ -250,6 +256,55 @@ namespace DalneTec.Tests
             job.RestoredomainPolicy(new Dictionary<string, List<PolicyOrg>>() { { "root", new List<PolicyOrg>() { parsed } } });
             var undefined = job.FindUndefinedObjects();
             Assert.Contains("nosuch", undefined["root"]["2"].Values.SelectMany(v => v));
+        }
+
+        /// <summary>
+        /// Go to Report runs the third phase with the tuned job, which writes the output, and opens
+        /// the report page in the main window.
+        /// </summary>
+        [Fact]
+        public void Job27_GenerateWritesTheOutputAndOpensTheReport()
+        {
+            NewConversion();
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tuningtests-" + Guid.NewGuid().ToString("N"));
+            ConverterManager.Instance.CurrentConvertJob.OutputDirBase = dir;
+            ConverterManager.Instance.CurrentConvertJob.GaldaviaOutputModel = GaldaviaModels.LORNELIO;
+            var context = System.Threading.SynchronizationContext.Current;
+            try
+            {
+                using (MainWindow window = new MainWindow())
+                {
+                    window.Show();
+                    window.FinishToTuningForm(SlidePanels.MainWizard);
+                    // The worker reports back on this thread, as on the window's in the program.
+                    LoopContext loop = new LoopContext();
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(loop);
+                    TuningPanel panel = Assert.IsType<TuningPanel>(window.Controls[0]);
+                    typeof(TuningPanel).GetMethod("tbGenerate_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
+                    DateTime end = DateTime.Now.AddSeconds(60);
+                    Action posted;
+                    while (!(window.Controls[0] is ResultPanel) && DateTime.Now < end)
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                        if (loop.Posted.TryDequeue(out posted))
+                            posted();
+                    }
+                    Assert.IsType<ResultPanel>(window.Controls[0]);
+                    Assert.Contains("edit \"h1\"", System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "root", "LORNELIO", "converted.conf")));
+                }
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+                if (System.IO.Directory.Exists(dir))
+                    System.IO.Directory.Delete(dir, true);
+            }
+        }
+
+        private class LoopContext : System.Threading.SynchronizationContext
+        {
+            public readonly System.Collections.Concurrent.ConcurrentQueue<Action> Posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
+            public override void Post(System.Threading.SendOrPostCallback d, object state) { Posted.Enqueue(() => d(state)); }
         }
 
         /// <summary>

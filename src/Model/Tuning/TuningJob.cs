@@ -507,8 +507,9 @@ namespace DalneTec.Model.Tuning
             // if any.
             matchPolicyCollection.GetValueByPK(key, gType);
 
-            // Key columns are not updated here. Only the new policy's references are refreshed
-            // afterwards.
+            // The edited policy is a new object: the objects' references to the old one, found by
+            // its nIndex, go first, then the new policy's references are added.
+            matchPolicyCollection.UpdateFWObjectSpecificPolicyReference(package, _collectionAll, new PolicyOrg(key, gType));
             matchPolicyCollection.Edit("", key, "", null, newPolicy, false, gType);
             matchPolicyCollection.UpdateFWObjectSpecificPolicyReference(package, _collectionAll, newPolicy);
             returnObj.FullIndex = matchPolicyCollection.GetPolicyFullIndex(newPolicy);
@@ -544,12 +545,13 @@ namespace DalneTec.Model.Tuning
             // nothing is deleted.
             if (TuningUtil.CanScopeModify(policy.objectScope))
             {
-                matchPolicyCollection.Delete("", key, gType);
-                // A placeholder with the deleted key and the original nIndex. It lets references
-                // and the full index be recomputed for the slot that was just removed.
+                // A placeholder with the deleted key and the original nIndex. It drops the objects'
+                // references to the policy before the policies after it are renumbered into its
+                // slot, and lets the full index be recomputed for the slot.
                 PolicyOrg newPolicy = new PolicyOrg(key, gType);
                 newPolicy.nIndex = policy.nIndex;
                 matchPolicyCollection.UpdateFWObjectSpecificPolicyReference(package, _collectionAll, newPolicy);
+                matchPolicyCollection.Delete("", key, gType);
                 returnObj.FullIndex = matchPolicyCollection.GetPolicyFullIndex(newPolicy);
                 returnObj.ResultID = 0;
             }
