@@ -172,6 +172,7 @@ namespace DevComponents.DotNetBar.Controls
         {
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.SupportsTransparentBackColor, true);
             _timer.Tick += (s, e) => { _angle = (_angle + 30) % 360; Invalidate(); };
+            Reshow();
         }
 
         public bool IsRunning
