@@ -52,7 +52,7 @@ namespace DevComponents.DotNetBar
 
         internal static Button Header(object tab, string text, EventHandler click)
         {
-            var b = new Button { Tag = tab, Text = text, AutoSize = true, FlatStyle = FlatStyle.Flat, Margin = new Padding(0, 2, 1, 0), Height = 24 };
+            var b = new Button { Tag = tab, Text = text, AutoSize = true, FlatStyle = FlatStyle.Flat, Margin = new Padding(0, 2, 1, 0), Height = 24, ForeColor = SystemColors.ControlText };
             b.Click += click;
             return b;
         }
