@@ -216,6 +216,25 @@ namespace DalneTec.Tests
             Assert.Equal(2, view.NatPolicies.Count);
         }
 
+        /// <summary>
+        /// The NAT tab's policy grid lists nIndex before the name; a delete there removes the
+        /// policy of the row, which the model finds by its name.
+        /// </summary>
+        [Fact]
+        public void Job24_DeleteInTheNatPolicyGridRemovesThePolicyOfItsRow()
+        {
+            TuningJob job = NewConversion();
+            TuningPanel panel = new TuningPanel(SlidePanels.MainWizard);
+            panel.SelectedPolicyPackage = "root";
+            panel.UpdateViewNATPolicy(Middle(job).ToList(), null);
+            var grid = (DevComponents.DotNetBar.SuperGrid.SuperGridControl)typeof(TuningPanel)
+                .GetField("sgNATPolicy", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+            ((DevComponents.DotNetBar.SuperGrid.GridRow)grid.PrimaryGrid.Rows[1]).SetActive(true);
+            typeof(TuningPanel).GetMethod("sgPolicy_RowDeleting", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(panel, new object[] { grid, new DevComponents.DotNetBar.SuperGrid.GridRowDeletingEventArgs(grid.PrimaryGrid) });
+            Assert.Equal("1", Middle(job).Single().strName);
+        }
+
         [Fact]
         public void Job25_TuningIsExportedToJsonAndImportedBack()
         {
