@@ -308,6 +308,38 @@ static void counter(json_t *rc, const char *kind, size_t n)
     json_object_set_new(rc, kind, json_pack("{s:s,s:i}", "ObjName", kind, "ObjCounter", (int)n));
 }
 
+/* product names that the C# tuning and export compare strProduct with; each of them has a NAT tuner */
+static const char *cisco_product(const char *mode, const char *series)
+{
+    static const char *names[][2] = { { "pix", "Cisco PIX" }, { "asa", "Cisco ASA" }, { "fwsm", "Cisco FWSM" }, { "ios", "Cisco IOS" } };
+    if (!mode || !series || !EQ(mode, "cisco")) return NULL;
+    for (size_t i = 0; i < sizeof names / sizeof *names; i++) if (EQ(series, names[i][0])) return names[i][1];
+    return NULL;
+}
+
+/* NAT model (NATConfigurationCollection) for the Cisco products: the PIX-style tuner (PIX, FWSM, ASA before 8.3)
+ * gets the named interfaces and the static NAT lines; the other products get an empty model */
+static json_t *convert_nat(Conv *c, json_t *cc, const char *mode, const char *series)
+{
+    const char *product = cisco_product(mode, series);
+    if (!product) return NULL;
+    json_t *nat = json_object();
+    int maj = (int)json_integer_value(json_object_get(cc, "nMajorVersion")), min = (int)json_integer_value(json_object_get(cc, "nMinorVersion"));
+    if (EQ(series, "pix") || EQ(series, "fwsm") || (EQ(series, "asa") && (maj < 8 || (maj == 8 && min <= 2)))) {
+        json_t *ifs = json_object(), *st = json_array();
+        size_t i; json_t *e;
+        json_array_foreach(json_object_get(c->m, "interfaces"), i, e) {
+            if (!G(e, "alias")) continue;
+            json_object_set_new(ifs, G(e, "alias"), json_pack("{s:s,s:s,s:s,s:s?,s:s?,s:s?}", "Alias", G(e, "alias"), "Name", G(e, "alias"),
+                "MappedName", mapped_name(c, e), "Security", G(e, "security"), "IP", G(e, "ip"), "Mask", G(e, "mask")));
+        }
+        json_array_foreach(json_object_get(c->m, "natstatic"), i, e) json_array_append(st, e);
+        json_object_set_new(nat, "PIXNatIF", ifs);
+        json_object_set_new(nat, "PIXStatic", json_pack("{s:o}", c->domain, st));
+    }
+    return nat;
+}
+
 static json_t *convert_model(Conv *c, Args *a, const char *mode, const char *series)
 {
     json_t *cc = json_object(), *m = c->m;
@@ -319,7 +351,7 @@ static json_t *convert_model(Conv *c, Args *a, const char *mode, const char *ser
     if (G(c->resolve, "AdminContext") && *G(c->resolve, "AdminContext")) json_object_set(cc, "ManagementVDOM", json_object_get(c->resolve, "AdminContext"));
     if (arg(a, "-dstdir")) json_object_set_new(cc, "strOutputDir", json_string(arg(a, "-dstdir")));
     if (arg(a, "-dstsubpath")) json_object_set_new(cc, "strOutputSubDir", json_string(arg(a, "-dstsubpath")));
-    json_object_set_new(cc, "strProduct", json_string(series ? series : mode));
+    json_object_set_new(cc, "strProduct", json_string(cisco_product(mode, series) ? cisco_product(mode, series) : series ? series : mode));
     int maj = 0, min = 0;
     if (G(m, "version")) sscanf(G(m, "version"), "%d.%d", &maj, &min);
     json_object_set_new(cc, "nMajorVersion", json_integer(maj));
@@ -377,13 +409,13 @@ static json_t *convert_model(Conv *c, Args *a, const char *mode, const char *ser
         json_array_foreach(json_object_get(e, "dstintf"), q, v) json_array_append_new(di, json_string(intf_ref(c, S(v))));
         if (!json_array_size(si)) json_array_append_new(si, json_string("any"));
         if (!json_array_size(di)) json_array_append_new(di, json_string("any"));
-        json_t *po = json_pack("{s:i,s:s,s:o,s:o,s:o,s:o,s:o,s:s,s:s,s:s,s:s,s:s,s:s?}", "nIndex", ++idx, "strName", G(e, "name"),
+        json_t *po = json_pack("{s:i,s:s,s:o,s:o,s:o,s:o,s:o,s:s,s:s,s:s,s:s,s:s,s:s,s:s?}", "nIndex", ++idx, "strName", G(e, "name"),
             "listSrcIntf", si, "listDstIntf", di, "listSrcAddr", names(c, json_object_get(e, "src"), 0, used, "all"),
             "listDstAddr", names(c, json_object_get(e, "dst"), 0, used, "all"),
             "listService", names(c, json_object_get(e, "svc"), 1, used, "ALL"), "strAction", G(e, "action"),
             "strStatus", json_is_false(json_object_get(e, "enabled")) ? "disable" : "enable", "strSchedule", "always",
             "strLogTraffic", json_is_true(json_object_get(e, "log")) ? "all" : "utm", "strGlobalLocation", "middle",
-            "strComment", G(e, "comment"));
+            "strOriginal", "firewall rule", "strComment", G(e, "comment"));
         const char *k = perpkg && pkg ? pkg : key;
         json_t *l = json_object_get(pkgs, k);
         if (!l) json_object_set_new(pkgs, k, l = json_array());
@@ -600,6 +632,7 @@ EXPORT EngineResult ConvertTest(int32_t argc, char **argv, const char *resolvedJ
     json_t *cc = convert_model(&c, &a, mode, series);
     json_object_set_new(cc, "StaticRoute", convert_routes(&c, cachedRouteJson, EQ(mode, "checkpoint")));
     convert_vpns(&c, cc);
+    json_t *nat = convert_nat(&c, cc, mode, series);
     log_unconverted(c.log, m, domain);
     if (EQ(mode, "cisco") || EQ(mode, "checkpoint")) write_unconverted_table(arg(&a, "-dstdir") ? arg(&a, "-dstdir") : ".", c.log);
     json_decref(c.zones);
@@ -607,7 +640,8 @@ EXPORT EngineResult ConvertTest(int32_t argc, char **argv, const char *resolvedJ
     json_decref(cache);
     json_decref(resolve);
     EngineResult r = result(0, NULL, cc, NULL, c.log);
-    r.Cache = strdup("null");                                 /* no NAT model: NAT tuning is skipped */
+    r.Cache = nat ? dump(nat) : strdup("null");              /* no NAT model: NAT tuning is skipped */
+    json_decref(nat);
     r.CacheSize = (int32_t)strlen(r.Data);                    /* PAN reads Data by this length */
     return r;
 }

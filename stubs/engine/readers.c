@@ -219,6 +219,23 @@ static int cisco_crypto(json_t *m, const Words *w)
     return 1;
 }
 
+/* static NAT before 8.3: static (real_if,mapped_if) <mapped ip|interface> <real ip|name> [netmask <mask>] */
+static int cisco_static(json_t *m, const Words *w, const char *line)
+{
+    char real_if[64], mapped_if[64];
+    if (sscanf(wd(w, 1), "(%63[^,],%63[^)])", real_if, mapped_if) != 2) return 0;
+    const char *mapped = wd(w, 2), *real = wd(w, 3);
+    json_t *named = m_find(m, "addresses", real);
+    if (named && json_object_get(named, "ip")) real = json_string_value(json_object_get(named, "ip"));
+    if (!is_ipv4(real) || !(is_ipv4(mapped) || EQ(mapped, "interface"))) return 0;
+    if (!json_object_get(m, "natstatic")) json_object_set_new(m, "natstatic", json_array());
+    json_array_append_new(json_object_get(m, "natstatic"), json_pack("{s:s,s:s,s:s,s:s,s:s,s:s,s:s,s:s}",
+        "RealIF", real_if, "MappedIF", mapped_if, "RealType", "network", "RealAddr", real,
+        "MappedType", EQ(mapped, "interface") ? "interface" : "ip", "MappedAddr", mapped,
+        "Netmask", EQ(wd(w, 4), "netmask") && is_ipv4(wd(w, 5)) ? wd(w, 5) : "255.255.255.255", "Comment", line));
+    return 1;
+}
+
 int read_cisco(Parse *p, const char *file, const char *ctx)
 {
     char *buf; int n;
@@ -258,7 +275,8 @@ int read_cisco(Parse *p, const char *file, const char *ctx)
             else if (EQ(k, "description")) json_object_set_new(intf, "description", json_string(rest(l, "description")));
             else if (EQ(k, "ip") && EQ(v, "access-group"))
                 json_array_append_new(json_object_get(m, "binds"), json_pack("[s,s,s]", wd(&w, 2), wd(&w, 3), cur));
-            else if (EQ(k, "security-level") || EQ(k, "no")) ;
+            else if (EQ(k, "security-level")) json_object_set_new(intf, "security", json_string(v));
+            else if (EQ(k, "no")) ;
             else ok = 0;
         } else if (sub && blk == ONET) {
             if (EQ(k, "host")) m_addr(m, cur, v, "255.255.255.255", NULL);
@@ -340,6 +358,7 @@ int read_cisco(Parse *p, const char *file, const char *ctx)
             free(ip); free(mask);
         } else if (EQ(k, "name") && is_ipv4(v)) m_addr(m, wd(&w, 2), v, "255.255.255.255", NULL);
         else if (EQ(k, "crypto") && EQ(v, "map") && w.n >= 5) ok = cisco_crypto(m, &w);
+        else if (EQ(k, "static") && v[0] == '(' && w.n >= 4) ok = cisco_static(m, &w, l);
         else if (EQ(k, "object") && EQ(v, "network")) { blk = ONET; cur = strdup(wd(&w, 2)); }
         else if (EQ(k, "object") && EQ(v, "service")) { blk = OSVC; cur = strdup(wd(&w, 2)); }
         else if (EQ(k, "object-group") && EQ(v, "network")) { blk = GNET; cur = strdup(wd(&w, 2)); m_member(m, "addrgrps", cur, NULL); }

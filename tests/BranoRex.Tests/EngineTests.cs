@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using DalneTec.MessageProcessor;
 using DalneTec.Model;
+using DalneTec.Model.Tuning;
 using DalneTec.Presenter;
 using Xunit;
 
@@ -60,6 +61,24 @@ namespace DalneTec.Tests
             Assert.Contains("set dstaddr \"servers\"", conf);
             Assert.Contains("set gateway 203.0.113.1", conf);
             Assert.True(File.Exists(Path.Combine(outDir, "admin", "LORNELIO", "report.html")));
+            Directory.Delete(outDir, true);
+        }
+
+        [Fact]
+        public void PixStaticNatReachesTheTuningJobAndIsMerged()
+        {
+            string outDir;
+            var job = NewJob<CiscoConvertJob>(Vendors.Cisco, VendorModels.PIX, Path.Combine(Demo, "cisco-pix.txt"), out outDir);
+            job.CiscoStaticNatMergeDepth = NATMergeDepth.Name;
+            var root = new List<string> { "root" };
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForGetVDOM().OperationStatus);
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForFirstPhase(root).OperationStatus);
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForSecondPhase(root).OperationStatus);
+            var tuning = ConverterManager.Instance.CurrentTuningJob;
+            Assert.Equal("Cisco PIX", tuning.strProduct);
+            var nat = Assert.Single(((NATTuningCiscoPIX)tuning.NatBase).PIXStatic["root"]);
+            Assert.Equal("192.168.1.20", nat.RealAddr);
+            Assert.Contains(tuning.VIPs.Values, v => v.ExtIPStart == "198.51.100.20" && v.MappedIPStart == "192.168.1.20");
             Directory.Delete(outDir, true);
         }
 
