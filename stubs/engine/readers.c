@@ -1,6 +1,6 @@
 /* Stand-in for the native conversion engine: one small reader per source syntax. Each reads only
  * the lines that name a hostname, a virtual system/context, an interface and its address, a static
- * route, a Cisco crypto map, an address object or group, a service and an access rule; every other line is handed
+ * route, a Cisco crypto map and static NAT line (before 8.3), an address object or group, a service and an access rule; every other line is handed
  * back as unconverted. Not the vendor's engine; written from the C# callers. */
 #include "engine.h"
 #include <stdlib.h>
