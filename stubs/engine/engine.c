@@ -656,6 +656,20 @@ static void list_words(FILE *f, const char *set, json_t *a)
     fprintf(f, "\n");
 }
 
+/* "config firewall <kind>" with one edit per group and its members; nothing when there are none */
+static void write_groups(FILE *f, const char *kind, json_t *groups)
+{
+    size_t i; json_t *e;
+    if (!json_array_size(groups)) return;
+    fprintf(f, "config firewall %s\n", kind);
+    json_array_foreach(groups, i, e) {
+        fprintf(f, "    edit \"%s\"\n", G(e, "Name"));
+        list_words(f, "member", json_object_get(e, "MemberList"));
+        fprintf(f, "    next\n");
+    }
+    fprintf(f, "end\n");
+}
+
 static void write_config(FILE *f, json_t *j, int vdom)
 {
     const char *cur = G(j, "CurrVDOM");
@@ -699,15 +713,7 @@ static void write_config(FILE *f, json_t *j, int vdom)
             fprintf(f, "    edit \"%s\"\n        set type iprange\n        set start-ip %s\n        set end-ip %s\n    next\n", k, G(e, "IPStart"), G(e, "IPEnd"));
         fprintf(f, "end\n");
     }
-    if (json_array_size(json_object_get(j, "AddressGroups"))) {
-        fprintf(f, "config firewall addrgrp\n");
-        json_array_foreach(json_object_get(j, "AddressGroups"), i, e) {
-            fprintf(f, "    edit \"%s\"\n", G(e, "Name"));
-            list_words(f, "member", json_object_get(e, "MemberList"));
-            fprintf(f, "    next\n");
-        }
-        fprintf(f, "end\n");
-    }
+    write_groups(f, "addrgrp", json_object_get(j, "AddressGroups"));
     if (json_object_size(json_object_get(j, "ServicesTCPUDP")) || json_object_size(json_object_get(j, "ServicesICMP")) || json_object_size(json_object_get(j, "ServicesProtocol"))) {
         fprintf(f, "config firewall service custom\n");
         json_object_foreach(json_object_get(j, "ServicesTCPUDP"), k, e) {
@@ -720,15 +726,7 @@ static void write_config(FILE *f, json_t *j, int vdom)
         json_object_foreach(json_object_get(j, "ServicesProtocol"), k, e) fprintf(f, "    edit \"%s\"\n        set protocol %s\n    next\n", k, G(e, "Protocol") ? G(e, "Protocol") : "IP");
         fprintf(f, "end\n");
     }
-    if (json_array_size(json_object_get(j, "ServiceGroups"))) {
-        fprintf(f, "config firewall service group\n");
-        json_array_foreach(json_object_get(j, "ServiceGroups"), i, e) {
-            fprintf(f, "    edit \"%s\"\n", G(e, "Name"));
-            list_words(f, "member", json_object_get(e, "MemberList"));
-            fprintf(f, "    next\n");
-        }
-        fprintf(f, "end\n");
-    }
+    write_groups(f, "service group", json_object_get(j, "ServiceGroups"));
     if (json_array_size(json_object_get(j, "Policies"))) {
         fprintf(f, "config firewall policy\n");
         json_array_foreach(json_object_get(j, "Policies"), i, e) {
