@@ -18,7 +18,7 @@ namespace DalneTec.Controls
     /// last mapping step runs the conversion. LongTimeTaskPanel is shown while a phase runs. The
     /// presenters call the view from their worker threads, so the view marshals to the UI thread.
     /// </summary>
-    public class MainWizardPanel : UserControl, IMainWizardPanelView
+    public class MainWizardPanel : WizardPanelBase, IMainWizardPanelView
     {
         private enum Operation { None, VSYS, Parse, RouteParse, Convert }
 
@@ -33,27 +33,14 @@ namespace DalneTec.Controls
         private bool _parsed;
         private bool _lucentParsed;
         private bool _demoApplied;
-        private bool _isBusy;
         private ConfigPath _sourceConfigFilePath;
 
-        internal StartOptionPanel pnlStart;
-        internal ConversionFullOptionPanel pnlFullOption;
         internal CiscoNewPanel pnlSource;
         internal VdomSelectionPanel pnlVdom;
         internal CheckPointFWSelection pnlLucentDevice;
         internal LucentPartitionPanel pnlLucentPartition;
-        internal InterfaceMappingPanel pnlInterface;
-        internal VInterfaceMappingPanel pnlVInterface;
-        internal RoutePanel pnlRoute;
-        internal VPNPanel pnlVPN;
-        internal ResultStatusPanel pnlStatus;
         internal GaldaviaModePanel pnlGaldaviaMode;
         internal AdditionalRulePanel pnlRules;
-        private LongTimeTaskPanel pnlLongTask;
-        private Panel pnlContent;
-        private Label lblTitle;
-        private Button btnBack;
-        private Button btnNext;
 
         /// <summary>
         /// Raised when the parsed Cisco configuration has a route file to import.
@@ -151,7 +138,7 @@ namespace DalneTec.Controls
             UpdateButtons();
         }
 
-        private void UpdateButtons()
+        protected override void UpdateButtons()
         {
             btnBack.Enabled = !_isBusy && _currentStep != EditSteps.Start && _currentStep != EditSteps.Status;
             btnNext.Enabled = !_isBusy;
@@ -393,7 +380,7 @@ namespace DalneTec.Controls
         /// Runs on the UI thread after an engine phase has ended; a failed phase leaves the wizard
         /// where it is, since the presenter has shown the error.
         /// </summary>
-        private void OnOperationDone()
+        protected override void OnOperationDone()
         {
             Operation op = _pending;
             _pending = Operation.None;
@@ -467,78 +454,10 @@ namespace DalneTec.Controls
         }
         #endregion
 
-        #region Thread helpers
-        private T OnUi<T>(Func<T> func)
-        {
-            return InvokeRequired ? (T)Invoke(func) : func();
-        }
-
-        private void OnUi(Action action)
-        {
-            if (InvokeRequired)
-                Invoke(action);
-            else
-                action();
-        }
-        #endregion
-
         #region IMainWizardPanelView
-        public bool IsInLongtimeWorkingStatus
-        {
-            get { return _isBusy; }
-            set { OnUi(() => SetBusy(value)); }
-        }
-
-        private void SetBusy(bool busy)
-        {
-            _isBusy = busy;
-            pnlContent.Visible = !busy;
-            pnlLongTask.Visible = busy;
-            if (busy)
-                pnlLongTask.StartTimer();
-            else
-            {
-                pnlLongTask.StopTimer();
-                // After the presenter's completion handler, which may start the next phase itself.
-                BeginInvoke(new Action(OnOperationDone));
-            }
-            UpdateButtons();
-        }
-
-        public bool IsRouteButtonVisible { get; set; }
-        public bool IsPhysicalInterfacebuttonAvailable { get; set; }
-        public bool IsVLanButtonAvailable { get; set; }
-        public bool isVPNbuttonAvailable { get; set; }
-        public bool IsVInterfaceButtonAvailable { get; set; }
-
         public void UpdateVDomContent(List<string> VList)
         {
             OnUi(() => pnlVdom.UpdateVdomList(VList ?? new List<string>()));
-        }
-
-        public void UpdateInterfaceContent(Dictionary<string, List<InterfaceMapping>> rowList)
-        {
-            OnUi(() => pnlInterface.UpdateInterfaceContent(rowList));
-        }
-
-        public void UpdateVlanContent(Dictionary<string, List<VLanLoopback>> rowList)
-        {
-            UpdateVInterfaceContent(rowList);
-        }
-
-        public void UpdateVInterfaceContent(Dictionary<string, List<VLanLoopback>> rowList)
-        {
-            OnUi(() => pnlVInterface.UpdateVirtualInterfaceContent(rowList));
-        }
-
-        public void UpdateRouteContent(Dictionary<string, List<Route>> rowList)
-        {
-            OnUi(() => pnlRoute.UpdateRouteContent(rowList));
-        }
-
-        public void UpdateVpnContent(Dictionary<string, List<VPN>> rowList)
-        {
-            OnUi(() => pnlVPN.UpdateVpnContent(rowList));
         }
 
         /// <summary>
@@ -595,16 +514,6 @@ namespace DalneTec.Controls
             });
         }
 
-        public Dictionary<string, List<RouteResolve>> GetRouteList()
-        {
-            return OnUi(() => pnlRoute.GetRouteList());
-        }
-
-        public Dictionary<string, List<VPNResolve>> GetVPNList()
-        {
-            return OnUi(() => pnlVPN.GetVPNList());
-        }
-
         /// <summary>
         /// The ticked zone rule sets of each selected partition, keyed by partition name.
         /// </summary>
@@ -625,16 +534,6 @@ namespace DalneTec.Controls
             return result;
         }
 
-        public void ShowErrorMessaage(string p)
-        {
-            OnUi(() => WindowManager.ShowNotificationWarning(this, p));
-        }
-
-        public void ShowInfoMessaage(string msg)
-        {
-            OnUi(() => WindowManager.ShowNotificationWarning(this, msg));
-        }
-
         /// <summary>
         /// Called by the presenter once the conversion has succeeded.
         /// </summary>
@@ -648,14 +547,10 @@ namespace DalneTec.Controls
             });
         }
 
-        public bool DiscardUnreferencedObj { get { return pnlStart.DiscardUnreferencedObj; } }
-        public bool SetSourceComment { get { return pnlStart.SetSourceComment; } }
-        public bool RestrictedAddressMatch { get { return pnlStart.RestrictedAddressMatch; } }
         /// <summary>
         /// No page sets it: the job keeps what its options file says.
         /// </summary>
         public bool EnableCentralNATMerge { get { return (ConverterManager.Instance.CurrentConvertJob as ConvertJob).EnableCentralNATMerge; } }
-        public bool EnableVPNQuickSelector { get { return pnlStart.EnableVPNQuickSelector; } }
         public bool EnableLucentHostBehindZone { get { return pnlStart.EnableLucentHostBehindZone; } }
         public bool EnableCiscoPolicyReviewMemo { get { return pnlStart.EnableCiscoPolicyReviewMemo; } }
         public bool EnableJuniperPolicyReviewMemo { get { return pnlStart.EnableJuniperPolicyReviewMemo; } }
@@ -665,7 +560,6 @@ namespace DalneTec.Controls
         /// More than one selected virtual system converts into VDOMs.
         /// </summary>
         public bool EnableVDOM { get { return OnUi(() => pnlVdom.SelectedVdoms.Count > 1); } }
-        public bool UseTableSizeFor1200DAndAbove { get { return pnlStart.UseTableSizeFor1200DAndAbove; } }
         public bool CiscoASAAfter83 { get { return OnUi(() => pnlFullOption.rbAfter83.Checked); } }
 
         public ConfigPath SourceConfigFilePath
@@ -677,32 +571,13 @@ namespace DalneTec.Controls
                 OnUi(() => pnlSource.ConfigFilePath = value);
             }
         }
-        public string OutputDir { get; set; }
-        public VendorModels VenderModel { get { return OnUi(() => pnlStart.VendorModel); } }
-        public GaldaviaModels FTModel { get { return OnUi(() => pnlStart.FTModel); } }
-        public GaldaviaOSVersion GaldaviaOSVer { get { return OnUi(() => pnlStart.GaldaviaOSVer); } }
 
-        public int CheckpointFOSYear { get; set; }
-        public bool CheckpointConvNetworkObj { get; set; }
-        public bool CheckpointConvServices { get; set; }
-        public bool CheckpointConvRules { get; set; }
-        public bool AutoGenPolicyIntf { get { return pnlStart.AutoGenPolicyIntf; } }
         public bool CheckpointConvIntfComment { get; set; }
         public bool CheckpointConvAddrComment { get; set; }
         public bool CheckpointConvServComment { get; set; }
-        public bool DiscardUnrefFwObj
-        {
-            get { return pnlStart.DiscardUnreferencedObj; }
-            set { pnlStart.DiscardUnreferencedObj = value; }
-        }
         #endregion
 
         #region Members the vendor presenters use
-        public LongTimeTaskPanel getLongTimeTaskPanel()
-        {
-            return pnlLongTask;
-        }
-
         /// <summary>
         /// The virtual systems to parse and convert: the ticked ones, "root" when the source has
         /// none, or the chosen Lucent device. A new list each call, since presenters insert into it.

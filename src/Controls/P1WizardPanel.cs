@@ -18,7 +18,7 @@ namespace DalneTec.Controls
     /// domain policies, result. The presenter calls the view from its worker threads, so the view
     /// marshals to the UI thread, and the step a worker fills is shown once the worker has ended.
     /// </summary>
-    public class P1WizardPanel : UserControl, IP1WizardPanelView
+    public class P1WizardPanel : WizardPanelBase, IP1WizardPanelView
     {
         private enum Operation { None, MDSParse, GlobalParse, DomainHierarchy, DomainParse, RouteParse, Convert }
 
@@ -38,26 +38,13 @@ namespace DalneTec.Controls
         private bool _inMore;
         private bool _jobUsed;
         private bool _routeFailed;
-        private bool _isBusy;
 
-        internal StartOptionPanel pnlStart;
-        internal ConversionFullOptionPanel pnlFullOption;
         internal P1MDSSourcePanel pnlMDSSource;
         internal P1MDSSelectionPanel pnlMDSSelection;
         internal P1GlobalPolicySelection pnlGlobalPolicy;
         internal P1DomainSourcePanel pnlDomainSource;
         internal P1DomainPolicySelection pnlDomainPolicy;
         internal CheckPointFWSelection pnlFirewall;
-        internal InterfaceMappingPanel pnlInterface;
-        internal VInterfaceMappingPanel pnlVInterface;
-        internal RoutePanel pnlRoute;
-        internal VPNPanel pnlVPN;
-        internal ResultStatusPanel pnlStatus;
-        private LongTimeTaskPanel pnlLongTask;
-        private Panel pnlContent;
-        private Label lblTitle;
-        private Button btnBack;
-        private Button btnNext;
 
         public event EventHandler MDSSourceUploadedEvent;
         public event EventHandler GlobalPolicySelectedEvent;
@@ -127,7 +114,7 @@ namespace DalneTec.Controls
             UpdateButtons();
         }
 
-        private void UpdateButtons()
+        protected override void UpdateButtons()
         {
             btnBack.Enabled = !_isBusy && (_inMore || (_currentStep != P1EditSteps.Start && _currentStep != P1EditSteps.Status));
             btnNext.Enabled = !_isBusy;
@@ -336,7 +323,7 @@ namespace DalneTec.Controls
         /// a worker that filled none leaves the wizard where it is. Going back from a parsed step
         /// restarts at the options, on a new job, since the job keeps each domain's parse.
         /// </summary>
-        private void OnOperationDone()
+        protected override void OnOperationDone()
         {
             Operation op = _pending;
             _pending = Operation.None;
@@ -365,21 +352,6 @@ namespace DalneTec.Controls
         internal P1EditSteps CurrentStep
         {
             get { return _currentStep; }
-        }
-        #endregion
-
-        #region Thread helpers
-        private T OnUi<T>(Func<T> func)
-        {
-            return InvokeRequired ? (T)Invoke(func) : func();
-        }
-
-        private void OnUi(Action action)
-        {
-            if (InvokeRequired)
-                Invoke(action);
-            else
-                action();
         }
         #endregion
 
@@ -482,60 +454,8 @@ namespace DalneTec.Controls
             return OnUi(() => pnlDomainPolicy.GetDomainSelectedPolicyPackage());
         }
 
-        public bool IsInLongtimeWorkingStatus
-        {
-            get { return _isBusy; }
-            set { OnUi(() => SetBusy(value)); }
-        }
-
-        private void SetBusy(bool busy)
-        {
-            _isBusy = busy;
-            pnlContent.Visible = !busy;
-            pnlLongTask.Visible = busy;
-            if (busy)
-                pnlLongTask.StartTimer();
-            else
-            {
-                pnlLongTask.StopTimer();
-                BeginInvoke(new Action(OnOperationDone));
-            }
-            UpdateButtons();
-        }
-
-        public bool IsRouteButtonVisible { get; set; }
-        public bool IsPhysicalInterfacebuttonAvailable { get; set; }
-        public bool IsVLanButtonAvailable { get; set; }
-        public bool isVPNbuttonAvailable { get; set; }
-        public bool IsVInterfaceButtonAvailable { get; set; }
-
         public void UpdateVDomContent(List<string> VList)
         {
-        }
-
-        public void UpdateInterfaceContent(Dictionary<string, List<InterfaceMapping>> rowList)
-        {
-            OnUi(() => pnlInterface.UpdateInterfaceContent(rowList));
-        }
-
-        public void UpdateVlanContent(Dictionary<string, List<VLanLoopback>> rowList)
-        {
-            UpdateVInterfaceContent(rowList);
-        }
-
-        public void UpdateVInterfaceContent(Dictionary<string, List<VLanLoopback>> rowList)
-        {
-            OnUi(() => pnlVInterface.UpdateVirtualInterfaceContent(rowList));
-        }
-
-        public void UpdateRouteContent(Dictionary<string, List<Route>> rowList)
-        {
-            OnUi(() => pnlRoute.UpdateRouteContent(rowList));
-        }
-
-        public void UpdateVpnContent(Dictionary<string, List<VPN>> rowList)
-        {
-            OnUi(() => pnlVPN.UpdateVpnContent(rowList));
         }
 
         public void UpdateLucentPartitionPolicyContent(Dictionary<string, List<LucentPolicyAssignment>> rowList)
@@ -552,29 +472,9 @@ namespace DalneTec.Controls
             return OnUi(() => pnlInterface.GetInterfaceList());
         }
 
-        public Dictionary<string, List<RouteResolve>> GetRouteList()
-        {
-            return OnUi(() => pnlRoute.GetRouteList());
-        }
-
-        public Dictionary<string, List<VPNResolve>> GetVPNList()
-        {
-            return OnUi(() => pnlVPN.GetVPNList());
-        }
-
         public Dictionary<string, List<LucentPolicyResolve>> GetLucentPartitionPolicy()
         {
             return new Dictionary<string, List<LucentPolicyResolve>>();
-        }
-
-        public void ShowErrorMessaage(string p)
-        {
-            OnUi(() => WindowManager.ShowNotificationWarning(this, p));
-        }
-
-        public void ShowInfoMessaage(string msg)
-        {
-            OnUi(() => WindowManager.ShowNotificationWarning(this, msg));
         }
 
         /// <summary>
@@ -590,11 +490,7 @@ namespace DalneTec.Controls
             });
         }
 
-        public bool DiscardUnreferencedObj { get { return pnlStart.DiscardUnreferencedObj; } }
-        public bool SetSourceComment { get { return pnlStart.SetSourceComment; } }
-        public bool RestrictedAddressMatch { get { return pnlStart.RestrictedAddressMatch; } }
         public bool EnableCentralNATMerge { get { return CheckpointEnableCentralNAT; } }
-        public bool EnableVPNQuickSelector { get { return pnlStart.EnableVPNQuickSelector; } }
         public bool EnableLucentHostBehindZone { get { return false; } }
         public bool EnableCiscoPolicyReviewMemo { get { return false; } }
         public bool EnableJuniperPolicyReviewMemo { get { return false; } }
@@ -604,20 +500,10 @@ namespace DalneTec.Controls
         /// Converting into a non-root VDOM, as chosen on the firewall step.
         /// </summary>
         public bool EnableVDOM { get { return OnUi(() => pnlFirewall.IsMapToVDOM); } }
-        public bool UseTableSizeFor1200DAndAbove { get { return pnlStart.UseTableSizeFor1200DAndAbove; } }
         public bool CiscoASAAfter83 { get { return false; } }
 
         public ConfigPath SourceConfigFilePath { get; set; }
-        public string OutputDir { get; set; }
-        public VendorModels VenderModel { get { return OnUi(() => pnlStart.VendorModel); } }
-        public GaldaviaModels FTModel { get { return OnUi(() => pnlStart.FTModel); } }
-        public GaldaviaOSVersion GaldaviaOSVer { get { return OnUi(() => pnlStart.GaldaviaOSVer); } }
 
-        public int CheckpointFOSYear { get; set; }
-        public bool CheckpointConvNetworkObj { get; set; }
-        public bool CheckpointConvServices { get; set; }
-        public bool CheckpointConvRules { get; set; }
-        public bool AutoGenPolicyIntf { get { return pnlStart.AutoGenPolicyIntf; } }
         public bool CheckpointConvIntfComment
         {
             get { return Job.CheckpointConvIntfComment; }
@@ -633,19 +519,9 @@ namespace DalneTec.Controls
             get { return Job.CheckpointConvServComment; }
             set { Job.CheckpointConvServComment = value; }
         }
-        public bool DiscardUnrefFwObj
-        {
-            get { return pnlStart.DiscardUnreferencedObj; }
-            set { pnlStart.DiscardUnreferencedObj = value; }
-        }
         #endregion
 
         #region Members the Check Point presenter uses
-        public LongTimeTaskPanel getLongTimeTaskPanel()
-        {
-            return pnlLongTask;
-        }
-
         /// <summary>
         /// The Check Point options no page sets keep what the job read from CheckpointOptions.txt.
         /// </summary>
