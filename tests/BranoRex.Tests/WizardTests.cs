@@ -50,6 +50,9 @@ namespace DalneTec.Tests
 
         private MainWizardPanel Open(Vendors vendor, VendorModels model, string source)
         {
+            // The workers end on the UI thread, as under Application.Run, whether or not an earlier
+            // test turned WindowsFormsSynchronizationContext.AutoInstall off.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             var wizard = new MainWizardPanel(vendor) { Dock = DockStyle.Fill };
             _host.Controls.Add(wizard);
             _host.Show();
