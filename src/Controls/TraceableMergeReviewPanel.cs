@@ -57,7 +57,7 @@ namespace DalneTec.Controls
             foreach (KeyValuePair<string, Dictionary<string, List<BaseNAT>>> category in _NatSet.GetTableContent())
             {
                 int count = category.Value.Values.Sum(l => l.Count);
-                Button button = new Button() { Name = "btn" + category.Key, Size = new Size(140, 64), Tag = category.Key };
+                Button button = new Button() { Name = "btn" + category.Key, Size = new Size(140, 64), Tag = category.Key, ForeColor = SystemColors.ControlText };
                 button.Text = string.Format("{0}\n ({1})", category.Key, count);
                 button.Enabled = count > 0;
                 button.Click += Category_Click;

@@ -317,8 +317,19 @@ static const char *cisco_product(const char *mode, const char *series)
     return NULL;
 }
 
+/* the names of a policy list as one cell, "a b" */
+static char *cell(json_t *list)
+{
+    size_t i, len = 1; json_t *v;
+    json_array_foreach(list, i, v) len += strlen(S(v)) + 1;
+    char *out = calloc(1, len);
+    json_array_foreach(list, i, v) { if (i) strcat(out, " "); strcat(out, S(v)); }
+    return out;
+}
+
 /* NAT model (NATConfigurationCollection) for the Cisco products: the PIX-style tuner (PIX, FWSM, ASA before 8.3)
- * gets the named interfaces and the static NAT lines; the other products get an empty model */
+ * gets the named interfaces, the static NAT lines and the source rules (PIXPolicy, which the NAT review traces
+ * back to the converted policies by name); the other products get an empty model */
 static json_t *convert_nat(Conv *c, json_t *cc, const char *mode, const char *series)
 {
     const char *product = cisco_product(mode, series);
@@ -334,6 +345,18 @@ static json_t *convert_nat(Conv *c, json_t *cc, const char *mode, const char *se
                 "MappedName", mapped_name(c, e), "Security", G(e, "security"), "IP", G(e, "ip"), "Mask", G(e, "mask")));
         }
         json_array_foreach(json_object_get(c->m, "natstatic"), i, e) json_array_append(st, e);
+        json_t *orig = json_array();
+        json_array_foreach(json_object_get(json_object_get(cc, "PolicyPackages"), c->domain), i, e) {
+            char *si = cell(json_object_get(e, "listSrcIntf")), *di = cell(json_object_get(e, "listDstIntf"));
+            char *sa = cell(json_object_get(e, "listSrcAddr")), *da = cell(json_object_get(e, "listDstAddr"));
+            char *sv = cell(json_object_get(e, "listService"));
+            json_array_append_new(orig, json_pack("{s:s,s:s,s:s,s:s,s:s,s:s,s:s,s:s,s:s,s:s,s:s}", "Name", G(e, "strName"),
+                "DistinguishName", G(e, "strOrigName"), "LORNELIOPolicyName", G(e, "strName"), "SrcIntf", si, "DstIntf", di,
+                "SrcAddr", sa, "DstAddr", da, "Service", sv, "Action", G(e, "strAction"), "Schedule", G(e, "strSchedule"),
+                "Status", G(e, "strStatus")));
+            free(si); free(di); free(sa); free(da); free(sv);
+        }
+        json_object_set_new(nat, "PIXPolicy", orig);
         json_object_set_new(nat, "PIXNatIF", ifs);
         json_object_set_new(nat, "PIXStatic", json_pack("{s:o}", c->domain, st));
     }
@@ -409,13 +432,13 @@ static json_t *convert_model(Conv *c, Args *a, const char *mode, const char *ser
         json_array_foreach(json_object_get(e, "dstintf"), q, v) json_array_append_new(di, json_string(intf_ref(c, S(v))));
         if (!json_array_size(si)) json_array_append_new(si, json_string("any"));
         if (!json_array_size(di)) json_array_append_new(di, json_string("any"));
-        json_t *po = json_pack("{s:i,s:s,s:o,s:o,s:o,s:o,s:o,s:s,s:s,s:s,s:s,s:s,s:s,s:s?}", "nIndex", ++idx, "strName", G(e, "name"),
+        json_t *po = json_pack("{s:i,s:s,s:o,s:o,s:o,s:o,s:o,s:s,s:s,s:s,s:s,s:s,s:s,s:s?,s:s}", "nIndex", ++idx, "strName", G(e, "name"),
             "listSrcIntf", si, "listDstIntf", di, "listSrcAddr", names(c, json_object_get(e, "src"), 0, used, "all"),
             "listDstAddr", names(c, json_object_get(e, "dst"), 0, used, "all"),
             "listService", names(c, json_object_get(e, "svc"), 1, used, "ALL"), "strAction", G(e, "action"),
             "strStatus", json_is_false(json_object_get(e, "enabled")) ? "disable" : "enable", "strSchedule", "always",
             "strLogTraffic", json_is_true(json_object_get(e, "log")) ? "all" : "utm", "strGlobalLocation", "middle",
-            "strOriginal", "firewall rule", "strComment", G(e, "comment"));
+            "strOriginal", "firewall rule", "strComment", G(e, "comment"), "strOrigName", G(e, "name"));
         const char *k = perpkg && pkg ? pkg : key;
         json_t *l = json_object_get(pkgs, k);
         if (!l) json_object_set_new(pkgs, k, l = json_array());

@@ -79,6 +79,9 @@ namespace DalneTec.Tests
             var nat = Assert.Single(((NATTuningCiscoPIX)tuning.NatBase).PIXStatic["root"]);
             Assert.Equal("192.168.1.20", nat.RealAddr);
             Assert.Contains(tuning.VIPs.Values, v => v.ExtIPStart == "198.51.100.20" && v.MappedIPStart == "192.168.1.20");
+            // the NAT-to-policy trace finds the source rule to the mapped address
+            var traced = nat.GetRelatedOriginalPolicy(tuning.NatBase.GetAllOriginalPolicy("root"), tuning.NatBase).Cast<CiscoPIXPolicy>();
+            Assert.Contains("198.51.100.20", Assert.Single(traced).DstAddr);
             Directory.Delete(outDir, true);
         }
 
