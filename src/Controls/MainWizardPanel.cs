@@ -130,12 +130,7 @@ namespace DalneTec.Controls
         private void ShowStep(EditSteps step)
         {
             _currentStep = step;
-            pnlContent.Controls.Clear();
-            Control panel = PanelOf(step);
-            panel.Dock = DockStyle.Fill;
-            pnlContent.Controls.Add(panel);
-            lblTitle.Text = TitleOf(step);
-            UpdateButtons();
+            ShowPanel(PanelOf(step), TitleOf(step));
         }
 
         protected override void UpdateButtons()
@@ -197,7 +192,7 @@ namespace DalneTec.Controls
             ShowStep(step);
         }
 
-        internal void GoNext()
+        internal override void GoNext()
         {
             switch (_currentStep)
             {
@@ -263,7 +258,7 @@ namespace DalneTec.Controls
             GoForward(NextStepAfter(_currentStep));
         }
 
-        internal void GoBack()
+        internal override void GoBack()
         {
             if (_currentStep == EditSteps.Option)
             {
@@ -658,24 +653,7 @@ namespace DalneTec.Controls
                 pnlStart.Controls.Add(pnlGaldaviaMode);
                 pnlRules = new AdditionalRulePanel();
             }
-            pnlLongTask = new LongTimeTaskPanel { Dock = DockStyle.Fill, Visible = false };
-
-            lblTitle = new Label { Dock = DockStyle.Top, Height = 36, Font = new Font("Arial", 12F, FontStyle.Bold), TextAlign = ContentAlignment.MiddleLeft };
-            pnlContent = new Panel { Dock = DockStyle.Fill };
-            btnBack = new Button { Text = "Back", Width = 90 };
-            btnNext = new Button { Text = "Next", Width = 90 };
-            var btnHome = new Button { Text = "Home", Width = 90 };
-            btnBack.Click += (s, e) => GoBack();
-            btnNext.Click += (s, e) => GoNext();
-            btnHome.Click += (s, e) => WindowManager.MainWindow.ShowHome();
-            var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
-            bar.Controls.AddRange(new Control[] { btnNext, btnBack, btnHome });
-
-            Controls.Add(pnlContent);
-            Controls.Add(pnlLongTask);
-            Controls.Add(bar);
-            Controls.Add(lblTitle);
-            Font = new Font("Arial", 9F);
+            AddFrame();
             Name = "MainWizardPanel";
             Size = new Size(800, 520);
         }

@@ -106,12 +106,7 @@ namespace DalneTec.Controls
         private void ShowStep(P1EditSteps step)
         {
             _currentStep = step;
-            pnlContent.Controls.Clear();
-            Control panel = PanelOf(step);
-            panel.Dock = DockStyle.Fill;
-            pnlContent.Controls.Add(panel);
-            lblTitle.Text = TitleOf(step);
-            UpdateButtons();
+            ShowPanel(PanelOf(step), TitleOf(step));
         }
 
         protected override void UpdateButtons()
@@ -188,7 +183,7 @@ namespace DalneTec.Controls
                 handler(this, EventArgs.Empty);
         }
 
-        internal void GoNext()
+        internal override void GoNext()
         {
             switch (_currentStep)
             {
@@ -297,7 +292,7 @@ namespace DalneTec.Controls
             }
         }
 
-        internal void GoBack()
+        internal override void GoBack()
         {
             if (_inMore)
             {
@@ -557,24 +552,7 @@ namespace DalneTec.Controls
             pnlRoute = new RoutePanel();
             pnlVPN = new VPNPanel();
             pnlStatus = new ResultStatusPanel(SlidePanels.CPWizard);
-            pnlLongTask = new LongTimeTaskPanel { Dock = DockStyle.Fill, Visible = false };
-
-            lblTitle = new Label { Dock = DockStyle.Top, Height = 36, Font = new Font("Arial", 12F, FontStyle.Bold), TextAlign = ContentAlignment.MiddleLeft };
-            pnlContent = new Panel { Dock = DockStyle.Fill };
-            btnBack = new Button { Text = "Back", Width = 90 };
-            btnNext = new Button { Text = "Next", Width = 90 };
-            var btnHome = new Button { Text = "Home", Width = 90 };
-            btnBack.Click += (s, e) => GoBack();
-            btnNext.Click += (s, e) => GoNext();
-            btnHome.Click += (s, e) => WindowManager.MainWindow.ShowHome();
-            var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
-            bar.Controls.AddRange(new Control[] { btnNext, btnBack, btnHome });
-
-            Controls.Add(pnlContent);
-            Controls.Add(pnlLongTask);
-            Controls.Add(bar);
-            Controls.Add(lblTitle);
-            Font = new Font("Arial", 9F);
+            AddFrame();
             Name = "P1WizardPanel";
             Size = new Size(800, 520);
         }

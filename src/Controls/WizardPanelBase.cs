@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
 using DalneTec.Model;
 using DalneTec.Utils;
@@ -32,6 +33,45 @@ namespace DalneTec.Controls
 
         /// <summary>Moves on once the presenter's long operation has ended.</summary>
         protected abstract void OnOperationDone();
+
+        internal abstract void GoNext();
+
+        internal abstract void GoBack();
+
+        /// <summary>
+        /// The title, the place for a step's panel, the progress panel and the Home, Back and Next
+        /// buttons.
+        /// </summary>
+        protected void AddFrame()
+        {
+            pnlLongTask = new LongTimeTaskPanel { Dock = DockStyle.Fill, Visible = false };
+            lblTitle = new Label { Dock = DockStyle.Top, Height = 36, Font = new Font("Arial", 12F, FontStyle.Bold), TextAlign = ContentAlignment.MiddleLeft };
+            pnlContent = new Panel { Dock = DockStyle.Fill };
+            btnBack = new Button { Text = "Back", Width = 90 };
+            btnNext = new Button { Text = "Next", Width = 90 };
+            var btnHome = new Button { Text = "Home", Width = 90 };
+            btnBack.Click += (s, e) => GoBack();
+            btnNext.Click += (s, e) => GoNext();
+            btnHome.Click += (s, e) => WindowManager.MainWindow.ShowHome();
+            var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
+            bar.Controls.AddRange(new Control[] { btnNext, btnBack, btnHome });
+
+            Controls.Add(pnlContent);
+            Controls.Add(pnlLongTask);
+            Controls.Add(bar);
+            Controls.Add(lblTitle);
+            Font = new Font("Arial", 9F);
+        }
+
+        /// <summary>Shows a step's panel under its title.</summary>
+        protected void ShowPanel(Control panel, string title)
+        {
+            pnlContent.Controls.Clear();
+            panel.Dock = DockStyle.Fill;
+            pnlContent.Controls.Add(panel);
+            lblTitle.Text = title;
+            UpdateButtons();
+        }
 
         #region Thread helpers
         protected T OnUi<T>(Func<T> func)
