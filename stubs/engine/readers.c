@@ -1009,7 +1009,9 @@ int read_lucent(Parse *p, const char *taglist, json_t *assign)
                         /* the zone behind the ruleset's port is the inside; "in" means towards it */
                         const char *zone = NULL;
                         size_t q; json_t *e;
-                        json_array_foreach(json_object_get(m, "interfaces"), q, e) zone = json_string_value(json_object_get(e, "alias"));
+                        json_array_foreach(json_object_get(assign, device ? device : ""), q, e)
+                            if (EQ(json_string_value(json_object_get(e, "ZoneRuleSet")), bn))
+                                zone = json_string_value(json_object_get(m_find(m, "interfaces", json_string_value(json_object_get(e, "PhysicalIntf"))), "alias"));
                         int in = EQ(wd(&w, 2), "in");
                         r_add(r, "srcintf", in ? "any" : zone); r_add(r, "dstintf", in ? zone : "any");
                         r_add(r, "src", wd(&w, 4)); r_add(r, "dst", wd(&w, 6)); r_add(r, "svc", svc_ref(m, wd(&w, 8)));
