@@ -117,6 +117,7 @@ int read_checkpoint(Parse *p, const char *objects, const char *rules, const char
             json_array_append_new(firewalls, json_string(nm));
             m_addr(m, nm, cval(e, "ipaddr"), NULL, NULL);
             CNode *ifs = cget(e, "interfaces");
+            json_t *own = json_pack("{s:[]}", "interfaces");     /* each gateway's interfaces apart: two may share a name */
             for (int k = 0; ifs && k < ifs->nkid; k++) {
                 CNode *f = ifs->kid[k];
                 const char *ifn = cval(f, "officialname");
@@ -125,10 +126,12 @@ int read_checkpoint(Parse *p, const char *objects, const char *rules, const char
                 snprintf(key, sizeof key, "%s", ifn);
                 const char *vl = cval(f, "vlan");
                 char *parent = vl && strchr(ifn, '.') ? strndup(ifn, strcspn(ifn, ".")) : NULL;
-                json_t *x = m_intf(m, key, NULL, cval(f, "ipaddr"), cval(f, "netmask"), vl ? "vlan" : "physical", parent, vl);
+                json_t *x = m_intf(own, key, NULL, cval(f, "ipaddr"), cval(f, "netmask"), vl ? "vlan" : "physical", parent, vl);
                 json_object_set_new(x, "fw", json_string(nm));
                 free(parent);
             }
+            json_array_extend(json_object_get(m, "interfaces"), json_object_get(own, "interfaces"));
+            json_decref(own);
         } else cskip(m, p, e, t);
     }
     for (int i = 0; svc && i < svc->nkid; i++) {
