@@ -194,7 +194,10 @@ EXPORT EngineResult ParseTest(int32_t argc, char **argv, int32_t numVDOM, char *
             json_array_append_new(l, first_phase_intf(e, key));
         }
         json_t *rl = json_array();
-        json_array_foreach(json_object_get(m, "routes"), i, e) json_array_append_new(rl, route_json(e, G(e, "intf")));
+        json_array_foreach(json_object_get(m, "routes"), i, e) {       /* a route that names only its gateway: the interface that holds it */
+            json_t *x = G(e, "intf") ? NULL : intf_for_gateway(m, G(e, "gw"));
+            json_array_append_new(rl, route_json(e, x ? G(x, "name") : G(e, "intf")));
+        }
         json_object_set_new(routes, key, rl);
         const char *vk; json_t *vl = json_array();
         json_object_foreach(json_object_get(m, "vpns"), vk, e) json_array_append(vl, e);
