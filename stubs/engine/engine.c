@@ -707,7 +707,7 @@ static void write_config(FILE *f, json_t *j, int vdom)
         fprintf(f, "config system interface\n");
         json_array_foreach(json_object_get(j, "Interfaces"), i, e) {
             fprintf(f, "    edit \"%s\"\n", G(e, "MappedName") ? G(e, "MappedName") : G(e, "OrigName"));
-            if (G(e, "Vdom")) fprintf(f, "        set vdom \"%s\"\n", vdom && cur ? cur : G(e, "Vdom"));
+            if (G(e, "Vdom")) fprintf(f, "        set vdom \"%s\"\n", cur ? cur : G(e, "Vdom"));
             if (G(e, "IP")) fprintf(f, "        set ip %s %s\n", G(e, "IP"), G(e, "Mask") ? G(e, "Mask") : "255.255.255.255");
             if (G(e, "Alias")) fprintf(f, "        set alias \"%s\"\n", G(e, "Alias"));
             if (G(e, "Status") && EQ(G(e, "Status"), "down")) fprintf(f, "        set status down\n");
