@@ -696,6 +696,14 @@ static void write_groups(FILE *f, const char *kind, json_t *groups)
     fprintf(f, "end\n");
 }
 
+/* "set <what> a", or "a-b" when the range ends elsewhere; nothing without a start */
+static void set_range(FILE *f, const char *set, const char *a, const char *b)
+{
+    if (!a || !*a) return;
+    if (b && *b && !EQ(a, b)) fprintf(f, "        set %s %s-%s\n", set, a, b);
+    else fprintf(f, "        set %s %s\n", set, a);
+}
+
 static void write_config(FILE *f, json_t *j, int vdom)
 {
     const char *cur = G(j, "CurrVDOM");
@@ -753,6 +761,34 @@ static void write_config(FILE *f, json_t *j, int vdom)
         fprintf(f, "end\n");
     }
     write_groups(f, "service group", json_object_get(j, "ServiceGroups"));
+    if (json_object_size(json_object_get(j, "VIPs"))) {
+        fprintf(f, "config firewall vip\n");
+        json_object_foreach(json_object_get(j, "VIPs"), k, e) {
+            fprintf(f, "    edit \"%s\"\n", k);
+            set_range(f, "extip", G(e, "ExtIPStart"), G(e, "ExtIPEnd"));
+            set_range(f, "mappedip", G(e, "MappedIPStart"), G(e, "MappedIPEnd"));
+            if (G(e, "ExtInterface")) fprintf(f, "        set extintf \"%s\"\n", G(e, "ExtInterface"));
+            if (G(e, "PortForward") && EQ(G(e, "PortForward"), "enable")) {
+                fprintf(f, "        set portforward enable\n");
+                if (G(e, "Protocol")) fprintf(f, "        set protocol %s\n", G(e, "Protocol"));
+                set_range(f, "extport", G(e, "ExtPortStart"), G(e, "ExtPortEnd"));
+                set_range(f, "mappedport", G(e, "MappedPortStart"), G(e, "MappedPortEnd"));
+            }
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\n");
+    }
+    if (json_object_size(json_object_get(j, "IPPools"))) {
+        fprintf(f, "config firewall ippool\n");
+        json_object_foreach(json_object_get(j, "IPPools"), k, e) {
+            fprintf(f, "    edit \"%s\"\n", k);
+            if (G(e, "Type")) fprintf(f, "        set type %s\n", G(e, "Type"));
+            if (G(e, "StartIP")) fprintf(f, "        set startip %s\n", G(e, "StartIP"));
+            if (G(e, "EndIP")) fprintf(f, "        set endip %s\n", G(e, "EndIP"));
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\n");
+    }
     if (json_array_size(json_object_get(j, "Policies"))) {
         fprintf(f, "config firewall policy\n");
         json_array_foreach(json_object_get(j, "Policies"), i, e) {
