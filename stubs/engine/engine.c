@@ -761,6 +761,38 @@ static void write_config(FILE *f, json_t *j, int vdom)
         fprintf(f, "end\n");
     }
     write_groups(f, "service group", json_object_get(j, "ServiceGroups"));
+    if (json_object_size(json_object_get(j, "SchedulesRecur"))) {
+        fprintf(f, "config firewall schedule recurring\n");
+        json_object_foreach(json_object_get(j, "SchedulesRecur"), k, e) {
+            fprintf(f, "    edit \"%s\"\n", k);
+            if (G(e, "StartTime")) fprintf(f, "        set start \"%s\"\n", G(e, "StartTime"));
+            if (G(e, "EndTime")) fprintf(f, "        set end \"%s\"\n", G(e, "EndTime"));
+            list_words(f, "day", json_object_get(e, "WeekdayList"));
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\n");
+    }
+    if (json_object_size(json_object_get(j, "SchedulesOnce"))) {
+        fprintf(f, "config firewall schedule onetime\n");
+        json_object_foreach(json_object_get(j, "SchedulesOnce"), k, e) {
+            fprintf(f, "    edit \"%s\"\n", k);
+            if (G(e, "StartYear") && *G(e, "StartYear"))
+                fprintf(f, "        set start \"%s %s/%s/%s\"\n", G(e, "StartTime"), G(e, "StartYear"), G(e, "StartMonth"), G(e, "StartDay"));
+            if (G(e, "EndYear") && *G(e, "EndYear"))
+                fprintf(f, "        set end \"%s %s/%s/%s\"\n", G(e, "EndTime"), G(e, "EndYear"), G(e, "EndMonth"), G(e, "EndDay"));
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\n");
+    }
+    if (json_object_size(json_object_get(j, "ScheduleGroups"))) {
+        fprintf(f, "config firewall schedule group\n");
+        json_object_foreach(json_object_get(j, "ScheduleGroups"), k, e) {
+            fprintf(f, "    edit \"%s\"\n", k);
+            list_words(f, "member", json_object_get(e, "MemberList"));
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\n");
+    }
     if (json_object_size(json_object_get(j, "VIPs"))) {
         fprintf(f, "config firewall vip\n");
         json_object_foreach(json_object_get(j, "VIPs"), k, e) {
@@ -869,6 +901,8 @@ EXPORT EngineResult Report(int32_t argc, char **argv, const char *allFWObjectsJs
         { "Interfaces", "Interfaces", "interface" }, { "Zones", "Zones", "zone" }, { "AddressesIP", "Addresses", "address" },
         { "AddressesRange", "Address ranges", "address" }, { "AddressGroups", "Address groups", "addrgrp" },
         { "ServicesTCPUDP", "Services", "service" }, { "ServiceGroups", "Service groups", "servicegrp" },
+        { "SchedulesRecur", "Recurring schedules", "schedule" }, { "SchedulesOnce", "One-time schedules", "schedule" },
+        { "ScheduleGroups", "Schedule groups", "schedulegrp" },
         { "Policies", "Policies", "policy" }, { "StaticRoute", "Static routes", "route" } };
     /* table sizes: "name=count;..." */
     const char *tbl = arg(&a, "-usetblsize");
