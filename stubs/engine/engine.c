@@ -194,7 +194,10 @@ EXPORT EngineResult ParseTest(int32_t argc, char **argv, int32_t numVDOM, char *
             json_array_append_new(l, first_phase_intf(e, key));
         }
         json_t *rl = json_array();
-        json_array_foreach(json_object_get(m, "routes"), i, e) json_array_append_new(rl, route_json(e, G(e, "intf")));
+        json_array_foreach(json_object_get(m, "routes"), i, e) {       /* a route that names only its gateway: the interface that holds it */
+            json_t *x = G(e, "intf") ? NULL : intf_for_gateway(m, G(e, "gw"));
+            json_array_append_new(rl, route_json(e, x ? G(x, "name") : G(e, "intf")));
+        }
         json_object_set_new(routes, key, rl);
         const char *vk; json_t *vl = json_array();
         json_object_foreach(json_object_get(m, "vpns"), vk, e) json_array_append(vl, e);
@@ -693,6 +696,14 @@ static void write_groups(FILE *f, const char *kind, json_t *groups)
     fprintf(f, "end\n");
 }
 
+/* "set <what> a", or "a-b" when the range ends elsewhere; nothing without a start */
+static void set_range(FILE *f, const char *set, const char *a, const char *b)
+{
+    if (!a || !*a) return;
+    if (b && *b && !EQ(a, b)) fprintf(f, "        set %s %s-%s\n", set, a, b);
+    else fprintf(f, "        set %s %s\n", set, a);
+}
+
 static void write_config(FILE *f, json_t *j, int vdom)
 {
     const char *cur = G(j, "CurrVDOM");
@@ -704,7 +715,7 @@ static void write_config(FILE *f, json_t *j, int vdom)
         fprintf(f, "config system interface\n");
         json_array_foreach(json_object_get(j, "Interfaces"), i, e) {
             fprintf(f, "    edit \"%s\"\n", G(e, "MappedName") ? G(e, "MappedName") : G(e, "OrigName"));
-            if (G(e, "Vdom")) fprintf(f, "        set vdom \"%s\"\n", vdom && cur ? cur : G(e, "Vdom"));
+            if (G(e, "Vdom")) fprintf(f, "        set vdom \"%s\"\n", cur ? cur : G(e, "Vdom"));
             if (G(e, "IP")) fprintf(f, "        set ip %s %s\n", G(e, "IP"), G(e, "Mask") ? G(e, "Mask") : "255.255.255.255");
             if (G(e, "Alias")) fprintf(f, "        set alias \"%s\"\n", G(e, "Alias"));
             if (G(e, "Status") && EQ(G(e, "Status"), "down")) fprintf(f, "        set status down\n");
@@ -750,6 +761,66 @@ static void write_config(FILE *f, json_t *j, int vdom)
         fprintf(f, "end\n");
     }
     write_groups(f, "service group", json_object_get(j, "ServiceGroups"));
+    if (json_object_size(json_object_get(j, "SchedulesRecur"))) {
+        fprintf(f, "config firewall schedule recurring\n");
+        json_object_foreach(json_object_get(j, "SchedulesRecur"), k, e) {
+            fprintf(f, "    edit \"%s\"\n", k);
+            if (G(e, "StartTime")) fprintf(f, "        set start \"%s\"\n", G(e, "StartTime"));
+            if (G(e, "EndTime")) fprintf(f, "        set end \"%s\"\n", G(e, "EndTime"));
+            list_words(f, "day", json_object_get(e, "WeekdayList"));
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\n");
+    }
+    if (json_object_size(json_object_get(j, "SchedulesOnce"))) {
+        fprintf(f, "config firewall schedule onetime\n");
+        json_object_foreach(json_object_get(j, "SchedulesOnce"), k, e) {
+            fprintf(f, "    edit \"%s\"\n", k);
+            if (G(e, "StartYear") && *G(e, "StartYear"))
+                fprintf(f, "        set start \"%s %s/%s/%s\"\n", G(e, "StartTime"), G(e, "StartYear"), G(e, "StartMonth"), G(e, "StartDay"));
+            if (G(e, "EndYear") && *G(e, "EndYear"))
+                fprintf(f, "        set end \"%s %s/%s/%s\"\n", G(e, "EndTime"), G(e, "EndYear"), G(e, "EndMonth"), G(e, "EndDay"));
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\n");
+    }
+    if (json_object_size(json_object_get(j, "ScheduleGroups"))) {
+        fprintf(f, "config firewall schedule group\n");
+        json_object_foreach(json_object_get(j, "ScheduleGroups"), k, e) {
+            fprintf(f, "    edit \"%s\"\n", k);
+            list_words(f, "member", json_object_get(e, "MemberList"));
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\n");
+    }
+    if (json_object_size(json_object_get(j, "VIPs"))) {
+        fprintf(f, "config firewall vip\n");
+        json_object_foreach(json_object_get(j, "VIPs"), k, e) {
+            fprintf(f, "    edit \"%s\"\n", k);
+            set_range(f, "extip", G(e, "ExtIPStart"), G(e, "ExtIPEnd"));
+            set_range(f, "mappedip", G(e, "MappedIPStart"), G(e, "MappedIPEnd"));
+            if (G(e, "ExtInterface")) fprintf(f, "        set extintf \"%s\"\n", G(e, "ExtInterface"));
+            if (G(e, "PortForward") && EQ(G(e, "PortForward"), "enable")) {
+                fprintf(f, "        set portforward enable\n");
+                if (G(e, "Protocol")) fprintf(f, "        set protocol %s\n", G(e, "Protocol"));
+                set_range(f, "extport", G(e, "ExtPortStart"), G(e, "ExtPortEnd"));
+                set_range(f, "mappedport", G(e, "MappedPortStart"), G(e, "MappedPortEnd"));
+            }
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\n");
+    }
+    if (json_object_size(json_object_get(j, "IPPools"))) {
+        fprintf(f, "config firewall ippool\n");
+        json_object_foreach(json_object_get(j, "IPPools"), k, e) {
+            fprintf(f, "    edit \"%s\"\n", k);
+            if (G(e, "Type")) fprintf(f, "        set type %s\n", G(e, "Type"));
+            if (G(e, "StartIP")) fprintf(f, "        set startip %s\n", G(e, "StartIP"));
+            if (G(e, "EndIP")) fprintf(f, "        set endip %s\n", G(e, "EndIP"));
+            fprintf(f, "    next\n");
+        }
+        fprintf(f, "end\n");
+    }
     if (json_array_size(json_object_get(j, "Policies"))) {
         fprintf(f, "config firewall policy\n");
         json_array_foreach(json_object_get(j, "Policies"), i, e) {
@@ -830,6 +901,8 @@ EXPORT EngineResult Report(int32_t argc, char **argv, const char *allFWObjectsJs
         { "Interfaces", "Interfaces", "interface" }, { "Zones", "Zones", "zone" }, { "AddressesIP", "Addresses", "address" },
         { "AddressesRange", "Address ranges", "address" }, { "AddressGroups", "Address groups", "addrgrp" },
         { "ServicesTCPUDP", "Services", "service" }, { "ServiceGroups", "Service groups", "servicegrp" },
+        { "SchedulesRecur", "Recurring schedules", "schedule" }, { "SchedulesOnce", "One-time schedules", "schedule" },
+        { "ScheduleGroups", "Schedule groups", "schedulegrp" },
         { "Policies", "Policies", "policy" }, { "StaticRoute", "Static routes", "route" } };
     /* table sizes: "name=count;..." */
     const char *tbl = arg(&a, "-usetblsize");
