@@ -332,7 +332,7 @@ namespace DalneTec.Controls
                 endTime = new DateTime(endTime.Year, endTime.Month, endTime.Day, time.Hour, time.Minute, time.Second);
             }
 
-            ScheduleOnce scheduleOnce = new ScheduleOnce(beginTime, endTime);
+            ScheduleOnce scheduleOnce = new ScheduleOnce(beginTime, endTime) { Name = Convert.ToString(Row["Name"].Value) };
 
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, scheduleOnce, "ScheduleOnce");
@@ -367,7 +367,7 @@ namespace DalneTec.Controls
                 endTime = new DateTime(endTime.Year, endTime.Month, endTime.Day, time.Hour, time.Minute, time.Second);
             }
 
-            ScheduleRecur scheduleRecur = new ScheduleRecur(beginTime, endTime);
+            ScheduleRecur scheduleRecur = new ScheduleRecur(beginTime, endTime) { Name = Convert.ToString(Row["Name"].Value) };
 
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(Convert.ToString(Row["Name"].Value), scheduleRecur, "ScheduleRecur");
 
@@ -380,7 +380,7 @@ namespace DalneTec.Controls
             GridRow Row = e.GridPanel.Rows[e.Index] as GridRow;
 
             // The group is created with no members; members are not read from the row.
-            ScheduleGroup sg = new ScheduleGroup();
+            ScheduleGroup sg = new ScheduleGroup(Convert.ToString(Row["Name"].Value));
 
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(Convert.ToString(Row["Name"].Value), sg, "ScheduleGroup");
 

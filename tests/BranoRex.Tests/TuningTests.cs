@@ -142,6 +142,26 @@ namespace DalneTec.Tests
         }
 
         [Fact]
+        public void Job21_ARecurringScheduleAddedInTheInsertRowIsOfferedToPoliciesByItsName()
+        {
+            TuningJob job = NewConversion();
+            TuningPanel panel = new TuningPanel(SlidePanels.MainWizard);
+            var grid = (DevComponents.DotNetBar.SuperGrid.SuperGridControl)typeof(TuningPanel)
+                .GetField("sgScheduleRecur", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+            grid.PrimaryGrid.Rows.Add(new DevComponents.DotNetBar.SuperGrid.GridRow("vg-work", "", null, null, "0", 1));
+            typeof(TuningPanel).GetMethod("sgScheduleRecur_RowAdded", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel,
+                new object[] { grid, new DevComponents.DotNetBar.SuperGrid.GridRowAddedEventArgs(grid.PrimaryGrid, grid.PrimaryGrid.Rows.Count - 1) });
+
+            FakeTuningView view = new FakeTuningView() { SelectedPolicyPackage = "root", PolicyForm = new PolicyEditForm() };
+            new TuningPresenter(view);
+            view.Raise("PolicyEditingEvent", new PolicyEditEventArgs(0, ViewPolicyType.Policy, GlobalLocationType.Middle));
+            var schedules = (ScheduleComboTree)typeof(PolicyEditForm).GetField("cbtSchedule", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view.PolicyForm);
+            schedules.SelectedNode = schedules.Nodes.SelectMany(n => n.Nodes).Single(n => n.Text == "vg-work");
+            view.Raise("PolicyEditedEvent", new PolicyEditEventArgs(0, ViewPolicyType.Policy, GlobalLocationType.Middle));
+            Assert.Equal("vg-work", Middle(job)[0].strSchedule);
+        }
+
+        [Fact]
         public void Job22_PoliciesUsingAnObjectAreLocated()
         {
             NewConversion();
