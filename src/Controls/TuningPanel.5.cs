@@ -308,13 +308,13 @@ namespace DalneTec.Controls
             // a start time of 14:30:00 becomes 2020-03-05 14:30:00.
             DateTime beginTime = DateTime.Now;
 
-            if (Row["StartDate"] != null)
+            if (Row["dtStartDate"].Value != null)
             {
-                beginTime = Convert.ToDateTime(Row["StartDate"].Value);
+                beginTime = Convert.ToDateTime(Row["dtStartDate"].Value);
             }
-            if (Row["StartTime"] != null)
+            if (Row["dtStartTime"].Value != null)
             {
-                DateTime time = Convert.ToDateTime(Row["StartTime"].Value);
+                DateTime time = Convert.ToDateTime(Row["dtStartTime"].Value);
                 beginTime = new DateTime(beginTime.Year, beginTime.Month, beginTime.Day, time.Hour, time.Minute, time.Second);
             }
 
@@ -322,13 +322,13 @@ namespace DalneTec.Controls
             // alone keeps that date, so a start of 2020-03-05 14:30 with an end time of 18:00
             // gives an end of 2020-03-06 18:00.
             DateTime endTime = beginTime.AddDays(1);
-            if (Row["EndDate"] != null)
+            if (Row["dtEndDate"].Value != null)
             {
-                endTime = Convert.ToDateTime(Row["EndDate"].Value);
+                endTime = Convert.ToDateTime(Row["dtEndDate"].Value);
             }
-            if (Row["EndTime"] != null)
+            if (Row["dtEndTime"].Value != null)
             {
-                DateTime time = Convert.ToDateTime(Row["EndTime"].Value);
+                DateTime time = Convert.ToDateTime(Row["dtEndTime"].Value);
                 endTime = new DateTime(endTime.Year, endTime.Month, endTime.Day, time.Hour, time.Minute, time.Second);
             }
 
@@ -348,9 +348,9 @@ namespace DalneTec.Controls
             // row's time of day if one is given.
             DateTime beginTime = DateTime.Now;
 
-            if (Row["StartTime"] != null)
+            if (Row["dtStartTime"].Value != null)
             {
-                DateTime time = Convert.ToDateTime(Row["StartTime"].Value);
+                DateTime time = Convert.ToDateTime(Row["dtStartTime"].Value);
                 beginTime = new DateTime(beginTime.Year, beginTime.Month, beginTime.Day, time.Hour, time.Minute, time.Second);
             }
 
@@ -361,9 +361,9 @@ namespace DalneTec.Controls
             {
                 endTime = Convert.ToDateTime(Row["EndDate"].Value);
             }
-            if (Row["EndTime"] != null)
+            if (Row["dtEndTime"].Value != null)
             {
-                DateTime time = Convert.ToDateTime(Row["EndTime"].Value);
+                DateTime time = Convert.ToDateTime(Row["dtEndTime"].Value);
                 endTime = new DateTime(endTime.Year, endTime.Month, endTime.Day, time.Hour, time.Minute, time.Second);
             }
 

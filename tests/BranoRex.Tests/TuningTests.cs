@@ -142,13 +142,13 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void Job21_ARecurringScheduleAddedInTheInsertRowIsOfferedToPoliciesByItsName()
+        public void Job21_ARecurringScheduleAddedInTheInsertRowKeepsItsStartAndIsOfferedToPoliciesByItsName()
         {
             TuningJob job = NewConversion();
             TuningPanel panel = new TuningPanel(SlidePanels.MainWizard);
             var grid = (DevComponents.DotNetBar.SuperGrid.SuperGridControl)typeof(TuningPanel)
                 .GetField("sgScheduleRecur", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
-            grid.PrimaryGrid.Rows.Add(new DevComponents.DotNetBar.SuperGrid.GridRow("vg-work", "", null, null, "0", 1));
+            grid.PrimaryGrid.Rows.Add(new DevComponents.DotNetBar.SuperGrid.GridRow("vg-work", "", new DateTime(2000, 1, 1, 8, 30, 0), null, "0", 1));
             typeof(TuningPanel).GetMethod("sgScheduleRecur_RowAdded", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel,
                 new object[] { grid, new DevComponents.DotNetBar.SuperGrid.GridRowAddedEventArgs(grid.PrimaryGrid, grid.PrimaryGrid.Rows.Count - 1) });
 
@@ -159,6 +159,7 @@ namespace DalneTec.Tests
             schedules.SelectedNode = schedules.Nodes.SelectMany(n => n.Nodes).Single(n => n.Text == "vg-work");
             view.Raise("PolicyEditedEvent", new PolicyEditEventArgs(0, ViewPolicyType.Policy, GlobalLocationType.Middle));
             Assert.Equal("vg-work", Middle(job)[0].strSchedule);
+            Assert.Equal("08:30", job.SchedulesRecur["vg-work"].StartTime);
         }
 
         [Fact]
