@@ -84,6 +84,22 @@ namespace DalneTec.Tests
             Assert.Equal("1.1.1.20", tuning.IPPools[pool].EndIP);
         }
 
+        /// <summary>
+        /// The merge replaces the policies with clones; the objects then list each policy once.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_StaticNatMerge_RenamedObjectLocatesItsPolicyOnce()
+        {
+            string config = Config("", Addr("web-srv", "10.0.0.10", "255.255.255.255") + "," + Addr("admin-pc", "10.0.0.50", "255.255.255.255"),
+                Policy("1", "all", "web-srv", "port2", "port1"), Policy("2", "admin-pc", "all"));
+            string nat = "{" + PIXIF + ",'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'outside','RealType':'network','RealAddr':'10.0.0.10'," +
+                "'MappedType':'ip','MappedAddr':'1.1.1.20','Netmask':'255.255.255.255','Comment':'static (inside,outside) 1.1.1.20 10.0.0.10'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoStaticNatMergeDepth = NATMergeDepth.Content, config, nat);
+            tuning.EditFWObject("AddressALL", "AddressIP", "admin-pc", "Name", "admin-pc", "ops-pc", true, false);
+            Assert.Equal(new[] { "2 ops-pc>all" }, tuning.PolicyLocateForFWObject("root", "AddressALL", "AddressIP", "ops-pc")
+                .Select(p => p.strName + " " + string.Join(",", p.listSrcAddr) + ">" + string.Join(",", p.listDstAddr)));
+        }
+
         [Fact]
         public void CiscoASA_ObjectNat()
         {

@@ -1703,7 +1703,11 @@ namespace DalneTec.Model.Tuning
                     //// update fw object reference
                     ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Updating policy reference ...");
                     // Runs after the group references are updated, so policy references land on
-                    // current objects.
+                    // current objects. The references to the policies replaced above are cleared
+                    // first (the merged ones are clones), then the PIX NAT references are made again.
+                    ClearFWObjectPolicyReference();
+                    if (NatTuningBase is NATTuningCiscoPIX)
+                        (NatTuningBase as NATTuningCiscoPIX).UpdateACLReference();
                     UpdateFWObjectPolicyReference();
 
                     ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Updating policy comment ...");
