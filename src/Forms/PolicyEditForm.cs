@@ -45,6 +45,8 @@ namespace DalneTec.Forms
             AddRow("IPPool", cbtIPPool, 26);
             AddRow("Comment", txtComment, 60);
             EditFormLayout.Build(this, "Policy", table, new Size(560, 680));
+            // The Service box shows the checked services, as the lists above show their checked names.
+            cbtService.AdvTree.AfterCheck += (s, e) => cbtService.Text = string.Join("; ", cbtService.GetCheckedContent());
         }
 
         private void AddRow(string label, Control input, int height)
@@ -86,6 +88,7 @@ namespace DalneTec.Forms
             cbtService.BindDefaultService(defaultService);
             cbtService.BindServiceGroup(ServiceGroups);
             cbtService.SetPolicyContent(policy, PolicyField.Service);
+            cbtService.Text = string.Join("; ", cbtService.GetCheckedContent());
         }
 
         public void BindScheduleData(Dictionary<string, ScheduleOnce> SchedulesOnce, Dictionary<string, ScheduleRecur> SchedulesRecur,
