@@ -506,7 +506,7 @@ namespace DalneTec.Controls
                     bool indexFirst = tp == ViewPolicyType.NATPolicy;
                     GridRow row = new GridRow(indexFirst ? (object)p.nIndex : p.strName, indexFirst ? (object)p.strName : p.nIndex, displaySrcIntf, displayDstIntf,
                         this.GetListStr(p.listSrcAddr), this.GetListStr(p.listDstAddr), this.GetListStr(p.listService), p.strAction,
-                        p.SourceNATEnable, p.SourceNATEnable ? this.GetListStr(p.listPoolName) : "", (int)p.gLocation);
+                        p.SourceNATEnable, p.SourceNATEnable ? this.GetListStr(p.listPoolName) : "", (int)p.gLocation, "");
                     row.Tag = p;
                     panelCurrent.Rows.Insert(fullIndex, row);
                 }
