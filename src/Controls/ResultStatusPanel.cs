@@ -18,6 +18,8 @@ namespace DalneTec.Controls
         private ListView lvGeneral;
         private TreeView tvAttention;
         private ListView lvStatistic;
+        private Button btnReport;
+        private Button btnTuning;
         private Dictionary<string, string> _generalInfo;
         private Dictionary<string, Dictionary<string, Dictionary<string, List<string>>>> _attentionList;
         private Dictionary<string, KeyValuePair<int, int>> _statisticList;
@@ -80,6 +82,16 @@ namespace DalneTec.Controls
             }
         }
 
+        /// <summary>
+        /// Tuning opens the current domain's tuning job and Report the pages written from it, so a
+        /// job that made none (the Galdavia upgrade) is offered neither.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            btnTuning.Visible = btnReport.Visible = ConverterManager.Instance.GetAllDomains().Contains(ConverterManager.Instance.GetCurrentDomain());
+        }
+
         private void Raise(EventHandler<SlideEventArgs> handler)
         {
             if (handler != null)
@@ -105,8 +117,8 @@ namespace DalneTec.Controls
                 tabs.TabPages.Add(tab);
             }
 
-            var btnReport = new Button { Text = "Report", Width = 100 };
-            var btnTuning = new Button { Text = "Tuning", Width = 100 };
+            btnReport = new Button { Text = "Report", Width = 100 };
+            btnTuning = new Button { Text = "Tuning", Width = 100 };
             var btnOutput = new Button { Text = "Output Folder", Width = 100 };
             btnReport.Click += (s, e) => Raise(GotoResultEvent);
             btnTuning.Click += (s, e) => Raise(GotoTuningEvent);

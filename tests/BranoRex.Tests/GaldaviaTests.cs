@@ -186,6 +186,8 @@ end
                 configTrace = new List<string> { "config global", "config system global", "set timezone 04" } });
             wizard.pnlRules.grdRules.Rows[0].Cells["Value"].Value = "12";
             Next(wizard, EditSteps.Status);
+            // The upgrade makes no tuning job and no report, so its result page offers neither.
+            Assert.Equal(new[] { "Output Folder" }, wizard.pnlStatus.Controls.OfType<FlowLayoutPanel>().Single().Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.Text));
 
             string output = File.ReadAllText(Path.Combine(_dir, "Output", "fw43.conf", "GaldaviaGate", "FW43.txt"));
             Assert.StartsWith("#config-version=FGT60D-5.04-FW-build1064", output);

@@ -142,6 +142,7 @@ namespace DalneTec.Tests
             StepToResult(wizard);
 
             Assert.Equal(vendor.ToString(), wizard.pnlStatus.GeneralInfo["Vendor"]);
+            Assert.Equal(new[] { "Output Folder", "Tuning", "Report" }, wizard.pnlStatus.Controls.OfType<FlowLayoutPanel>().Single().Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.Text));
             AssertOutputAndReport();
         }
 
