@@ -231,7 +231,7 @@ namespace DalneTec.Controls
                         return;
                     }
                     _presenter.UpdateCurrentSelectedFirewall(pnlFirewall.SelectedFirewallRoutePath);
-                    pnlInterface.selectedVdom = pnlFirewall.GetSelectedFirewall();
+                    pnlInterface.selectedVdom = pnlFirewall.SelectedFirewallRoutePath.Keys.ToList();
                     pnlVInterface.selectedVdom = pnlInterface.selectedVdom;
                     if (pnlFirewall.HasUploadRouteFile())
                     {

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using DalneTec.Controls;
 using DalneTec.Model;
 using DevComponents.AdvTree;
+using DevComponents.DotNetBar.SuperGrid;
 using Xunit;
 
 namespace DalneTec.Tests
@@ -160,6 +161,27 @@ namespace DalneTec.Tests
             string output = Path.Combine(_dir, "Output");
             Assert.Contains("edit \"vd1\"", File.ReadAllText(Path.Combine(output, "gw-b", "LORNELIO", "converted.conf")));
             Assert.False(Directory.Exists(Path.Combine(output, "gw-a")));
+        }
+
+        [Fact]
+        public void MappingGridOffersTheFirewallThatIsConverted()
+        {
+            string[] source = Source("sc-", "Standard", Gateway("gw-a", "192.0.2.1", "eth0"), Gateway("gw-b", "198.51.100.1", "eth1"));
+            P1WizardPanel wizard = Open(VendorModels.SmartCenter, GaldaviaModels.LORNELIO);
+            Next(wizard, P1EditSteps.DomainSource);
+            SetDomainFiles(wizard, "SmartCenter", source);
+            Next(wizard, P1EditSteps.DomainPolicySelection);
+            Next(wizard, P1EditSteps.FirewallSelection);
+
+            // The route map keeps gw-a, ticked when its route file was typed, so gw-a is converted.
+            Find<CheckBox>(wizard.pnlFirewall, c => c.Text == "gw-a").Checked = true;
+            Find<TextBox>(wizard.pnlFirewall, t => t.Name == "txtRouteFile").Text = Write("gw-a.route", "10.20.0.0  192.0.2.254  255.255.0.0  UG  0 0 0 eth0\n");
+            Find<CheckBox>(wizard.pnlFirewall, c => c.Text == "gw-b").Checked = true;
+            Next(wizard, P1EditSteps.InterfaceMapping);
+
+            Assert.Equal(new[] { "gw-a" }, ((CheckpointConvertJob)ConverterManager.Instance.CurrentConvertJob).ResolvedFirewalls);
+            var grid = Find<SuperGridControl>(wizard.pnlInterface, g => g.Name == "sgdInterface");
+            Assert.Equal(new[] { "eth0" }, grid.PrimaryGrid.Rows.Cast<GridGroup>().SelectMany(g => g.Rows.Cast<GridRow>()).Select(r => r.Cells["sColInterfaceName"].Value as string));
         }
 
         [Fact]
