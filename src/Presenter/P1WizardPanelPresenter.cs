@@ -463,8 +463,8 @@ namespace DalneTec.Presenter
         }
 
         /// <summary>
-        /// The job's output directory stays on the last converted domain, where the report tabs
-        /// read their pages.
+        /// The job's output directory stays where the worker left it: on Global for Provider-1,
+        /// else on the last converted domain. The report tabs read their pages there.
         /// </summary>
         private void _domainConvertCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
