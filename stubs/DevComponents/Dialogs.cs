@@ -98,6 +98,12 @@ namespace DevComponents.DotNetBar
 
         public static void Show(Control parent, string message, Image image, int timeoutMs, eToastGlowColor glowColor, eToastPosition position)
         {
+            // Shown on the thread of the control it is anchored to, whose message loop paints and closes it.
+            if (parent != null && parent.InvokeRequired)
+            {
+                parent.BeginInvoke((Action)(() => Show(parent, message, image, timeoutMs, glowColor, position)));
+                return;
+            }
             var f = new ToastForm { BackColor = ToastBackColor, ForeColor = Color.White };
             var label = new Label { Text = MarkupText.Strip(message), Image = image, ImageAlign = ContentAlignment.MiddleLeft,
                 Padding = new Padding(image == null ? 8 : image.Width + 12, 8, 8, 8), Font = ToastFont ?? f.Font };
