@@ -33,10 +33,23 @@ namespace DevComponents.DotNetBar
         }
     }
 
+    /// <summary>Mono leaves out a caption whose line is taller than the text box it allows (a 21-pixel button in a
+    /// 9-point DejaVu font): Mono draws the face and border, the caption is drawn here, centred.</summary>
     public class ButtonX : Button
     {
+        private bool _paintingFace;
         public eButtonColor ColorTable { get; set; }
         public eDotNetBarStyle Style { get; set; }
+
+        public override string Text { get { return _paintingFace ? "" : base.Text; } set { base.Text = value; } }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            _paintingFace = true;
+            try { base.OnPaint(e); } finally { _paintingFace = false; }
+            TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, Enabled ? ForeColor : SystemColors.GrayText,
+                TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.NoClipping);
+        }
     }
 
     /// <summary>A panel drawn from its Style: background, border and centred text.</summary>
