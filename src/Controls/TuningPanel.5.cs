@@ -219,7 +219,7 @@ namespace DalneTec.Controls
             GridRow Row = e.GridPanel.Rows[e.Index] as GridRow;
 
             IPPool IP = new IPPool(Convert.ToString(Row["StartIP"].Value),
-                           Convert.ToString(Row["EndIP"].Value));
+                           Convert.ToString(Row["EndIP"].Value)) { Name = Convert.ToString(Row["Name"].Value) };
 
             string name = Convert.ToString(Row["Name"].Value);
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, IP, "IPPool");

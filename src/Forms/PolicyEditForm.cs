@@ -45,8 +45,9 @@ namespace DalneTec.Forms
             AddRow("IPPool", cbtIPPool, 26);
             AddRow("Comment", txtComment, 60);
             EditFormLayout.Build(this, "Policy", table, new Size(560, 680));
-            // The Service box shows the checked services, as the lists above show their checked names.
+            // The Service and IPPool boxes show the checked names, as the lists above show theirs.
             cbtService.AdvTree.AfterCheck += (s, e) => cbtService.Text = string.Join("; ", cbtService.GetCheckedContent());
+            cbtIPPool.AdvTree.AfterCheck += (s, e) => cbtIPPool.Text = string.Join("; ", cbtIPPool.GetCheckedContent());
         }
 
         private void AddRow(string label, Control input, int height)
@@ -104,6 +105,7 @@ namespace DalneTec.Forms
         {
             cbtIPPool.BindIPPool(IPPools);
             cbtIPPool.SetPolicyContent(policy, PolicyField.IPPool);
+            cbtIPPool.Text = string.Join("; ", cbtIPPool.GetCheckedContent());
         }
 
         /// <summary>
