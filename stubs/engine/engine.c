@@ -696,6 +696,20 @@ static void write_groups(FILE *f, const char *kind, json_t *groups)
     fprintf(f, "end\n");
 }
 
+/* "config <section>" with one edit per named item and the words of its list field; nothing when there are none */
+static void write_lists(FILE *f, const char *section, json_t *items, const char *set, const char *field)
+{
+    const char *k; json_t *e;
+    if (!json_object_size(items)) return;
+    fprintf(f, "config %s\n", section);
+    json_object_foreach(items, k, e) {
+        fprintf(f, "    edit \"%s\"\n", k);
+        list_words(f, set, json_object_get(e, field));
+        fprintf(f, "    next\n");
+    }
+    fprintf(f, "end\n");
+}
+
 /* "set <what> a", or "a-b" when the range ends elsewhere; nothing without a start */
 static void set_range(FILE *f, const char *set, const char *a, const char *b)
 {
@@ -727,15 +741,7 @@ static void write_config(FILE *f, json_t *j, int vdom)
         }
         fprintf(f, "end\n");
     }
-    if (json_object_size(json_object_get(j, "Zones"))) {
-        fprintf(f, "config system zone\n");
-        json_object_foreach(json_object_get(j, "Zones"), k, e) {
-            fprintf(f, "    edit \"%s\"\n", k);
-            list_words(f, "interface", json_object_get(e, "InterfaceList"));
-            fprintf(f, "    next\n");
-        }
-        fprintf(f, "end\n");
-    }
+    write_lists(f, "system zone", json_object_get(j, "Zones"), "interface", "InterfaceList");
     if (json_object_size(json_object_get(j, "AddressesIP")) || json_object_size(json_object_get(j, "AddressesRange"))) {
         fprintf(f, "config firewall address\n");
         json_object_foreach(json_object_get(j, "AddressesIP"), k, e) {
@@ -784,15 +790,7 @@ static void write_config(FILE *f, json_t *j, int vdom)
         }
         fprintf(f, "end\n");
     }
-    if (json_object_size(json_object_get(j, "ScheduleGroups"))) {
-        fprintf(f, "config firewall schedule group\n");
-        json_object_foreach(json_object_get(j, "ScheduleGroups"), k, e) {
-            fprintf(f, "    edit \"%s\"\n", k);
-            list_words(f, "member", json_object_get(e, "MemberList"));
-            fprintf(f, "    next\n");
-        }
-        fprintf(f, "end\n");
-    }
+    write_lists(f, "firewall schedule group", json_object_get(j, "ScheduleGroups"), "member", "MemberList");
     if (json_object_size(json_object_get(j, "VIPs"))) {
         fprintf(f, "config firewall vip\n");
         json_object_foreach(json_object_get(j, "VIPs"), k, e) {
