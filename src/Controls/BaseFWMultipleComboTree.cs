@@ -25,6 +25,15 @@ namespace DalneTec.Controls
         protected BaseFWMultipleComboTree()
         {
             _Any.CheckBoxVisible = true;
+            AdvTree.AfterCheck += (s, e) => ShowCheckedContent();
+        }
+
+        /// <summary>
+        /// The box shows the field's value: the checked names.
+        /// </summary>
+        private void ShowCheckedContent()
+        {
+            Text = string.Join("; ", GetCheckedContent());
         }
 
         protected Node CreateRootNode(string text)
@@ -40,22 +49,22 @@ namespace DalneTec.Controls
         protected abstract List<string> GetSpecificPolicyContentStrList(PolicyOrg p, PolicyField pf);
 
         /// <summary>
-        /// Checks the nodes named in the policy's field. Call it after the Bind methods.
+        /// Checks the nodes named in the policy's field and shows them. Call it after the Bind methods.
         /// </summary>
         public void SetPolicyContent(PolicyOrg p, PolicyField pf)
         {
             _unlisted = new List<string>();
             List<string> names = GetSpecificPolicyContentStrList(p, pf);
-            if (names == null)
-                return;
-            foreach (string name in names)
-            {
-                Node node = FindLeaf(Nodes, name);
-                if (node != null)
-                    node.Checked = true;
-                else
-                    _unlisted.Add(name);
-            }
+            if (names != null)
+                foreach (string name in names)
+                {
+                    Node node = FindLeaf(Nodes, name);
+                    if (node != null)
+                        node.Checked = true;
+                    else
+                        _unlisted.Add(name);
+                }
+            ShowCheckedContent();
         }
 
         /// <summary>

@@ -218,10 +218,10 @@ namespace DalneTec.Controls
         {
             GridRow Row = e.GridPanel.Rows[e.Index] as GridRow;
 
-            IPPool IP = new IPPool(Convert.ToString(Row["StartIP"].Value),
-                           Convert.ToString(Row["EndIP"].Value)) { Name = Convert.ToString(Row["Name"].Value) };
-
             string name = Convert.ToString(Row["Name"].Value);
+            IPPool IP = new IPPool(Convert.ToString(Row["StartIP"].Value),
+                           Convert.ToString(Row["EndIP"].Value)) { Name = name };
+
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, IP, "IPPool");
 
             FWObjectAddEvent.Invoke(sender, contentArgs);
@@ -332,9 +332,9 @@ namespace DalneTec.Controls
                 endTime = new DateTime(endTime.Year, endTime.Month, endTime.Day, time.Hour, time.Minute, time.Second);
             }
 
-            ScheduleOnce scheduleOnce = new ScheduleOnce(beginTime, endTime) { Name = Convert.ToString(Row["Name"].Value) };
-
             string name = Convert.ToString(Row["Name"].Value);
+            ScheduleOnce scheduleOnce = new ScheduleOnce(beginTime, endTime) { Name = name };
+
             ContentAddEventArgs contentArgs = new ContentAddEventArgs(name, scheduleOnce, "ScheduleOnce");
 
             FWObjectAddEvent.Invoke(sender, contentArgs);

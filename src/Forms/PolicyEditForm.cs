@@ -45,9 +45,6 @@ namespace DalneTec.Forms
             AddRow("IPPool", cbtIPPool, 26);
             AddRow("Comment", txtComment, 60);
             EditFormLayout.Build(this, "Policy", table, new Size(560, 680));
-            // The Service and IPPool boxes show the checked names, as the lists above show theirs.
-            cbtService.AdvTree.AfterCheck += (s, e) => cbtService.Text = string.Join("; ", cbtService.GetCheckedContent());
-            cbtIPPool.AdvTree.AfterCheck += (s, e) => cbtIPPool.Text = string.Join("; ", cbtIPPool.GetCheckedContent());
         }
 
         private void AddRow(string label, Control input, int height)
@@ -89,7 +86,6 @@ namespace DalneTec.Forms
             cbtService.BindDefaultService(defaultService);
             cbtService.BindServiceGroup(ServiceGroups);
             cbtService.SetPolicyContent(policy, PolicyField.Service);
-            cbtService.Text = string.Join("; ", cbtService.GetCheckedContent());
         }
 
         public void BindScheduleData(Dictionary<string, ScheduleOnce> SchedulesOnce, Dictionary<string, ScheduleRecur> SchedulesRecur,
@@ -105,7 +101,6 @@ namespace DalneTec.Forms
         {
             cbtIPPool.BindIPPool(IPPools);
             cbtIPPool.SetPolicyContent(policy, PolicyField.IPPool);
-            cbtIPPool.Text = string.Join("; ", cbtIPPool.GetCheckedContent());
         }
 
         /// <summary>
