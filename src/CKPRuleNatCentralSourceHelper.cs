@@ -2476,7 +2476,8 @@ namespace DalneTec
 
             public bool ApplySourceContentMatch_3_10(string package)
             {
-                bool bMatched = SourceRuleNat_Policy_3_10();
+                // 3_9 takes this clone too: a NAT source of "Any" keeps the policy source.
+                bool bMatched = SourceRuleNat_Policy_3_10() || SourceRuleNat_Policy_3_9();
                 if (bMatched)
                 {
                     if (fwRule.SourceNATEnable)
@@ -2597,7 +2598,8 @@ namespace DalneTec
 
             public bool ApplySourceContentMatch_4_2(string package)
             {
-                bool bMatched = SourceRuleNat_Policy_4_2();
+                // 3_7 and 3_8 differ from 4_2 only for a name-matched address with no range (a domain).
+                bool bMatched = SourceRuleNat_Policy_4_2() || SourceRuleNat_Policy_3_7() || SourceRuleNat_Policy_3_8();
                 if (bMatched)
                 {
                     if (fwRule.SourceNATEnable)
