@@ -91,6 +91,7 @@ namespace DalneTec.Controls
             }
             else
             {
+                ckbFirewalls = null;
                 Label lbRoute = new Label();
                 lbRoute.Text = "Can't recognize any firewall from the configuration file.";
                 tableLayoutPanelFW.Controls.Add(lbRoute, 0, 0);
@@ -229,8 +230,8 @@ namespace DalneTec.Controls
 
                 if (result == DialogResult.OK)
                 {
-                    _RouteFilePath = routeForm.FirewallRoutePath;
                     txtRouteFile.Text = routeForm.GetRouteFileDisplayStr();
+                    _RouteFilePath = routeForm.FirewallRoutePath;
                 }
 
             }
