@@ -166,9 +166,11 @@ namespace DalneTec.Controls
             this.ExpandedChanged += new ExpandChangeEventHandler(CheckedExpandablePanel_ExpandedChanged);
             this.TitlePanel.MouseClick += new MouseEventHandler(TitlePanel_MouseClick);
 
-            // This is the only checkbox handler attached here. The grid, item checkbox and paint
-            // handlers are attached later through EnableCheckboxCellCorresponding or by the owner.
+            // The title and item checkbox handlers are attached here. The grid handler is attached
+            // later through EnableCheckboxCellCorresponding or by the owner.
             this._chkBox.CheckedChanged += _chkBox_CheckedChanged;
+            this._itemChkBox.CheckedChanged += _itemChkBox_CheckedChanged;
+            this._itemChkBox.Paint += _itemChkBox_Paint;
 
         }
 
