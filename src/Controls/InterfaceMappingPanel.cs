@@ -283,9 +283,9 @@ namespace DalneTec.Controls
                 {
                     foreach (GridRow gridRow in group.Rows)
                     {
-                        if (gridRow.Cells["sColInterfacePort"].Value.ToString() == "?"
-                            || gridRow.Cells["sColInterfacePort"].Value.ToString() == default_lornelio_port
-                            || string.IsNullOrEmpty(gridRow.Cells["sColInterfacePort"].Value.ToString()))
+                        if (Convert.ToString(gridRow.Cells["sColInterfacePort"].Value) == "?"
+                            || Convert.ToString(gridRow.Cells["sColInterfacePort"].Value) == default_lornelio_port
+                            || string.IsNullOrEmpty(Convert.ToString(gridRow.Cells["sColInterfacePort"].Value)))
                         {
                             gridRow.Cells["sColInterfacePort"].SetActive(true);
                             return false;
