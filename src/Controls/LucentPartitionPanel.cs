@@ -11,6 +11,7 @@ namespace DalneTec.Controls
     public partial class LucentPartitionPanel : UserControl
     {
         private System.ComponentModel.BackgroundWorker worker;
+        private int rebuildId;
         public LucentPartitionPanel()
         {
             InitializeComponent();
@@ -44,6 +45,7 @@ namespace DalneTec.Controls
                 BeginInvoke(new Action<List<LucentPartition>>(collection =>
                 {
                     this.SuspendLayout();
+                    int id = ++rebuildId;
 
                     ClearGrids();
 
@@ -55,6 +57,8 @@ namespace DalneTec.Controls
                         GenerateGrid(collection[i]);
                         // Lets the UI repaint and take input between panels.
                         Application.DoEvents();
+                        if (id != rebuildId)
+                            break;
                     }
 
                     this.ResumeLayout();
