@@ -19,6 +19,7 @@ namespace DalneTec.Controls
         {
             // Clear all rows
             tableLayoutPanelFW.Controls.Clear();
+            ckbPolicyCollections = null;
             tableLayoutPanelFW.SuspendLayout();
             if (rowList != null && rowList.Count() > 0)
             {
@@ -29,6 +30,7 @@ namespace DalneTec.Controls
                 foreach (CheckPointRuleSetInfo item in rowList)
                 {
                     CheckBox ckb = new CheckBox();
+                    ckb.Tag = item.Name;
                     ckb.Text = item.Name + " (" + item.NumberOfRules.ToString() + " rules";
                     if (!string.IsNullOrEmpty(item.LastModifiedTime))
                     {
@@ -55,7 +57,7 @@ namespace DalneTec.Controls
         public List<string> GetSelectedPolicyCollections()
         {
             List<string> result = new List<string>();
-            // The array is null until the first non-empty list is loaded, so this returns an empty
+            // The array is null while no non-empty list is loaded, so this returns an empty
             // list.
             if (ckbPolicyCollections != null)
             {
@@ -63,11 +65,8 @@ namespace DalneTec.Controls
                 {
                     if (item.Checked)
                     {
-                        // The name is recovered as the text before the first space, which depends
-                        // on the label format built in UpdateCheckpointFirewallSelection. The
-                        // label always contains " (", so n is never -1.
-                        int n = item.Text.IndexOf(" ");
-                        result.Add(item.Text.Substring(0, n));
+                        // The name is read from the Tag set in UpdateCheckpointFirewallSelection.
+                        result.Add(Convert.ToString(item.Tag));
                     }
                 }
             }
