@@ -256,11 +256,11 @@ namespace DalneTec.Controls
                     String text = exp.ExportToJSONString(ConverterManager.Instance.CurrentTuningJob);
                     StringBuilder outputBuilder = new StringBuilder();
                     outputBuilder.Append(text);
-                    ASCIIEncoding asciiEnc = new ASCIIEncoding();
-                    // ASCII encoding gives one byte per character, so the byte count equals
-                    // outputBuilder.Length. Characters outside ASCII are written as '?'.
-                    byte[] byteArray = asciiEnc.GetBytes(outputBuilder.ToString());
-                    myStream.Write(byteArray, 0, outputBuilder.Length);
+                    UTF8Encoding utf8Enc = new UTF8Encoding(false);
+                    // UTF-8 may use several bytes per character, so the byte array length is
+                    // written rather than outputBuilder.Length.
+                    byte[] byteArray = utf8Enc.GetBytes(outputBuilder.ToString());
+                    myStream.Write(byteArray, 0, byteArray.Length);
 
                     myStream.Close();
                 }
