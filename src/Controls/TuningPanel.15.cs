@@ -21,8 +21,8 @@ namespace DalneTec.Controls
             string trimmedCell = cell.Trim();
             if (trimmedCell.Length >= 2 && trimmedCell.First() == '"' && trimmedCell.Last() == '"') //such as "\"any\""
             {
-                trimmedCell.Remove(0);
-                trimmedCell.Remove(cell.Length - 1);
+                trimmedCell = trimmedCell.Remove(0, 1);
+                trimmedCell = trimmedCell.Remove(trimmedCell.Length - 1);
             }
             if (trimmedCell.Length == 0)
             {
