@@ -186,7 +186,7 @@ namespace DalneTec.Controls
 							if (gridRow2.Index > 0)
 							{
 								GridRow gridRow3 = e.GridPanel.Rows[i - 1] as GridRow;
-								providorObjName = gridRow3.Cells[0].Value.ToString();
+								providorObjName = Convert.ToString(gridRow3.Cells[0].Value);
 							}
 						}
 						else
