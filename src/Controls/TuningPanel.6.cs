@@ -452,14 +452,15 @@ namespace DalneTec.Controls
             if (colName.Equals("listSrcAddr") || colName.Equals("listDstAddr")
                 || colName.Equals("listService") || colName.Equals("listPoolName"))
             {
-                // The popup control is reused across openings, so it is created only once. Items
-                // are added on every load without clearing earlier ones.
+                // The popup control is reused across openings, so it is created only once. Earlier
+                // items are cleared on every load before the current ones are added.
                 if (e.FilterPopup.Control == null)
                 {
                     e.FilterPopup.Control = new ItemPanel();
                 }
 
                 var panel = e.FilterPopup.Control as ItemPanel;
+                panel.Items.Clear();
 
                 List<String> filterList = GetPolicyFilterItemStr(e.GridPanel, e.GridColumn.ColumnIndex);
 
