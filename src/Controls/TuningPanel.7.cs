@@ -87,13 +87,13 @@ namespace DalneTec.Controls
                 if ((filestream = saveFileDialog1.OpenFile()) != null)
                 {
                     JSONImportExport exportTuningJob = new JSONImportExport();
-                    // The current tuning job is serialised to JSON and written as ASCII bytes.
+                    // The current tuning job is serialised to JSON and written as UTF-8 bytes.
                     string jsonString = exportTuningJob.ExportToJSONString(ConverterManager.Instance.CurrentTuningJob);
                     StringBuilder sb = new StringBuilder();
                     sb.Append(jsonString);
-                    ASCIIEncoding asciiEncoding = new ASCIIEncoding();
-                    byte[] byteArray = asciiEncoding.GetBytes(sb.ToString());
-                    filestream.Write(byteArray, 0, sb.Length);
+                    UTF8Encoding utf8Encoding = new UTF8Encoding(false);
+                    byte[] byteArray = utf8Encoding.GetBytes(sb.ToString());
+                    filestream.Write(byteArray, 0, byteArray.Length);
                     filestream.Close();
                 }
             }
