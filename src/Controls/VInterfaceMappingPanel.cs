@@ -102,7 +102,7 @@ namespace DalneTec.Controls
                                 nameWithVlan = vi.Name.Replace(vi.Interface, phyIntfac);
                             }
                         }
-                        else if (!pairs.Key.Equals("root") && string.IsNullOrEmpty(vi.Interface))
+                        else if (!TuningUtil.RemoveQuota(pairs.Key).Equals("root") && string.IsNullOrEmpty(vi.Interface))
                         {
                             // This only runs when no port was found. Outside the "root" vdom,
                             // aggregate or redundant entries with no parent interface get no row.
@@ -185,9 +185,9 @@ namespace DalneTec.Controls
                     {
                         InterfaceResolve mp = new InterfaceResolve
                         {
-                            OrigName = vRow.Cells["sColInterfaceComments"].Value as String,
+                            OrigName = vRow.Cells["sColVlanName"].Value as String,
                             MapName = vRow.Cells["sColInterfacePort"].Value as String,
-                            Firewall = vRow.Cells["sColInterfaceFirewall"].Value as String
+                            Firewall = vRow.Cells["sColVdom"].Value as String
                         };
 
                         ifceMapping[group.PlainText].Add(mp);
