@@ -383,7 +383,11 @@ namespace DalneTec
 								
 								// Generate Configuration Collection In Second Phase
 								SetConvertJobInfo("Tuning job generating configuration file...");
-								DoConvertForThirdPhase(currentJob);
+								var reportResult = DoConvertForThirdPhase(currentJob);
+								if (reportResult != null && reportResult.OperationStatus != ConvertOperationStatus.Succeed && reportResult.OperationStatus != ConvertOperationStatus.Limited)
+								{
+									result = reportResult;
+								}
 							}
 							catch (Exception ex)
 							{
