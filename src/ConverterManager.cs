@@ -508,10 +508,9 @@ namespace DalneTec
                         {
                             foreach (KeyValuePair<string, int> orgNodeName in tmp)
                             {
-                                // Without domains every node is written to the same key, so only
-                                // the last node's count survives, and the method returns after the
-                                // first tuning job.
-                                ret[tjs.Key] = new KeyValuePair<int, int>(0, orgNodeName.Value);
+                                // Without domains every node is written under its own name, and
+                                // the method returns after the first tuning job.
+                                ret[orgNodeName.Key] = new KeyValuePair<int, int>(0, orgNodeName.Value);
                             }
                             return ret;
                         }                        
