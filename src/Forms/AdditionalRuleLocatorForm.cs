@@ -80,6 +80,9 @@ namespace DalneTec.Forms
                 cb.Name = i.ToString();
                 this.tbLayoutRule.Controls.Add(cb, 0, i);
             }
+            this.Rule.setKey = setKey;
+            this.Rule.setValue = setVal;
+            this.btnOK.Enabled = !string.IsNullOrEmpty(setKey);
         }
 
         public AdditionalRuleLocatorForm(int prefixLengh, GaldaviaWizardPresenter presenter)
@@ -125,9 +128,9 @@ namespace DalneTec.Forms
             if (!string.IsNullOrEmpty(selectedStr))
             {
                 string preword = "";
-                // A selection of 3 characters or fewer never counts as "set". The prefix test is
-                // also not word-bounded, so for example "settings" would count as a set command.
-                if (selectedStr.Length > 3)
+                // A selection of 3 characters or fewer never counts as "set". The prefix must be
+                // followed by a space, so for example "settings" is not a set command.
+                if (selectedStr.Trim().Length > 3 && selectedStr.Trim()[3] == ' ')
                 {
                     preword = cbx.Text.Trim().Substring(0, 3).ToLower();
                 }
