@@ -248,6 +248,10 @@ namespace DalneTec.Forms
         {
             // Needs a VDOM selected and OrigInterfaceList set. The match is an exact OrigName
             // comparison, and with no match the IP and netmask keep their current values.
+            if (cmbVdom.SelectedItem == null || cmbInterface.SelectedItem == null)
+            {
+                return;
+            }
             InterfaceMapping item = OrigInterfaceList[cmbVdom.SelectedItem.ToString()].Find(x => x.OrigName.Equals(cmbInterface.SelectedItem.ToString()));
             if (item != null)
             {
