@@ -30,7 +30,7 @@ namespace DalneTec.Forms
         }
         private void FillFormCaption(SecurityRuleRelation ruleRel)
         {
-            string leftCaption = ruleRel.NATEntry.GetPanelCaption();
+            string leftCaption = ruleRel.NATEntry != null ? ruleRel.NATEntry.GetPanelCaption() : "";
             string rightCaption = ruleRel.SecurityRuleEntry.GetPanelCaption();
             this.Text = leftCaption+" Merge To "+rightCaption+" Rule Summary";
             sgdCpRule.PrimaryGrid.Caption.Text = rightCaption;
@@ -62,10 +62,10 @@ namespace DalneTec.Forms
                     grow.Tag = ruleRel.SecurityRuleEntry;
                     sgdCpRule.PrimaryGrid.Rows.Add(grow);
                 }
-                if (ruleRel.PolicyEntry != null)
+                if (ruleRel.NATEntry != null && ruleRel.PolicyEntry != null)
                 {
-                    // This block tests only PolicyEntry, yet it dereferences NATEntry as well.
-                    // Unlike the summary block below, it does not check NATEntry for null.
+                    // This block dereferences both NATEntry and PolicyEntry.
+                    // Like the summary block below, it checks both for null.
                     var fgNatEntryList = ruleRel.NATEntry.GetNatGenPolicy(ruleRel.PolicyPackage, ruleRel.PolicyEntry.strOrigName,natBase);
                     foreach (var fgEntry in fgNatEntryList)
                     {
