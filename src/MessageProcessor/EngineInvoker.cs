@@ -458,9 +458,8 @@ namespace DalneTec.MessageProcessor
                 EngineWrapper.UpdateEngineFreeMemory(result.Releasetype);
                 EngineWrapper.UpdateEngineFreeMemory(result.Version);
                 EngineWrapper.UpdateEngineFreeMemory(result.InstallFile);
-                // The engine ResultID is dropped and 0 is always returned; InstallFile is freed
-                // without being read.
-                return 0;
+                // The engine ResultID is returned; InstallFile is freed without being read.
+                return result.ResultID;
             }
             catch(Exception e)
             {
