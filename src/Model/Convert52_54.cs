@@ -218,14 +218,13 @@ namespace DalneTec.Model {
             if (nodeSSLSSHProfiles.nNodeType == LORNELIOConstants.Root) {
                 String strOper = "edit";
                 listNodeValue = new List<string> { "edit", "\"deep-inspection\"" };
-                // The searches for deep-inspection and for ssl-exempt both start again from the
-                // scope root. They are not limited to the ssl-ssh-profile section found just
-                // above.
-                FGTNODE nodeDeepInspection = OutputLORNELIO.FindTreeNode(CurrVdomRoot, strOper, listNodeValue);
+                // The search for deep-inspection is limited to the ssl-ssh-profile section found
+                // just above, and the search for ssl-exempt is limited to that profile.
+                FGTNODE nodeDeepInspection = OutputLORNELIO.FindTreeNode(nodeSSLSSHProfiles.ChildBranch, strOper, listNodeValue);
 
                 if (nodeDeepInspection.nNodeType == LORNELIOConstants.Root) {
                     listNodeValue = new List<string> { "config", "ssl-exempt" };
-                    FGTNODE nodeSSLExempt = OutputLORNELIO.FindTreeNode(CurrVdomRoot, strType, listNodeValue);
+                    FGTNODE nodeSSLExempt = OutputLORNELIO.FindTreeNode(nodeDeepInspection.ChildBranch, strType, listNodeValue);
                     if (nodeSSLExempt.nNodeType == LORNELIOConstants.Root) {
                         foreach (FGTNODE node in nodeSSLExempt.ChildBranch.listChild) {
                             if (node.nNodeType == LORNELIOConstants.Root) {
@@ -565,7 +564,7 @@ namespace DalneTec.Model {
 
             FGTNODE nodeIntSwMode;
             listNodeValue = new List<String> { "set", "internal-switch-mode" };
-            nodeIntSwMode = OutputLORNELIO.FindTreeNode(nodeGlobal.ChildBranch, strOper, listNodeValue);
+            nodeIntSwMode = OutputLORNELIO.LooseFindTreeNode(nodeGlobal.ChildBranch, strOper, listNodeValue);
             if (nodeIntSwMode.nNodeType == LORNELIOConstants.Field) {
                 listSettings.Add(nodeIntSwMode);
             }
@@ -1053,10 +1052,9 @@ namespace DalneTec.Model {
                     FGTNODE nodeFtgdOverride = OutputLORNELIO.FindTreeNode(node.ChildBranch, strType, listChildNodeValueFtgdOvrd);
                     if (nodeFtgdOverride.nNodeType > LORNELIOConstants.Neither) {
                         List<String> listNodeValueOvrdUserGrp = new List<string> { "set", "ovrd-user-group" };
-                        // This search starts from the whole profile list and not from the current
-                        // profile or its override block. The first matching line anywhere in the
-                        // profiles is the one tested.
-                        FGTNODE nodeOvrdUserGrp = OutputLORNELIO.LooseFindTreeNode(nodeProfiles.ChildBranch, strOper, listNodeValueOvrdUserGrp);
+                        // This search is limited to the override block of the current profile.
+                        // The first matching line in that block is the one tested.
+                        FGTNODE nodeOvrdUserGrp = OutputLORNELIO.LooseFindTreeNode(nodeFtgdOverride.ChildBranch, strOper, listNodeValueOvrdUserGrp);
                         if(nodeOvrdUserGrp.nNodeType == LORNELIOConstants.Field &&
                                 nodeOvrdUserGrp.listValue[2].Equals("\"\"") ) //will make no sense to compare to "\" \"", "\"\" \"", and "\" \"\""
                         {
@@ -1064,7 +1062,7 @@ namespace DalneTec.Model {
                         }
 
                         List<String> listNodeValueProf = new List<string> { "set", "profile" };
-                        FGTNODE nodeProf = OutputLORNELIO.LooseFindTreeNode(nodeProfiles.ChildBranch, strOper, listNodeValueProf);
+                        FGTNODE nodeProf = OutputLORNELIO.LooseFindTreeNode(nodeFtgdOverride.ChildBranch, strOper, listNodeValueProf);
                         if(nodeProf.nNodeType == LORNELIOConstants.Field &&
                                 nodeProf.listValue[2].Equals("\"\"") )
                         {
