@@ -504,7 +504,7 @@ namespace DalneTec.Model
 
                 // Climbs through associateNode. Branches built by the parser always have one, and
                 // the top-level ConfigRoot does not.
-                while (parentBranch.listChild.Count == 1)
+                while (parentBranch.listChild.Count == 1 && parentBranch.associateNode != null)
                 {
                     removeNode = parentBranch.associateNode;
                     if (removeNode != null)
@@ -1338,7 +1338,7 @@ namespace DalneTec.Model
 
                                     // Replace changes every occurrence of the parent text in the
                                     // name, not only the prefix.
-                                    String strTransPortName = strIntfName.Replace(listStr[0], strTranslated);
+                                    String strTransPortName = strPureIntfName.Replace(listStr[0], strTranslated);
 
 
                                     // Adding to the map while iterating currentNode's children is
@@ -2747,7 +2747,7 @@ namespace DalneTec.Model
         }
 
         /// <summary>
-        /// True when any character is above 255. Such strings are written as UTF-8, and the rest go
+        /// True when any character is above 127. Such strings are written as UTF-8, and the rest go
         /// through ASCIIEncoding.
         /// </summary>
         private bool ContainsUnicodeCharacter(string input)
@@ -2758,7 +2758,7 @@ namespace DalneTec.Model
 
             }
 
-            const Int32 MaxAnsiCode = 255;
+            const Int32 MaxAnsiCode = 127;
 
             return input.Any(c => c > MaxAnsiCode);
         }
