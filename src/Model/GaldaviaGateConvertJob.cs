@@ -433,7 +433,7 @@ namespace DalneTec.Model
                 var configCollection = new Tuning.ConfigurationCollection();
                 Tuning.ITuningJob tuningJob = new Tuning.TuningJob(configCollection);
 
-                DoConvertForThirdPhase(tuningJob); // Call DoConvertForThirdPhase to generate the configuration file and report
+                convResult = DoConvertForThirdPhase(tuningJob); // Call DoConvertForThirdPhase to generate the configuration file and report
 
                 this.CurrentResult = convResult;
                 return convResult;
