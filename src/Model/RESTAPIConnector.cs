@@ -337,7 +337,7 @@ namespace DalneTec.Model
         /// </summary>
         private void SaveCookies()
         {
-            Cookies = new CookieContainer();
+            Cookies = APIRequest.CookieContainer ?? new CookieContainer();
 
             foreach (Cookie cookie in APIResponse.Cookies)
             {
