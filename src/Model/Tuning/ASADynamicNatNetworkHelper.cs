@@ -547,9 +547,10 @@ namespace DalneTec.Model.Tuning
                 natpolicy.UpdateNATType(true, false, SNATType.Interface);
             }
 
-            // Only the rule's first source address is used for the overlap, so any other source
-            // entries are dropped from the clone.
-            natpolicy.listSrcAddr = GetOverlapAddressName(natDynamic.RealAddr, fwRule.listSrcAddr[0]);
+            // Only the rule's source address that matches the NAT address by name is used for the
+            // overlap, so any other source entries are dropped from the clone.
+            string strMatchedSrc = fwRule.listSrcAddr.FirstOrDefault(s => CheckAddressName(natDynamic.RealAddr, new List<string>() { s })) ?? fwRule.listSrcAddr[0];
+            natpolicy.listSrcAddr = GetOverlapAddressName(natDynamic.RealAddr, strMatchedSrc);
             GenerateIPPool(natpolicy);
             if (natBase.ASANatIF.ContainsKey(natDynamic.MappedIF))
             {
