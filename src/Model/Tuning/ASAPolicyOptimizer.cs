@@ -705,10 +705,11 @@ namespace DalneTec.Model.Tuning
                         continue;
                     }
                     List<string> listSrcAddrOverlap = TuningUtil.GetListNameOverlap(policy1.listSrcAddr, policy2.listSrcAddr);
-                    // When the firewall source list is covered by the translation source, the
-                    // translation rule takes the firewall rule's list object itself, so later
-                    // edits to either one affect both.
-                    if (listSrcAddrOverlap.Count == policy2.listSrcAddr.Count)
+                    // When both source lists hold the same names, the translation rule takes the
+                    // firewall rule's list object itself, so later edits to either one affect
+                    // both.
+                    if (listSrcAddrOverlap.Count == policy2.listSrcAddr.Count
+                        && policy1.listSrcAddr.Count == policy2.listSrcAddr.Count)
                     {
                         policy1.listSrcAddr = policy2.listSrcAddr;
                     }
