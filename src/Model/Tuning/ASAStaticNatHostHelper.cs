@@ -747,9 +747,9 @@ namespace DalneTec.Model.Tuning
             }
             else
             {
-                // Only the first destination is tested for host type. The in-place rewrite then
-                // clears every destination, including any others.
-                if (natStatic.IsHostType(natBase,fwRule.listDstAddr[0]))
+                // Only the first destination is tested for host type. The in-place rewrite is
+                // used only when that destination is the sole one.
+                if (fwRule.listDstAddr.Count == 1 && natStatic.IsHostType(natBase,fwRule.listDstAddr[0]))
                 {
                     if (natBase.ASANatIF.ContainsKey(natStatic.RealIF))
                     {
