@@ -683,8 +683,8 @@ namespace DalneTec.Model.Tuning
 
             // In central NAT mode the static NAT becomes a VIP flagged for source NAT and listed
             // as an implied object of the rule. The flag is set only if the VIP landed in the
-            // local scope. If GenerateVIP returns "", an empty name is still added to
-            // listImpliedObject.
+            // local scope. If GenerateVIP returns "", no implied object is added and the rule is
+            // not flagged for source NAT.
             if (UseCentralNat)
             {
                 string strVIPName = GenerateVIP();
@@ -695,14 +695,17 @@ namespace DalneTec.Model.Tuning
                     vip.NatSrcVIP = "enable";
                 }
 
-                if (fwRule.listImpliedObject == null)
+                if (!string.IsNullOrEmpty(strVIPName))
                 {
-                    fwRule.listImpliedObject = new List<string>();
+                    if (fwRule.listImpliedObject == null)
+                    {
+                        fwRule.listImpliedObject = new List<string>();
+                    }
+
+                    fwRule.listImpliedObject.Add(strVIPName);
+
+                    fwRule.UpdateNATType(true, false, SNATType.Interface);
                 }
-
-                fwRule.listImpliedObject.Add(strVIPName);
-
-                fwRule.UpdateNATType(true, false, SNATType.Interface);
             }
             else
             {
