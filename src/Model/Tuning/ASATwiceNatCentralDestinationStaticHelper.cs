@@ -125,7 +125,7 @@ namespace DalneTec.Model.Tuning
                 {
                     vfirst = TuningUtil.IP2Int(twvs[0]);
                 }
-                if (vfirst == ffirst + 1)
+                if (vfirst == ffirst)
                 {
                     return natTwice.DstRealAddr;
                 }               
