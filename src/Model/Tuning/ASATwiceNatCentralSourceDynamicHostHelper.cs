@@ -185,8 +185,14 @@ namespace DalneTec.Model.Tuning
             NewPolicy.listImpliedObject.AddRange(natTwice.CentralNatItem.DstAddr);
             NewPolicy.UpdateNATType(true, false, SNATType.Interface);
 
-            // Only the first source entry is narrowed, against the NAT's real source.
-            NewPolicy.listSrcAddr = GetOverlapAddressName(NewPolicy.listSrcAddr[0], natTwice.SrcRealAddr);
+            // The first source entry that overlaps the NAT's real source is narrowed against it.
+            System.Collections.Generic.List<string> srcOverlap = new System.Collections.Generic.List<string>();
+            foreach (string srcEntry in NewPolicy.listSrcAddr)
+            {
+                srcOverlap = GetOverlapAddressName(srcEntry, natTwice.SrcRealAddr);
+                if (srcOverlap.Count > 0) break;
+            }
+            NewPolicy.listSrcAddr = srcOverlap;
             if (!string.IsNullOrEmpty(natTwice.DstRealAddr))
             {
                 string ip = natTwice.DstRealAddr;                
