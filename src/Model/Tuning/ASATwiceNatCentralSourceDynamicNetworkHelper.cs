@@ -17,9 +17,9 @@ namespace DalneTec.Model.Tuning
         private bool TwiceNat_Policy_1_1()
         {
             bool InterfaceCondition = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
-            // Unlike the host helper, there is no single-entry requirement. Containing the real
-            // names is enough.
-            bool SrcAddrCondition = (fwRule.listSrcAddr.Contains(natTwice.SrcRealAddr));
+            // The source must be the single real source name. Containing the real destination
+            // name is enough.
+            bool SrcAddrCondition = (fwRule.listSrcAddr.Count == 1 && fwRule.listSrcAddr.Contains(natTwice.SrcRealAddr));
             bool DstAddrCondition = (fwRule.listDstAddr.Contains(natTwice.DstRealAddr));
             bool ServCondition = CheckServiceOverlap(natTwice.DstRealServ, fwRule.listService[0]);
 
