@@ -421,7 +421,7 @@ namespace DalneTec.Model.Tuning
                 {
                     realStart = TuningUtil.IP2Int(realIPs[0]);
                 }
-                if (realStart == mappedStart + 1)
+                if (realStart == mappedStart)
                 {
                     return natTwice.SrcMappedAddr;
                 }
