@@ -216,16 +216,11 @@ namespace DalneTec.Model.Tuning
                 uint u2 = 0;
                 if (TuningUtil.IsIPAddress(addrTok2[0]))
                     u2 = TuningUtil.IP2Int(addrTok2[0]);
-                if (u2 == u1 + 1)
+                if (u2 == u1)
                     return natTwice.DstRealAddr;
 
                 natTwice.CentralVIPItem = new VIP();
                 natTwice.CentralVIPItem.Name = "vip-" + natTwice.DstMappedAddr;
-                // If the VIP name is already taken, that existing name is returned without
-                // building a new item. This check runs before any service suffix is added to the
-                // name.
-                if (natBase._FWAddressCollections.VIPC.CheckPKConstrain(natTwice.CentralVIPItem.Name) == false)
-                    return natTwice.CentralVIPItem.Name;
                 natTwice.CentralVIPItem.ExtIPStart = addrTok1[0];
                 natTwice.CentralVIPItem.ExtIPEnd = addrTok1[1];
                 natTwice.CentralVIPItem.MappedIPStart = addrTok2[0];
@@ -242,8 +237,8 @@ namespace DalneTec.Model.Tuning
                     natTwice.DstRealServ != "any" &&
                     natTwice.DstMappedServ != "any")
                 {
-                    // The name gets the service suffix only after the duplicate check, so two VIPs
-                    // that differ only by service are not checked against each other.
+                    // The name gets the service suffix before the duplicate check, so two VIPs
+                    // that differ only by service are kept apart.
                     natTwice.CentralVIPItem.Name += "_" + natTwice.DstMappedServ;
                     List<ServiceValueRange> serv1 = natBase._FWServiceCollections.GetRangeFormatService(natTwice.DstRealServ);
                     List<ServiceValueRange> serv2 = natBase._FWServiceCollections.GetRangeFormatService(natTwice.DstMappedServ);
@@ -262,6 +257,11 @@ namespace DalneTec.Model.Tuning
                     }
                 }
 
+                // If the VIP name is already taken, that existing name is returned without
+                // inserting the new item. This check runs after any service suffix is added to the
+                // name.
+                if (natBase._FWAddressCollections.VIPC.CheckPKConstrain(natTwice.CentralVIPItem.Name) == false)
+                    return natTwice.CentralVIPItem.Name;
                 natBase.InsertNatVIP(natTwice.CentralVIPItem.Name, natTwice.CentralVIPItem);
                 return natTwice.CentralVIPItem.Name;
             }
