@@ -99,7 +99,7 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Builds the VIP from the real range, with the mapped start as MappedIPStart. When the
-        /// mapped start is exactly one above the real start, the real address name is returned
+        /// mapped start equals the real start, the real address name is returned
         /// instead.
         /// </summary>
         public string GenerateVIPMapped2Real()
@@ -116,7 +116,7 @@ namespace DalneTec.Model.Tuning
                 uint u2 = 0;
                 if (TuningUtil.IsIPAddress(addrTok2[0]))
                     u2 = TuningUtil.IP2Int(addrTok2[0]);
-                if (u2 == u1 + 1)
+                if (u2 == u1)
                     return natTwice.DstRealAddr;
 
                 VIP centralVIPItem = new VIP();
