@@ -862,7 +862,7 @@ namespace DalneTec.Model.Tuning
                 string[] strMappedSplit = realRange[0].Split('-');
                 uint realStart = 0;
                 // A start that is not an IP address (for example an interface-type mapping) leaves
-                // the value at 0, so the adjacency test and the VIP use 0 for that side instead of
+                // the value at 0, so the identity test and the VIP use 0 for that side instead of
                 // throwing.
                 if (TuningUtil.IsIPAddress(strRealSplit[0]))
                 {
@@ -873,7 +873,7 @@ namespace DalneTec.Model.Tuning
                 {
                     mappedStart = TuningUtil.IP2Int(strMappedSplit[0]);
                 }
-                if (mappedStart == realStart + 1)
+                if (mappedStart == realStart)
                 {
                     return natTwice.SrcMappedAddr;
                 }
@@ -1458,7 +1458,7 @@ namespace DalneTec.Model.Tuning
             PolicyOrg applyPolicy = fwRule.Clone();
             MergeInterface(applyPolicy, natTwice.RealIF, natTwice.MappedIF, true);
             //input policy to NAT address
-            applyPolicy.listSrcAddr = CalculateAddress(natTwice.DstRealAddr, applyPolicy.listSrcAddr);
+            applyPolicy.listSrcAddr = CalculateAddress(natTwice.SrcRealAddr, applyPolicy.listSrcAddr);
             applyPolicy.listDstAddr = CalculateAddress(natTwice.DstRealAddr, applyPolicy.listDstAddr);
             if (natTwice.SrcMappedType == "interface")
             {
