@@ -887,9 +887,9 @@ namespace DalneTec.Model.Tuning
                 }
 
                 // Returns the mapped name unchanged, with no VIP built, when the real range starts
-                // exactly one address after the mapped start. If an IP is not parsable its start
-                // stays 0, so the comparison is against 1 or against mapped+1.
-                if (realStartIP == mappedStartIP + 1)
+                // at the same address as the mapped start. If an IP is not parsable its start
+                // stays 0, so the comparison is against 0 or against the other start.
+                if (realStartIP == mappedStartIP)
                 {
                     return natTwice.SrcMappedAddr;
                 }
@@ -1621,9 +1621,9 @@ namespace DalneTec.Model.Tuning
             PolicyOrg clone = fwRule.Clone();
 
             MergeInterface(clone, natTwice.RealIF, natTwice.MappedIF, true);
-            // Both the source and the destination are narrowed against DstRealAddr, not
-            // SrcRealAddr.
-            clone.listSrcAddr = CalculateAddress(natTwice.DstRealAddr, clone.listSrcAddr);
+            // The source is narrowed against SrcRealAddr and the destination against
+            // DstRealAddr.
+            clone.listSrcAddr = CalculateAddress(natTwice.SrcRealAddr, clone.listSrcAddr);
             clone.listDstAddr = CalculateAddress(natTwice.DstRealAddr, clone.listDstAddr);
             if (natTwice.SrcMappedType == "interface")
             {
