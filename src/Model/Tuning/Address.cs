@@ -97,7 +97,7 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Writes to MappedIntf[0]; when MappedIntf is null or empty the getter reports "any", and
-        /// passing "any" as oldIntf would then index a missing slot.
+        /// passing "any" as oldIntf then creates the first slot.
         /// </summary>
         public override void ReplaceAssociatedIntf(string oldIntf, string newIntf)
         {
@@ -107,7 +107,12 @@ namespace DalneTec.Model.Tuning
                 {
                     if (AssociatedIntf[i] == oldIntf)
                     {
-                        this.MappedIntf[0] = newIntf;
+                        if (this.MappedIntf == null)
+                            this.MappedIntf = new List<string>();
+                        if (this.MappedIntf.Count == 0)
+                            this.MappedIntf.Add(newIntf);
+                        else
+                            this.MappedIntf[0] = newIntf;
                     }
                 }
             }
