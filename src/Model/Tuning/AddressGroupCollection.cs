@@ -76,6 +76,7 @@ namespace DalneTec.Model.Tuning
                     {
                         // Update the property
                         grp.GetType().GetProperty(property).SetValue(grp, newValue, null);
+                        DictOfFWCollection.Clear();
                         return grp;
                     }
                 }
@@ -97,6 +98,7 @@ namespace DalneTec.Model.Tuning
                     if (grp.Name == stringValue)
                     {
                         kpProfileMap.Value.Remove(grp);
+                        DictOfFWCollection.Clear();
                         return;
                     }
                 }
@@ -148,7 +150,16 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public List<string> GetRange(string PK, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD)
         {
+            return GetRange(PK, AI, AR, AD, new HashSet<string>());
+        }
+
+        private List<string> GetRange(string PK, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD, HashSet<string> visited)
+        {
             List<string> range = new List<string>();
+            if (!visited.Add(PK))
+            {
+                return range;
+            }
             AddressGroup addrGrp = this.GetValueByPK(PK);
             if (addrGrp != null && addrGrp.MemberList != null)
             {
@@ -164,7 +175,7 @@ namespace DalneTec.Model.Tuning
 
                     string rangeDomain = AD.GetRange(mem);
 
-                    List<string> rangeAddressGroup = this.GetRange(mem, AI, AR, AD);
+                    List<string> rangeAddressGroup = this.GetRange(mem, AI, AR, AD, visited);
                     if (rangeAddressGroup.Count > 0)
                     {
                         range.AddRange(rangeAddressGroup);
@@ -172,6 +183,7 @@ namespace DalneTec.Model.Tuning
                 }
             }
 
+            visited.Remove(PK);
             return range;
         }
 
@@ -312,9 +324,18 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public List<string> FlatAddress(string PK, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD)
         {
+            return FlatAddress(PK, AI, AR, AD, new HashSet<string>());
+        }
+
+        private List<string> FlatAddress(string PK, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD, HashSet<string> visited)
+        {
             List<string> flatAddresses = new List<string>();
             AddressGroup grp = this.GetValueByPK(PK);
             if (grp == null)
+            {
+                return flatAddresses;
+            }
+            if (!visited.Add(PK))
             {
                 return flatAddresses;
             }
@@ -366,7 +387,7 @@ namespace DalneTec.Model.Tuning
                 // only, never its own group name.
                 foreach (string memPK in addIGSet)
                 {
-                    List<string> flats = FlatAddress(memPK, AI, AR, AD);
+                    List<string> flats = FlatAddress(memPK, AI, AR, AD, visited);
                     if (flats.Count > 0)
                     {
                         flatAddresses.AddRange(flats);
@@ -435,6 +456,7 @@ namespace DalneTec.Model.Tuning
                     foreach (AddressGroup obj in lst_delete)
                     {
                         kpProfileMap.Value.Remove(obj);
+                        DictOfFWCollection.Clear();
                     }
                 }
             }
@@ -484,6 +506,7 @@ namespace DalneTec.Model.Tuning
                             string orgName = grp.Name;
                             grp.Name = this.GetTrimmedName(orgName);
                             grp.Comment = orgName;
+                            DictOfFWCollection.Clear();
                             // This must run after grp.Name is changed, because it rewrites
                             // references from orgName to the new name.
                             UpdateForMemberPKEdit("AddressALL", orgName, grp.Name);
