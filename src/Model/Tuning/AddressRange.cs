@@ -77,7 +77,7 @@ namespace DalneTec.Model.Tuning
         }
 
         /// <summary>
-        /// Replacing "any" on an unmapped range would index MappedIntf[0] on a null or empty list.
+        /// Replacing "any" on an unmapped range creates the mapping instead of indexing MappedIntf[0].
         /// </summary>
         public override void ReplaceAssociatedIntf(string oldIntf, string newIntf)
         {
@@ -87,7 +87,10 @@ namespace DalneTec.Model.Tuning
                 {
                     if (AssociatedIntf[i] == oldIntf)
                     {
-                        this.MappedIntf[0] = newIntf;
+                        if (this.MappedIntf == null || this.MappedIntf.Count == 0)
+                            this.MappedIntf = new List<string> { newIntf };
+                        else
+                            this.MappedIntf[0] = newIntf;
                     }
                 }
             }
