@@ -598,8 +598,7 @@ namespace DalneTec.Model.Tuning
         }
 
         /// <summary>
-        /// Same as the overload above but with no clash handling and no group update; two names
-        /// cutting to the same text make newDic.Add throw.
+        /// Same as the overload above but with no group update.
         /// </summary>
         public void TrimObjectName()
         {
@@ -609,6 +608,7 @@ namespace DalneTec.Model.Tuning
                 {
                     Dictionary<string, T> newDic = new Dictionary<string, T>();
                     List<string> deleteList = new List<string>();
+                    Dictionary<string, int> trimStrCount = new Dictionary<string, int>();
 
                     foreach (KeyValuePair<string, T> kp in c.Value)
                     {
@@ -621,6 +621,16 @@ namespace DalneTec.Model.Tuning
                                 deleteList.Add(name);
 
                                 string newTrimmedName = GetTrimmedName(name);
+                                if (newDic.ContainsKey(newTrimmedName))
+                                {
+                                    int count = trimStrCount[newTrimmedName];
+                                    trimStrCount[newTrimmedName] = count + 1;
+                                    newTrimmedName = GetTrimmedName(name, count);
+                                }
+                                else
+                                {
+                                    trimStrCount.Add(newTrimmedName, 0);
+                                }
                                 o.GetType().GetProperty("Name").SetValue(o, newTrimmedName, null);
                                 if (o.GetType().GetProperty("OrigName") != null)
                                 {
