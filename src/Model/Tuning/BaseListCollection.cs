@@ -62,7 +62,7 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Returns one past the highest nIndex in the scope. An empty list gives 0, and a highest
-        /// index of 4 gives 5. A highest index of 0 also gives 0.
+        /// index of 4 gives 5. A highest index of 0 gives 1.
         /// </summary>
         private int GetNextIndex(ScopeType st)
         {
@@ -76,7 +76,7 @@ namespace DalneTec.Model.Tuning
                 }
             }
 
-            if (nLastIndex != 0)
+            if (FWCollection[st].Count != 0)
                 nLastIndex++;
 
             return nLastIndex;
@@ -170,21 +170,19 @@ namespace DalneTec.Model.Tuning
             // and they are moved into the Global list.
             if (ConverterManager.Instance.CurrentConvertJob.VenderSeries == VendorModels.Provider1)
             {
-                List<int> gKey = new List<int>();
                 for (int i = 0; i < FWCollection[ScopeType.Local].Count; ++i)
                 {
                     T obj = FWCollection[ScopeType.Local][i];
                     if (obj.objectScope == ScopeType.Global)
                     {
                         FWCollection[ScopeType.Global].Add(obj);
-                        // Indexes are collected first and removed after the loop, because removing
-                        // from the list while the for loop walks it would skip items. The removal
-                        // matches on nIndex, not on the object itself.
-                        gKey.Add(obj.nIndex);
+                        // The objects are removed after the loop, because removing from the list
+                        // while the for loop walks it would skip items. The removal matches on
+                        // objectScope, not on nIndex.
                     }
                 }
 
-                FWCollection[ScopeType.Local].RemoveAll(grp => gKey.Contains(grp.nIndex));
+                FWCollection[ScopeType.Local].RemoveAll(grp => grp.objectScope == ScopeType.Global);
             }
         }     
 
