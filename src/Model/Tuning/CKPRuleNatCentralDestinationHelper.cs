@@ -788,7 +788,7 @@ namespace DalneTec.Model.Tuning
                     }
 
                     // Set only when no earlier NAT has revised this policy.
-                    if (!this.fwRule.bRevised && natRule.SrcOrigAddr != "any")
+                    if (!this.fwRule.bRevised && natRule.SrcOrigAddr != "Any")
                     {
                         //this rule is already one-to-one;
                         //the purging will be not valid, while eg, policy any->comp1; nat comp2-comp1;
