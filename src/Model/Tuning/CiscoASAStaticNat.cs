@@ -70,8 +70,8 @@ namespace DalneTec.Model.Tuning
                 if (UseCentralNat)
                 {
                     // Only one VIP is inserted per rule, however many policies this rule is
-                    // applied to.
-                    if (CentralVIPItem == null) {
+                    // applied to, and only for the "ip" type that the central path handles.
+                    if (CentralVIPItem == null && this.MappedType == "ip") {
                         CentralVIPItem = GenerateCentralVIP(natBase);
                     }
 
