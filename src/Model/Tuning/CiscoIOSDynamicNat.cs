@@ -67,14 +67,18 @@ namespace DalneTec.Model.Tuning
                 {
                     if (MappedType == "interface" || MappedType == "ippool")
                     {
-                        // For destination NAT the entry action is not checked, so every
-                        // overlapping entry is applied.
+                        // As for source NAT, the first overlapping deny entry stops the
+                        // walk, and overlapping permit entries before it are applied.
                         foreach (IOSNatACL deny_acl in IOSNatACL[ACLName])
                         {
                             IOSDynamicNatDestinationACLHelper helper = new IOSDynamicNatDestinationACLHelper(this, policy, natBase, deny_acl);
                             bool bRes = helper.CheckOverlap();
                             if (bRes == true)
                             {
+                                if (deny_acl.Action.Equals("deny"))
+                                {
+                                    break;
+                                }
                                 List<PolicyOrg> r = helper.ApplyDynamicNatByRuleSet(package);
                                 res.AddRange(r);
                             }
