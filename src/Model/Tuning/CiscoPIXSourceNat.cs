@@ -1008,13 +1008,13 @@ namespace DalneTec.Model.Tuning
                 natpolicy.listGenComment.Add(strComment);
 
                 string comment = "";
-                // Unlike GetAutoGenComment, anything but one line joins first and last; an empty
-                // CommentLine throws from First().
+                // Unlike GetAutoGenComment, any count above one joins first and last; an empty
+                // CommentLine gives an empty comment.
                 if (CommentLine.Count == 1)
                 {
                     comment = CommentLine.First();
                 }
-                else
+                else if (CommentLine.Count > 1)
                 {
                     comment = CommentLine.First() + " " + CommentLine.Last();
                 }
