@@ -1007,8 +1007,8 @@ namespace DalneTec.Model.Tuning
                     // If 's' in format [d|os[,d|os]] was "*",
                     // it means any port is permitted.
                     // We will not set port forward for corresponding VIP.
-                    if(!string.IsNullOrEmpty(natacl.DstPort)
-                        && natacl.DstPort != "1-65535")
+                    if(!string.IsNullOrEmpty(natacl.SrcPort)
+                        && natacl.SrcPort != "1-65535")
                     {
                         vip.Protocol = natacl.Protocol;
                         vip.PortForward = "enable";
@@ -1085,8 +1085,8 @@ namespace DalneTec.Model.Tuning
         }
 
         /// <summary>
-        /// The VIP maps real start..end externally onto the mapped start, the opposite way round
-        /// from GetNetworkDstVIP.
+        /// The VIP maps mapped start..end externally onto the real start, the same way round as
+        /// GetNetworkDstVIP.
         /// </summary>
         public void GenerateCentralNatNetworkVIP(NATTuningBase natBase)
         {
@@ -1096,7 +1096,7 @@ namespace DalneTec.Model.Tuning
             string strMappedAddrRange = GetMappedAddrRange(natBase);
             string[] mapRange = strMappedAddrRange.Split('-');
 
-            GenerateNetworkVIP(natRange[0], natRange[1], mapRange[0], natBase);
+            GenerateNetworkVIP(mapRange[0], mapRange[1], natRange[0], natBase);
         }
 
         public void MergeCentralNatNetworkDstNatAddr(PolicyOrg natpolicy, NATTuningBase natBase)
@@ -1451,7 +1451,7 @@ namespace DalneTec.Model.Tuning
         #endregion
 
         /// <summary>
-        /// With an interface mapping, the real interface's IP is used here, not the mapped one. The
+        /// With an interface mapping, the mapped interface's IP is used here. The
         /// result covers as many addresses as the ACL source's first range, starting at the mapped
         /// start.
         /// </summary>
@@ -1461,9 +1461,9 @@ namespace DalneTec.Model.Tuning
             if (this.MappedType == "interface")
             {
                 Dictionary<string, PIXNatIF> dicPIXIntf = (natBase as NATTuningCiscoPIX).PIXNatIF;
-                if (dicPIXIntf != null && dicPIXIntf.ContainsKey(this.RealIF))
+                if (dicPIXIntf != null && dicPIXIntf.ContainsKey(this.MappedIF))
                 {
-                    strMappedAddr = dicPIXIntf[this.RealIF].IP;
+                    strMappedAddr = dicPIXIntf[this.MappedIF].IP;
                 }
             }
             else
