@@ -64,7 +64,11 @@ namespace DalneTec.Model.Tuning
         public override string GetToolTipString()
         {
             string str = "";
-            // This throws when Type is null. Range, by contrast, checks for null first.
+            // A null or empty Type yields an empty tooltip, as Range yields an empty list.
+            if (string.IsNullOrEmpty(this.Type))
+            {
+                return str;
+            }
             if (this.Type.Equals("tcp", StringComparison.CurrentCultureIgnoreCase))
             {
                 str = string.Format("{0}", this.TCPPort);
