@@ -669,12 +669,14 @@ namespace DalneTec.Model.Tuning
                 {//less trivial merge
                     PolicyOrg natPolicy = fwRule.Clone();
                     // For interface-mapped NAT, the egress interface becomes the mapped name of
-                    // the translating interface.
+                    // the translating interface, or its own name when it has no mapped name.
                     if(natDynamic.MappedType == "interface" && natBase.IOSNatIF.ContainsKey(natDynamic.MappedIF))
                     {
                         //Remap outgoing interface
                         natPolicy.listDstIntf.Clear();
-                        natPolicy.listDstIntf.Add(natBase.IOSNatIF[natDynamic.MappedIF].MappedName);
+                        natPolicy.listDstIntf.Add(string.IsNullOrEmpty(natBase.IOSNatIF[natDynamic.MappedIF].MappedName)
+                            ? natDynamic.MappedIF
+                            : natBase.IOSNatIF[natDynamic.MappedIF].MappedName);
                     }
                     
                     natPolicy.listSrcAddr.Clear();
