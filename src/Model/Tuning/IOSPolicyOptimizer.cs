@@ -350,6 +350,10 @@ namespace DalneTec.Model.Tuning
                                 // the outer loop does not pick up those absorbed rules as new run
                                 // starts.
                                 i++;
+                                if (j == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(OptimizeRule1_MergePolicySource(mergeNatPolicyList));
+                                }
                             }
                             else
                             {
@@ -587,6 +591,10 @@ namespace DalneTec.Model.Tuning
                                 mergeNatPolicyList.Add(tempPolicy);
                                 // Absorbed rules are skipped as run starts, the same as in Rule1.
                                 i++;
+                                if (j == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(OptimizeRule2_MergePolicyDestination(mergeNatPolicyList));
+                                }
                             }
                             else
                             {
@@ -750,6 +758,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 mergeNatPolicyList.Add(tempPolicy);
                                 i++;
+                                if (j == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(OptimizeRule3_MergePolicyService(mergeNatPolicyList));
+                                }
                             }
                             else
                             {
@@ -1747,6 +1759,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 mergePolicyList.Add(tempPolicy);
                                 i++;    //跳过shadow policy
+                                if (j == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(OptimizeRule8_MergeShadowPolicy(mergePolicyList));
+                                }
                             }
                             else
                             {
