@@ -146,6 +146,19 @@ namespace DalneTec.Model.Tuning
             return false;
         }
 
+        private int FindMatchedIndex(string addr, List<string> list, bool byContent)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                List<string> single = new List<string> { list[i] };
+                if (byContent ? CheckAddressContent(addr, single) : CheckAddressName(addr, single))
+                {
+                    return i;
+                }
+            }
+            return 0;
+        }
+
         public override bool CheckOverlap()
         {
             try
@@ -200,7 +213,7 @@ namespace DalneTec.Model.Tuning
                 string strVip = natStatic.GenerateStaticNatVIP(natBase);
                 if (!string.IsNullOrEmpty(strVip))
                 {
-                    fwRule.listDstAddr[0] = strVip;
+                    fwRule.listDstAddr[FindMatchedIndex(natStatic.GlobalAddr, fwRule.listDstAddr, false)] = strVip;
                     fwRule.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
                 }
             }
@@ -216,7 +229,7 @@ namespace DalneTec.Model.Tuning
                 if (!string.IsNullOrEmpty(strVip))
                 {
                     PolicyOrg natPolicy = fwRule.Clone();
-                    natPolicy.listDstAddr[0] = strVip;
+                    natPolicy.listDstAddr[FindMatchedIndex(natStatic.GlobalAddr, fwRule.listDstAddr, true)] = strVip;
                     natPolicy.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
                     InsertNatPolicy(package, fwRule.strOrigName, natPolicy);
                 }
@@ -298,8 +311,7 @@ namespace DalneTec.Model.Tuning
                     // The matched global address on the source side is replaced by a generated
                     // address object.
                     string strAddrIP = natStatic.GenerateAddressIP(natBase);
-                    fwRule.listSrcAddr.Clear();
-                    fwRule.listSrcAddr.Add(strAddrIP);
+                    fwRule.listSrcAddr[0] = strAddrIP;
                     if (!fwRule.SourceNATEnable)
                     {
                         fwRule.UpdateNATType(true, false, SNATType.Interface);
@@ -320,8 +332,7 @@ namespace DalneTec.Model.Tuning
                 if (!string.IsNullOrEmpty(strVip))
                 {
                     string strAddrIP = natStatic.GenerateAddressIP(natBase);
-                    fwRule.listSrcAddr.Clear();
-                    fwRule.listSrcAddr.Add(strAddrIP);
+                    fwRule.listSrcAddr[FindMatchedIndex(natStatic.GlobalAddr, fwRule.listSrcAddr, false)] = strAddrIP;
                     if (!fwRule.SourceNATEnable)
                     {
                         fwRule.UpdateNATType(true, false, SNATType.Interface);
