@@ -224,7 +224,16 @@ namespace DalneTec.Model.Tuning
                 string strVipName = natStatic.GenerateStaticNatVIP(natBase);
                 if (!String.IsNullOrEmpty(strVipName))
                 {
-                    fwRule.listDstAddr[0] = strVipName;
+                    int idx = 0;
+                    for (int i = 0; i < fwRule.listDstAddr.Count(); i++)
+                    {
+                        if (CheckAddressName(natStatic.LocalAddr, new List<string> { fwRule.listDstAddr[i] }))
+                        {
+                            idx = i;
+                            break;
+                        }
+                    }
+                    fwRule.listDstAddr[idx] = strVipName;
                     fwRule.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
                 }
             }
@@ -306,9 +315,8 @@ namespace DalneTec.Model.Tuning
                         vip.MappedIPStart = TuningUtil.Int2IP(mappedOffset);
                     }
                 }
-                // natStatic.Protocol must not be null here, although the naming branch above
-                // allows null or empty.
-                if (natStatic.Protocol.Equals("tcp") || natStatic.Protocol.Equals("udp"))
+                // natStatic.Protocol may be null or empty here, as in the naming branch above.
+                if (!String.IsNullOrEmpty(natStatic.Protocol) && (natStatic.Protocol.Equals("tcp") || natStatic.Protocol.Equals("udp")))
                 {
                     vip.PortForward = "enable";
                     //2016-04-18 3.8 pm1 fix specify port overload problem
