@@ -396,9 +396,8 @@ namespace DalneTec.Model.Tuning
                     }
                 }
 
-                // Protocol.Equals throws when Protocol is null. The name branches above allow a
-                // null Protocol.
-                if (natStatic.Protocol.Equals("tcp") || natStatic.Protocol.Equals("udp"))
+                // The name branches above allow a null Protocol, which enables no port forwarding.
+                if ("tcp".Equals(natStatic.Protocol) || "udp".Equals(natStatic.Protocol))
                 {
                     vip.PortForward = "enable";
                     vip.ExtPortStart = strExtPort;
