@@ -332,8 +332,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Builds IPPool objects for the NAT rule's pool, and fills natpolicy.listPoolName and its
-        /// NAT type as side effects. The returned list is always empty, and ApplySource_1_1 assigns
-        /// it back to listPoolName, so the pool names filled in here are lost there.
+        /// NAT type as side effects. The returned list is always empty, and callers discard it, so
+        /// the pool names filled in here are kept.
         /// </summary>
         public List<string> GenerateIPPool(PolicyOrg natpolicy)
         {
@@ -826,19 +826,19 @@ namespace DalneTec.Model.Tuning
                         }
                         else
                         {
-                            // Later tests overwrite earlier ones, so with several protocols only
-                            // the last matching one (icmp, then udp, then tcp) is used.
+                            // Each matching protocol adds its own service, so several protocols
+                            // give several services.
                             if (natSource.Protocol.Contains("tcp"))
                             {
-                                newService = "ALL_TCP";
+                                listService.Add("ALL_TCP");
                             }
                             if (natSource.Protocol.Contains("udp"))
                             {
-                                newService = "ALL_UDP";
+                                listService.Add("ALL_UDP");
                             }
                             if (natSource.Protocol.Contains("icmp"))
                             {
-                                newService = "ALL_ICMP";
+                                listService.Add("ALL_ICMP");
                             }
                         }
                     }
@@ -898,9 +898,9 @@ namespace DalneTec.Model.Tuning
                     }
                     else
                     {
-                        // GenerateIPPool sets the pool names, but it returns an empty list, and
-                        // assigning that list here replaces them.
-                        fwRule.listPoolName = GenerateIPPool(fwRule);
+                        // GenerateIPPool sets the pool names on the policy. Its returned list is
+                        // always empty and is discarded.
+                        GenerateIPPool(fwRule);
                         fwRule.UpdateNATType(true, false, SNATType.IPPool);
                         fwRule.strAutoGenComment = fwRule.strComment + " applied by source nat rule " + natSource.RuleName;
                     }
