@@ -259,7 +259,7 @@ namespace DalneTec.Model.Tuning
                     //IP
                     natAddrs = GenerateAddressIPList(natDestination.SrcAddr);
                 }
-                else if (natDestination.SrcAddrType.Equals("address book"))
+                else if (natDestination.SrcAddrType.Equals("address book") || natDestination.SrcAddrType.Equals("source-address-name"))
                 {
                     //Address
 
