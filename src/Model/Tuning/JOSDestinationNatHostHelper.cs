@@ -208,7 +208,7 @@ namespace DalneTec.Model.Tuning
                 {
                     listSrcAddr = GenerateAddressIPList(natDestination.SrcAddr);
                 }
-                else if (natDestination.SrcAddrType.Equals("address book"))
+                else if (natDestination.SrcAddrType.Equals("address book") || natDestination.SrcAddrType.Equals("source-address-name"))
                 {
                     listSrcAddr = natDestination.SrcAddr;
                 }
