@@ -398,9 +398,8 @@ namespace DalneTec.Model.Tuning
                                     List<ServiceValueRange> listSvcNat = new List<ServiceValueRange>();
                                     if (natDestination.Protocol != null && natDestination.Protocol.Count > 0)
                                     {
-                                        // The else-if means that when both "tcp" and "udp" are
-                                        // listed, only a TCP range is built, so a UDP-only policy
-                                        // service will not match.
+                                        // When both "tcp" and "udp" are listed, a range is built
+                                        // for each protocol.
                                         if (natDestination.Protocol.Contains("tcp"))
                                         {
                                             ServiceValueRange rangeTCP = new ServiceValueRange();
@@ -412,7 +411,7 @@ namespace DalneTec.Model.Tuning
                                             rangeTCP.strType = "tcp";
                                             listSvcNat.Add(rangeTCP);
                                         }
-                                        else if (natDestination.Protocol.Contains("udp"))
+                                        if (natDestination.Protocol.Contains("udp"))
                                         {
                                             ServiceValueRange rangeUDP = new ServiceValueRange();
                                             rangeUDP.strDstPortRange = pool.Port + "-" + pool.Port;
@@ -886,10 +885,13 @@ namespace DalneTec.Model.Tuning
                     }
                 }
 
-                // Unlike ApplyDestination_1_2, this path has no null check, so a missing
-                // CentralVIPItem throws here.
-                policynat.listDstAddr.Clear();
-                policynat.listDstAddr.Add(natDestination.CentralVIPItem.Name);
+                // As in ApplyDestination_1_2, without a central VIP the cloned policy keeps its
+                // original destinations.
+                if (natDestination.CentralVIPItem != null)
+                {
+                    policynat.listDstAddr.Clear();
+                    policynat.listDstAddr.Add(natDestination.CentralVIPItem.Name);
+                }
                 // The new policy is marked as destination NAT only, with no source NAT.
                 policynat.UpdateNATType(false, true, SNATType.Non);
                 policynat.strAutoGenComment = fwRule.strComment + " applied by destination nat rule " + natDestination.RuleName;
