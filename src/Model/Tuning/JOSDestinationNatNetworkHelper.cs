@@ -211,13 +211,13 @@ namespace DalneTec.Model.Tuning
             {
                 List<string> listAddressName = new List<string>();
                 // "ip" and "source-address" values are raw addresses and need generated objects.
-                // "address book" values are already object names, and any other type leaves the
-                // list empty, so the result is false.
+                // "address book" and "source-address-name" values are already object names, and
+                // any other type leaves the list empty, so the result is false.
                 if (natDestination.SrcAddrType.Equals("ip") || natDestination.SrcAddrType.Equals("source-address"))
                 {
                     listAddressName = GenerateAddressIPList(natDestination.SrcAddr);
                 }
-                else if (natDestination.SrcAddrType.Equals("address book"))
+                else if (natDestination.SrcAddrType.Equals("address book") || natDestination.SrcAddrType.Equals("source-address-name"))
                 {
                     listAddressName = natDestination.SrcAddr;
                 }
@@ -384,8 +384,8 @@ namespace DalneTec.Model.Tuning
                                 List<ServiceValueRange> listNatSvc = new List<ServiceValueRange>();
                                 if (natDestination.Protocol != null && natDestination.Protocol.Count > 0)
                                 {
-                                    // When tcp is listed, only a tcp entry is built, even if udp
-                                    // is also listed.
+                                    // A tcp entry is built when tcp is listed, and a udp entry
+                                    // when udp is listed.
                                     if (natDestination.Protocol.Contains("tcp"))
                                     {
                                         ServiceValueRange svcrange = new ServiceValueRange();
@@ -397,7 +397,7 @@ namespace DalneTec.Model.Tuning
                                         svcrange.strType = "tcp";
                                         listNatSvc.Add(svcrange);
                                     }
-                                    else if (natDestination.Protocol.Contains("udp"))
+                                    if (natDestination.Protocol.Contains("udp"))
                                     {
                                         ServiceValueRange svcrange = new ServiceValueRange();
                                         svcrange.strDstPortRange = pool.Port + "-" + pool.Port;
