@@ -73,9 +73,9 @@ namespace DalneTec.Model.Tuning
                     }
                 }
             }
-            // If no source expands to any range, both counts stay 0 and the source is reported as
-            // covered.
-            if (count == countMatch)
+            // If no source expands to any range, both counts stay 0 and the source is not reported
+            // as covered.
+            if (count > 0 && count == countMatch)
             {
                 return true;
             }
@@ -976,7 +976,7 @@ namespace DalneTec.Model.Tuning
             {
                 // With neither protocol nor port, the policy services are returned unchanged as
                 // the same list object.
-                if (NatProto == null && string.IsNullOrEmpty(NatDstPort))
+                if ((NatProto == null || NatProto.Count == 0) && string.IsNullOrEmpty(NatDstPort))
                 {
                     return PolicyService;
                 }
@@ -993,19 +993,19 @@ namespace DalneTec.Model.Tuning
                         }
                         else
                         {
-                            // These checks run in order and each overwrites the last. With several
-                            // protocols and no port, icmp wins over udp, and udp wins over tcp.
+                            // With several protocols and no port, each listed protocol adds its
+                            // own service.
                             if (natSource.Protocol.Contains("tcp"))
                             {
-                                sService = "ALL_TCP";
+                                listService.Add("ALL_TCP");
                             }
                             if (natSource.Protocol.Contains("udp"))
                             {
-                                sService = "ALL_UDP";
+                                listService.Add("ALL_UDP");
                             }
                             if (natSource.Protocol.Contains("icmp"))
                             {
-                                sService = "ALL_ICMP";
+                                listService.Add("ALL_ICMP");
                             }
                         }
                     }
@@ -1273,7 +1273,7 @@ namespace DalneTec.Model.Tuning
                     }
                 }
                 List<string> nat_dest = new List<string>();
-                if (natSource.DstAddr == null)
+                if (natSource.DstAddr == null || natSource.DstAddr.Count == 0)
                 {
                     nat_dest = fwRule.listDstAddr;
                 }
@@ -1303,7 +1303,7 @@ namespace DalneTec.Model.Tuning
                     nat_service = CalculateService(natSource.Protocol, natSource.DstPort, fwRule.listService);
                 }
                 //直接只更新正向策略nat策略
-                if (Utils.TuningUtil.ListEqual(nat_source, fwRule.listSrcAddr))
+                if (Utils.TuningUtil.ListEqual(nat_source, fwRule.listSrcAddr) && Utils.TuningUtil.ListEqual(nat_dest, fwRule.listDstAddr) && Utils.TuningUtil.ListEqual(nat_service, fwRule.listService))
                 {
                     if (natSource.TransSrcAddrType == "pool")
                     {
