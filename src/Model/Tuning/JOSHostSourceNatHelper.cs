@@ -989,7 +989,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (NatProto == null && string.IsNullOrEmpty(NatDstPort))
+                if ((NatProto == null || NatProto.Count == 0) && string.IsNullOrEmpty(NatDstPort))
                 {
                     return PolicyService;
                 }
@@ -1221,8 +1221,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Same as ApplySource_1_1, except the source is also narrowed through CalculateAddress.
-        /// When the narrowed source equals the policy source, fwRule is changed in place and no
-        /// policy is inserted. Otherwise a new policy is inserted.
+        /// When the narrowed source, destination and service equal those of the policy, fwRule is
+        /// changed in place and no policy is inserted. Otherwise a new policy is inserted.
         /// </summary>
         public bool ApplySource_1_2(string package)
         {
@@ -1297,7 +1297,7 @@ namespace DalneTec.Model.Tuning
 
                 List<string> listNatDst = new List<string>();
 
-                if (natSource.DstAddr == null)
+                if (natSource.DstAddr == null || natSource.DstAddr.Count == 0)
                 {
                     listNatDst = fwRule.listDstAddr;
                 }
@@ -1329,7 +1329,7 @@ namespace DalneTec.Model.Tuning
                 }
 
                 //1.2 Src Policy add rule overlap zone pairs
-                if (TuningUtil.ListEqual(listNatSrc, fwRule.listSrcAddr))
+                if (TuningUtil.ListEqual(listNatSrc, fwRule.listSrcAddr) && TuningUtil.ListEqual(listNatDst, fwRule.listDstAddr) && TuningUtil.ListEqual(listNatService, fwRule.listService))
                 {
                     //modify policy
                     if (natSource.TransSrcAddrType == "pool")
@@ -1363,8 +1363,8 @@ namespace DalneTec.Model.Tuning
                 }
                 else
                 {
-                    // The narrowed source differs from the policy source, so the result goes into
-                    // a clone and fwRule stays as it was.
+                    // The narrowed source, destination or service differs from the policy, so the
+                    // result goes into a clone and fwRule stays as it was.
                     PolicyOrg newPolicy = new PolicyOrg();
                     
                     newPolicy = fwRule.Clone();
