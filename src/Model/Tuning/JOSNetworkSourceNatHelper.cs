@@ -81,9 +81,8 @@ namespace DalneTec.Model.Tuning
             }
 
             // True only when every resolved source range is a single host covered by a static
-            // rule. When no source address resolves to any range, both counts stay 0 and this also
-            // returns true.
-            if (iTotalCount == iMatchCount)
+            // rule. When no source address resolves to any range, this returns false.
+            if (iTotalCount > 0 && iTotalCount == iMatchCount)
             {
                 return true;
             }
