@@ -372,6 +372,10 @@ namespace DalneTec.Model.Tuning
                             // Advancing i for each absorbed rule stops the outer loop from
                             // starting a new run at a rule that has already been merged.
                             i++;
+                            if (j == listPolicy.Count - 1)
+                            {
+                                policyNeedDel.AddRange(OptimizeRule1_MergePolicySource(mergeList));
+                            }
                         }
                         else
                         {
@@ -565,6 +569,10 @@ namespace DalneTec.Model.Tuning
                         {
                             mergeList.Add(policy2);
                             i++;
+                            if (j == listPolicy.Count - 1)
+                            {
+                                policyNeedDel.AddRange(OptimizeRule2_MergePolicyDestination(mergeList));
+                            }
                         }
                         else
                         {
@@ -696,6 +704,10 @@ namespace DalneTec.Model.Tuning
                         {
                             mergeList.Add(policy2);
                             i++;
+                            if (j == listPolicy.Count - 1)
+                            {
+                                policyNeedDel.AddRange(OptimizeRule3_MergePolicyService(mergeList));
+                            }
                         }
                         else
                         {
@@ -1506,6 +1518,10 @@ namespace DalneTec.Model.Tuning
                         {
                             mergeList.Add(policy2);
                             i++;
+                            if (j == listPolicy.Count - 1)
+                            {
+                                policyNeedDel.AddRange(OptimizeRule8_MergeShadowPolicy(mergeList));
+                            }
                         }
                         else
                         {
