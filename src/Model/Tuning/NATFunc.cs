@@ -93,10 +93,10 @@ namespace DalneTec.Model.Tuning
             {
                 List<string> listMappedIP = new List<string>();
                 listMappedIP.Add(this.MappedIP);
-                // An "all" source is reported as not overlapping here, even though MergeSrcAddr
-                // handles "all" separately.
+                // An "all" source covers every address, so it is reported as overlapping here;
+                // MergeSrcAddr handles "all" separately.
                 if (listSrcAddr.Contains("all"))
-                    return false;
+                    return true;
 
                 foreach (string strAddrName in listSrcAddr)
                 {
