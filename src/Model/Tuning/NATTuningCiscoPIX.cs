@@ -278,11 +278,13 @@ namespace DalneTec.Model.Tuning
 		{
 			List<string> cIntfList = new List<string>( );
 			// Convert.ToInt32 throws on a non-numeric security string. The caller only passes
-			// interfaces whose Security is non-empty, but the loop reads every PIXNatIF entry,
-			// including ones with an empty Security.
+			// interfaces whose Security is non-empty, and the loop skips PIXNatIF entries
+			// with an empty Security.
 			int nMapIntfSecLevel = Convert.ToInt32( Intf.Security );
 			foreach( var p in PIXNatIF )
 			{
+				if( string.IsNullOrEmpty( p.Value.Security ) )
+					continue;
 				int nIntfSecLevel = Convert.ToInt32( p.Value.Security );
 				// Without NAT-control, traffic may go to interfaces of equal or higher security
 				// level. Under NAT-control only strictly higher levels count. Example: a level-50
