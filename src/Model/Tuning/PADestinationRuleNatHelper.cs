@@ -294,6 +294,16 @@ namespace DalneTec.Model.Tuning
             {
                 return true;
             }
+            has = DestinationRuleNat_Policy_2_7();
+            if (has)
+            {
+                return true;
+            }
+            has = DestinationRuleNat_Policy_2_8();
+            if (has)
+            {
+                return true;
+            }
             has = DestinationRuleNat_Policy_3_1();
             if (has)
             {
