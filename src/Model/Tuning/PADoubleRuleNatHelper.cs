@@ -350,9 +350,12 @@ namespace DalneTec.Model.Tuning
                 {
                     int subLen = Convert.ToInt32(sArray[1]);
                     {
-                        // On the mapped side a /32 adds nothing, unlike the external side. In that
-                        // case mappedRangeList stays empty and no VIP is created.
-                        if (subLen < 32)
+                        // On the mapped side a /32 maps to that single host, as on the external side.
+                        if (subLen == 32)
+                        {
+                            mappedRangeList.Add(sArray[0] + "-" + sArray[0]);
+                        }
+                        else if (subLen < 32)
                         {
                             string subMask = TuningUtil.LenToMask(subLen);
                             mappedRangeList.Add(TuningUtil.GetIPRange(sArray[0], subMask));
@@ -936,7 +939,8 @@ namespace DalneTec.Model.Tuning
                 string lstr_vip_name = "";
                 // "vip-all" is never built. When the policy's destination is "all" and the NAT
                 // destination is concrete, the NAT VIP is used. In the opposite case the policy's
-                // first destination is used. In every other case the destination stays "all".
+                // first destination is used. When neither side is all/any, the NAT VIP is used.
+                // Otherwise the destination stays "all".
                 if (fwRule.listDstAddr.Contains("all") && (!natRule.DstAddr.Contains("any")))
                 {
                     lstr_vip_name = "vip-" + natRule.DstAddr[0];
@@ -944,6 +948,10 @@ namespace DalneTec.Model.Tuning
                 else if ((!fwRule.listDstAddr.Contains("all")) && natRule.DstAddr.Contains("any"))
                 {
                     lstr_vip_name = "vip-" + fwRule.listDstAddr[0];
+                }
+                else if ((!fwRule.listDstAddr.Contains("all")) && (!natRule.DstAddr.Contains("any")))
+                {
+                    lstr_vip_name = "vip-" + natRule.DstAddr[0];
                 }
                 else
                 {
