@@ -304,6 +304,11 @@ namespace DalneTec.Model.Tuning
                             // stay in listPolicy until the removal pass at the end, so indexes do
                             // not shift during the scan.
                             policy_i++;
+                            if (policy_j == listPolicy.Count - 1)
+                            {
+                                List<PolicyOrg> listRemovePolicy = OptimizeRule1_MergePolicySource(listMerge);
+                                listRemove.AddRange(listRemovePolicy);
+                            }
                         }
                         else
                         {
@@ -919,13 +924,13 @@ namespace DalneTec.Model.Tuning
                         PolicyOrg policy2 = listPolicy[policy_j];
                         if (IsFirewallPolicy(policy2.strOriginal))
                         {
-                            // If the NAT source list already holds every firewall source name, the
+                            // If the NAT source list holds exactly the firewall source names, the
                             // NAT rule takes over the firewall rule's list before comparing. Later
                             // equality checks and merges then see identical names. The assignment
                             // shares one list object between the two rules, so changing one
                             // changes the other.
                             List<string> listContainNatSrcAddr = TuningUtil.GetListNameOverlap(policy1.listSrcAddr, policy2.listSrcAddr);
-                            if (listContainNatSrcAddr.Count == policy2.listSrcAddr.Count)
+                            if (listContainNatSrcAddr.Count == policy2.listSrcAddr.Count && policy1.listSrcAddr.Count == policy2.listSrcAddr.Count)
                             {
                                 policy1.listSrcAddr = policy2.listSrcAddr; //replace nat src addr to firewall src addr
                             }
@@ -1209,11 +1214,11 @@ namespace DalneTec.Model.Tuning
                         if (IsFirewallPolicy(policy2.strOriginal))
                         {
                             // The destination-side twin of the source step. When the NAT
-                            // destinations include every firewall destination name, the NAT rule
+                            // destinations are exactly the firewall destination names, the NAT rule
                             // adopts the firewall rule's list object, and that list is then
                             // shared.
                             List<string> listContainNatDstAddr = TuningUtil.GetListNameOverlap(policy1.listDstAddr, policy2.listDstAddr);
-                            if (listContainNatDstAddr.Count == policy2.listDstAddr.Count)
+                            if (listContainNatDstAddr.Count == policy2.listDstAddr.Count && policy1.listDstAddr.Count == policy2.listDstAddr.Count)
                             {
                                 policy1.listDstAddr = policy2.listDstAddr; //replace nat dst addr to firewall dst addr
                             }
@@ -1396,9 +1401,9 @@ namespace DalneTec.Model.Tuning
                                 listContainFirewallSrc = TuningUtil.GetListNameOverlap(policy2.listSrcAddr, policy1.listSrcAddr);
                                 // Only names that the firewall and NAT rules literally share are
                                 // removed from the firewall rule. Members covered through a group
-                                // are not removed. If every firewall source is shared, the names
-                                // differ in order only and ListEqual already stopped above.
-                                if (listContainFirewallSrc.Count > 0)
+                                // are not removed. If every firewall source is shared, nothing is
+                                // removed, so the source list never ends up empty.
+                                if (listContainFirewallSrc.Count > 0 && listContainFirewallSrc.Count < policy2.listSrcAddr.Count)
                                 {
                                     policy2.listSrcAddr = TuningUtil.ListSubtract(policy2.listSrcAddr, listContainFirewallSrc);
                                 }
@@ -1506,7 +1511,7 @@ namespace DalneTec.Model.Tuning
                                 listContainFirewallDst = TuningUtil.GetListNameOverlap(policy2.listDstAddr, policy1.listDstAddr);
                                 // Removes destination names that the firewall rule shares with the
                                 // NAT rule. The match is by name only, without flattening groups.
-                                if (listContainFirewallDst.Count > 0)
+                                if (listContainFirewallDst.Count > 0 && listContainFirewallDst.Count < policy2.listDstAddr.Count)
                                 {
                                     policy2.listDstAddr = TuningUtil.ListSubtract(policy2.listDstAddr, listContainFirewallDst);
                                 }
@@ -1540,10 +1545,14 @@ namespace DalneTec.Model.Tuning
         }
         /// <summary>
         /// Policy2 is merged away only if policy1 covers its sources, destinations and services.
-        /// Interfaces and pool names are not compared at this level.
+        /// Both interfaces must be equal. Pool names are not compared, since policy1 matches first.
         /// </summary>
         public bool OptimizeRule8_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
+            if (TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf) == false || TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf) == false)
+            {
+                return false;
+            }
             bool srcAddrCompare = CompareAddressShadow(policy1.listSrcAddr, policy2.listSrcAddr);
             if (srcAddrCompare == false)
             {
@@ -1599,6 +1608,11 @@ namespace DalneTec.Model.Tuning
                             // Skips rules already merged as shadows of policy1. Removal happens
                             // after the scan.
                             policy_i++;
+                            if (policy_j == listPolicy.Count - 1)
+                            {
+                                List<PolicyOrg> listRemovePolicy = OptimizeRule8_MergeShadowPolicy(listMerge);
+                                listRemove.AddRange(listRemovePolicy);
+                            }
                         }
                         else
                         {
