@@ -696,7 +696,7 @@ namespace DalneTec.Model.Tuning
                     if (fwRule.listSrcAddr.Contains("all"))
                     {
                         natpolicy.listSrcAddr.Clear();
-                        natpolicy.listSrcAddr = natRule.SrcAddr;
+                        natpolicy.listSrcAddr = new List<string>(natRule.SrcAddr);
                     }
                     else
                     {
@@ -834,7 +834,7 @@ namespace DalneTec.Model.Tuning
                     if (fwRule.listSrcAddr.Contains("all"))
                     {
                         natpolicy.listSrcAddr.Clear();
-                        natpolicy.listSrcAddr = natRule.SrcAddr;
+                        natpolicy.listSrcAddr = new List<string>(natRule.SrcAddr);
                     }
                     else
                     {
@@ -915,8 +915,8 @@ namespace DalneTec.Model.Tuning
                     if (fwRule.listSrcAddr.Contains("all"))
                     {
                         // Unlike 2.4 and 2.6, the clone's list is not cleared first. It is simply
-                        // reassigned to the NAT source list.
-                        natpolicy.listSrcAddr = natRule.SrcAddr;
+                        // reassigned to a copy of the NAT source list.
+                        natpolicy.listSrcAddr = new List<string>(natRule.SrcAddr);
                     }
                     else
                     {
