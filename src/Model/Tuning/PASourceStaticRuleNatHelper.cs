@@ -566,7 +566,11 @@ namespace DalneTec.Model.Tuning
                 if (sLst.Length == 2)
                 {
                     int len = Convert.ToInt32(sLst[1]);
-                    if (len < 32)
+                    if (len == 32)
+                    {
+                        orginaladdrrange.Add(sLst[0] + "-" + sLst[0]);
+                    }
+                    else if (len < 32)
                     {
                         string netmask = TuningUtil.LenToMask(len);
                         orginaladdrrange.Add(TuningUtil.GetIPRange(sLst[0], netmask));
@@ -695,7 +699,11 @@ namespace DalneTec.Model.Tuning
                     if (sLst.Length == 2)
                     {
                         int len = Convert.ToInt32(sLst[1]);
-                        if (len < 32)
+                        if (len == 32)
+                        {
+                            fromaddrrange.Add(sLst[0] + "-" + sLst[0]);
+                        }
+                        else if (len < 32)
                         {
                             string netmask = TuningUtil.LenToMask(len);
                             fromaddrrange.Add(TuningUtil.GetIPRange(sLst[0], netmask));
