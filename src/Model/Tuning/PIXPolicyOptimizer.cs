@@ -1110,12 +1110,11 @@ namespace DalneTec.Model.Tuning
                         if (IsFirewallPolicy(comparedPolicy.strOriginal))
                         {
                             // When the NAT source already covers the firewall's source names, the
-                            // NAT rule takes the firewall's list instance itself. From then on
-                            // both rules share one List, so an edit to either shows in both.
+                            // NAT rule takes a copy of the firewall's source list.
                             List<string> listOver = TuningUtil.GetListNameOverlap(CurrentPolicy.listSrcAddr, comparedPolicy.listSrcAddr);
                             if (listOver.Count == comparedPolicy.listSrcAddr.Count)
                             {
-                                CurrentPolicy.listSrcAddr = comparedPolicy.listSrcAddr;
+                                CurrentPolicy.listSrcAddr = new List<string>(comparedPolicy.listSrcAddr);
                             }
 
                             bool bRet = OptimizeRule4_ComparePolicy(comparedPolicy, CurrentPolicy);
@@ -1131,7 +1130,7 @@ namespace DalneTec.Model.Tuning
                             bRet = OptimizeRule4_ComparePolicySourceEqual(comparedPolicy, CurrentPolicy);
                             if (bRet)
                             {
-                                CurrentPolicy.listSrcAddr = comparedPolicy.listSrcAddr;
+                                CurrentPolicy.listSrcAddr = new List<string>(comparedPolicy.listSrcAddr);
                                 break;
                             }
 
@@ -2189,9 +2188,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Removes firewall rules whose source equals their destination and whose services include
-        /// ICMP, unless the source is "all" or the rule is first in the list. listSrcAddr[0] throws
-        /// on an empty source list. Rule 6 can leave a source empty, so this index can be reached
-        /// with no entries.
+        /// ICMP, unless the source is "all" or the rule is first in the list. A rule with an empty
+        /// source list, which rule 6 can leave behind, is not removed here.
         /// </summary>
         public bool OptimizePolicy_Rule12()
         {
@@ -2199,7 +2197,7 @@ namespace DalneTec.Model.Tuning
             for (int nIndex = 0; nIndex < this.listPolicy.Count; nIndex++)
             {
                 PolicyOrg CurrentPolicy = this.listPolicy[nIndex];
-                if (IsFirewallPolicy(CurrentPolicy.strOriginal) && (nIndex - 1 >= 0) && CurrentPolicy.listSrcAddr[0] != "all" &&  TuningUtil.ListEqual(CurrentPolicy.listSrcAddr, CurrentPolicy.listDstAddr) && ICMPServiceCheck(CurrentPolicy.listService))
+                if (IsFirewallPolicy(CurrentPolicy.strOriginal) && (nIndex - 1 >= 0) && CurrentPolicy.listSrcAddr.Count > 0 && CurrentPolicy.listSrcAddr[0] != "all" &&  TuningUtil.ListEqual(CurrentPolicy.listSrcAddr, CurrentPolicy.listDstAddr) && ICMPServiceCheck(CurrentPolicy.listService))
                     listRedundant.Add(CurrentPolicy);
             }
             if (listRedundant.Count > 0)
