@@ -153,13 +153,13 @@ namespace DalneTec.Model.Tuning
         /// <returns></returns>
         private bool NetworkSourceNat_Policy_2()
         {
-            // Because a group always has more than one range, the Count == 1 test below can never
-            // pass, so this path always returns false.
+            // A group has more than one range; it matches when one of them equals the real
+            // address range.
             if (!bSrcAddrIsGroup)
                 return false;
             else
             {
-                if (listSrcAddrRange.Count == 1)
+                if (listSrcAddrRange.Count > 1)
                 {
                     if (listSrcAddrRange.Contains(natSource.RealAddrRange))
                     {
@@ -300,8 +300,7 @@ namespace DalneTec.Model.Tuning
         /// <returns></returns>
         public List<PolicyOrg> ApplyNetworkNatByRuleSet(string package)
         {
-            // Only Content depth produces policies here, and only for a source of "all"; in every
-            // other case the list stays empty.
+            // Only Content depth produces policies here; at other depths the list stays empty.
             if (natMergeDepth.Equals(NATMergeDepth.Content))
             {
                 // A copy is changed so the original policy stays as it was.
@@ -314,8 +313,15 @@ namespace DalneTec.Model.Tuning
                 // inserted still has it set.
                 UpdatePolicyNatType(natpolicy);
 
-                bool b = NetworkSourceNat_Policy_3();
-                if (b)
+                if (NetworkSourceNat_Policy_1())
+                {
+                    ApplySourceNat_ExactPolicySrcAddr(package, natpolicy);
+                }
+                else if (NetworkSourceNat_Policy_2())
+                {
+                    ApplySourceNat_Partial(package, natpolicy);
+                }
+                else if (NetworkSourceNat_Policy_3())
                 {
                     ApplySourceNat_ExactRealAddr(package, natpolicy);
                 }
