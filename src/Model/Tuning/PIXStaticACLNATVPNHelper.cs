@@ -187,6 +187,10 @@ namespace DalneTec.Model.Tuning
                     // A named mapped address is resolved to its range, and only the first address
                     // of the first range is used as the base for the mask.
                     var listAddr = natBase._FWAddressCollections.GetRangeFormatAddress(natStatic.MappedAddr);
+                    if (listAddr.Count == 0)
+                    {
+                        return "";
+                    }
                     string[] parts = listAddr[0].Split('-');
                     return DalneTec.Utils.TuningUtil.GetIPRange(parts[0], strMaskIp);
                 }
@@ -210,9 +214,8 @@ namespace DalneTec.Model.Tuning
                 return false;
             }
 
-            // listACLDstAddrRange[0] is read without a count check, so an ACL destination that
-            // resolves to no range throws here.
-            if (listPolicyDstAddrRange.Count == 0 || listACLDstAddrRange[0] != listPolicyDstAddrRange[0])
+            // An ACL destination that resolves to no range does not match.
+            if (listPolicyDstAddrRange.Count == 0 || listACLDstAddrRange.Count == 0 || listACLDstAddrRange[0] != listPolicyDstAddrRange[0])
             {
                 return false;
             }
@@ -237,7 +240,7 @@ namespace DalneTec.Model.Tuning
                 return false;
             }
 
-            if (listPolicySrcAddrRange.Count == 0 || listACLDstAddrRange[0] != listPolicySrcAddrRange[0])
+            if (listPolicySrcAddrRange.Count == 0 || listACLDstAddrRange.Count == 0 || listACLDstAddrRange[0] != listPolicySrcAddrRange[0])
             {
                 return false;
             }
