@@ -1036,8 +1036,12 @@ namespace DalneTec.Model.Tuning
             string[] temp = listAddr[0].Split('-');
             string srcIP = temp[0];
             // This expects MappedAddrRange in "start-end" form. If the range is empty, Split
-            // returns one element and arrMapped[1] throws.
+            // returns one element and no VIP is generated.
             string[] arrMapped = MappedAddrRange.Split('-');
+            if (arrMapped.Length < 2)
+            {
+                return null;
+            }
             return natStatic.GenerateACLVIP(arrMapped[0], arrMapped[1], srcIP, natACL, natBase);
         }
 
@@ -1061,7 +1065,7 @@ namespace DalneTec.Model.Tuning
                     return listNatPolicy;
                 }
 
-                matched = CheckAndApplyInverseStaticNat(package);
+                matched = VIPName != null && CheckAndApplyInverseStaticNat(package);
                 if (matched)
                 {
                     return listNatPolicy;
