@@ -185,7 +185,7 @@ namespace DalneTec.Model.Tuning
 
         private bool ApplySourceStaticNat()
         {
-            bool bApply = this.CheckSourceOverlap();
+            bool bApply = this.CheckSourceOverlap() && this.fwRule.listSrcAddr.Count == 1 && this.listPolicySrcAddrRange.Count == 1;
             if (bApply)
             {
                 // The list is cleared before the add, so the rule keeps only the real host as its
