@@ -506,9 +506,10 @@ namespace DalneTec.Model.Tuning
                 return listNatPolicy;
             }
 
-            // Result is ignored, so a failed VIP still leads to policies referencing the vip-
-            // name.
-            GenerateVIP();
+            // No policy is rewritten or cloned when the VIP could not be built.
+            if (string.IsNullOrEmpty(GenerateVIP())) {
+                return listNatPolicy;
+            }
 
             try {
 
