@@ -324,9 +324,9 @@ namespace DalneTec.Model.Tuning
             PolicyOrg policy = new PolicyOrg();
             // Work on a clone so the original policy stays intact alongside the NAT specific copy.
             policy = fwRule.Clone();
-            // Only the first destination is checked for "all"; this matches 2.1, where "all"
+            // Any destination of "all" is checked; this matches 2.1, where "all"
             // anywhere counts as a name match.
-            if (policy.listDstAddr[0] == "all")
+            if (allInFwDstAddr)
             {
                 policy.listDstAddr = natRule.DstAddr;
             }
