@@ -210,9 +210,7 @@ namespace DalneTec.Model.Tuning
 
         public void GenerateDynamicIPPool(PolicyOrg natpolicy)
         {
-            // This is set before parsing, so it stays set when the returns below skip pool
-            // creation.
-            natpolicy.UpdateNATType(true, false, SNATType.IPPool);
+            // The NAT type is set at the end, only once a pool has been made.
 
             List<string> poolName = new List<string>();
 
@@ -220,7 +218,11 @@ namespace DalneTec.Model.Tuning
 
             // A lone address without '-', a subnet, or an object name does not split into two
             // fields, so no pool is made.
-            if (splittedFields.Length != 2) return;
+            if (splittedFields.Length != 2)
+            {
+                ConverterManager.Instance.CurrentLogger.Error("Generate IP Pool failed for source nat");
+                return;
+            }
 
             // Equal ends mean a single address, and the pool is named after it alone.
             if (splittedFields[0] == splittedFields[1])
