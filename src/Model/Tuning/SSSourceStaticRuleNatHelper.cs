@@ -299,6 +299,10 @@ namespace DalneTec.Model.Tuning
                         string mask = TuningUtil.LenToMask(length);
                         listSrcRange.Add(TuningUtil.GetIPRange(splittedFields[0], mask));
                     }
+                    else if (length == 32)
+                    {
+                        listSrcRange.Add(splittedFields[0] + "-" + splittedFields[0]);
+                    }
                 }
             }
             else if (natBase._FWAddressCollections.CheckPKConstrain(natRule.SrcAddr[0]))
