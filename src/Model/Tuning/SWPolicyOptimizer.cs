@@ -321,6 +321,11 @@ namespace DalneTec.Model.Tuning
                         // Skips the absorbed rule in the outer loop, so a rule already in a run
                         // does not start a run of its own.
                         outer++;
+                        if (inner == listPolicy.Count - 1)
+                        {
+                            List<PolicyOrg> NewList = OptimizeRule1_MergePolicySource(MergeList);
+                            RemoveList.AddRange(NewList);
+                        }
                     }
                     else
                     {
@@ -542,6 +547,11 @@ namespace DalneTec.Model.Tuning
                         MergeList.Add(policy2);
                         // Moves past the absorbed rule so it does not start a new run.
                         outer++;
+                        if (inner == listPolicy.Count - 1)
+                        {
+                            List<PolicyOrg> NewList = OptimizeRule2_MergePolicyDestination(MergeList);
+                            RemoveList.AddRange(NewList);
+                        }
                     }
                     else
                     {
@@ -696,6 +706,11 @@ namespace DalneTec.Model.Tuning
                     {
                         MergeList.Add(policy2);
                         outer++;
+                        if (inner == listPolicy.Count - 1)
+                        {
+                            List<PolicyOrg> NewList = OptimizeRule3_MergePolicyService(MergeList);
+                            RemoveList.AddRange(NewList);
+                        }
                     }
                     else
                     {
@@ -961,10 +976,10 @@ namespace DalneTec.Model.Tuning
                     List<string> OverList;
                     //先做第一次的overlap check
                     OverList = TuningUtil.GetListNameOverlap(InputNatPolicy.listSrcAddr, InputFirewallPolicy.listSrcAddr);
-                    // When every firewall source name is also in the NAT rule, the NAT rule takes
+                    // When the NAT rule lists exactly the firewall's source names, the NAT rule takes
                     // the firewall's list object itself. Later edits to one list then show in
                     // both.
-                    if (OverList.Count == InputFirewallPolicy.listSrcAddr.Count)
+                    if (OverList.Count == InputFirewallPolicy.listSrcAddr.Count && OverList.Count == InputNatPolicy.listSrcAddr.Count)
                     {
                         InputNatPolicy.listSrcAddr = InputFirewallPolicy.listSrcAddr;
                     }
@@ -1250,7 +1265,7 @@ namespace DalneTec.Model.Tuning
                     List<string> OverList;
                     //先做第一次的overlap check
                     OverList = TuningUtil.GetListNameOverlap(InputNatPolicy.listDstAddr, InputFirewallPolicy.listDstAddr);
-                    if (OverList.Count == InputFirewallPolicy.listDstAddr.Count)
+                    if (OverList.Count == InputFirewallPolicy.listDstAddr.Count && OverList.Count == InputNatPolicy.listDstAddr.Count)
                     {
                         InputNatPolicy.listDstAddr = InputFirewallPolicy.listDstAddr;
                     }
@@ -1430,9 +1445,11 @@ namespace DalneTec.Model.Tuning
                         tmpList = TuningUtil.GetListNameOverlap(policy2.listSrcAddr, policy1.listSrcAddr);
                         if (tmpList.Count > 0)
                         {
-                            // Can still leave an empty source list when the names match but in a
-                            // different order, if ListEqual looks at order.
-                            policy2.listSrcAddr = TuningUtil.ListSubtract(policy2.listSrcAddr, tmpList);
+                            // The trimmed list is used only when something is left, so the
+                            // firewall rule never ends up with no source.
+                            List<string> subList = TuningUtil.ListSubtract(policy2.listSrcAddr, tmpList);
+                            if (subList.Count > 0)
+                                policy2.listSrcAddr = subList;
                         }
                     }
                     //所有rule只吃no. 1
@@ -1537,7 +1554,9 @@ namespace DalneTec.Model.Tuning
                         tmpList = TuningUtil.GetListNameOverlap(policy2.listDstAddr, policy1.listDstAddr);
                         if (tmpList.Count > 0)
                         {
-                            policy2.listDstAddr = TuningUtil.ListSubtract(policy2.listDstAddr, tmpList);
+                            List<string> subList = TuningUtil.ListSubtract(policy2.listDstAddr, tmpList);
+                            if (subList.Count > 0)
+                                policy2.listDstAddr = subList;
                         }
                     }
                     //所有rule只吃no. 1
@@ -1576,6 +1595,10 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public bool OptimizeRule8_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
+            if (!TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf) || !TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf))
+            {
+                return false;
+            }
             bool SrcAddrCheck = CompareAddressShadow(policy1.listSrcAddr, policy2.listSrcAddr);
 
             if (!SrcAddrCheck)
@@ -1599,7 +1622,7 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Drops neighbouring NAT rules that are shadowed by the first rule of their run, using the
-        /// same run and skip logic as OptimizePolicy_Rule1. Interfaces and pools are not compared
+        /// same run and skip logic as OptimizePolicy_Rule1. Pools are not compared
         /// here.
         /// </summary>
         public bool OptimizePolicy_Rule8()
@@ -1636,6 +1659,11 @@ namespace DalneTec.Model.Tuning
                         MergeList.Add(policy2);
                         // The shadowed rule is skipped so it does not start a run of its own.
                         outer++;
+                        if (inner == listPolicy.Count - 1)
+                        {
+                            List<PolicyOrg> NewList = OptimizeRule8_MergeShadowPolicy(MergeList);
+                            RemoveList.AddRange(NewList);
+                        }
                     }
                     else
                     {
