@@ -88,9 +88,8 @@ namespace DalneTec.Model.Tuning
 
         private bool SourceRuleNat_Policy_2_3()
         {
-            // This gate reads option "2.2", not "2.3", so case 2.3 is switched on together with
-            // 2.2.
-            if (natBase.SWNatHelperOption[SonicWALLNATHelper.SonicWALLSourceRule].Contains("2.2"))
+            // This gate reads option "2.3", so case 2.3 is switched on by its own option.
+            if (natBase.SWNatHelperOption[SonicWALLNATHelper.SonicWALLSourceRule].Contains("2.3"))
             {
                 if (ConverterManager.Instance.CurrentConvertJob.RestrictedAddressMatch)
                 {
