@@ -100,12 +100,17 @@ namespace DalneTec.Model.Tuning
         /// <summary>
         /// Collects ranges of every member by looking in the three object collections, then the
         /// default services, and otherwise treating the member as a nested group and recursing. A
-        /// group that contains itself, directly or through others, recurses without end. A name
+        /// group reached again through its own nesting is skipped. A name
         /// held in several places adds its ranges once from each.
         /// </summary>
         public List<ServiceValueRange> GetRange(string PK, ServiceTCPUDPCollection STU, ServiceICMPCollection SI, ServiceOtherCollection SO, Dictionary<string, List<ServiceValueRange>> DefService)
         {
+            return GetRange(PK, STU, SI, SO, DefService, new HashSet<string>());
+        }
+        private List<ServiceValueRange> GetRange(string PK, ServiceTCPUDPCollection STU, ServiceICMPCollection SI, ServiceOtherCollection SO, Dictionary<string, List<ServiceValueRange>> DefService, HashSet<string> path)
+        {
             List<ServiceValueRange> ret = new List<ServiceValueRange>();
+            if (!path.Add(PK)) return ret;
             ServiceGroup grp = GetValueByPK(PK);
             if (grp != null && grp.MemberList != null)
             {
@@ -137,7 +142,7 @@ namespace DalneTec.Model.Tuning
                     }
                     else
                     {
-                        List<ServiceValueRange> fromGrp = GetRange(name, STU, SI, SO, DefService);
+                        List<ServiceValueRange> fromGrp = GetRange(name, STU, SI, SO, DefService, path);
                         if (fromGrp.Count > 0)
                         {
                             ret.AddRange(fromGrp);
@@ -147,6 +152,7 @@ namespace DalneTec.Model.Tuning
                 }
                 
             }
+            path.Remove(PK);
             return ret;
         }
         public void ClearPolicyReference()
@@ -300,10 +306,15 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public List<string> FlatService(string PK, ServiceTCPUDPCollection TUC, ServiceICMPCollection ICMPC, ServiceOtherCollection OTHERC, Dictionary<string, List<ServiceValueRange>> DEFAULSERVICE)
         {
+            return FlatService(PK, TUC, ICMPC, OTHERC, DEFAULSERVICE, new HashSet<string>());
+        }
+        private List<string> FlatService(string PK, ServiceTCPUDPCollection TUC, ServiceICMPCollection ICMPC, ServiceOtherCollection OTHERC, Dictionary<string, List<ServiceValueRange>> DEFAULSERVICE, HashSet<string> path)
+        {
             List<string> ret = new List<string>();
             ServiceGroup grp = GetValueByPK(PK);
             // An unknown group gives an empty list, not null.
             if (grp == null) return ret;
+            if (!path.Add(PK)) return ret;
 
             // flat service from TCP/UDP object collection by using pk
             foreach (var kvp in TUC.FWCollection)
@@ -350,12 +361,12 @@ namespace DalneTec.Model.Tuning
                 {
                     if (grp.HasMember(val.Name))
                     {
-                        // This only checks whether the group name itself is already in the list,
-                        // so it does not guard against cycles; a group that reaches itself
-                        // recurses without end.
+                        // This only checks whether the group name itself is already in the list;
+                        // cycles are stopped by the path set, so a group that reaches itself
+                        // is not expanded again.
                         if (!ret.Contains(val.Name))
                         {
-                            List<string> list = FlatService(val.Name, TUC, ICMPC, OTHERC,DEFAULSERVICE);
+                            List<string> list = FlatService(val.Name, TUC, ICMPC, OTHERC,DEFAULSERVICE, path);
                             if (list.Count > 0)
                             {
                                 ret.AddRange(list);
@@ -376,6 +387,7 @@ namespace DalneTec.Model.Tuning
                 }
             }
 
+            path.Remove(PK);
             return ret;
         }
 
