@@ -310,6 +310,8 @@ namespace DalneTec.Model.Tuning
     /// </summary>
     public class SWDestinationRuleNatHelper : SWRuleNatHelper
     {
+        private string vipName;
+
         public SWDestinationRuleNatHelper(SWRuleNat nat, PolicyOrg policy, NATTuningBase Base)
         {
             natRule = nat;
@@ -567,10 +569,8 @@ namespace DalneTec.Model.Tuning
             bool exec = DestinationRuleNat_Policy_1_1();
             if (exec)
             {
-                // The name must match the one GenerateVIP builds for the single-range case. A
-                // multi-range rule produces "vipgroup-..." instead, so this name points to no
-                // created object.
-                string VIPString = "vip-" + natRule.DstOrigAddr;
+                // The name is the one GenerateVIP returned.
+                string VIPString = vipName;
                 fwRule.listDstAddr[0] = VIPString;
 
                 fwRule.UpdateNATType(fwRule.SourceNATEnable, true, fwRule.SourceNATType);
@@ -609,7 +609,7 @@ namespace DalneTec.Model.Tuning
             bool exec = DestinationRuleNat_Policy_2_1();
             if (exec)
             {
-                string VIPString = "vip-" + natRule.DstOrigAddr;
+                string VIPString = vipName;
                 fwRule.listDstAddr[0] = VIPString;
 
                 fwRule.UpdateNATType(fwRule.SourceNATEnable, true, fwRule.SourceNATType);
@@ -647,10 +647,10 @@ namespace DalneTec.Model.Tuning
                 PolicyOrg natpolicy = new PolicyOrg();
                 natpolicy = fwRule.Clone();
 
-                string VIPString = "vip-" + natRule.DstOrigAddr;
-                // Only the first destination entry is replaced by the VIP. Any other destinations
+                string VIPString = vipName;
+                // Only the matching destination entry is replaced by the VIP. Any other destinations
                 // the clone lists are kept.
-                natpolicy.listDstAddr[0] = VIPString;
+                natpolicy.listDstAddr[natpolicy.listDstAddr.IndexOf(natRule.DstOrigAddr)] = VIPString;
 
                 natpolicy.UpdateNATType(natpolicy.SourceNATEnable, true, natpolicy.SourceNATType);
 
@@ -682,7 +682,7 @@ namespace DalneTec.Model.Tuning
         }
 
         /// <summary>
-        /// Level 2.3 clones the policy with the VIP as its first destination and keeps the policy's
+        /// Level 2.3 clones the policy with the VIP in place of the matching destination and keeps the policy's
         /// own services. The NAT service is "ANY" at this level.
         /// </summary>
         public bool ApplyDestinationExactly_2_3(string package)
@@ -693,8 +693,8 @@ namespace DalneTec.Model.Tuning
                 PolicyOrg natpolicy = new PolicyOrg();
                 natpolicy = fwRule.Clone();
 
-                string VIPString = "vip-" + natRule.DstOrigAddr;
-                natpolicy.listDstAddr[0] = VIPString;
+                string VIPString = vipName;
+                natpolicy.listDstAddr[natpolicy.listDstAddr.FindIndex(a => !string.IsNullOrEmpty(a) && natBase.CheckAddressContent(natRule.DstOrigAddr, a))] = VIPString;
 
                 natpolicy.UpdateNATType(natpolicy.SourceNATEnable, true, natpolicy.SourceNATType);
                 natpolicy.strComment = natRule.Comment;
@@ -728,9 +728,14 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public List<PolicyOrg> ApplyDestinationNatByRuleSet(string package)
         {
-            // The result is not used. It is called only because it registers VIP objects on
-            // natBase.
+            // The returned name is the one the apply steps use. Nothing is applied when no VIP
+            // object was created.
             string AddressName = GenerateVIP();
+            if (string.IsNullOrEmpty(AddressName))
+            {
+                return listNatPolicy;
+            }
+            vipName = AddressName;
 
             bool bExec = ApplyDestinationExactly_1_1(package);
             if (bExec)
@@ -766,6 +771,7 @@ namespace DalneTec.Model.Tuning
     /// </summary>
     public class SWDoubleRuleNatHelper : SWRuleNatHelper
     {
+        private string vipName;
         public SWDoubleRuleNatHelper(SWRuleNat nat, PolicyOrg policy, NATTuningBase Base)
         {
             natRule = nat;
@@ -1003,16 +1009,18 @@ namespace DalneTec.Model.Tuning
         }
 
         /// <summary>
-        /// Level 1.1 changes only the destination, in place. No IP pool is created, so source
-        /// translation is not applied at this level.
+        /// Level 1.1 changes the policy in place. The destination becomes the VIP, and IP pools
+        /// carry the source translation.
         /// </summary>
         public bool ApplyDoubleExactly_1_1(string package)
         {
             bool exec = DoubleRuleNat_Policy_1_1();
             if (exec)
             {
-                string VIPString = "vip-" + natRule.DstOrigAddr;
+                string VIPString = vipName;
                 fwRule.listDstAddr[0] = VIPString;
+
+                GenerateIPPool(fwRule);
 
                 fwRule.UpdateNATType(fwRule.SourceNATEnable, true, fwRule.SourceNATType);
 
@@ -1053,14 +1061,14 @@ namespace DalneTec.Model.Tuning
                 natpolicy.listSrcAddr.Clear();
                 natpolicy.listSrcAddr.Add(natRule.SrcOrigAddr);
 
-                string VIPString = "vip-" + natRule.DstOrigAddr;
+                string VIPString = vipName;
                 natpolicy.listDstAddr[0] = VIPString;
 
-                // This must run before GenerateIPPool. The pool step resets the NAT type, and
-                // calling it afterwards would undo the source NAT.
-                natpolicy.UpdateNATType(natpolicy.SourceNATEnable, true, natpolicy.SourceNATType);
-
+                // This must run after GenerateIPPool. The pool step resets the destination NAT,
+                // and the source NAT it sets is kept here.
                 GenerateIPPool(natpolicy);
+
+                natpolicy.UpdateNATType(natpolicy.SourceNATEnable, true, natpolicy.SourceNATType);
 
                 natpolicy.strComment = natRule.Comment;
                 if (!string.IsNullOrEmpty(natRule.AutoGenComment))
@@ -1097,12 +1105,12 @@ namespace DalneTec.Model.Tuning
                 natpolicy.listSrcAddr.Clear();
                 natpolicy.listSrcAddr.Add(natRule.SrcOrigAddr);
 
-                string VIPString = "vip-" + natRule.DstOrigAddr;
+                string VIPString = vipName;
                 natpolicy.listDstAddr[0] = VIPString;
 
-                natpolicy.UpdateNATType(natpolicy.SourceNATEnable, true, natpolicy.SourceNATType);
-
                 GenerateIPPool(natpolicy);
+
+                natpolicy.UpdateNATType(natpolicy.SourceNATEnable, true, natpolicy.SourceNATType);
 
                 natpolicy.strComment = natRule.Comment;
                 if (!string.IsNullOrEmpty(natRule.AutoGenComment))
@@ -1131,6 +1139,11 @@ namespace DalneTec.Model.Tuning
         public List<PolicyOrg> ApplyDoubleNatByRuleSet(string package)
         {
             string strVIPName = GenerateVIP();
+            if (string.IsNullOrEmpty(strVIPName))
+            {
+                return listNatPolicy;
+            }
+            vipName = strVIPName;
 
             bool bExec = ApplyDoubleExactly_1_1(package);
             if (bExec)
