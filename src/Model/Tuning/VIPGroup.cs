@@ -269,7 +269,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Groups named in the policy's destination addresses get the reference, as do all nested
-        /// VIPs and groups; every other group has this policy's reference removed.
+        /// VIPs and groups; every other group not nested in such a group has this policy's
+        /// reference removed.
         /// </summary>
         public void UpdatePolicyReference(string package, PolicyOrg p, VIPCollection vip)
         {
@@ -289,12 +290,32 @@ namespace DalneTec.Model.Tuning
                             nested.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
                         }
                     }
-                    else
+                    else if (!IsNestedInDstGroup(item.Name, p, vip))
                     {
                         item.DeleteReferencedPolicy(package, p.nIndex, ConverterManager.Instance.GetCurrentDomain(), p.gLocation);
                     }
                 }
             }
+        }
+
+        private bool IsNestedInDstGroup(string name, PolicyOrg p, VIPCollection vip)
+        {
+            foreach (KeyValuePair<ScopeType, List<VIPGroup>> kvp in FWCollection)
+            {
+                foreach (VIPGroup grp in kvp.Value)
+                {
+                    if (p.listDstAddr.Contains(grp.Name))
+                    {
+                        Dictionary<string, BaseFWObject> nestedObjs = new Dictionary<string, BaseFWObject>();
+                        GetNestedAddrObjs(grp, nestedObjs, vip);
+                        if (nestedObjs.ContainsKey(name))
+                        {
+                            return true;
+                        }
+                    }
+                }
+            }
+            return false;
         }
 
         /// <summary>
