@@ -38,12 +38,12 @@ namespace DalneTec.Model.Tuning
                         if (bRouteBase)
                             continue;
                         string strObjName = CurObjVpn.GetType().GetProperty("Name").GetValue(CurObjVpn, null).ToString();
-                        // Only names longer than the limit are collected; a trimmed name is not
-                        // checked against names that are already short and unchanged.
+                        // Only names longer than the limit are collected; a trimmed name that
+                        // matches an existing key in the scope counts as a conflict.
                         if (strObjName != null && strObjName.Length > FWObjNameLen)
                         {
                             string strTrimmedObjName = GetTrimmedName(strObjName);
-                            if (!newObjDic.ContainsKey(strTrimmedObjName))
+                            if (!newObjDic.ContainsKey(strTrimmedObjName) && !item.Value.ContainsKey(strTrimmedObjName))
                             {
                                 removeObjList.Add(strObjName);
                                 newObjDic.Add(strTrimmedObjName, CurObjVpn);
@@ -75,14 +75,14 @@ namespace DalneTec.Model.Tuning
                                 CurObjVpn.GetType().GetProperty("Name").SetValue(CurObjVpn, strTrimmedObjName, null);
                                 /* update policy reference, for example:  firewall-policy->set vpntunnel */
                                 Phase2Col.UpdateForMemberPKEdit("VPNALL", strObjName, strTrimmedObjName); 
-                                // Loops over every policy package, but each iteration repeats the
-                                // phase-2 update; the policy collection it fetches is not used.
+                                // Loops over every policy package and updates its policy
+                                // references.
                                 ITuningJob job = ConverterManager.Instance.CurrentTuningJob;
                                 List<string> packList = job.GetPolicyPackageList();
                                 foreach (string packItem in packList)
                                 {
                                     PolicyCollection policyCol = job.GetPolicyCollection(packItem);
-                                    Phase2Col.UpdateForMemberPKEdit("VPNALL", strObjName, strTrimmedObjName);
+                                    policyCol.UpdateForMemberPKEdit("VPNALL", strObjName, strTrimmedObjName);
                                 }
                             }
                         }
