@@ -145,6 +145,11 @@ namespace DalneTec.Presenter
         void _RoutePhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             (_view as MainWizardPanel).getLongTimeTaskPanel().getlabelX1().Text = "";
+            if (e.Error != null)
+            {
+                ConverterManager.Instance.CurrentLogger.Error("Parse Route File Failed: " + e.Error.Message);
+                _view.ShowErrorMessaage(e.Error.Message);
+            }
             // The busy state is cleared whether the route phase succeeded or failed.
             _view.IsInLongtimeWorkingStatus = false;
         }
@@ -152,6 +157,7 @@ namespace DalneTec.Presenter
         private Dictionary<string, string> DeCompressionToFiles(string RouteFileName)
         {
             Dictionary<string, string> RouteFiles = new Dictionary<string, string>();
+            string extractRoot = "RouteExtract_" + Guid.NewGuid().ToString("N");
 
             using (FileStream fileStreamIn = new FileStream(RouteFileName, FileMode.Open, FileAccess.Read))
             {
@@ -161,10 +167,11 @@ namespace DalneTec.Presenter
 
                     while (zipEntry != null)
                     {
-                        // Entries whose resolved path falls outside the process working directory
-                        // are skipped. Every other entry is written relative to that working
-                        // directory, not to the route file's folder.
-                        if (!IsInsideWorkingDirectory(zipEntry.Name))
+                        string entryPath = extractRoot + "/" + zipEntry.Name;
+                        // Entries whose resolved path falls outside the extraction folder are
+                        // skipped. Every other entry is written under that new folder in the
+                        // working directory, not to the route file's folder.
+                        if (!IsInsideWorkingDirectory(entryPath) || !Path.GetFullPath(entryPath).StartsWith(Path.GetFullPath(extractRoot) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                         {
                             zipEntry = zipInputStream.GetNextEntry();
                             continue;
@@ -172,12 +179,13 @@ namespace DalneTec.Presenter
 
                         if (zipEntry.IsDirectory)
                         {
-                            Directory.CreateDirectory(zipEntry.Name);
+                            Directory.CreateDirectory(entryPath);
                             zipEntry = zipInputStream.GetNextEntry();
                             continue;
                         }
 
-                        using (FileStream fileStreamOut = new FileStream(zipEntry.Name, FileMode.Create, FileAccess.Write))
+                        Directory.CreateDirectory(Path.GetDirectoryName(entryPath));
+                        using (FileStream fileStreamOut = new FileStream(entryPath, FileMode.Create, FileAccess.Write))
                         {
                             // Entries are copied in 4096-byte chunks until Read returns zero.
                             byte[] bts = new byte[4096];
@@ -211,7 +219,7 @@ namespace DalneTec.Presenter
                                     {
                                         firewall = "root";
                                     }
-                                    RouteFiles.Add(firewall, zipEntry.Name);
+                                    RouteFiles.Add(firewall, entryPath);
                                 }
                             }
                         }
