@@ -87,6 +87,12 @@ namespace DalneTec.Presenter
         private void _thirdPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             _TuningView.IsInLongtimeWorkingStatus = false;
+            if (e.Error != null)
+            {
+                ConverterManager.Instance.CurrentLogger.Error("Third phase failed： " + e.Error.Message);
+                _TuningView.RaiseError(e.Error.Message);
+                return;
+            }
             WindowManager.MainWindow._previousPanel = _TuningView._preWizard;
             WindowManager.MainWindow.NavigateToReport(_TuningView._preWizard);
         }
