@@ -12,10 +12,10 @@ namespace DalneTec.Utils
     public static class MiscUtil
     {
         /// <summary>
-        /// Unescaped '.' matches any character, so this accepts any run of word characters or
-        /// hyphens split by one other character, anchored only at the end.
+        /// Accepts an optional scheme, a host of dot-separated labels, an optional port and an optional
+        /// path, anchored at both ends.
         /// </summary>
-        public static string Uri_Regex_string = @"([\w-]+.)+[\w-]+(/[\w- ./?%&=])?$";
+        public static string Uri_Regex_string = @"^([\w-]+://)?([\w-]+\.)*[\w-]+(:\d+)?(/[\w- ./?%&=]*)?$";
         public static bool IsUri(string val)
         {
             return Regex.IsMatch(val, Uri_Regex_string);
