@@ -108,7 +108,7 @@ namespace DalneTec.Utils
             }
             
             string[] ipLen = ipStr.Split('.');
-            if (ipLen.Length == 4)
+            if (ipLen.Length == 4 && !ipLen.Any(string.IsNullOrEmpty))
             {
                 int ipByte1 = System.Convert.ToInt32(ipLen[0]);
                 int ipByte2 = System.Convert.ToInt32(ipLen[1]);
@@ -139,8 +139,8 @@ namespace DalneTec.Utils
                 }
                 else
                 {
-                    int maskLen = System.Convert.ToInt32(strSubnet[1]);
-                    if (maskLen >= 0 && maskLen <= 32)
+                    int maskLen;
+                    if (int.TryParse(strSubnet[1], out maskLen) && maskLen >= 0 && maskLen <= 32)
                     {
                         return true;
                     }
@@ -529,15 +529,15 @@ namespace DalneTec.Utils
                 strTemp1 = strRange1.Split('-');
                 if (strTemp1.Length == 2)
                 {
-                    startRange1 = IP2Int(strTemp1[0]);
-                    endRange1 = IP2Int(strTemp1[1]);
+                    startRange1 = RangeValue(strTemp1[0]);
+                    endRange1 = RangeValue(strTemp1[1]);
                 }
 
                 strTemp2 = strRange2.Split('-');
                 if (strTemp2.Length == 2)
                 {
-                    startRange2 = IP2Int(strTemp2[0]);
-                    endRange2 = IP2Int(strTemp2[1]);
+                    startRange2 = RangeValue(strTemp2[0]);
+                    endRange2 = RangeValue(strTemp2[1]);
                 }
 
 
@@ -586,6 +586,11 @@ namespace DalneTec.Utils
             return strRst;
         }
 
+
+        private static uint RangeValue(string str)
+        {
+            return str.Contains(".") ? IP2Int(str) : Convert.ToUInt32(str);
+        }
 
         public static List<string> MergeListRangeOverlap(List<string> listRangeOverlap)
         {
@@ -769,7 +774,7 @@ namespace DalneTec.Utils
             List<ServiceValueRange> listRst = new List<ServiceValueRange>();
             ServiceValueRange serviceRange1 = new ServiceValueRange();
 
-            if (listRangeOverlap.Count > 2)
+            if (listRangeOverlap.Count > 1)
             {
                 serviceRange1 = listRangeOverlap[0];
                 List<ServiceValueRange> listNextLoop = new List<ServiceValueRange>();
