@@ -114,11 +114,11 @@ namespace DalneTec.Controls
                     tmpInterfaceTuning.Interface = ConverterManager.Instance.CurrentConvertJob.InterfaceMappingListDictionary;
                     var serializeObject = JsonConvert.SerializeObject(tmpInterfaceTuning);
                     stringBuilder.Append(serializeObject);
-                    // ASCIIEncoding gives one byte per character, so the byte count equals
-                    // stringBuilder.Length. Characters outside ASCII are written as '?'.
-                    var encoding = new ASCIIEncoding();
+                    // UTF-8 may use several bytes per character, so the byte array length is
+                    // written rather than stringBuilder.Length.
+                    var encoding = new UTF8Encoding(false);
                     var bytes = encoding.GetBytes(stringBuilder.ToString());
-                    mystream.Write(bytes, 0, stringBuilder.Length);
+                    mystream.Write(bytes, 0, bytes.Length);
 
                     mystream.Close();
                 }
