@@ -185,6 +185,23 @@ namespace DalneTec.Tests
         }
 
         [Fact]
+        public void PolicyPackageWithASpaceInItsNameIsConverted()
+        {
+            string[] source = Source("sc-", "Corp Policy", Gateway("gw-a", "192.0.2.1", "eth0"));
+            P1WizardPanel wizard = Open(VendorModels.SmartCenter, GaldaviaModels.LORNELIO);
+            Next(wizard, P1EditSteps.DomainSource);
+            SetDomainFiles(wizard, "SmartCenter", source);
+            Next(wizard, P1EditSteps.DomainPolicySelection);
+            Assert.Equal(new[] { "Corp Policy" }, wizard.GetDomainSelectedPolicyPackage()["SmartCenter"]);
+            Next(wizard, P1EditSteps.FirewallSelection);
+            Next(wizard, P1EditSteps.InterfaceMapping);
+            StepMappingToResult(wizard);
+
+            Assert.Equal(new[] { "Corp Policy" }, ((CheckpointConvertJob)ConverterManager.Instance.CurrentConvertJob).ResolvedPolicyPackages);
+            Assert.Contains("set dstaddr \"web-1\"", File.ReadAllText(Path.Combine(_dir, "Output", "gw-a", "LORNELIO", "converted.conf")));
+        }
+
+        [Fact]
         public void UnreadableRouteFileKeepsTheFirewallStepWithTheEnginesMessage()
         {
             string[] source = Source("sc-", "Standard", Gateway("gw-a", "192.0.2.1", "eth0"));
