@@ -272,6 +272,58 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// The Export button and the Back button's backup write the job so that the Import button
+        /// reads back its accented text.
+        /// </summary>
+        [Fact]
+        public void Job25_ExportedAndBackedUpTuningKeepsNonAsciiTextThroughTheImport()
+        {
+            TuningJob job = NewConversion();
+            Middle(job)[0].strComment = "Zugang Büro";
+            TuningPanel panel = new TuningPanel(SlidePanels.MainWizard);
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tuningtests-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            try
+            {
+                foreach (string export in new[] { "btnExport_Click", "SaveTuningChanges" })
+                {
+                    string file = System.IO.Path.Combine(dir, export + ".txt");
+                    MethodInfo method = typeof(TuningPanel).GetMethod(export, BindingFlags.NonPublic | BindingFlags.Instance);
+                    ChooseFile(file, "Save");
+                    method.Invoke(panel, method.GetParameters().Length == 0 ? null : new object[] { null, EventArgs.Empty });
+                    ChooseFile(file, "Open");
+                    typeof(TuningPanel).GetMethod("btnImport_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
+                    Assert.Equal("Zugang Büro", Middle((TuningJob)ConverterManager.Instance.CurrentTuningJob)[0].strComment);
+                }
+            }
+            finally
+            {
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
+        /// Types the path into Mono's file dialog, which is a managed form, once it is shown: the
+        /// second plain combo box holds the file name.
+        /// </summary>
+        private static void ChooseFile(string path, string button)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                System.Windows.Forms.Form dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Modal);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                Func<System.Windows.Forms.Control, IEnumerable<System.Windows.Forms.Control>> all = null;
+                all = c => c.Controls.Cast<System.Windows.Forms.Control>().SelectMany(x => new[] { x }.Concat(all(x)));
+                all(dialog).Where(c => c.GetType() == typeof(System.Windows.Forms.ComboBox)).ElementAt(1).Text = path;
+                all(dialog).OfType<System.Windows.Forms.Button>().First(b => b.Text == button).PerformClick();
+            };
+            timer.Start();
+        }
+
+        /// <summary>
         /// CSV export and import are shown only with an accepted licence; this test starts behind
         /// that check, at the code the buttons run.
         /// </summary>
