@@ -358,7 +358,11 @@ namespace DalneTec.Model
                                 // generation, so the names written are the trimmed ones.
                                 tuningJob.TrimObjectName();
                                 SetConvertJobInfo("Tuning job generating configuration file...");
-                                DoConvertForThirdPhase(tuningJob);
+                                IConvertResult reportResult = DoConvertForThirdPhase(tuningJob);
+                                if (reportResult != null && reportResult.OperationStatus != ConvertOperationStatus.Succeed && reportResult.OperationStatus != ConvertOperationStatus.Limited)
+                                {
+                                    result = reportResult;
+                                }
                             }
                         }
                         catch (Exception e)
