@@ -93,6 +93,12 @@ namespace DalneTec.Presenter
                 _TuningView.RaiseError(e.Error.Message);
                 return;
             }
+            IConvertResult result = e.Result as IConvertResult;
+            if (result != null && result.OperationStatus != ConvertOperationStatus.Succeed && result.OperationStatus != ConvertOperationStatus.Limited)
+            {
+                _TuningView.RaiseError(result.ErrorMessage);
+                return;
+            }
             WindowManager.MainWindow._previousPanel = _TuningView._preWizard;
             WindowManager.MainWindow.NavigateToReport(_TuningView._preWizard);
         }
@@ -105,7 +111,7 @@ namespace DalneTec.Presenter
         {
             _TuningView.IsInLongtimeWorkingStatus = true;
             Model.IConvertJob job = ConverterManager.Instance.CurrentConvertJob;
-            job.DoConvertForThirdPhase(_TuningJob);
+            e.Result = job.DoConvertForThirdPhase(_TuningJob);
         }
 
         void _TuningView_PolicyPackageLoadEvent(object sender, EventArgs e)
