@@ -150,25 +150,32 @@ namespace DalneTec.Presenter
         {
 
             (_view as MainWizardPanel).getLongTimeTaskPanel().getlabelX1().Text = "";
+            if (e.Error != null)
+            {
+                ConverterManager.Instance.CurrentLogger.Error("Parse Route File Failed: " + e.Error.Message);
+                _view.ShowErrorMessaage(e.Error.Message);
+            }
             _view.IsInLongtimeWorkingStatus = false;
         }
 
         /// <summary>
-        /// Extracts a route zip into the current directory. Returns context name to extracted path,
-        /// only for non-empty files whose name is a known context.
+        /// Extracts a route zip into a new folder in the current directory. Returns context name to
+        /// extracted path, only for non-empty files whose name is a known context.
         /// </summary>
         private Dictionary<string, string> DeCompressionToFiles(String RouteFileName)
         {
             Dictionary<string, string> result = new Dictionary<string, string>();
+            string extractRoot = "RouteExtract_" + Guid.NewGuid().ToString("N");
             using (FileStream inS = new FileStream(RouteFileName, FileMode.Open, FileAccess.Read))
             using (ZipInputStream zipInput = new ZipInputStream(inS))
             {
                 ZipEntry theEntry = zipInput.GetNextEntry();
                 while (theEntry != null)
                 {
-                    // Entries that would resolve outside the current directory, such as "../x" or
+                    string entryPath = extractRoot + "/" + theEntry.Name;
+                    // Entries that would resolve outside the extraction folder, such as "../x" or
                     // absolute paths, are skipped without being written.
-                    if (!IsInsideWorkingDirectory(theEntry.Name))
+                    if (!IsInsideWorkingDirectory(entryPath) || !Path.GetFullPath(entryPath).StartsWith(Path.GetFullPath(extractRoot) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                     {
                         theEntry = zipInput.GetNextEntry();
                         continue;
@@ -176,11 +183,12 @@ namespace DalneTec.Presenter
                     if (theEntry.IsDirectory)
                     {
                         // Creates the directory so that later entries under it can be written.
-                        DirectoryInfo dri = Directory.CreateDirectory(theEntry.Name);
+                        DirectoryInfo dri = Directory.CreateDirectory(entryPath);
                         theEntry = zipInput.GetNextEntry();
                         continue;
                     }
-                    using (FileStream outS = new FileStream(theEntry.Name, FileMode.Create, FileAccess.Write))
+                    Directory.CreateDirectory(Path.GetDirectoryName(entryPath));
+                    using (FileStream outS = new FileStream(entryPath, FileMode.Create, FileAccess.Write))
                     {
                         byte[] btArray = new byte[4096];
                         int n = 0;
@@ -205,7 +213,7 @@ namespace DalneTec.Presenter
                                     contextName = "root";
                                 // A second entry that resolves to the same context name makes Add
                                 // throw.
-                                result.Add(contextName, theEntry.Name);
+                                result.Add(contextName, entryPath);
                             }
                                 
                         }
@@ -288,11 +296,11 @@ namespace DalneTec.Presenter
                         else
                             _cachedParseResult.Add(kvp.Key, retResult);
                     }
-                    int index2 = kvp.Value.LastIndexOf('/');
+                    int index2 = kvp.Value.IndexOf('/');
                     if(index2 >= 0)
                     {
                         string dirname = kvp.Value.Substring(0, index2);
-                        // Each directory extracted from a zip is collected once and removed
+                        // The folder a zip was extracted into is collected once and removed
                         // recursively after all files are parsed; it must resolve inside the
                         // working directory. A single route file's own folder is never removed.
                         if(!routeDir.Contains(dirname) && convertSourcePath.Contains(".zip") && IsInsideWorkingDirectory(dirname))
