@@ -178,6 +178,23 @@ namespace DalneTec.Tests
         }
 
         [Fact]
+        public void CiscoRouteZipWithAFolderAndNoFolderEntryIsImported()
+        {
+            string zip = Path.Combine(_dir, "routes.zip");
+            using (var stream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(zip)))
+            {
+                stream.PutNextEntry(new ICSharpCode.SharpZipLib.Zip.ZipEntry("routes/admin.txt"));
+                byte[] text = System.Text.Encoding.ASCII.GetBytes("S    10.9.9.0 255.255.255.0 [1/0] via 192.168.1.254, inside\n");
+                stream.Write(text, 0, text.Length);
+            }
+            MainWizardPanel wizard = Open(Vendors.Cisco, VendorModels.ASA, Demo("cisco-asa.txt"));
+            wizard.pnlSource.CiscoRouteFile = zip;
+            StepToResult(wizard);
+
+            Assert.Contains(ConverterManager.Instance.CurrentConvertJob.RouteList.Values.SelectMany(x => x), r => r.Network == "10.9.9.0");
+        }
+
+        [Fact]
         public void VpnStepWantsTheIsakmpModeAndConvertsIt()
         {
             string source = Path.Combine(_dir, "vpn.txt");
