@@ -227,6 +227,29 @@ end
         }
 
         [Fact]
+        public void VlanOfAMappedPortAndAnAccentedAliasKeepTheirNames()
+        {
+            string source = Source43.Replace("        set allowaccess ping https ssh\n", "        set allowaccess ping https ssh\n        set alias \"B\u00fcro\"\n")
+                .Replace("    edit \"wan1\"\n", "    edit \"internal.10\"\n        set vdom \"root\"\n        set interface \"internal\"\n        set vlanid 10\n        set type vlan\n    next\n    edit \"wan1\"\n");
+            var job = (GaldaviaGateConvertJob)ConverterManager.Instance.MakeANewConversionJob(Vendors.Garleto);
+            job.SourceConfigFilePath = Write("fw43.conf", source);
+            job.TargetConfigFilePath = Write("fw54.conf", Target54);
+            job.Do435052To54Conversion = true;
+            job.OutputDirBase = Path.Combine(_dir, "Output", "fw43.conf");
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForFirstPhase(null).OperationStatus);
+            job.InterfaceResolveList = new Dictionary<string, List<InterfaceResolve>>
+            {
+                { "root", new List<InterfaceResolve> { new InterfaceResolve { OrigName = "\"internal\"", MapName = "\"port1\"" } } }
+            };
+            job.DoLORNELIOConversion();
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForSecondPhase(null).OperationStatus);
+
+            string output = File.ReadAllText(Path.Combine(_dir, "Output", "fw43.conf", "GaldaviaGate", "FW43.txt"));
+            Assert.Contains("edit \"port1.10\"", output);
+            Assert.Contains("set alias \"B\u00fcro\"", output);
+        }
+
+        [Fact]
         public void WizardChecksTheDeviceLoginAndTakesItsBackupAsTheTarget()
         {
             string target = Write("device.conf", Target54);
