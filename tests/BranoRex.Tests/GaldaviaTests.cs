@@ -260,6 +260,11 @@ end
             {
                 device.StandardOutput.ReadLine();
                 MainWizardPanel wizard = Open(true);
+                wizard.pnlSource.Controls.Find("txtTargetIP", true)[0].Text = "127.0.0.";
+                wizard.pnlSource.Controls.Find("txtUserName", true)[0].Text = "admin";
+                wizard.GoNext();
+                Assert.Equal(EditSteps.Source, wizard.CurrentStep);
+
                 wizard.pnlSource.Controls.Find("txtTargetIP", true)[0].Text = "127.0.0.1";
                 wizard.pnlSource.Controls.Find("txtUserName", true)[0].Text = "admin";
                 wizard.pnlSource.Controls.Find("txtPassword", true)[0].Text = "wrong";
