@@ -206,11 +206,13 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// For each group, checks whether policy p names it. If so, the policy is recorded on the
-        /// group and on every object nested inside it at any depth. If not, any earlier record of p
-        /// is removed from the group.
+        /// group and, after the walk, on every object nested inside it at any depth, so a nested
+        /// group met later keeps it. If not, any earlier record of p is removed from the group.
         /// </summary>
         public void UpdatePolicyReference(string package, PolicyOrg p, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD)
         {
+            // search all the embedded members within group and add the referenced policy list
+            Dictionary<string, BaseFWObject> objDic = new Dictionary<string, BaseFWObject>();
             foreach (KeyValuePair<ScopeType, List<AddressGroup>> kpProfileMap in FWCollection)
             {
                 foreach (AddressGroup grp in kpProfileMap.Value)
@@ -218,14 +220,7 @@ namespace DalneTec.Model.Tuning
                     if(p.HasReferenceAddress(grp.Name))
                     {
                         grp.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
-
-                        // search all the embedded members within group and add the referenced policy list
-                        Dictionary<string, BaseFWObject> objDic = new Dictionary<string, BaseFWObject>();
                         GetNestedAddrObjs(grp, objDic, AI, AR, AD);
-                        foreach (KeyValuePair<string, BaseFWObject> kp in objDic)
-                        {
-                            kp.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
-                        }
                     }
                     else
                     {
@@ -235,10 +230,16 @@ namespace DalneTec.Model.Tuning
                     }
                 }
             }
+            foreach (KeyValuePair<string, BaseFWObject> kp in objDic)
+            {
+                kp.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
+            }
         }
 
         public void UpdatePolicyReference(string package, MulticastPolicy p, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD)
         {
+            // search all the embedded members within group and add the referenced policy list
+            Dictionary<string, BaseFWObject> objDic = new Dictionary<string, BaseFWObject>();
             foreach (KeyValuePair<ScopeType, List<AddressGroup>> kpProfileMap in FWCollection)
             {
                 foreach (AddressGroup grp in kpProfileMap.Value)
@@ -246,20 +247,17 @@ namespace DalneTec.Model.Tuning
                     if (p.HasReferenceAddress(grp.Name))
                     {
                         grp.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
-
-                        // search all the embedded members within group and add the referenced policy list
-                        Dictionary<string, BaseFWObject> objDic = new Dictionary<string, BaseFWObject>();
                         GetNestedAddrObjs(grp, objDic, AI, AR, AD);
-                        foreach (KeyValuePair<string, BaseFWObject> kp in objDic)
-                        {
-                            kp.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
-                        }
                     }
                     else
                     {
                         grp.DeleteReferencedMulticastPolicy(package, p.strName, ConverterManager.Instance.GetCurrentDomain());
                     }
                 }
+            }
+            foreach (KeyValuePair<string, BaseFWObject> kp in objDic)
+            {
+                kp.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
             }
         }
 
