@@ -163,30 +163,30 @@ namespace DalneTec.Model.Tuning
         }
         /// <summary>
         /// A referenced group also passes the reference down to every object and group nested under
-        /// it; groups not referenced only drop their own reference, and their nested objects are
-        /// left as they are.
+        /// it, after the walk, so a nested group met later keeps it; groups not referenced only drop
+        /// their own reference, and their nested objects are left as they are.
         /// </summary>
         public void UpdatePolicyReference(string package, PolicyOrg p, ServiceTCPUDPCollection AI,ServiceICMPCollection AR,ServiceOtherCollection AD)
         {
+            // the services nested in a referenced group are referenced by the policy as well
+            Dictionary<string, BaseFWObject> nestedObj = new Dictionary<string, BaseFWObject>();
             foreach (var kvp in FWCollection)
                 foreach (ServiceGroup ser in kvp.Value)
                 {
                     if (p.HasReferenceService(ser.Name))
                     {
                         ser.AddReferencePolicy(package, p,  ConverterManager.Instance.GetCurrentDomain());                     
-                        // the services nested in this group are referenced by the policy as well
-                        Dictionary<string, BaseFWObject> nestedObj = new Dictionary<string, BaseFWObject>();
                         GetNestedAddrObjs(ser, nestedObj, AI, AR, AD);
-                        foreach (var val in nestedObj.Values)
-                        {
-                            val.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());                      
-                        }
                     }
                     else
                     {
                         ser.DeleteReferencedPolicy(package,p.nIndex, ConverterManager.Instance.GetCurrentDomain(),p.gLocation);
                     }
                 }
+            foreach (var val in nestedObj.Values)
+            {
+                val.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
+            }
         }
 
         /// <summary>
