@@ -138,7 +138,7 @@ namespace DalneTec.Model.Tuning
                         if (strObjName != null && strObjName.Length > FWObjNameLen)
                         {
                             string strTrimmedObjName = GetTrimmedName(strObjName);
-                            if (!newObjDic.ContainsKey(strTrimmedObjName))
+                            if (!newObjDic.ContainsKey(strTrimmedObjName) && !item.Value.ContainsKey(strTrimmedObjName))
                             {
                                 removeObjList.Add(strObjName);
                                 newObjDic.Add(strTrimmedObjName, CurObjVpn);
