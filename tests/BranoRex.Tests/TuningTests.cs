@@ -174,6 +174,45 @@ namespace DalneTec.Tests
             Assert.Equal("2", view.Policies.Single().strName);
         }
 
+        /// <summary>
+        /// A policy names outer groups whose inner groups come after them: the inner groups are
+        /// used by the policy too, and the conversion's cleanup of unused objects keeps them.
+        /// </summary>
+        [Fact]
+        public void Job22_GroupsNestedInThePolicysGroupsAreUsedByItAndKept()
+        {
+            ConverterManager.Instance.MakeANewConversionJob(Vendors.Cisco);
+            ConfigurationCollection cc = new ConfigurationCollection();
+            cc.CurrVDOM = "root";
+            cc.AddressesIP["h1"] = new Address("10.0.0.1", "255.255.255.255", "any") { Name = "h1" };
+            cc.AddressGroups.Add(new AddressGroup(0, "g-outer") { MemberList = new List<string>() { "g-inner" } });
+            cc.AddressGroups.Add(new AddressGroup(1, "g-inner") { MemberList = new List<string>() { "h1" } });
+            cc.ServicesTCPUDP["web"] = new ServiceTCPUDP("tcp", "80", "") { Name = "web" };
+            cc.ServiceGroups.Add(new ServiceGroup(0, "s-outer") { MemberList = new List<string>() { "s-inner" } });
+            cc.ServiceGroups.Add(new ServiceGroup(1, "s-inner") { MemberList = new List<string>() { "web" } });
+            cc.VIPs["v1"] = new VIP() { Name = "v1", ExtInterface = "any", ExtIPStart = "192.0.2.5", ExtIPEnd = "192.0.2.5", MappedIPStart = "10.0.0.5" };
+            cc.VIPGroups.Add(new VIPGroup("vg-outer") { MemberList = new List<string>() { "vg-inner" } });
+            cc.VIPGroups.Add(new VIPGroup("vg-inner") { MemberList = new List<string>() { "v1" } });
+            PolicyOrg policy = NewPolicy("1", "g-outer");
+            policy.listDstAddr = new List<string>() { "vg-outer" };
+            policy.listService = new List<string>() { "s-outer" };
+            cc.PolicyPackages["root"] = new List<PolicyOrg>() { policy };
+            ConverterManager.Instance.SetTuningJob(cc);
+            TuningJob job = (TuningJob)ConverterManager.Instance.CurrentTuningJob;
+            FakeTuningView view = new FakeTuningView() { SelectedPolicyPackage = "root" };
+            new TuningPresenter(view);
+
+            view.Raise("PolicyLocateEvent", new PolicyLocateEventArgs("AddressGroup", "g-inner"));
+            Assert.Equal("1", view.Policies.Single().strName);
+            view.Raise("PolicyLocateEvent", new PolicyLocateEventArgs("ServiceGroup", "s-inner"));
+            Assert.Equal("1", view.Policies.Single().strName);
+
+            job.CleanupByPolicyReference();
+            Assert.Equal(new[] { "g-outer", "g-inner" }, job.AddressGroups.Select(g => g.Name));
+            Assert.Equal(new[] { "s-outer", "s-inner" }, job.ServiceGroups.Select(g => g.Name));
+            Assert.Equal(new[] { "vg-outer", "vg-inner" }, job.VIPGroups.Select(g => g.Name));
+        }
+
         [Fact]
         public void Job23_PoliciesAreEditedAddedDeletedReorderedAndRenumbered()
         {
