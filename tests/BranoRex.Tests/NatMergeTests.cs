@@ -85,6 +85,25 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// Under NAT-control an interface without a security level (dmz) is left out of the
+        /// reachable interfaces, and the source NAT still merges into policy 1.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_NatControl_WithAnInterfaceWithoutSecurityLevel()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"),
+                Policy("1", "n-inside", "all"), Policy("2", "all", "all"));
+            string nat = "{'natControl':1,'PIXNatIF':{'inside':{'Alias':'inside','Name':'inside','MappedName':'port1','Security':'100','IP':'10.0.0.1','Mask':'255.255.255.0'}," +
+                "'outside':{'Alias':'outside','Name':'outside','MappedName':'port2','Security':'0','IP':'1.1.1.1','Mask':'255.255.255.0'}," +
+                "'dmz':{'Alias':'dmz','Name':'dmz','MappedName':'port3','Security':'','IP':'10.0.2.1','Mask':'255.255.255.0'}}," +
+                "'PIXSource':{'root':[{'RealIF':'inside','MappedIF':'outside','NatID':'1','RealType':'network','RealAddr':'10.0.0.0','RealMask':'255.255.255.0'," +
+                "'MappedType':'ippool','MappedStartIP':'1.1.1.10','MappedEndIP':'1.1.1.20','CommentLine':['nat (inside) 1 10.0.0.0 255.255.255.0','global (outside) 1 1.1.1.10-1.1.1.20']}]}}";
+
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoDynamicNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "1 n-inside>all nat2 ippool-1.1.1.10-1.1.1.20", "2 all>all nat0" }, Rows(tuning));
+        }
+
+        /// <summary>
         /// The merge replaces the policies with clones; the objects then list each policy once.
         /// </summary>
         [Fact]
