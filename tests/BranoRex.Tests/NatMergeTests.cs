@@ -119,6 +119,21 @@ namespace DalneTec.Tests
                 .Select(p => p.strName + " " + string.Join(",", p.listSrcAddr) + ">" + string.Join(",", p.listDstAddr)));
         }
 
+        /// <summary>
+        /// Under the central NAT merge a network static becomes a VIP from the mapped (public)
+        /// range onto the real network.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_CentralStaticNetworkNat_VipMapsTheMappedRangeOntoTheRealNetwork()
+        {
+            string config = Config("", Addr("n-web", "10.0.0.0", "255.255.255.0"), Policy("1", "all", "n-web", "port2", "port1"));
+            string nat = "{" + PIXIF + ",'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'outside','RealType':'network','RealAddr':'10.0.0.0'," +
+                "'MappedType':'ip','MappedAddr':'1.1.2.0','Netmask':'255.255.255.0','Comment':'static (inside,outside) 1.1.2.0 10.0.0.0 netmask 255.255.255.0'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => j.EnableCentralNATMerge = true, config, nat);
+            VIP vip = tuning.VIPs.Values.Single();
+            Assert.Equal(new[] { "1.1.2.0", "1.1.2.255", "10.0.0.0" }, new[] { vip.ExtIPStart, vip.ExtIPEnd, vip.MappedIPStart });
+        }
+
         [Fact]
         public void CiscoASA_ObjectNat()
         {
