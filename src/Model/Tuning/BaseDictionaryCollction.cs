@@ -531,7 +531,7 @@ namespace DalneTec.Model.Tuning
                                 deleteList.Add(name);
 
                                 string newTrimmedName = GetTrimmedName(name);
-                                if (!newDic.ContainsKey(newTrimmedName))
+                                if (!newDic.ContainsKey(newTrimmedName) && !c.Value.ContainsKey(newTrimmedName))
                                 {
                                     o.GetType().GetProperty("Name").SetValue(o, newTrimmedName, null);
                                     if (o.GetType().GetProperty("OrigName") != null)
@@ -545,7 +545,8 @@ namespace DalneTec.Model.Tuning
                                 }
                                 else
                                 {
-                                    int count = trimStrCount[newTrimmedName];
+                                    int count;
+                                    trimStrCount.TryGetValue(newTrimmedName, out count);
                                     trimStrCount[newTrimmedName] = count + 1;
                                     // A suffixed name can still equal an existing key in c.Value,
                                     // which makes the later Add throw.
@@ -621,9 +622,10 @@ namespace DalneTec.Model.Tuning
                                 deleteList.Add(name);
 
                                 string newTrimmedName = GetTrimmedName(name);
-                                if (newDic.ContainsKey(newTrimmedName))
+                                if (newDic.ContainsKey(newTrimmedName) || c.Value.ContainsKey(newTrimmedName))
                                 {
-                                    int count = trimStrCount[newTrimmedName];
+                                    int count;
+                                    trimStrCount.TryGetValue(newTrimmedName, out count);
                                     trimStrCount[newTrimmedName] = count + 1;
                                     newTrimmedName = GetTrimmedName(name, count);
                                 }
