@@ -110,6 +110,7 @@ namespace DalneTec.Model.Tuning
                 {
                     Dictionary<string, T> trimmedDic = new Dictionary<string, T>();
                     List<string> toRemove = new List<string>();
+                    Dictionary<string, int> trimStrCount = new Dictionary<string, int>();
                     foreach (var kvpIn in kvpOut.Value)
                     {
                         T ser = kvpIn.Value;
@@ -119,6 +120,13 @@ namespace DalneTec.Model.Tuning
                         {
                             toRemove.Add(name);
                             string trName = GetTrimmedName(name);
+                            if (trimmedDic.ContainsKey(trName) || kvpOut.Value.ContainsKey(trName))
+                            {
+                                int count;
+                                trimStrCount.TryGetValue(trName, out count);
+                                trimStrCount[trName] = count + 1;
+                                trName = GetTrimmedName(name, count);
+                            }
                             ser.GetType().GetProperty("Name").SetValue(ser, trName, null);
                             // OrigName is kept only when the concrete type has that property, so
                             // the original name survives for display or export.
@@ -141,8 +149,8 @@ namespace DalneTec.Model.Tuning
                         }
                     }
 
-                    // Old keys are removed before new ones are added; a trimmed name that already
-                    // exists as a key makes Add throw, which the catch logs and rethrows.
+                    // Old keys are removed before new ones are added; a trimmed name that is
+                    // already taken gets an "_index" suffix instead.
                     if (toRemove.Count > 0)
                     {
                         foreach (var key in toRemove)
