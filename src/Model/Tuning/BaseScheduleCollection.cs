@@ -74,10 +74,9 @@ namespace DalneTec.Model.Tuning
         /// <summary>
         /// Renamed keys are collected and re-added after the loop, because changing a dictionary
         /// while enumerating it throws. Renaming also updates the group members and every policy
-        /// package so references follow the new name. If two long names trim to the same value,
-        /// NewDict.Add throws and the error is logged and rethrown. Only the Name property is read,
-        /// not the dictionary key, so a key different from Name can leave the Remove call matching
-        /// nothing.
+        /// package so references follow the new name. A trimmed name that is already taken gets an
+        /// "_index" suffix. Only the Name property is read, not the dictionary key, so a key
+        /// different from Name can leave the Remove call matching nothing.
         /// </summary>
         public void TrimObjectName(ScheduleGroupCollection GroupCol)
         {
@@ -87,6 +86,7 @@ namespace DalneTec.Model.Tuning
                 {
                     Dictionary<string, T> NewDict = new Dictionary<string, T>();
                     List<string> deleteList = new List<string>();
+                    Dictionary<string, int> trimStrCount = new Dictionary<string, int>();
                     foreach (var objKvp in kvp.Value)
                     {
                         T FwTag = objKvp.Value;
@@ -97,6 +97,13 @@ namespace DalneTec.Model.Tuning
                             deleteList.Add(name);
 
                             string trimedName = GetTrimmedName(name);
+                            if (NewDict.ContainsKey(trimedName) || kvp.Value.ContainsKey(trimedName))
+                            {
+                                int count;
+                                trimStrCount.TryGetValue(trimedName, out count);
+                                trimStrCount[trimedName] = count + 1;
+                                trimedName = GetTrimmedName(name, count);
+                            }
                             FwTag.GetType().GetProperty("Name").SetValue(FwTag, trimedName, null);
                             NewDict.Add(trimedName, FwTag);
 
@@ -143,6 +150,7 @@ namespace DalneTec.Model.Tuning
                 {
                     Dictionary<string, T> NewDict = new Dictionary<string, T>();
                     List<string> deleteList = new List<string>();
+                    Dictionary<string, int> trimStrCount = new Dictionary<string, int>();
                     foreach (var objKvp in kvp.Value)
                     {
                         T FwTag = objKvp.Value;
@@ -153,6 +161,13 @@ namespace DalneTec.Model.Tuning
                             deleteList.Add(name);
 
                             string trimedName = GetTrimmedName(name);
+                            if (NewDict.ContainsKey(trimedName) || kvp.Value.ContainsKey(trimedName))
+                            {
+                                int count;
+                                trimStrCount.TryGetValue(trimedName, out count);
+                                trimStrCount[trimedName] = count + 1;
+                                trimedName = GetTrimmedName(name, count);
+                            }
                             FwTag.GetType().GetProperty("Name").SetValue(FwTag, trimedName, null);
                             NewDict.Add(trimedName, FwTag);
 
