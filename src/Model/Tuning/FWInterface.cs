@@ -414,6 +414,7 @@ namespace DalneTec.Model.Tuning
                 {
                     Dictionary<string, Zone> tempDict = new Dictionary<string, Zone>();
                     List<string> keyToRemove = new List<string>();
+                    Dictionary<string, int> trimStrCount = new Dictionary<string, int>();
                     foreach (var item in dict.Value)
                     {
                         Zone obj = item.Value;
@@ -424,9 +425,15 @@ namespace DalneTec.Model.Tuning
                         {
                             keyToRemove.Add(propValue);
                             string strNewName = GetTrimmedName(propValue);
+                            // A trimmed name that is already taken gets an "_index" suffix.
+                            if (tempDict.ContainsKey(strNewName) || dict.Value.ContainsKey(strNewName))
+                            {
+                                int count;
+                                trimStrCount.TryGetValue(strNewName, out count);
+                                trimStrCount[strNewName] = count + 1;
+                                strNewName = GetTrimmedName(propValue, count);
+                            }
                             obj.GetType().GetProperty("Name").SetValue(obj, strNewName, null);
-                            // Throws if two zones trim to the same name. The exception is logged
-                            // and rethrown, and the dictionary is left unchanged for this scope.
                             tempDict.Add(strNewName,obj);
                             //PolicyCol
                             ITuningJob tuningjob = ConverterManager.Instance.CurrentTuningJob;
