@@ -750,8 +750,9 @@ namespace DalneTec.Model.Tuning
                 policy.listDstIntf.Add(natBase.ASANatIF[natStatic.MappedIF].MappedName);
             }
 
-            // Only the first source address is passed to GetOverlapAddressName.
-            policy.listSrcAddr = GetOverlapAddressName(natStatic.RealAddr, fwRule.listSrcAddr[0]);
+            // Only the source address that matches the NAT address by name is passed to
+            // GetOverlapAddressName.
+            policy.listSrcAddr = GetOverlapAddressName(natStatic.RealAddr, fwRule.listSrcAddr.Find(s => CheckAddressName(natStatic.RealAddr, new List<string>() { s })));
 
             if (UseCentralNat)
             {
