@@ -338,7 +338,7 @@ namespace DalneTec.Model.Tuning
             NewPolicy.UpdateNATType(true, false, SNATType.Interface);
 
 
-            NewPolicy.listSrcAddr = GetOverlapAddressName(NewPolicy.listSrcAddr[0], natTwice.SrcRealAddr);
+            NewPolicy.listSrcAddr = GetOverlapAddressName(NewPolicy.listSrcAddr.Find(s => CheckAddressName(natTwice.SrcRealAddr, new System.Collections.Generic.List<string>() { s })), natTwice.SrcRealAddr);
 
             if (!string.IsNullOrEmpty(natTwice.DstRealAddr))
             {
