@@ -342,8 +342,8 @@ namespace DalneTec.Model.Tuning
             PolicyOrg new_fwRule = this.fwRule.Clone();
             this.MergeInterface(new_fwRule, natTwice.RealIF, natTwice.MappedIF);
             // The source list is replaced by the names shared between the NAT real source and the
-            // policy's first source entry.
-            new_fwRule.listSrcAddr = this.GetOverlapAddressName(natTwice.SrcRealAddr, new_fwRule.listSrcAddr[0]);
+            // policy's source entry that matches it by name.
+            new_fwRule.listSrcAddr = this.GetOverlapAddressName(natTwice.SrcRealAddr, new_fwRule.listSrcAddr.Find(s => CheckAddressName(natTwice.SrcRealAddr, new List<string>() { s })));
             if (!string.IsNullOrEmpty(natTwice.DstRealAddr))
             {
                 new_fwRule.listDstAddr = this.GetOverlapAddressName(natTwice.DstRealAddr, new_fwRule.listDstAddr[0]);
