@@ -199,7 +199,7 @@ namespace DalneTec.Model.Tuning
 
             PolicyOrg newFwRule = fwRule.Clone();
             MergeInterface(newFwRule, natTwice.RealIF, natTwice.MappedIF, true);
-            newFwRule.listSrcAddr = GetOverlapAddressName(newFwRule.listSrcAddr[0], natTwice.SrcRealAddr);
+            newFwRule.listSrcAddr = GetOverlapAddressName(newFwRule.listSrcAddr.Find(s => CheckAddressName(natTwice.SrcRealAddr, new List<string>() { s })), natTwice.SrcRealAddr);
             // The service of the clone is narrowed to the mapped service, while the original
             // policy stays as it was.
             MergeService(newFwRule, natTwice.DstMappedServ);
