@@ -220,7 +220,7 @@ namespace DalneTec.Model.Tuning
             PolicyOrg newpo = this.fwRule.Clone();
             MergeInterface(newpo, natTwice.RealIF, natTwice.MappedIF);
             newpo.listSrcAddr = this.GetOverlapAddressName(
-                newpo.listSrcAddr[0], natTwice.SrcRealAddr);
+                newpo.listSrcAddr.Find(s => this.CheckAddressName(natTwice.SrcRealAddr, new List<string>() { s })), natTwice.SrcRealAddr);
             MergeService(newpo, natTwice.DstMappedServ);
             if (TuningUtil.ListEqual(fwRule.listDstIntf, newpo.listDstIntf)
                 && TuningUtil.ListEqual(fwRule.listSrcAddr, newpo.listSrcAddr)
