@@ -185,7 +185,7 @@ namespace DalneTec.Model.Tuning
                 newFwRule.listPoolName = listPoolNames;
                 newFwRule.UpdateNATType(true, false, SNATType.IPPool);
             }
-            newFwRule.listSrcAddr = GetOverlapAddressName(newFwRule.listSrcAddr[0], natTwice.SrcRealAddr);
+            newFwRule.listSrcAddr = GetOverlapAddressName(newFwRule.listSrcAddr.Find(s => CheckAddressName(natTwice.SrcRealAddr, new List<string>() { s })), natTwice.SrcRealAddr);
             if (!string.IsNullOrEmpty(natTwice.DstRealAddr))
             {
                 string dntAdddr = natTwice.DstRealAddr;
