@@ -3262,8 +3262,7 @@ namespace DalneTec.Model.Tuning
             return compSrcAddr;
         }
         /// <summary>
-        /// Central pass 4. Unlike pass 4, the source swap below checks only the access rule's list
-        /// size.
+        /// Central pass 4.
         /// </summary>
         public bool OptimizePolicy_Central_Rule4()
         {
@@ -3279,10 +3278,9 @@ namespace DalneTec.Model.Tuning
                         if (this.IsFirewallPolicy(policyNext.strOriginal))
                         {
                             List<string> listOverlap = TuningUtil.GetListNameOverlap(policyOriginal.listSrcAddr, policyNext.listSrcAddr);
-                            // When all of the access rule's source names appear in the NAT rule,
-                            // the NAT rule takes the access rule's sources and source interfaces,
-                            // even if it has extra names.
-                            if (listOverlap.Count == policyNext.listSrcAddr.Count)
+                            // If both rules hold the same source names, the NAT rule takes the
+                            // access rule's sources and source interfaces.
+                            if (listOverlap.Count == policyOriginal.listSrcAddr.Count && listOverlap.Count == policyNext.listSrcAddr.Count)
                             {
                                 policyOriginal.listSrcAddr = policyNext.listSrcAddr;
                                 policyOriginal.listSrcIntf = policyNext.listSrcIntf;
