@@ -156,6 +156,26 @@ namespace DalneTec.Tests
             Assert.Equal("1.1.1.7", tuning.IPPools["ippool-1.1.1.7"].StartIP);
         }
 
+        const string ASAIF = "'ASANatIF':{'inside':{'MappedName':'port1','IP':'10.0.0.1','Mask':'255.255.255.0'},'outside':{'MappedName':'port2','IP':'1.1.1.1','Mask':'255.255.255.0'}}";
+
+        /// <summary>
+        /// Rules that hold the NAT address beside other addresses keep them: the NAT gets its own policy.
+        /// </summary>
+        [Fact]
+        public void CiscoASA_ObjectStaticNat_RuleWithSeveralAddresses()
+        {
+            string config = Config("'nMajorVersion':9,'nMinorVersion':1,'AddressGroups':[{'Name':'g-srv','MemberList':['n-app']}],",
+                Addr("n-app", "10.0.1.0", "255.255.255.0") + "," + Addr("h-x", "10.0.2.5", "255.255.255.255") + "," + Addr("h-web", "10.0.0.5", "255.255.255.255") + "," +
+                Addr("web", "10.0.0.5", "255.255.255.255") + "," + Addr("h-mail", "10.0.0.6", "255.255.255.255"),
+                Policy("1", "h-x','g-srv", "all"), Policy("2", "all", "h-mail','web", "port2", "port1"));
+            string nat = "{" + ASAIF + ",'ASAStatic':{'root':[" +
+                "{'ObjectName':'h-web','RealIF':'inside','MappedIF':'outside','RealAddr':'h-web','MappedType':'ip','MappedAddr':'1.1.1.5','Comment':['object network h-web','nat (inside,outside) static 1.1.1.5']}," +
+                "{'ObjectName':'n-app','RealIF':'inside','MappedIF':'outside','RealAddr':'n-app','MappedType':'ip','MappedAddr':'1.1.2.0','Comment':['object network n-app','nat (inside,outside) static 1.1.2.0']}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.ASA, j => ((CiscoConvertJob)j).CiscoObjectStaticNatMergeDepth = NATMergeDepth.Content, config, nat);
+            // The source NAT policy takes the network found through the group, not the first source; h-mail keeps its policy.
+            Assert.Equal(new[] { "11 n-app>all nat2 ippool-1.1.2.0-1.1.2.255", "1 h-x,g-srv>all nat0", "12 all>vip-1.1.1.5 nat3", "2 all>h-mail,web nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void CiscoIOS_DynamicNat()
         {
