@@ -177,6 +177,17 @@ namespace DalneTec.Tests
         }
 
         [Fact]
+        public void CiscoASA_TwiceStaticNat_MappedOneAddressBelowTheRealGetsVIP()
+        {
+            string config = Config("'nMajorVersion':9,'nMinorVersion':1,", Addr("h-web", "10.0.0.5", "255.255.255.255"), Policy("1", "h-web", "all"));
+            string nat = "{" + ASAIF + ",'ASATwice':{'root':[{'RealIF':'inside','MappedIF':'outside','SrcNatType':'static','SrcRealAddr':'h-web','SrcMappedType':'ip','SrcMappedAddr':'10.0.0.4'," +
+                "'Comment':'nat (inside,outside) source static h-web 10.0.0.4'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.ASA, j => ((CiscoConvertJob)j).CiscoTwiceStaticNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "11 h-web>all nat1", "1 h-web>all nat0", "100001 all>vip-10.0.0.4 nat0" }, Rows(tuning));
+            Assert.Equal("10.0.0.5", tuning.VIPs["vip-10.0.0.4"].MappedIPStart);
+        }
+
+        [Fact]
         public void CiscoIOS_DynamicNat()
         {
             string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "n-inside", "all"));
