@@ -187,6 +187,29 @@ namespace DalneTec.Tests
             Assert.Equal("10.0.0.5", tuning.VIPs["vip-10.0.0.4"].MappedIPStart);
         }
 
+        /// <summary>
+        /// Central NAT: a twice NAT on one of several sources gets its own policy; the other sources stay untranslated.
+        /// </summary>
+        [Fact]
+        public void CiscoASA_CentralTwiceDynamicNat_RuleWithSeveralSources()
+        {
+            string config = Config("'nMajorVersion':9,'nMinorVersion':1,'AddressGroups':[{'Name':'g-a','MemberList':['h-a']}],",
+                Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-x", "10.0.2.5", "255.255.255.255") + "," + Addr("h-a", "10.0.3.5", "255.255.255.255") + "," +
+                Addr("h-dst", "2.2.2.2", "255.255.255.255"), Policy("1", "n-inside','h-x", "h-dst"), Policy("2", "h-x','g-a", "h-dst"));
+            string nat = "{" + ASAIF + ",'ASATwice':{'root':[" +
+                "{'RealIF':'inside','MappedIF':'outside','SrcNatType':'dynamic','SrcRealAddr':'n-inside','SrcMappedType':'interface','SrcMappedAddr':'interface','DstRealAddr':'h-dst','DstMappedAddr':'h-dst'," +
+                "'Comment':'nat (inside,outside) source dynamic n-inside interface destination static h-dst h-dst'}," +
+                "{'RealIF':'inside','MappedIF':'outside','SrcNatType':'dynamic','SrcRealAddr':'h-a','SrcMappedType':'interface','SrcMappedAddr':'interface','DstRealAddr':'h-dst','DstMappedAddr':'h-dst'," +
+                "'Comment':'nat (inside,outside) source dynamic h-a interface destination static h-dst h-dst'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.ASA, j =>
+            {
+                var c = (CiscoConvertJob)j;
+                c.EnableCentralNATMerge = true;
+                c.CiscoTwiceDynamicNatMergeDepth = NATMergeDepth.Name;
+            }, config, nat);
+            Assert.Equal(new[] { "11 n-inside>h-dst nat1", "1 n-inside,h-x>h-dst nat0", "12 h-a>h-dst nat1", "2 h-x,g-a>h-dst nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void CiscoIOS_DynamicNat()
         {
