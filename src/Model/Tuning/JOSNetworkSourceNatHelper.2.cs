@@ -44,8 +44,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Returns true when every flattened source range of the policy is a single host that some
-        /// static NAT rule translates as a /32. If no source name flattens to any range, both
-        /// counters stay 0 and the result is also true. The "all" source is ruled out first.
+        /// static NAT rule translates as a /32. If no source name flattens to any range, the
+        /// result is false. The "all" source is ruled out first.
         /// </summary>
         private bool StaticSourceAddress() 
         {
@@ -78,7 +78,7 @@ namespace DalneTec.Model.Tuning
                     }
                 }
             }
-            if (nAddCounter == nAddStaticCounter)
+            if (nAddCounter > 0 && nAddCounter == nAddStaticCounter)
             {
                 return true;
             }
