@@ -81,8 +81,8 @@ namespace DalneTec.Model.Tuning
                 }
             }
             // Both counters stay 0 when the source list is empty or no address resolves to a
-            // range, so that case returns true.
-            if (TotalAddress == MatchStaticAddress)
+            // range, so that case returns false.
+            if (TotalAddress > 0 && TotalAddress == MatchStaticAddress)
             {
                 return true;
             }
