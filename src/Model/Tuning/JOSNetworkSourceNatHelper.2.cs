@@ -960,20 +960,19 @@ namespace DalneTec.Model.Tuning
                         }
                         else
                         {
-                            // When there is no port, each later test overwrites the earlier one,
-                            // so icmp wins over udp, and udp wins over tcp. Only one ALL_ service
-                            // is produced.
+                            // When there is no port, each listed protocol adds its own ALL_
+                            // service.
                             if (natSource.Protocol.Contains("tcp"))
                             {
-                                strService = "ALL_TCP";
+                                listServie.Add("ALL_TCP");
                             }
                             if (natSource.Protocol.Contains("udp"))
                             {
-                                strService = "ALL_UDP";
+                                listServie.Add("ALL_UDP");
                             }
                             if (natSource.Protocol.Contains("icmp"))
                             {
-                                strService = "ALL_ICMP";
+                                listServie.Add("ALL_ICMP");
                             }
                         }
                     }
