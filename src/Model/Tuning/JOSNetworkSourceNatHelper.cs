@@ -992,21 +992,21 @@ namespace DalneTec.Model.Tuning
                         }
                         else
                         {
-                            // With protocols but no port, each later check overwrites the earlier
-                            // one, so icmp takes precedence over udp, and udp over tcp.
+                            // With protocols but no port, each listed protocol adds its own
+                            // service.
                             if (natSource.Protocol.Contains("tcp"))
                             {
-                                SrvName = "ALL_TCP";
+                                listService.Add("ALL_TCP");
                             }
 
                             if (natSource.Protocol.Contains("udp"))
                             {
-                                SrvName = "ALL_UDP";
+                                listService.Add("ALL_UDP");
                             }
 
                             if (natSource.Protocol.Contains("icmp"))
                             {
-                                SrvName = "ALL_ICMP";
+                                listService.Add("ALL_ICMP");
                             }
                         }
                     }
