@@ -1008,20 +1008,19 @@ namespace DalneTec.Model.Tuning
                         else
                         {
                             // Both callers pass natSource.Protocol as NatProto, so these checks
-                            // read the same list. When several protocols are listed, the last
-                            // match wins in the order tcp, udp, icmp, so tcp plus udp gives
-                            // "ALL_UDP".
+                            // read the same list. Each listed protocol adds its own service, so
+                            // tcp plus udp gives "ALL_TCP" and "ALL_UDP".
                             if (natSource.Protocol.Contains("tcp"))
                             {
-                                strNatSrvName = "ALL_TCP";
+                                listNatSrvName.Add("ALL_TCP");
                             }
                             if (natSource.Protocol.Contains("udp"))
                             {
-                                strNatSrvName = "ALL_UDP";
+                                listNatSrvName.Add("ALL_UDP");
                             }
                             if (natSource.Protocol.Contains("icmp"))
                             {
-                                strNatSrvName = "ALL_ICMP";
+                                listNatSrvName.Add("ALL_ICMP");
                             }
                         }
                     }
