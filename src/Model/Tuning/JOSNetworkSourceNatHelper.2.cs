@@ -943,7 +943,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (NatProto == null && string.IsNullOrEmpty(NatDstPort))
+                if ((NatProto == null || NatProto.Count == 0) && string.IsNullOrEmpty(NatDstPort))
                 {
                     return PolicyService;
                 }
@@ -1235,7 +1235,7 @@ namespace DalneTec.Model.Tuning
                 }
 
                 List<string> DstAddrs = new List<string>();
-                if (natSource.DstAddr == null )
+                if (natSource.DstAddr == null || natSource.DstAddr.Count == 0)
                 {
                     DstAddrs = fwRule.listDstAddr;
                 }
@@ -1266,10 +1266,10 @@ namespace DalneTec.Model.Tuning
                     listService = CalculateService(natSource.Protocol, natSource.DstPort, fwRule.listService);
                 }
 
-                // When the narrowed source equals the rule's own source list, the rule itself is
-                // changed in place and no new policy is inserted. The computed interfaces,
-                // destinations and services are not applied on this path.
-                if (TuningUtil.ListEqual(SrcAddrs, fwRule.listSrcAddr))
+                // When the narrowed source, destination and service equal the rule's own lists,
+                // the rule itself is changed in place and no new policy is inserted. The computed
+                // interfaces are not applied on this path.
+                if (TuningUtil.ListEqual(SrcAddrs, fwRule.listSrcAddr) && TuningUtil.ListEqual(DstAddrs, fwRule.listDstAddr) && TuningUtil.ListEqual(listService, fwRule.listService))
                 {
                     if (natSource.TransSrcAddrType == "pool")
                     {
