@@ -972,7 +972,7 @@ namespace DalneTec.Model.Tuning
             try
             {
                 // A NAT rule with no protocol and no port leaves the policy's services unchanged.
-                if(NatProto == null && string.IsNullOrEmpty(NatDstPort))
+                if((NatProto == null || NatProto.Count == 0) && string.IsNullOrEmpty(NatDstPort))
                 {
                     return PolicyService;
                 }
@@ -1264,7 +1264,7 @@ namespace DalneTec.Model.Tuning
                 }
 
                 List<string> listNatDstAddr = new List<string>();
-                if (natSource.DstAddr == null)
+                if (natSource.DstAddr == null || natSource.DstAddr.Count == 0)
                 {
                     listNatDstAddr = fwRule.listDstAddr;
                 }
@@ -1295,11 +1295,11 @@ namespace DalneTec.Model.Tuning
                     listNatService = CalculateService(natSource.Protocol, natSource.DstPort, fwRule.listService);
                 }
 
-                // When the narrowed source list equals the policy's own source list, the existing
-                // policy is changed in place and no new policy is added. The interface,
-                // destination and service lists computed above go unused on this path, and the
-                // policy keeps its own.
-                if (TuningUtil.ListEqual(listNatSrcAddr, fwRule.listSrcAddr))
+                // When the narrowed source, destination and service lists equal the policy's own,
+                // the existing policy is changed in place and no new policy is added. The
+                // interface lists computed above go unused on this path, and the policy keeps its
+                // own.
+                if (TuningUtil.ListEqual(listNatSrcAddr, fwRule.listSrcAddr) && TuningUtil.ListEqual(listNatDstAddr, fwRule.listDstAddr) && TuningUtil.ListEqual(listNatService, fwRule.listService))
                 {
                     if (natSource.TransSrcAddrType == "pool")
                     {
