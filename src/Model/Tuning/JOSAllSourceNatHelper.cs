@@ -808,7 +808,7 @@ namespace DalneTec.Model.Tuning
             try
             {
                 // A NAT rule with no protocol and no port adds no restriction.
-                if (NatProto == null &&
+                if ((NatProto == null || NatProto.Count == 0) &&
                     string.IsNullOrEmpty(NatDstPort))
                 {
                     return PolicyService;
@@ -911,8 +911,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Case 1_2: derives the destination interfaces, addresses and services from both rules. If
-        /// the destination is unchanged, the policy itself is updated. Otherwise a narrowed clone
-        /// is inserted after it.
+        /// the destination and services are unchanged, the policy itself is updated. Otherwise a
+        /// narrowed clone is inserted after it.
         /// </summary>
         public bool ApplySource_1_2(string package)
         {
@@ -1005,9 +1005,8 @@ namespace DalneTec.Model.Tuning
                 {
                     newservice = CalculateService(natSource.Protocol, natSource.DstPort, fwRule.listService);
                 }
-                // Only the destination decides between an in-place update and a clone. A narrowed
-                // service alone does not trigger a clone.
-                if (TuningUtil.ListEqual(newdstaddr, fwRule.listDstAddr))
+                // A narrowed destination or service gives a clone instead of an in-place update.
+                if (TuningUtil.ListEqual(newdstaddr, fwRule.listDstAddr) && TuningUtil.ListEqual(newservice, fwRule.listService))
                 {
                     if (natSource.TransSrcAddrType == "pool")
                     {
