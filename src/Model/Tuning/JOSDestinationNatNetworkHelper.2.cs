@@ -212,14 +212,14 @@ namespace DalneTec.Model.Tuning
             {
                 List<string> listSrcAddr = new List<string>();
                 // SrcAddrType decides how SrcAddr is read: raw IPs or prefixes are turned into
-                // address objects, while "address book" entries are used as the names they already
-                // are.
+                // address objects, while "address book" and "source-address-name" entries are used
+                // as the names they already are.
                 if (natDestination.SrcAddrType.Equals("ip")
                    || natDestination.SrcAddrType.Equals("source-address"))
                 {
                     listSrcAddr = GenerateAddressIPList(natDestination.SrcAddr);
                 }
-                else if (natDestination.SrcAddrType.Equals("address book"))
+                else if (natDestination.SrcAddrType.Equals("address book") || natDestination.SrcAddrType.Equals("source-address-name"))
                 {
                     listSrcAddr = natDestination.SrcAddr;
                 }
