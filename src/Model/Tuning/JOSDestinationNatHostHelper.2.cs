@@ -438,8 +438,8 @@ namespace DalneTec.Model.Tuning
                             List<ServiceValueRange> listSrv = new List<ServiceValueRange>();
                             if (natDestination.Protocol != null && natDestination.Protocol.Count > 0)
                             {
-                                // When the protocol list holds both tcp and udp, only tcp is
-                                // tested because of the else-if.
+                                // When the protocol list holds both tcp and udp, both are
+                                // tested.
                                 if (natDestination.Protocol.Contains("tcp"))
                                 {
                                     ServiceValueRange range = new ServiceValueRange();
@@ -451,7 +451,7 @@ namespace DalneTec.Model.Tuning
 
                                     listSrv.Add(range);
                                 }
-                                else if (natDestination.Protocol.Contains("udp"))
+                                if (natDestination.Protocol.Contains("udp"))
                                 {
                                     ServiceValueRange range = new ServiceValueRange();
                                     range.strDstPortRange = natPool.Port + "-" + natPool.Port;
