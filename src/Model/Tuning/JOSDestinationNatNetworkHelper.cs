@@ -800,9 +800,12 @@ namespace DalneTec.Model.Tuning
                     }
                 }
                 // The destination is replaced by the VIP name alone, so the new policy matches
-                // traffic sent to the virtual IP.
-                np.listDstAddr.Clear();
-                np.listDstAddr.Add(natDestination.CentralVIPItem.Name);
+                // traffic sent to the virtual IP. Without a VIP it keeps its destinations.
+                if (natDestination.CentralVIPItem != null)
+                {
+                    np.listDstAddr.Clear();
+                    np.listDstAddr.Add(natDestination.CentralVIPItem.Name);
+                }
                 np.UpdateNATType(false, true, SNATType.Non);
                 np.strAutoGenComment = fwRule.strComment + " applied by destination nat rule " + natDestination.RuleName;
                 InsertNatPolicy(package, fwRule.strOrigName, np);
@@ -834,8 +837,11 @@ namespace DalneTec.Model.Tuning
                         }
                     }
                 }
-                np.listDstAddr.Clear();
-                np.listDstAddr.Add(natDestination.CentralVIPItem.Name);
+                if (natDestination.CentralVIPItem != null)
+                {
+                    np.listDstAddr.Clear();
+                    np.listDstAddr.Add(natDestination.CentralVIPItem.Name);
+                }
                 np.UpdateNATType(false, true, SNATType.Non);
                 np.strAutoGenComment = fwRule.strComment + " applied by destination nat rule " + natDestination.RuleName;
                 InsertNatPolicy(package, fwRule.strOrigName, np);
