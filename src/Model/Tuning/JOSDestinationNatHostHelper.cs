@@ -809,10 +809,12 @@ namespace DalneTec.Model.Tuning
                     }
                 } 
 
-                // The destination is replaced entirely by the VIP name; a null CentralVIPItem
-                // throws here.
-                newFWRule.listDstAddr.Clear();
-                newFWRule.listDstAddr.Add(natDestination.CentralVIPItem.Name);
+                // The destination is replaced entirely by the VIP name when there is a VIP.
+                if (natDestination.CentralVIPItem != null)
+                {
+                    newFWRule.listDstAddr.Clear();
+                    newFWRule.listDstAddr.Add(natDestination.CentralVIPItem.Name);
+                }
                 newFWRule.UpdateNATType(false, true, SNATType.Non);
                 newFWRule.strAutoGenComment = fwRule.strComment + " applied by destination nat rule " + natDestination.RuleName;
                 InsertNatPolicy(package, fwRule.strOrigName, newFWRule);             
@@ -842,8 +844,11 @@ namespace DalneTec.Model.Tuning
                     }
                 }
     
-                newFWRule.listDstAddr.Clear();
-                newFWRule.listDstAddr.Add(natDestination.CentralVIPItem.Name);
+                if (natDestination.CentralVIPItem != null)
+                {
+                    newFWRule.listDstAddr.Clear();
+                    newFWRule.listDstAddr.Add(natDestination.CentralVIPItem.Name);
+                }
                 newFWRule.UpdateNATType(false, true, SNATType.Non);
                 newFWRule.strAutoGenComment = fwRule.strComment + " applied by destination nat rule " + natDestination.RuleName;
                 InsertNatPolicy(package, fwRule.strOrigName, newFWRule);
