@@ -255,6 +255,33 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "1 n-inside>all nat1" }, Rows(tuning));
         }
 
+        const string JOSIF = "'JOSNatIF':{'root':{'ge-0/0/0':{'Name':'ge-0/0/0','MappedName':'port1','IP':'10.0.0.1/24'},'ge-0/0/1':{'Name':'ge-0/0/1','MappedName':'port2','IP':'1.1.1.1/24'}}}," +
+            "'JOSNatZone':{'root':{'trust':{'Name':'trust','listMappedIF':['port1'],'listOrigIF':['ge-0/0/0']},'untrust':{'Name':'untrust','listMappedIF':['port2'],'listOrigIF':['ge-0/0/1']}}},";
+
+        static string JOSSourceRule(string name, string match)
+        {
+            return "{'RuleSetName':'rs1','RuleName':'" + name + "'," + match + "'FromType':'zone','From':['trust'],'ToType':'zone','To':['untrust'],'LogicalSystem':'root'}";
+        }
+
+        /// <summary>
+        /// A host rule narrowed to a destination and protocols gets its own NAT policy with one
+        /// service per protocol, ahead of the untouched policy; a rule with neither NATs the policy itself.
+        /// </summary>
+        [Fact]
+        public void JuniperJunos_SourceNat_NarrowerRuleGetsItsOwnPolicy()
+        {
+            string config = Config("", Addr("h-pc", "10.0.0.5", "255.255.255.255") + "," + Addr("h-pc2", "10.0.0.6", "255.255.255.255") + "," + Addr("h-srv", "2.2.2.2", "255.255.255.255"),
+                Policy("1", "h-pc", "all", "trust", "untrust"), Policy("2", "h-pc2", "all", "trust", "untrust"));
+            string nat = "{" + JOSIF + "'JOSSource':{'root':[" +
+                JOSSourceRule("r1", "'SrcAddrType':'address book','SrcAddr':['h-pc'],'DstAddrType':'address book','DstAddr':['h-srv'],'Protocol':['tcp','udp'],'TransSrcAddrType':'interface',") + "," +
+                JOSSourceRule("r2", "'SrcAddrType':'address book','SrcAddr':['h-pc2'],'TransSrcAddrType':'interface',") + "]}}";
+            ITuningJob tuning = Merge(Vendors.Juniper, VendorModels.JunOS, j => ((JuniperConvertJob)j).JuniperSourceNatMergeDepth = NATMergeDepth.Name, config, nat);
+            List<PolicyOrg> policies = tuning.PolicyPackages["root"][GlobalLocationType.Middle];
+            Assert.Equal(new[] { "11 h-pc>h-srv nat1", "1 h-pc>all nat0", "2 h-pc2>all nat1" }, Rows(tuning));
+            Assert.Equal(new[] { "ALL_TCP", "ALL_UDP" }, policies[0].listService);
+            Assert.Equal(new[] { "ALL" }, policies[2].listService);
+        }
+
         [Fact]
         public void PaloAlto_SourceNat()
         {
