@@ -282,6 +282,22 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "ALL" }, policies[2].listService);
         }
 
+        /// <summary>
+        /// Static NAT covers a policy source only where it resolves to hosts: an FQDN source is not
+        /// marked for source NAT by rules that do not match it.
+        /// </summary>
+        [Fact]
+        public void JuniperJunos_SourceNat_FqdnSourceIsNotTaken()
+        {
+            string config = Config("'AddressesDomain':{'fqdn-web':{'Name':'fqdn-web','Domain':'www.example.com'}},",
+                Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-pc", "10.0.0.5", "255.255.255.255"), Policy("1", "fqdn-web", "all", "trust", "untrust"));
+            string nat = "{" + JOSIF + "'JOSSource':{'root':[" +
+                JOSSourceRule("r1", "'SrcAddrType':'address book','SrcAddr':['h-pc'],'TransSrcAddrType':'interface',") + "," +
+                JOSSourceRule("r2", "'SrcAddrType':'address book','SrcAddr':['n-inside'],'TransSrcAddrType':'interface',") + "]}}";
+            ITuningJob tuning = Merge(Vendors.Juniper, VendorModels.JunOS, j => ((JuniperConvertJob)j).JuniperSourceNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "1 fqdn-web>all nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void PaloAlto_SourceNat()
         {
