@@ -299,6 +299,17 @@ namespace DalneTec.Tests
         }
 
         [Fact]
+        public void JuniperJunos_SourceNat_AllSourcesToPool()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "n-inside", "all", "trust", "untrust"));
+            string nat = "{" + JOSIF + "'JOSSrcNatPool':{'root':{'p1':{'Name':'p1','AddrType':'list','Network':['1.1.1.10/32']}}}," + "'JOSSource':{'root':[" +
+                JOSSourceRule("r1", "'SrcAddrType':'ip','SrcAddr':['0.0.0.0/0'],'DstAddr':null,'Protocol':null,'TransSrcAddrType':'pool','TransSrcAddr':'p1',") + "]}}";
+            ITuningJob tuning = Merge(Vendors.Juniper, VendorModels.JunOS, j => ((JuniperConvertJob)j).JuniperSourceNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "1 n-inside>all nat2 p1" }, Rows(tuning));
+            Assert.Equal("1.1.1.10", tuning.IPPools["p1"].StartIP);
+        }
+
+        [Fact]
         public void PaloAlto_SourceNat()
         {
             string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "n-inside", "all", "trust", "untrust"));
