@@ -309,6 +309,19 @@ namespace DalneTec.Tests
             Assert.Equal("1.1.1.10", tuning.IPPools["p1"].StartIP);
         }
 
+        /// <summary>
+        /// A destination rule that translates nothing ("off") has no VIP; the merge still runs.
+        /// </summary>
+        [Fact]
+        public void JuniperJunos_DestinationNatOff()
+        {
+            string config = Config("", "", Policy("1", "all", "all", "untrust", "trust"));
+            string nat = "{" + JOSIF + "'JOSDestination':{'root':[{'RuleSetName':'rs1','RuleName':'d1','DstAddrType':'ip','DstAddr':'1.1.1.0/24','TransDstAddrType':'off'," +
+                "'FromType':'zone','From':['untrust'],'LogicalSystem':'root'}]}}";
+            ITuningJob tuning = Merge(Vendors.Juniper, VendorModels.JunOS, j => ((JuniperConvertJob)j).JuniperDestinationNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Contains("1 all>all nat0", Rows(tuning));
+        }
+
         [Fact]
         public void PaloAlto_SourceNat()
         {
