@@ -2824,7 +2824,8 @@ namespace DalneTec.Model.Tuning
             bool matchSrc = fwRule.listSrcAddr.Contains("all");
             bool matchDst = natRule.DstOrigAddr.Equals("Any") || CheckAddressName(natRule.DstOrigAddr, fwRule.listDstAddr);
             bool matchServ = CheckServiceName();
-            if (matchSrc && matchDst && matchServ)
+            // 3_9 takes this clone too: a NAT source of "Any" keeps the policy source.
+            if ((matchSrc && matchDst && matchServ) || SourceRuleNat_Policy_3_9())
             {
                 if (UseCentralNat && fwRule.SourceNATEnable)
                 {
@@ -2976,7 +2977,8 @@ namespace DalneTec.Model.Tuning
             bool matchSrc = CheckAddressContent(natRule.SrcOrigAddr, fwRule.listSrcAddr);
             bool matchDst = CheckAddressContent(natRule.DstOrigAddr, fwRule.listDstAddr);
             bool matchServ = CheckServiceName();
-            if (matchSrc && matchDst && matchServ)
+            // 3_7 and 3_8 differ from 4_2 only for a name-matched address with no range (a domain).
+            if ((matchSrc && matchDst && matchServ) || SourceRuleNat_Policy_3_7() || SourceRuleNat_Policy_3_8())
             {
                 if (UseCentralNat && fwRule.SourceNATEnable)
                 {
