@@ -243,6 +243,26 @@ namespace DalneTec.Tests
             Assert.Equal("10.0.0.6", tuning.VIPs["vip-h-mail-pub"].MappedIPStart);
         }
 
+        /// <summary>
+        /// A source rule NAT from "Any" to a server on a named service meets a policy from one network to that server.
+        /// </summary>
+        [Theory]
+        [InlineData(false, "1 n-inside>h-srv nat2 ippool-1.1.1.9")]
+        [InlineData(true, "1 n-inside>h-srv nat1")]
+        public void Checkpoint_RuleNatFromAnyOnNamedService(bool central, string merged)
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-srv", "2.2.2.2", "255.255.255.255") + "," +
+                Addr("h-pub", "1.1.1.9", "255.255.255.255"), Policy("1", "n-inside", "h-srv", service: "HTTP"));
+            string nat = "{'CKPRule':{'root':[{'SrcOrigAddr':'Any','DstOrigAddr':'h-srv','OrigService':'HTTP','SrcTransAddr':'h-pub','DstTransAddr':'Any','TransService':'Any','Disabled':'false','Comment':'rule','AutoGenComment':'','Firewall':[]}]}}";
+            ITuningJob tuning = Merge(Vendors.Checkpoint, VendorModels.SmartCenter, j =>
+            {
+                var c = (CheckpointConvertJob)j;
+                c.CheckPointRuleNatMergeDepth = NATMergeDepth.Content;
+                c.EnableCentralNATMerge = central;
+            }, config, nat);
+            Assert.Equal(new[] { merged }, Rows(tuning));
+        }
+
         [Fact]
         public void JuniperJunos_SourceNat()
         {
