@@ -354,6 +354,23 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "1 n-inside>all nat1" }, Rows(tuning));
         }
 
+        const string PAIF = "'PANatIntf':{'ethernet1/1':{'OrigName':'ethernet1/1','MappedName':'port1','IP':'10.0.0.1','Netmask':'255.255.255.0'},'ethernet1/2':{'OrigName':'ethernet1/2','MappedName':'port2','IP':'1.1.1.1','Netmask':'255.255.255.0'}}," +
+            "'PANatZone':{'trust':{'Name':'trust','MappedIntf':['port1'],'OrigIntf':['ethernet1/1']},'untrust':{'Name':'untrust','MappedIntf':['port2'],'OrigIntf':['ethernet1/2']}},";
+
+        /// <summary>
+        /// The "any" source of the NAT rule stays "any" for the policies after the first.
+        /// </summary>
+        [Fact]
+        public void PaloAlto_SourceNatFromAny_MergesEveryPolicy()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"),
+                Policy("1", "all", "all", "trust", "untrust", "ANY"), Policy("2", "n-inside", "all", "trust", "untrust", "ANY"));
+            string nat = "{" + PAIF + "'PANatRule':{'root':[{'RuleName':'snat','SrcAddr':['any'],'DstAddr':['any'],'From':['trust'],'To':['untrust'],'Service':'any','Disable':'no'," +
+                "'SrcNatEnable':'yes','SrcNatType':'dynamic-ip-and-port','HideBehindIntf':'yes','HideIntf':'ethernet1/2','IntfAddr':'','SrcTransAddr':[],'DstNatEnable':'no'}]}}";
+            ITuningJob tuning = Merge(Vendors.PAN, VendorModels.PAN, j => { }, config, nat);
+            Assert.Equal(new[] { "11 all>all nat1", "1 all>all nat0", "12 n-inside>all nat1", "2 n-inside>all nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void SonicWall_RuleNat()
         {
