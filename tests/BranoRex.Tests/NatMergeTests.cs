@@ -371,6 +371,25 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "11 all>all nat1", "1 all>all nat0", "12 n-inside>all nat1", "2 n-inside>all nat0" }, Rows(tuning));
         }
 
+        /// <summary>
+        /// The inside host is given as a /32 subnet: by a double NAT's translated destination, or by a static NAT's source
+        /// that the policy from outside reaches through its translated address.
+        /// </summary>
+        [Theory]
+        [InlineData("'SrcAddr':['any'],'DstAddr':['h-pub'],'From':['untrust'],'To':['trust'],'SrcNatEnable':'yes','SrcNatType':'dynamic-ip-and-port'," +
+            "'HideBehindIntf':'yes','HideIntf':'ethernet1/1','IntfAddr':'','SrcTransAddr':[],'DstNatEnable':'yes','DstTransAddr':'10.0.0.5/32'", "11 all>vip-h-pub nat1")]
+        [InlineData("'SrcAddr':['10.0.0.5/32'],'DstAddr':['any'],'From':['trust'],'To':['untrust'],'SrcNatEnable':'yes','SrcNatType':'static-ip'," +
+            "'SrcStaticTransAddr':'h-pub','BiDirection':'yes','DstNatEnable':'no'", "11 all>vip-h-pub nat3")]
+        public void PaloAlto_HostSubnetNat_TranslatesThroughItsVip(string rule, string merged)
+        {
+            string config = Config("", Addr("h-pub", "1.1.1.5", "255.255.255.255"), Policy("1", "all", "h-pub", "untrust", "trust", "ANY"));
+            string nat = "{" + PAIF + "'PANatRule':{'root':[{'RuleName':'nat','Service':'any','Disable':'no'," + rule + "}]}}";
+            ITuningJob tuning = Merge(Vendors.PAN, VendorModels.PAN, j => { }, config, nat);
+            Assert.Equal(new[] { merged, "1 all>h-pub nat0" }, Rows(tuning));
+            Assert.Equal("1.1.1.5", tuning.VIPs["vip-h-pub"].ExtIPStart);
+            Assert.Equal("10.0.0.5", tuning.VIPs["vip-h-pub"].MappedIPStart);
+        }
+
         [Fact]
         public void SonicWall_RuleNat()
         {
