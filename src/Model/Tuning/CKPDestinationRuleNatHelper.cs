@@ -748,9 +748,7 @@ namespace DalneTec.Model.Tuning
                 {
                   fwRule.listDstIntf = natBase._FWAddressCollections.GetAssociatedIntf(natRule.DstTransAddr);
                 }
-                // The comparison uses lower-case "any", while the other checks in this file use
-                // "Any".
-                if (!fwRule.bRevised && natRule.SrcOrigAddr != "any")
+                if (!fwRule.bRevised && natRule.SrcOrigAddr != "Any")
                 {
                   fwRule.bPurgeNatMerge = true;
                 }
