@@ -740,9 +740,8 @@ namespace DalneTec.Model.Tuning
                         fwRule.listDstIntf = natBase._FWAddressCollections.GetAssociatedIntf(natRule.DstTransAddr);
                     }
                     
-                    // A never-revised policy whose source is not "any" is flagged for purge. This
-                    // comparison is case-sensitive, while the match test checks for "Any".
-                    if (!fwRule.bRevised && natRule.SrcOrigAddr != "any")
+                    // A never-revised policy whose source is not "Any" is flagged for purge.
+                    if (!fwRule.bRevised && natRule.SrcOrigAddr != "Any")
                     {
                         fwRule.bPurgeNatMerge = true;
                     }
