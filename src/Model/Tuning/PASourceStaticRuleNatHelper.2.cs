@@ -375,9 +375,11 @@ namespace DalneTec.Model.Tuning
                 if (StaticAddrList.Length == 2)
                 {
                     int subbitMask = Convert.ToInt32(StaticAddrList[1]);
-                    // Unlike the translated side, a /32 original subnet adds nothing here.
-                    // origSrcAddrRange stays empty, and then no VIP is created.
-                    if (subbitMask < 32)
+                    if (subbitMask == 32)
+                    {
+                        origSrcAddrRange.Add(StaticAddrList[0] + "-" + StaticAddrList[0]);
+                    }
+                    else if (subbitMask < 32)
                     {
                         string mask = TuningUtil.LenToMask(subbitMask);
                         origSrcAddrRange.Add(TuningUtil.GetIPRange(StaticAddrList[0], mask));
@@ -495,7 +497,11 @@ namespace DalneTec.Model.Tuning
                 if (StaticAddrList.Length == 2)
                 {
                     int subbitMask = Convert.ToInt32(StaticAddrList[1]);
-                    if (subbitMask < 32)
+                    if (subbitMask == 32)
+                    {
+                        origSrcAddrRange.Add(StaticAddrList[0] + "-" + StaticAddrList[0]);
+                    }
+                    else if (subbitMask < 32)
                     {
                         string mask = TuningUtil.LenToMask(subbitMask);
                         origSrcAddrRange.Add(TuningUtil.GetIPRange(StaticAddrList[0], mask));
