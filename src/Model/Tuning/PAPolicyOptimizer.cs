@@ -524,6 +524,11 @@ namespace DalneTec.Model.Tuning
                             // Skips rules already absorbed into this group. Removal is deferred to
                             // the end so indexes stay valid while scanning.
                             policy_i++;
+                            if (policy_j == listPolicy.Count - 1)
+                            {
+                                List<PolicyOrg> listRemovePolicy = OptimizeRule2_MergePolicyDestination(listMerge);
+                                listRemove.AddRange(listRemovePolicy);
+                            }
                         }
                         else
                         {
@@ -679,6 +684,11 @@ namespace DalneTec.Model.Tuning
                             // Skips absorbed rules. Removal is deferred so the indexes stay
                             // stable.
                             policy_i++;
+                            if (policy_j == listPolicy.Count - 1)
+                            {
+                                List<PolicyOrg> listRemovePolicy = OptimizeRule3_MergePolicyService(listMerge);
+                                listRemove.AddRange(listRemovePolicy);
+                            }
                         }
                         else
                         {
