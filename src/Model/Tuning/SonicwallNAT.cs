@@ -1106,7 +1106,7 @@ namespace DalneTec.Model.Tuning
                 natpolicy.listSrcAddr.Add(natRule.SrcOrigAddr);
 
                 string VIPString = vipName;
-                natpolicy.listDstAddr[0] = VIPString;
+                natpolicy.listDstAddr[natpolicy.listDstAddr.FindIndex(a => !string.IsNullOrEmpty(a) && natBase.CheckAddressContent(natRule.DstOrigAddr, a))] = VIPString;
 
                 GenerateIPPool(natpolicy);
 
