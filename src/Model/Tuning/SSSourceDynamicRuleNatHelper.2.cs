@@ -253,15 +253,14 @@ namespace DalneTec.Model.Tuning
 
         public void GenerateDynamicIPPool(PolicyOrg natpolicy)
         {
-            // The NAT type is set before parsing, so the policy is marked IP pool even when pool
-            // creation fails and no pool name is assigned.
-            natpolicy.UpdateNATType(true, false, SNATType.IPPool);
+            // The NAT type is set at the end, only once a pool has been made.
             var newIPPoolList = new List<string>();
             var ipList = natRule.SrcTransAddr.Split('-');
-            // Any other form, such as a single address or more than one dash, returns silently
-            // with nothing logged and listPoolName left unchanged.
+            // Any other form, such as a single address or more than one dash, is logged and
+            // leaves listPoolName unchanged.
             if (ipList.Length != 2)
             {
+                ConverterManager.Instance.CurrentLogger.Error("Generate IP Pool failed for source nat");
                 return;
             }
             else
