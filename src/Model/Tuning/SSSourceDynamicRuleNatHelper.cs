@@ -307,11 +307,11 @@ namespace DalneTec.Model.Tuning
                 PolicyOrg natpolicy = new PolicyOrg();
                 natpolicy = fwRule.Clone();
 
-                // Expects at least one destination entry. When the first entry is "all", only that
-                // entry is replaced by the NAT rule's first destination, and any others stay.
-                if (natpolicy.listDstAddr[0] == "all")
+                // When the policy destination holds "all", the copy takes the NAT rule's
+                // destinations, as 2.1 counts "all" anywhere as a match.
+                if (fwRule.listDstAddr.Contains("all"))
                 {
-                    natpolicy.listDstAddr[0] = natRule.DstAddr[0];
+                    natpolicy.listDstAddr = natRule.DstAddr;
                 }
                 else
                 {
