@@ -1050,12 +1050,15 @@ namespace DalneTec.Model.Tuning
         /// Registers the VIP first so that the "vip-" name the generated policies refer to exists
         /// in natBase. Rules are tried from strictest to loosest, and the first one that applies
         /// ends the search, so at most one rule shapes the result. The content rules 2.3 to 3.2 run
-        /// only at NATMergeDepth.Content. The returned list can be empty for two reasons: nothing
-        /// matched, or rule 1.1 or 1.2 rewrote the policy in place.
+        /// only at NATMergeDepth.Content. The returned list can be empty for three reasons: the VIP
+        /// could not be built, nothing matched, or rule 1.1 or 1.2 rewrote the policy in place.
         /// </summary>
         public List<PolicyOrg> ApplyDestinationNatByRuleSet(string package)
         {
-            GenerateVIP();
+            if (string.IsNullOrEmpty(GenerateVIP()))
+            {
+                return listNatPolicy;
+            }
             bool bOverlap = ApplyDestinationExactly_1_1(package);
             if (bOverlap)
             {
