@@ -402,6 +402,23 @@ namespace DalneTec.Tests
             Assert.Equal("1.1.1.10", tuning.IPPools["ippool-1.1.1.10"].StartIP);
         }
 
+        /// <summary>
+        /// A rule translating both source and destination: the policy gets the VIP, the IP pool and
+        /// both NAT flags, in place (1.1) and on the clone for an "all" source (2.1).
+        /// </summary>
+        [Fact]
+        public void SonicWall_DoubleRuleNat()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-pub", "1.1.1.10", "255.255.255.255") + "," +
+                Addr("h-web", "10.0.0.5", "255.255.255.255") + "," + Addr("h-web-pub", "1.1.1.5", "255.255.255.255"),
+                Policy("1", "n-inside", "h-web-pub", "LAN", "WAN"), Policy("2", "all", "h-web-pub", "LAN", "WAN"));
+            string nat = "{'SonicwallNatIF':{'X0':{'Name':'X0','MappedName':'port1','IP':'10.0.0.1','Zone':'LAN'},'X1':{'Name':'X1','MappedName':'port2','IP':'1.1.1.1','Zone':'WAN'}}," +
+                "'SonicwallRule':{'root':[{'SrcOrigAddr':'n-inside','DstOrigAddr':'h-web-pub','OrigService':'ALL','SrcTransAddr':'h-pub','DstTransAddr':'h-web','TransService':'original'," +
+                "'FromIF':'X0','ToIF':'any','Enable':'1','Comment':'dnat','AutoGenComment':'','NonDeletable':'0'}]}}";
+            ITuningJob tuning = Merge(Vendors.Sonicwall, VendorModels.SonicOS, j => { }, config, nat);
+            Assert.Equal(new[] { "1 n-inside>vip-h-web-pub nat4 ippool-1.1.1.10", "12 n-inside>vip-h-web-pub nat4 ippool-1.1.1.10", "2 all>h-web-pub nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void McAfeeStoneSoft_RuleNat()
         {
