@@ -419,6 +419,27 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "1 n-inside>vip-h-web-pub nat4 ippool-1.1.1.10", "12 n-inside>vip-h-web-pub nat4 ippool-1.1.1.10", "2 all>h-web-pub nat0" }, Rows(tuning));
         }
 
+        /// <summary>
+        /// Destination NAT: the VIP takes the place of the matched destination among several (2.2),
+        /// and a group destination is replaced by the VIP group made for it.
+        /// </summary>
+        [Fact]
+        public void SonicWall_DestinationRuleNat()
+        {
+            string config = Config("'AddressGroups':[{'Name':'g-www-pub','MemberList':['h-www1-pub','h-www2-pub']}],", Addr("h-web", "10.0.0.5", "255.255.255.255") + "," +
+                Addr("h-web-pub", "1.1.1.5", "255.255.255.255") + "," + Addr("h-mail-pub", "1.1.1.6", "255.255.255.255") + "," +
+                Addr("h-www1-pub", "1.1.1.21", "255.255.255.255") + "," + Addr("h-www2-pub", "1.1.1.22", "255.255.255.255"),
+                // Two destinations: the helper writes the names between quotes.
+                Policy("1", "all", "h-mail-pub','h-web-pub", "WAN", "LAN"), Policy("2", "all", "g-www-pub", "WAN", "LAN"));
+            string nat = "{'SonicwallNatIF':{'X0':{'Name':'X0','MappedName':'port1','IP':'10.0.0.1','Zone':'LAN'},'X1':{'Name':'X1','MappedName':'port2','IP':'1.1.1.1','Zone':'WAN'}}," +
+                "'SonicwallRule':{'root':[{'SrcOrigAddr':'all','DstOrigAddr':'h-web-pub','OrigService':'ALL','SrcTransAddr':'original','DstTransAddr':'h-web','TransService':'original'," +
+                "'FromIF':'X1','ToIF':'any','Enable':'1','Comment':'web','AutoGenComment':'','NonDeletable':'0'}," +
+                "{'SrcOrigAddr':'all','DstOrigAddr':'g-www-pub','OrigService':'ALL','SrcTransAddr':'original','DstTransAddr':'h-web','TransService':'original'," +
+                "'FromIF':'X1','ToIF':'any','Enable':'1','Comment':'www','AutoGenComment':'','NonDeletable':'0'}]}}";
+            ITuningJob tuning = Merge(Vendors.Sonicwall, VendorModels.SonicOS, j => { }, config, nat);
+            Assert.Equal(new[] { "11 all>h-mail-pub,vip-h-web-pub nat3", "1 all>h-mail-pub,h-web-pub nat0", "2 all>vipgroup-g-www-pub nat3" }, Rows(tuning));
+        }
+
         [Fact]
         public void McAfeeStoneSoft_RuleNat()
         {
