@@ -449,5 +449,22 @@ namespace DalneTec.Tests
             ITuningJob tuning = Merge(Vendors.McAfee, VendorModels.StoneSoft, j => { }, config, nat);
             Assert.Equal(new[] { "1 n-inside>all nat2 ippool-1.1.1.10-1.1.1.20" }, Rows(tuning));
         }
+
+        /// <summary>
+        /// A policy destination holding "all" beside another name still matches at 2.1; the NAT
+        /// policy takes the rule's destination.
+        /// </summary>
+        [Fact]
+        public void McAfeeStoneSoft_RuleNat_AllAmongDestinations()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-dns", "8.8.8.8", "255.255.255.255") + "," +
+                Addr("h-web-pub", "1.1.1.5", "255.255.255.255"),
+                // Two destinations: the helper writes the names between quotes.
+                Policy("1", "n-inside", "h-dns','all"));
+            string nat = "{'SSNatRule':{'root':[{'Name':'snat','Comment':'','SrcAddr':['n-inside'],'DstAddr':['h-web-pub'],'Service':'ANY','Disabled':false,'Action':'allow'," +
+                "'SrcNatEnable':'yes','SrcNatType':'dynamic-ip-and-port','SrcTransPort':'','SrcTransAddr':'1.1.1.10-1.1.1.20','DstNatEnable':'no'}]}}";
+            ITuningJob tuning = Merge(Vendors.McAfee, VendorModels.StoneSoft, j => { }, config, nat);
+            Assert.Equal(new[] { "11 n-inside>h-web-pub nat2 ippool-1.1.1.10-1.1.1.20", "1 n-inside>h-dns,all nat0" }, Rows(tuning));
+        }
     }
 }
