@@ -466,5 +466,20 @@ namespace DalneTec.Tests
             ITuningJob tuning = Merge(Vendors.McAfee, VendorModels.StoneSoft, j => { }, config, nat);
             Assert.Equal(new[] { "11 n-inside>h-web-pub nat2 ippool-1.1.1.10-1.1.1.20", "1 n-inside>h-dns,all nat0" }, Rows(tuning));
         }
+
+        /// <summary>
+        /// A destination NAT whose translated address names no converted object makes no VIP, so
+        /// the policy keeps its destination rather than naming a VIP that does not exist.
+        /// </summary>
+        [Fact]
+        public void McAfeeStoneSoft_DestinationRuleNat_NoVIPLeavesPolicy()
+        {
+            string config = Config("", Addr("h-web-pub", "1.1.1.5", "255.255.255.255"), Policy("1", "all", "h-web-pub", "port2", "port1"));
+            string nat = "{'SSNatRule':{'root':[{'Name':'dnat','Comment':'','SrcAddr':['all'],'DstAddr':['h-web-pub'],'Service':'ANY','Disabled':false,'Action':'allow'," +
+                "'SrcNatEnable':'no','DstNatEnable':'yes','DstNatType':'static','DstTransPort':'','DstTransAddr':'web-farm'}]}}";
+            ITuningJob tuning = Merge(Vendors.McAfee, VendorModels.StoneSoft, j => { }, config, nat);
+            Assert.Equal(new[] { "1 all>h-web-pub nat0" }, Rows(tuning));
+            Assert.Empty(tuning.VIPs);
+        }
     }
 }
