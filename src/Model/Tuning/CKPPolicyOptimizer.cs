@@ -1563,10 +1563,9 @@ namespace DalneTec.Model.Tuning
                         if (this.IsFirewallPolicy(policyNext.strOriginal))
                         {
                             List<string> listOverlap = TuningUtil.GetListNameOverlap(policyOriginal.listDstAddr, policyNext.listDstAddr);
-                            // Here only the access rule's list size is checked. When all of its
-                            // names appear in the NAT rule, the NAT rule's list is replaced, even
-                            // if the NAT rule has extra names.
-                            if (listOverlap.Count == policyNext.listDstAddr.Count)
+                            // If both rules hold the same destination names, the NAT rule takes
+                            // the access rule's list.
+                            if (listOverlap.Count == policyOriginal.listDstAddr.Count && listOverlap.Count == policyNext.listDstAddr.Count)
                             {
                                 policyOriginal.listDstAddr = policyNext.listDstAddr;
                             }
