@@ -1832,10 +1832,14 @@ namespace DalneTec.Model.Tuning
                             {
                                 break;
                             }
-                            // Unlike pass 6, there is no check for an empty result here. An access
-                            // rule whose destinations all appear in the NAT rule ends up with an
-                            // empty destination list.
-                            FirewallPolicy.listDstAddr = TuningUtil.ListSubtract(FirewallPolicy.listDstAddr, listMatch);
+                            List<string> listOpt = TuningUtil.ListSubtract(FirewallPolicy.listDstAddr, listMatch);
+                            // If removing the shared names would leave the access rule with no
+                            // destination, it is left unchanged.
+                            if (listOpt.Count <= 0)
+                            {
+                                break;
+                            }
+                            FirewallPolicy.listDstAddr = listOpt;
                             break;
                         }
                     }
