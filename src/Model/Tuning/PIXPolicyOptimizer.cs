@@ -476,6 +476,10 @@ namespace DalneTec.Model.Tuning
                                     // Moves the outer index past each absorbed rule, so it is not
                                     // later taken as the head of a new run.
                                     nIndex++;
+                                    if (subIndex == this.listPolicy.Count - 1)
+                                    {
+                                        listOptimized.AddRange(OptimizeRule1_MergePolicySource(listMergePolicy));
+                                    }
                                 }
                                 else
                                 {
@@ -706,6 +710,10 @@ namespace DalneTec.Model.Tuning
                         {
                             listMergePolicy.Add(comparedPolicy);
                             nIndex++;
+                            if (subIndex == this.listPolicy.Count - 1)
+                            {
+                                listOptimized.AddRange(OptimizeRule2_MergePolicyDestination(listMergePolicy));
+                            }
                         }
                         else
                         {
@@ -853,6 +861,10 @@ namespace DalneTec.Model.Tuning
                         {
                             listMergePolicy.Add(comparedPolicy);
                             nIndex++;
+                            if (subIndex == this.listPolicy.Count - 1)
+                            {
+                                listOptimized.AddRange(OptimizeRule3_MergePolicyService(listMergePolicy));
+                            }
                         }
                         else
                         {
@@ -1770,6 +1782,10 @@ namespace DalneTec.Model.Tuning
                         {
                             listMergePolicy.Add(comparedPolicy);
                             nIndex++;
+                            if (subIndex == this.listPolicy.Count - 1)
+                            {
+                                listOptimized.AddRange(OptimizeRule8_MergeShadowPolicy(listMergePolicy));
+                            }
                         }
                         else
                         {
