@@ -729,12 +729,15 @@ namespace DalneTec.Model.Tuning
                 {
                     PolicyOrg srcnatpolicy = fwRule.Clone();
 
-                    // For interface mapping, egress is set to the mapped name only when the
-                    // interface is known; otherwise the cloned destination interfaces stay.
+                    // For interface mapping, egress is set to the mapped name (or the interface's
+                    // own name when it has none) only when the interface is known; otherwise the
+                    // cloned destination interfaces stay.
                     if (natDynamic.MappedType == "interface" && this.natBase.IOSNatIF.ContainsKey(natDynamic.MappedIF))
                     {
                         srcnatpolicy.listDstIntf.Clear();
-                        srcnatpolicy.listDstIntf.Add(this.natBase.IOSNatIF[natDynamic.MappedIF].MappedName);
+                        srcnatpolicy.listDstIntf.Add(String.IsNullOrEmpty(this.natBase.IOSNatIF[natDynamic.MappedIF].MappedName)
+                            ? natDynamic.MappedIF
+                            : this.natBase.IOSNatIF[natDynamic.MappedIF].MappedName);
                     }
                     srcnatpolicy.listSrcAddr.Clear();
                     srcnatpolicy.listSrcAddr.Add(natACL.SrcAddr);
