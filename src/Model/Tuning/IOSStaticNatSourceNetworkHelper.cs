@@ -315,7 +315,16 @@ namespace DalneTec.Model.Tuning
                 string strVIP = natStatic.GenerateStaticNatVIP(natBase);
                 if ( ! string.IsNullOrEmpty(strVIP))
                 {
-                    fwRule.listDstAddr[0] = strVIP;
+                    int idx = 0;
+                    for (int i = 0; i < fwRule.listDstAddr.Count(); i++)
+                    {
+                        if (CheckAddressName(natStatic.GlobalAddr, new List<string> { fwRule.listDstAddr[i] }))
+                        {
+                            idx = i;
+                            break;
+                        }
+                    }
+                    fwRule.listDstAddr[idx] = strVIP;
                     fwRule.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
                 }
             }
