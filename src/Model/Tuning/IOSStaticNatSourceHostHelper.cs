@@ -670,6 +670,19 @@ namespace DalneTec.Model.Tuning
 
         #endregion     
 
+        private int FindMatchedIndex(string addr, List<string> list, bool byContent)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                List<string> single = new List<string> { list[i] };
+                if (byContent ? CheckAddressContent(addr, single) : CheckAddressName(addr, single))
+                {
+                    return i;
+                }
+            }
+            return 0;
+        }
+
         /// <summary>
         /// CheckOverlap runs the same tests as ApplyStaticNatByRuleSet, in the same order, but
         /// changes nothing. It only answers whether this NAT touches the policy. At Disable depth
@@ -769,7 +782,7 @@ namespace DalneTec.Model.Tuning
                 string strVIP = natStatic.GenerateStaticNatVIP(natBase);
                 if (!string.IsNullOrEmpty(strVIP))
                 {
-                    fwRule.listDstAddr[0] = strVIP;
+                    fwRule.listDstAddr[FindMatchedIndex(natStatic.GlobalAddr, fwRule.listDstAddr, false)] = strVIP;
                     fwRule.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
                 }
             }
@@ -795,7 +808,7 @@ namespace DalneTec.Model.Tuning
                 if (!string.IsNullOrEmpty(strVIP))
                 {
                     PolicyOrg natpolicy = fwRule.Clone() as PolicyOrg;
-                    natpolicy.listDstAddr[0] = strVIP;
+                    natpolicy.listDstAddr[FindMatchedIndex(natStatic.GlobalAddr, fwRule.listDstAddr, true)] = strVIP;
                     natpolicy.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
                     InsertNatPolicy(package, fwRule.strOrigName, natpolicy);
                 }
@@ -903,10 +916,8 @@ namespace DalneTec.Model.Tuning
                     fwRule.listImpliedObject.Add(strVIP);
 
                     string natSrc = natStatic.GenerateAddressIP(natBase);
-                    // Clear then Add leaves exactly one source. Any other sources the policy had
-                    // are dropped.
-                    fwRule.listSrcAddr.Clear();
-                    fwRule.listSrcAddr.Add(natSrc);
+                    // Only the matched first source is replaced; the other sources stay.
+                    fwRule.listSrcAddr[0] = natSrc;
                     if (!fwRule.SourceNATEnable)
                         fwRule.UpdateNATType(true, false, SNATType.Interface);
                     fwRule.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
@@ -932,8 +943,7 @@ namespace DalneTec.Model.Tuning
 
                     fwRule.listImpliedObject.Add(strVIP);
                     string natSrc = natStatic.GenerateAddressIP(natBase);
-                    fwRule.listSrcAddr.Clear();
-                    fwRule.listSrcAddr.Add(natSrc);
+                    fwRule.listSrcAddr[FindMatchedIndex(natStatic.GlobalAddr, fwRule.listSrcAddr, false)] = natSrc;
                     if (!fwRule.SourceNATEnable)
                         fwRule.UpdateNATType(true, false, SNATType.Interface);
                     fwRule.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
