@@ -190,6 +190,10 @@ namespace DalneTec.Model.Tuning
             {
                 // get first ip address of object
                 var listTempAddr = natBase._FWAddressCollections.GetRangeFormatAddress(natStatic.MappedAddr);
+                if (listTempAddr.Count == 0)
+                {
+                    return "";
+                }
                 // For a named mapped object, only the start address of its first range anchors the
                 // block. The mask is still derived from the ACL source size.
                 string[] temp = listTempAddr[0].Split('-');
