@@ -221,6 +221,25 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "1 n-inside>all nat1" }, Rows(tuning));
         }
 
+        const string IOSIF = "'IOSNatIF':{'Gi0/0':{'Name':'Gi0/0','MappedName':'port1','IP':'10.0.0.1','Mask':'255.255.255.0'},'Gi0/1':{'Name':'Gi0/1','MappedName':'port2','IP':'1.1.1.1','Mask':'255.255.255.0'}}";
+
+        /// <summary>
+        /// A static network NAT without a protocol whose translated network lies inside the policy's
+        /// destination: the VIP covers that part of the destination.
+        /// </summary>
+        [Theory]
+        [InlineData("source", "10.0.2.0", "1.1.2.0")]
+        [InlineData("destination", "1.1.2.0", "10.0.2.0")]
+        public void CiscoIOS_StaticNetworkNatWithoutProtocol_MergesByContent(string type, string local, string global)
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("n-public", "1.1.0.0", "255.255.0.0"),
+                Policy("1", "n-inside", "n-public"));
+            string nat = "{" + IOSIF + ",'IOSStatic':{'root':[{'Zone':['Gi0/0'],'Type':'" + type + "','LocalType':'network','LocalAddr':'" + local +
+                "','GlobalType':'network','GlobalAddr':'" + global + "','Netmask':'255.255.255.0','Comment':'ip nat static network'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.IOS, j => ((CiscoConvertJob)j).CiscoIOSStaticNatMergeDepth = NATMergeDepth.Content, config, nat);
+            Assert.Equal(new[] { "1 n-inside>vip-1.1.2.0_1.1.2.255 nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void Checkpoint_HideStaticAndRuleNat()
         {
