@@ -240,6 +240,21 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "1 n-inside>vip-1.1.2.0_1.1.2.255 nat0" }, Rows(tuning));
         }
 
+        /// <summary>
+        /// A static host NAT whose global address is named by the second destination: only that
+        /// destination becomes the VIP.
+        /// </summary>
+        [Fact]
+        public void CiscoIOS_StaticHostNat_ReplacesTheMatchedDestination()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-mail", "1.1.1.6", "255.255.255.255") + "," +
+                Addr("h-1.1.1.5", "1.1.1.5", "255.255.255.255"), Policy("1", "all", "h-mail','h-1.1.1.5", "port2", "port1"));
+            string nat = "{" + IOSIF + ",'IOSStatic':{'root':[{'Zone':['Gi0/0'],'Type':'source','LocalType':'ip','LocalAddr':'10.0.0.5'," +
+                "'GlobalType':'ip','GlobalAddr':'1.1.1.5','Comment':'ip nat inside source static 10.0.0.5 1.1.1.5'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.IOS, j => ((CiscoConvertJob)j).CiscoIOSStaticNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "1 all>h-mail,vip-1.1.1.5 nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void Checkpoint_HideStaticAndRuleNat()
         {
