@@ -134,6 +134,21 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "1.1.2.0", "1.1.2.255", "10.0.0.0" }, new[] { vip.ExtIPStart, vip.ExtIPEnd, vip.MappedIPStart });
         }
 
+        /// <summary>
+        /// A static ACL NAT mapped to an interface the NAT interface table lacks has no mapped
+        /// range: the policy still takes the forward merge, a NAT policy ahead of it.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_StaticACLNatToUnknownInterface_MergesForward()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "n-inside", "all"));
+            string nat = "{" + PIXIF + ",'PIXNatACL':{'NATACL':[{'ACLName':'NATACL','Protocol':'ip','SrcAddr':'n-inside','DstAddr':'all'}]}," +
+                "'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'dmz','RealType':'acl','ACLName':'NATACL','MappedType':'interface','MappedAddr':'interface'," +
+                "'Comment':'static (inside,dmz) interface access-list NATACL'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoStaticACLNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "11 n-inside>all nat1", "1 n-inside>all nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void CiscoASA_ObjectNat()
         {
