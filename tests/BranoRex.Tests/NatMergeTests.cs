@@ -236,6 +236,22 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "1 n-inside>all nat1" }, Rows(tuning));
         }
 
+        /// <summary>
+        /// Interface PAT through an interface that has no mapped name: the NAT policy cut from the
+        /// open policy leaves through that interface by its own name.
+        /// </summary>
+        [Fact]
+        public void CiscoIOS_DynamicNatToUnmappedInterface_KeepsTheInterfaceName()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "all", "all"));
+            string nat = "{'IOSNatIF':{'Gi0/0':{'Name':'Gi0/0','MappedName':'port1','IP':'10.0.0.1','Mask':'255.255.255.0'},'Gi0/1':{'Name':'Gi0/1','MappedName':'','IP':'1.1.1.1','Mask':'255.255.255.0'}}," +
+                "'IOSNatACL':{'NAT':[{'ACLName':'NAT','Action':'permit','SrcAddr':'n-inside','DstAddr':'all','Service':'ALL','AutoGenComment':'access-list NAT permit 10.0.0.0 0.0.0.255'}]}," +
+                "'IOSDynamic':{'root':[{'Zone':['Gi0/0'],'Type':'source','ACLName':'NAT','MappedType':'interface','MappedIF':'Gi0/1','Comment':'ip nat inside source list NAT interface Gi0/1 overload'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.IOS, j => ((CiscoConvertJob)j).CiscoIOSDynamicNatMergeDepth = NATMergeDepth.Content, config, nat);
+            Assert.Equal(new[] { "n-inside>Gi0/1", "all>port2" }, tuning.PolicyPackages["root"][GlobalLocationType.Middle]
+                .Select(p => string.Join(",", p.listSrcAddr) + ">" + string.Join(",", p.listDstIntf)));
+        }
+
         const string IOSIF = "'IOSNatIF':{'Gi0/0':{'Name':'Gi0/0','MappedName':'port1','IP':'10.0.0.1','Mask':'255.255.255.0'},'Gi0/1':{'Name':'Gi0/1','MappedName':'port2','IP':'1.1.1.1','Mask':'255.255.255.0'}}";
 
         /// <summary>
