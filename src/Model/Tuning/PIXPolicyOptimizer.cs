@@ -1121,10 +1121,10 @@ namespace DalneTec.Model.Tuning
                         //Only try to match with following firewall policies
                         if (IsFirewallPolicy(comparedPolicy.strOriginal))
                         {
-                            // When the NAT source already covers the firewall's source names, the
+                            // When the NAT source holds exactly the firewall's source names, the
                             // NAT rule takes a copy of the firewall's source list.
                             List<string> listOver = TuningUtil.GetListNameOverlap(CurrentPolicy.listSrcAddr, comparedPolicy.listSrcAddr);
-                            if (listOver.Count == comparedPolicy.listSrcAddr.Count)
+                            if (listOver.Count == comparedPolicy.listSrcAddr.Count && listOver.Count == CurrentPolicy.listSrcAddr.Count)
                             {
                                 CurrentPolicy.listSrcAddr = new List<string>(comparedPolicy.listSrcAddr);
                             }
@@ -1395,11 +1395,11 @@ namespace DalneTec.Model.Tuning
                         //Only try to match with following firewall policies
                         if (IsFirewallPolicy(comparedPolicy.strOriginal))
                         {
-                            // When the NAT destination covers the firewall's destination names,
-                            // the NAT rule takes the firewall's list instance, so the two rules
-                            // share it afterwards.
+                            // When the NAT destination holds exactly the firewall's destination
+                            // names, the NAT rule takes the firewall's list instance, so the two
+                            // rules share it afterwards.
                             List<string> listOver = TuningUtil.GetListNameOverlap(CurrentPolicy.listDstAddr, comparedPolicy.listDstAddr);
-                            if (listOver.Count == comparedPolicy.listDstAddr.Count)
+                            if (listOver.Count == comparedPolicy.listDstAddr.Count && listOver.Count == CurrentPolicy.listDstAddr.Count)
                             {
                                 CurrentPolicy.listDstAddr = comparedPolicy.listDstAddr;
                             }
