@@ -1028,11 +1028,11 @@ namespace DalneTec.Model.Tuning
                         PolicyOrg laterPolicy = this.listPolicy[j];
                         if (IsFirewallPolicy(laterPolicy.strOriginal))
                         {
-                            // If the NAT source holds every name of the access rule's source, it
+                            // If the NAT source holds exactly the access rule's source names, it
                             // adopts the access rule's list. This is the same list instance, so
                             // later edits to either source list show in both rules.
                             List<String> tempList = TuningUtil.GetListNameOverlap(firstPolicy.listSrcAddr, laterPolicy.listSrcAddr);
-                            if (tempList.Count == laterPolicy.listSrcAddr.Count)
+                            if (tempList.Count == laterPolicy.listSrcAddr.Count && tempList.Count == firstPolicy.listSrcAddr.Count)
                             {
                                 firstPolicy.listSrcAddr = laterPolicy.listSrcAddr;
                             }
@@ -1354,10 +1354,10 @@ namespace DalneTec.Model.Tuning
                         PolicyOrg laterPolicy = this.listPolicy[j];
                         if (IsFirewallPolicy(laterPolicy.strOriginal))
                         {
-                            // If the NAT destination covers every name of the access rule's
-                            // destination, it adopts that list by reference.
+                            // If the NAT destination holds exactly the access rule's destination
+                            // names, it adopts that list by reference.
                             List<String> tempList = TuningUtil.GetListNameOverlap(firstPolicy.listDstAddr, laterPolicy.listDstAddr);
-                            if (tempList.Count == laterPolicy.listDstAddr.Count)
+                            if (tempList.Count == laterPolicy.listDstAddr.Count && tempList.Count == firstPolicy.listDstAddr.Count)
                             {
                                 firstPolicy.listDstAddr = laterPolicy.listDstAddr;
                             }
