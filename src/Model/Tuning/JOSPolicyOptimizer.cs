@@ -929,11 +929,11 @@ namespace DalneTec.Model.Tuning
                         if (this.IsFirewallPolicy(policy2.strOriginal))
                         {
                             List<string> overlap = TuningUtil.GetListNameOverlap(policy1.listSrcAddr, policy2.listSrcAddr);
-                            // If the NAT rule contains every firewall source by name, it takes the
+                            // If the NAT rule holds exactly the firewall source names, it takes the
                             // firewall rule's source list object. Both rules then share the same
                             // list, so later edits to one change the other. This also lets the
                             // full match below succeed on the shared names.
-                            if (overlap.Count == policy2.listSrcAddr.Count)
+                            if (overlap.Count == policy2.listSrcAddr.Count && overlap.Count == policy1.listSrcAddr.Count)
                             {
                                 policy1.listSrcAddr = policy2.listSrcAddr;
                             }
@@ -1178,7 +1178,7 @@ namespace DalneTec.Model.Tuning
                         if (this.IsFirewallPolicy(policy2.strOriginal))
                         {
                             List<string> overlap = TuningUtil.GetListNameOverlap(policy1.listDstAddr, policy2.listDstAddr);
-                            if (overlap.Count == policy2.listDstAddr.Count)
+                            if (overlap.Count == policy2.listDstAddr.Count && overlap.Count == policy1.listDstAddr.Count)
                             {
                                 policy1.listDstAddr = policy2.listDstAddr;
                             }
