@@ -945,7 +945,8 @@ namespace DalneTec.Model.Tuning
                         continue;
                     }
                     List<string> listDstAddrOverlap = TuningUtil.GetListNameOverlap(policy1.listDstAddr, policy2.listDstAddr);
-                    if (listDstAddrOverlap.Count == policy2.listDstAddr.Count)
+                    if (listDstAddrOverlap.Count == policy2.listDstAddr.Count
+                        && policy1.listDstAddr.Count == policy2.listDstAddr.Count)
                     {
                         policy1.listDstAddr = policy2.listDstAddr;
                     }
