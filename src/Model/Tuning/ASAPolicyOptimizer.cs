@@ -1100,10 +1100,10 @@ namespace DalneTec.Model.Tuning
 
                     List<string> listService = new List<string>();
                     listService = TuningUtil.GetListNameOverlap(policy2.listSrcAddr, policy1.listSrcAddr);
-                    if (listService.Count > 0)
+                    // Nothing is removed when every source name is shared, so the firewall rule
+                    // never ends up with an empty source list.
+                    if (listService.Count > 0 && listService.Count < policy2.listSrcAddr.Count)
                     {
-                        // This can leave the firewall rule with an empty source list, when every
-                        // one of its source names also appears in the translation rule.
                         policy2.listSrcAddr = TuningUtil.ListSubtract(policy2.listSrcAddr, listService);
                     }
                     break;
@@ -1190,7 +1190,7 @@ namespace DalneTec.Model.Tuning
 
                     List<string> listDstAddr = new List<string>();
                     listDstAddr = TuningUtil.GetListNameOverlap(policy2.listDstAddr, policy1.listDstAddr);
-                    if (listDstAddr.Count > 0)
+                    if (listDstAddr.Count > 0 && listDstAddr.Count < policy2.listDstAddr.Count)
                     {
                         policy2.listDstAddr = TuningUtil.ListSubtract(policy2.listDstAddr, listDstAddr);
                     }
