@@ -1543,7 +1543,7 @@ namespace DalneTec.Model.Tuning
                                 // Overlap here is by raw name, without flattening. Example: access
                                 // [a, b, c] and NAT [b] give access [a, c].
                                 tempList = TuningUtil.GetListNameOverlap(laterPolicy.listSrcAddr, firstPolicy.listSrcAddr);
-                                if (tempList.Count > 0)
+                                if (tempList.Count > 0 && tempList.Count < laterPolicy.listSrcAddr.Count)
                                 {
                                     //policy source 剔除matched nat source
                                     laterPolicy.listSrcAddr = TuningUtil.ListSubtract(laterPolicy.listSrcAddr, tempList);
@@ -1649,7 +1649,7 @@ namespace DalneTec.Model.Tuning
                             {
                                 List<String> tempList = new List<String>();
                                 tempList = TuningUtil.GetListNameOverlap(laterPolicy.listDstAddr, firstPolicy.listDstAddr);
-                                if (tempList.Count > 0)
+                                if (tempList.Count > 0 && tempList.Count < laterPolicy.listDstAddr.Count)
                                 {
                                     //policy destination 剔除matched nat destination
                                     laterPolicy.listDstAddr = TuningUtil.ListSubtract(laterPolicy.listDstAddr, tempList);
