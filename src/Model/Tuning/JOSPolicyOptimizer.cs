@@ -1334,7 +1334,7 @@ namespace DalneTec.Model.Tuning
                             List<string> policyNameList = new List<string>();
                             policyNameList = TuningUtil.GetListNameOverlap(policy2.listSrcAddr, policy1.listSrcAddr);
 
-                            if (policyNameList.Count > 0)
+                            if (policyNameList.Count > 0 && policyNameList.Count < policy2.listSrcAddr.Count)
                             {
                                 // The subtraction works on names as written, without flattening
                                 // groups, so a host inside a shared group stays in place.
@@ -1425,7 +1425,7 @@ namespace DalneTec.Model.Tuning
                             List<string> policyNameList = new List<string>();
                             policyNameList = TuningUtil.GetListNameOverlap(policy2.listDstAddr, policy1.listDstAddr);
 
-                            if (policyNameList.Count > 0)
+                            if (policyNameList.Count > 0 && policyNameList.Count < policy2.listDstAddr.Count)
                             {
                                 policy2.listDstAddr = TuningUtil.ListSubtract(policy2.listDstAddr, policyNameList);
                             }
