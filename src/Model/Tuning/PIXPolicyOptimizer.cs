@@ -1532,7 +1532,7 @@ namespace DalneTec.Model.Tuning
         /// For each NAT rule, looks only at the first following firewall rule. If that rule's other
         /// fields match, the source names the NAT rule already lists are removed from the firewall
         /// rule. Example: firewall [h1,h2], NAT [h1] leaves firewall [h2]. If every name overlaps,
-        /// the firewall source becomes empty.
+        /// the firewall rule is left as it is, so its source never becomes empty.
         /// </summary>
         public bool OptimizePolicy_Rule6()
         {
@@ -1558,7 +1558,7 @@ namespace DalneTec.Model.Tuning
 
                                 List<string> listOver = new List<string>();
                                 listOver = TuningUtil.GetListNameOverlap(comparedPolicy.listSrcAddr, CurrentPolicy.listSrcAddr);
-                                if (listOver.Count > 0)
+                                if (listOver.Count > 0 && listOver.Count < comparedPolicy.listSrcAddr.Count)
                                 {
                                     comparedPolicy.listSrcAddr = TuningUtil.ListSubtract(comparedPolicy.listSrcAddr, listOver);
                                     break;
@@ -1658,7 +1658,7 @@ namespace DalneTec.Model.Tuning
 
                                 List<string> listOver = new List<string>();
                                 listOver = TuningUtil.GetListNameOverlap(comparedPolicy.listDstAddr, CurrentPolicy.listDstAddr);
-                                if (listOver.Count > 0)
+                                if (listOver.Count > 0 && listOver.Count < comparedPolicy.listDstAddr.Count)
                                 {
                                     comparedPolicy.listDstAddr = TuningUtil.ListSubtract(comparedPolicy.listDstAddr, listOver);
                                     break;
@@ -2205,7 +2205,7 @@ namespace DalneTec.Model.Tuning
         /// <summary>
         /// Removes firewall rules whose source equals their destination and whose services include
         /// ICMP, unless the source is "all" or the rule is first in the list. A rule with an empty
-        /// source list, which rule 6 can leave behind, is not removed here.
+        /// source list is not removed here.
         /// </summary>
         public bool OptimizePolicy_Rule12()
         {
