@@ -1224,11 +1224,16 @@ namespace DalneTec.Model.Tuning
         }
 
         /// <summary>
-        /// policy2 counts as shadowed when the source, destination and service of policy1 each
-        /// cover those of policy2. The order of arguments matters: coverage only works one way.
+        /// policy2 counts as shadowed when both rules have the same interfaces and the source,
+        /// destination and service of policy1 each cover those of policy2. The order of arguments
+        /// matters: coverage only works one way.
         /// </summary>
         public bool OptimizeRule8_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
+            if (!TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf) || !TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf))
+            {
+                return false;
+            }
             //source address
             bool bRetSrcAddr = CompareAddressShadow(policy1.listSrcAddr, policy2.listSrcAddr);
             if(!bRetSrcAddr)
