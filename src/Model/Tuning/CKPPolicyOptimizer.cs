@@ -1906,11 +1906,15 @@ namespace DalneTec.Model.Tuning
             return removeList;
         }
         /// <summary>
-        /// policy2 is shadowed by policy1 when its sources, destinations and services are each
-        /// covered. Interfaces and pools are not compared.
+        /// policy2 is shadowed by policy1 when both have the same interfaces and its sources,
+        /// destinations and services are each covered. Pools are not compared.
         /// </summary>
         public bool OptimizeRule8_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
+            if (!TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf) || !TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf))
+            {
+                return false;
+            }
             bool srcAddrCompare = this.CompareAddressShadow(policy1.listSrcAddr, policy2.listSrcAddr);
             if (!srcAddrCompare)
             {
