@@ -1698,6 +1698,11 @@ namespace DalneTec.Model.Tuning
         /// <returns></returns>
         public bool OptimizeRule8_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
+            if (!TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf) || !TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf))
+            {
+                return false;
+            }
+
             bool flgSrc = CompareAddressShadow(policy1.listSrcAddr, policy2.listSrcAddr);
             if (!flgSrc)
             {
