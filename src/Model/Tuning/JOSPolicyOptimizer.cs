@@ -1459,10 +1459,16 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// policy2 is shadowed by policy1 when policy1 covers its flattened sources, destinations
-        /// and services. Interfaces and pools are not compared. The order of the arguments matters.
+        /// and services, on the same interfaces. Pools are not compared. The order of the arguments
+        /// matters.
         /// </summary>
         public Boolean OptimizeRule8_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
+            if (TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf) == false || TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf) == false)
+            {
+                return false;
+            }
+
             Boolean bCmpSrcAddr = this.CompareAddressShadow(policy1.listSrcAddr, policy2.listSrcAddr);
             if (bCmpSrcAddr == false)
             {
