@@ -588,6 +588,10 @@ namespace DalneTec.Model.Tuning
                                 // Same reason as the outer index bump above. A NAT rule absorbed
                                 // here must not be scanned again as the head of a new run.
                                 idx_curr++;
+                                if (idx_next == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule1_MergePolicySource(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -849,6 +853,10 @@ namespace DalneTec.Model.Tuning
                                     equa_list.Add(policyNext);
                                     idx_curr++;
                                 }
+                                if (idx_next == this.listPolicy.Count - 1 && equa_list.Count > 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule2_MergePolicyDestination(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -1017,6 +1025,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 equa_list.Add(policyNext);
                                 idx_curr++;
+                                if (idx_next == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule3_MergePolicyService(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -1966,6 +1978,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 equa_list.Add(policyNext);
                                 idx_curr++;
+                                if (idx_next == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule8_MergeShadowPolicy(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -2655,6 +2671,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 equa_list.Add(policyNext);
                                 idx_curr++;
+                                if (idx_next == this.listPolicy.Count - 1)
+                                {
+                                    listMerge.AddRange(this.OptimizeRule1_Central_MergePolicySource(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -2845,6 +2865,10 @@ namespace DalneTec.Model.Tuning
                                     equa_list.Add(policyNext);
                                     idx_curr++;
                                 }
+                                if (idx_next == this.listPolicy.Count - 1 && equa_list.Count > 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule2_Central_MergePolicyDestination(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -3005,6 +3029,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 equa_list.Add(policyNext);
                                 idx_curr++;
+                                if (idx_next == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule3_Central_MergePolicyService(equa_list));
+                                }
                                 continue;
                             }
                             else
