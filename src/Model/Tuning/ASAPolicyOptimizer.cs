@@ -443,7 +443,8 @@ namespace DalneTec.Model.Tuning
         /// <summary>
         /// Rule 3: a run of consecutive translation rules with matching interfaces, addresses and
         /// pools is merged into its first rule, and the rest are removed. The merge happens when
-        /// the run is broken by a mismatch or by a non-translation entry.
+        /// the run is broken by a mismatch or by a non-translation entry, or reaches the end of
+        /// the list.
         /// </summary>
         public bool OptimizePolicy_Rule3()
         {
@@ -464,8 +465,6 @@ namespace DalneTec.Model.Tuning
                     PolicyOrg policy2 = listPolicy[j];
                     if (!IsNatPolicy(policy2.strOriginal))
                     {
-                        // A run that reaches the end of the list without a break is not merged,
-                        // because the merge only happens inside these two branches.
                         if (listMerge.Count > 1)
                         {
                             List<PolicyOrg> listRet = OptimizeRule3_MergePolicyService(listMerge);
@@ -479,6 +478,10 @@ namespace DalneTec.Model.Tuning
                     {
                         listMerge.Add(policy2);
                         i++;
+                        if (j == listPolicy.Count - 1)
+                        {
+                            listRemove.AddRange(OptimizeRule3_MergePolicyService(listMerge));
+                        }
                     }
                     else
                     {
@@ -1261,8 +1264,7 @@ namespace DalneTec.Model.Tuning
         /// <summary>
         /// Rule 8: within a run of consecutive translation rules, the following rules shadowed by
         /// the run's first rule are merged into it and removed. The run stops at the first rule
-        /// that is not shadowed, or at a non-translation entry. As in rule 3, a run still open at
-        /// the end of the list is not merged.
+        /// that is not shadowed, at a non-translation entry, or at the end of the list.
         /// </summary>
         public bool OptimizePolicy_Rule8()
         {
@@ -1296,6 +1298,10 @@ namespace DalneTec.Model.Tuning
                     {
                         listMerge.Add(policy2);
                         i++;
+                        if (j == listPolicy.Count - 1)
+                        {
+                            listRemove.AddRange(OptimizeRule8_MergeShadowPolicy(listMerge));
+                        }
                     }
                     else
                     {
