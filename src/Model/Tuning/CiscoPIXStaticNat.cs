@@ -933,6 +933,10 @@ namespace DalneTec.Model.Tuning
                     // 1. search address book
                     List<string> listRange
                         = natBase._FWAddressCollections.GetRangeFormatAddress(this.MappedAddr);
+                    if (listRange.Count == 0)
+                    {
+                        return "";
+                    }
                     // A named mapped object contributes only the start of its first range, widened
                     // by the computed mask.
                     string[] natFirstRange = listRange[0].Split('-');
