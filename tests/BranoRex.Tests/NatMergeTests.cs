@@ -395,6 +395,22 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// The same narrowed rule in two zone pairs gives two NAT policies that differ only in
+        /// their source zone: neither shadows the other, so both stay.
+        /// </summary>
+        [Fact]
+        public void JuniperJunos_SourceNat_SameRuleFromTwoZonesKeepsBothPolicies()
+        {
+            string config = Config("", Addr("n-partner", "2.2.2.0", "255.255.255.0"), Policy("1", "all", "all", "any", "any"));
+            string match = "'SrcAddrType':'ip','SrcAddr':['0.0.0.0/0'],'DstAddrType':'ip','DstAddr':['2.2.2.0/24'],'Protocol':null,'TransSrcAddrType':'interface',";
+            string nat = "{" + JOSIF + "'JOSSource':{'root':[" + JOSSourceRule("r1", match) + "," +
+                JOSSourceRule("r2", match).Replace("'rs1'", "'rs2'").Replace("['trust']", "['dmz']") + "]}}";
+            ITuningJob tuning = Merge(Vendors.Juniper, VendorModels.JunOS, j => ((JuniperConvertJob)j).JuniperSourceNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "11 all>n-2.2.2.0_24 nat1", "21 all>n-2.2.2.0_24 nat1", "1 all>all nat0" }, Rows(tuning));
+            Assert.Equal(new[] { "trust", "dmz", "any" }, tuning.PolicyPackages["root"][GlobalLocationType.Middle].Select(p => p.listSrcIntf[0]));
+        }
+
+        /// <summary>
         /// A destination rule that translates nothing ("off") has no VIP; the merge still runs.
         /// </summary>
         [Fact]
