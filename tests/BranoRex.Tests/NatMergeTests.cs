@@ -149,6 +149,21 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "11 n-inside>all nat1", "1 n-inside>all nat0" }, Rows(tuning));
         }
 
+        /// <summary>
+        /// A host static whose mapped name resolves to no address has no mapped range: a policy
+        /// from outside to another server does not match it, and the merge goes on.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_StaticHostNatToUnresolvedMappedName_LeavesPolicy()
+        {
+            string config = Config("", Addr("web-srv", "10.0.0.10", "255.255.255.255") + "," + Addr("mail-pub", "1.1.1.6", "255.255.255.255"),
+                Policy("1", "all", "mail-pub", "port2", "port1"));
+            string nat = "{" + PIXIF + ",'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'outside','RealType':'network','RealAddr':'10.0.0.10'," +
+                "'MappedType':'ip','MappedAddr':'web-pub','Netmask':'255.255.255.255','Comment':'static (inside,outside) web-pub 10.0.0.10'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoStaticNatMergeDepth = NATMergeDepth.Content, config, nat);
+            Assert.Equal(new[] { "1 all>mail-pub nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void CiscoASA_ObjectNat()
         {
