@@ -559,11 +559,15 @@ namespace DalneTec.Model.Tuning
 
         public string GenerateNatRangeVIP()
         {
-            // Both ranges are expected as "start-end". A string without a dash makes parts2[1]
-            // throw. The mapped range gives the external side and the first real address is the
-            // internal target.
+            // Both ranges are expected as "start-end". An empty mapped range gives no VIP. The
+            // mapped range gives the external side and the first real address is the internal
+            // target.
             string[] parts = RealAddrRange.Split('-');
             string[] parts2 = MappedAddrRange.Split('-');
+            if (parts2.Length < 2)
+            {
+                return null;
+            }
             return GenerateVIP(parts2[0], parts2[1],  parts[0]);
         }
 
@@ -683,7 +687,7 @@ namespace DalneTec.Model.Tuning
                 return listNatPolicy;
             }
 
-            ret = CheckAndApplyInverseStaticNat(package);
+            ret = !string.IsNullOrEmpty(MappedAddrRange) && CheckAndApplyInverseStaticNat(package);
             if (ret)
             {
                 return listNatPolicy;
