@@ -164,6 +164,21 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "1 all>mail-pub nat0" }, Rows(tuning));
         }
 
+        /// <summary>
+        /// A host static mapped to an interface the NAT interface table lacks has no mapped range:
+        /// the policy from its host still takes the forward merge, and the inverse gets no VIP.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_StaticHostNatToUnknownInterface_MergesForward()
+        {
+            string config = Config("", Addr("web-srv", "10.0.0.10", "255.255.255.255"),
+                Policy("1", "web-srv", "all"), Policy("2", "all", "all", "port2", "port1"));
+            string nat = "{" + PIXIF + ",'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'dmz','RealType':'network','RealAddr':'10.0.0.10'," +
+                "'MappedType':'interface','MappedAddr':'interface','Netmask':'255.255.255.255','Comment':'static (inside,dmz) interface 10.0.0.10'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoStaticNatMergeDepth = NATMergeDepth.Content, config, nat);
+            Assert.Equal(new[] { "11 web-srv>all nat1", "1 web-srv>all nat0", "2 all>all nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void CiscoASA_ObjectNat()
         {
