@@ -443,7 +443,8 @@ namespace DalneTec.Model.Tuning
         /// <summary>
         /// Rule 3: a run of consecutive translation rules with matching interfaces, addresses and
         /// pools is merged into its first rule, and the rest are removed. The merge happens when
-        /// the run is broken by a mismatch or by a non-translation entry.
+        /// the run is broken by a mismatch or by a non-translation entry, or reaches the end of
+        /// the list.
         /// </summary>
         public bool OptimizePolicy_Rule3()
         {
@@ -464,8 +465,6 @@ namespace DalneTec.Model.Tuning
                     PolicyOrg policy2 = listPolicy[j];
                     if (!IsNatPolicy(policy2.strOriginal))
                     {
-                        // A run that reaches the end of the list without a break is not merged,
-                        // because the merge only happens inside these two branches.
                         if (listMerge.Count > 1)
                         {
                             List<PolicyOrg> listRet = OptimizeRule3_MergePolicyService(listMerge);
@@ -479,6 +478,10 @@ namespace DalneTec.Model.Tuning
                     {
                         listMerge.Add(policy2);
                         i++;
+                        if (j == listPolicy.Count - 1)
+                        {
+                            listRemove.AddRange(OptimizeRule3_MergePolicyService(listMerge));
+                        }
                     }
                     else
                     {
@@ -705,10 +708,11 @@ namespace DalneTec.Model.Tuning
                         continue;
                     }
                     List<string> listSrcAddrOverlap = TuningUtil.GetListNameOverlap(policy1.listSrcAddr, policy2.listSrcAddr);
-                    // When the firewall source list is covered by the translation source, the
-                    // translation rule takes the firewall rule's list object itself, so later
-                    // edits to either one affect both.
-                    if (listSrcAddrOverlap.Count == policy2.listSrcAddr.Count)
+                    // When both source lists hold the same names, the translation rule takes the
+                    // firewall rule's list object itself, so later edits to either one affect
+                    // both.
+                    if (listSrcAddrOverlap.Count == policy2.listSrcAddr.Count
+                        && policy1.listSrcAddr.Count == policy2.listSrcAddr.Count)
                     {
                         policy1.listSrcAddr = policy2.listSrcAddr;
                     }
@@ -944,7 +948,8 @@ namespace DalneTec.Model.Tuning
                         continue;
                     }
                     List<string> listDstAddrOverlap = TuningUtil.GetListNameOverlap(policy1.listDstAddr, policy2.listDstAddr);
-                    if (listDstAddrOverlap.Count == policy2.listDstAddr.Count)
+                    if (listDstAddrOverlap.Count == policy2.listDstAddr.Count
+                        && policy1.listDstAddr.Count == policy2.listDstAddr.Count)
                     {
                         policy1.listDstAddr = policy2.listDstAddr;
                     }
@@ -1098,10 +1103,10 @@ namespace DalneTec.Model.Tuning
 
                     List<string> listService = new List<string>();
                     listService = TuningUtil.GetListNameOverlap(policy2.listSrcAddr, policy1.listSrcAddr);
-                    if (listService.Count > 0)
+                    // Nothing is removed when every source name is shared, so the firewall rule
+                    // never ends up with an empty source list.
+                    if (listService.Count > 0 && listService.Count < policy2.listSrcAddr.Count)
                     {
-                        // This can leave the firewall rule with an empty source list, when every
-                        // one of its source names also appears in the translation rule.
                         policy2.listSrcAddr = TuningUtil.ListSubtract(policy2.listSrcAddr, listService);
                     }
                     break;
@@ -1188,7 +1193,7 @@ namespace DalneTec.Model.Tuning
 
                     List<string> listDstAddr = new List<string>();
                     listDstAddr = TuningUtil.GetListNameOverlap(policy2.listDstAddr, policy1.listDstAddr);
-                    if (listDstAddr.Count > 0)
+                    if (listDstAddr.Count > 0 && listDstAddr.Count < policy2.listDstAddr.Count)
                     {
                         policy2.listDstAddr = TuningUtil.ListSubtract(policy2.listDstAddr, listDstAddr);
                     }
@@ -1222,11 +1227,16 @@ namespace DalneTec.Model.Tuning
         }
 
         /// <summary>
-        /// policy2 counts as shadowed when the source, destination and service of policy1 each
-        /// cover those of policy2. The order of arguments matters: coverage only works one way.
+        /// policy2 counts as shadowed when both rules have the same interfaces and the source,
+        /// destination and service of policy1 each cover those of policy2. The order of arguments
+        /// matters: coverage only works one way.
         /// </summary>
         public bool OptimizeRule8_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
+            if (!TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf) || !TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf))
+            {
+                return false;
+            }
             //source address
             bool bRetSrcAddr = CompareAddressShadow(policy1.listSrcAddr, policy2.listSrcAddr);
             if(!bRetSrcAddr)
@@ -1254,8 +1264,7 @@ namespace DalneTec.Model.Tuning
         /// <summary>
         /// Rule 8: within a run of consecutive translation rules, the following rules shadowed by
         /// the run's first rule are merged into it and removed. The run stops at the first rule
-        /// that is not shadowed, or at a non-translation entry. As in rule 3, a run still open at
-        /// the end of the list is not merged.
+        /// that is not shadowed, at a non-translation entry, or at the end of the list.
         /// </summary>
         public bool OptimizePolicy_Rule8()
         {
@@ -1289,6 +1298,10 @@ namespace DalneTec.Model.Tuning
                     {
                         listMerge.Add(policy2);
                         i++;
+                        if (j == listPolicy.Count - 1)
+                        {
+                            listRemove.AddRange(OptimizeRule8_MergeShadowPolicy(listMerge));
+                        }
                     }
                     else
                     {

@@ -99,7 +99,7 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Builds the VIP from the real range, with the mapped start as MappedIPStart. When the
-        /// mapped start is exactly one above the real start, the real address name is returned
+        /// mapped start equals the real start, the real address name is returned
         /// instead.
         /// </summary>
         public string GenerateVIPMapped2Real()
@@ -116,7 +116,7 @@ namespace DalneTec.Model.Tuning
                 uint u2 = 0;
                 if (TuningUtil.IsIPAddress(addrTok2[0]))
                     u2 = TuningUtil.IP2Int(addrTok2[0]);
-                if (u2 == u1 + 1)
+                if (u2 == u1)
                     return natTwice.DstRealAddr;
 
                 VIP centralVIPItem = new VIP();
@@ -199,7 +199,7 @@ namespace DalneTec.Model.Tuning
 
             PolicyOrg newFwRule = fwRule.Clone();
             MergeInterface(newFwRule, natTwice.RealIF, natTwice.MappedIF, true);
-            newFwRule.listSrcAddr = GetOverlapAddressName(newFwRule.listSrcAddr[0], natTwice.SrcRealAddr);
+            newFwRule.listSrcAddr = GetOverlapAddressName(newFwRule.listSrcAddr.Find(s => CheckAddressName(natTwice.SrcRealAddr, new List<string>() { s })), natTwice.SrcRealAddr);
             // The service of the clone is narrowed to the mapped service, while the original
             // policy stays as it was.
             MergeService(newFwRule, natTwice.DstMappedServ);

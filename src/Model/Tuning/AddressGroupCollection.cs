@@ -76,6 +76,7 @@ namespace DalneTec.Model.Tuning
                     {
                         // Update the property
                         grp.GetType().GetProperty(property).SetValue(grp, newValue, null);
+                        DictOfFWCollection.Clear();
                         return grp;
                     }
                 }
@@ -97,6 +98,7 @@ namespace DalneTec.Model.Tuning
                     if (grp.Name == stringValue)
                     {
                         kpProfileMap.Value.Remove(grp);
+                        DictOfFWCollection.Clear();
                         return;
                     }
                 }
@@ -148,7 +150,16 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public List<string> GetRange(string PK, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD)
         {
+            return GetRange(PK, AI, AR, AD, new HashSet<string>());
+        }
+
+        private List<string> GetRange(string PK, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD, HashSet<string> visited)
+        {
             List<string> range = new List<string>();
+            if (!visited.Add(PK))
+            {
+                return range;
+            }
             AddressGroup addrGrp = this.GetValueByPK(PK);
             if (addrGrp != null && addrGrp.MemberList != null)
             {
@@ -164,7 +175,7 @@ namespace DalneTec.Model.Tuning
 
                     string rangeDomain = AD.GetRange(mem);
 
-                    List<string> rangeAddressGroup = this.GetRange(mem, AI, AR, AD);
+                    List<string> rangeAddressGroup = this.GetRange(mem, AI, AR, AD, visited);
                     if (rangeAddressGroup.Count > 0)
                     {
                         range.AddRange(rangeAddressGroup);
@@ -172,6 +183,7 @@ namespace DalneTec.Model.Tuning
                 }
             }
 
+            visited.Remove(PK);
             return range;
         }
 
@@ -194,11 +206,13 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// For each group, checks whether policy p names it. If so, the policy is recorded on the
-        /// group and on every object nested inside it at any depth. If not, any earlier record of p
-        /// is removed from the group.
+        /// group and, after the walk, on every object nested inside it at any depth, so a nested
+        /// group met later keeps it. If not, any earlier record of p is removed from the group.
         /// </summary>
         public void UpdatePolicyReference(string package, PolicyOrg p, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD)
         {
+            // search all the embedded members within group and add the referenced policy list
+            Dictionary<string, BaseFWObject> objDic = new Dictionary<string, BaseFWObject>();
             foreach (KeyValuePair<ScopeType, List<AddressGroup>> kpProfileMap in FWCollection)
             {
                 foreach (AddressGroup grp in kpProfileMap.Value)
@@ -206,14 +220,7 @@ namespace DalneTec.Model.Tuning
                     if(p.HasReferenceAddress(grp.Name))
                     {
                         grp.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
-
-                        // search all the embedded members within group and add the referenced policy list
-                        Dictionary<string, BaseFWObject> objDic = new Dictionary<string, BaseFWObject>();
                         GetNestedAddrObjs(grp, objDic, AI, AR, AD);
-                        foreach (KeyValuePair<string, BaseFWObject> kp in objDic)
-                        {
-                            kp.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
-                        }
                     }
                     else
                     {
@@ -223,10 +230,16 @@ namespace DalneTec.Model.Tuning
                     }
                 }
             }
+            foreach (KeyValuePair<string, BaseFWObject> kp in objDic)
+            {
+                kp.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
+            }
         }
 
         public void UpdatePolicyReference(string package, MulticastPolicy p, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD)
         {
+            // search all the embedded members within group and add the referenced policy list
+            Dictionary<string, BaseFWObject> objDic = new Dictionary<string, BaseFWObject>();
             foreach (KeyValuePair<ScopeType, List<AddressGroup>> kpProfileMap in FWCollection)
             {
                 foreach (AddressGroup grp in kpProfileMap.Value)
@@ -234,20 +247,17 @@ namespace DalneTec.Model.Tuning
                     if (p.HasReferenceAddress(grp.Name))
                     {
                         grp.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
-
-                        // search all the embedded members within group and add the referenced policy list
-                        Dictionary<string, BaseFWObject> objDic = new Dictionary<string, BaseFWObject>();
                         GetNestedAddrObjs(grp, objDic, AI, AR, AD);
-                        foreach (KeyValuePair<string, BaseFWObject> kp in objDic)
-                        {
-                            kp.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
-                        }
                     }
                     else
                     {
                         grp.DeleteReferencedMulticastPolicy(package, p.strName, ConverterManager.Instance.GetCurrentDomain());
                     }
                 }
+            }
+            foreach (KeyValuePair<string, BaseFWObject> kp in objDic)
+            {
+                kp.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
             }
         }
 
@@ -312,9 +322,18 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public List<string> FlatAddress(string PK, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD)
         {
+            return FlatAddress(PK, AI, AR, AD, new HashSet<string>());
+        }
+
+        private List<string> FlatAddress(string PK, AddressIPCollection AI, AddressRangeCollection AR, AddressDomainCollection AD, HashSet<string> visited)
+        {
             List<string> flatAddresses = new List<string>();
             AddressGroup grp = this.GetValueByPK(PK);
             if (grp == null)
+            {
+                return flatAddresses;
+            }
+            if (!visited.Add(PK))
             {
                 return flatAddresses;
             }
@@ -366,7 +385,7 @@ namespace DalneTec.Model.Tuning
                 // only, never its own group name.
                 foreach (string memPK in addIGSet)
                 {
-                    List<string> flats = FlatAddress(memPK, AI, AR, AD);
+                    List<string> flats = FlatAddress(memPK, AI, AR, AD, visited);
                     if (flats.Count > 0)
                     {
                         flatAddresses.AddRange(flats);
@@ -435,6 +454,7 @@ namespace DalneTec.Model.Tuning
                     foreach (AddressGroup obj in lst_delete)
                     {
                         kpProfileMap.Value.Remove(obj);
+                        DictOfFWCollection.Clear();
                     }
                 }
             }
@@ -484,6 +504,7 @@ namespace DalneTec.Model.Tuning
                             string orgName = grp.Name;
                             grp.Name = this.GetTrimmedName(orgName);
                             grp.Comment = orgName;
+                            DictOfFWCollection.Clear();
                             // This must run after grp.Name is changed, because it rewrites
                             // references from orgName to the new name.
                             UpdateForMemberPKEdit("AddressALL", orgName, grp.Name);

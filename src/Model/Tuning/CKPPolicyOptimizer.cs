@@ -588,6 +588,10 @@ namespace DalneTec.Model.Tuning
                                 // Same reason as the outer index bump above. A NAT rule absorbed
                                 // here must not be scanned again as the head of a new run.
                                 idx_curr++;
+                                if (idx_next == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule1_MergePolicySource(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -849,6 +853,10 @@ namespace DalneTec.Model.Tuning
                                     equa_list.Add(policyNext);
                                     idx_curr++;
                                 }
+                                if (idx_next == this.listPolicy.Count - 1 && equa_list.Count > 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule2_MergePolicyDestination(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -1017,6 +1025,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 equa_list.Add(policyNext);
                                 idx_curr++;
+                                if (idx_next == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule3_MergePolicyService(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -1563,10 +1575,9 @@ namespace DalneTec.Model.Tuning
                         if (this.IsFirewallPolicy(policyNext.strOriginal))
                         {
                             List<string> listOverlap = TuningUtil.GetListNameOverlap(policyOriginal.listDstAddr, policyNext.listDstAddr);
-                            // Here only the access rule's list size is checked. When all of its
-                            // names appear in the NAT rule, the NAT rule's list is replaced, even
-                            // if the NAT rule has extra names.
-                            if (listOverlap.Count == policyNext.listDstAddr.Count)
+                            // If both rules hold the same destination names, the NAT rule takes
+                            // the access rule's list.
+                            if (listOverlap.Count == policyOriginal.listDstAddr.Count && listOverlap.Count == policyNext.listDstAddr.Count)
                             {
                                 policyOriginal.listDstAddr = policyNext.listDstAddr;
                             }
@@ -1833,10 +1844,14 @@ namespace DalneTec.Model.Tuning
                             {
                                 break;
                             }
-                            // Unlike pass 6, there is no check for an empty result here. An access
-                            // rule whose destinations all appear in the NAT rule ends up with an
-                            // empty destination list.
-                            FirewallPolicy.listDstAddr = TuningUtil.ListSubtract(FirewallPolicy.listDstAddr, listMatch);
+                            List<string> listOpt = TuningUtil.ListSubtract(FirewallPolicy.listDstAddr, listMatch);
+                            // If removing the shared names would leave the access rule with no
+                            // destination, it is left unchanged.
+                            if (listOpt.Count <= 0)
+                            {
+                                break;
+                            }
+                            FirewallPolicy.listDstAddr = listOpt;
                             break;
                         }
                     }
@@ -1903,11 +1918,15 @@ namespace DalneTec.Model.Tuning
             return removeList;
         }
         /// <summary>
-        /// policy2 is shadowed by policy1 when its sources, destinations and services are each
-        /// covered. Interfaces and pools are not compared.
+        /// policy2 is shadowed by policy1 when both have the same interfaces and its sources,
+        /// destinations and services are each covered. Pools are not compared.
         /// </summary>
         public bool OptimizeRule8_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
+            if (!TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf) || !TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf))
+            {
+                return false;
+            }
             bool srcAddrCompare = this.CompareAddressShadow(policy1.listSrcAddr, policy2.listSrcAddr);
             if (!srcAddrCompare)
             {
@@ -1959,6 +1978,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 equa_list.Add(policyNext);
                                 idx_curr++;
+                                if (idx_next == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule8_MergeShadowPolicy(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -2648,6 +2671,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 equa_list.Add(policyNext);
                                 idx_curr++;
+                                if (idx_next == this.listPolicy.Count - 1)
+                                {
+                                    listMerge.AddRange(this.OptimizeRule1_Central_MergePolicySource(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -2838,6 +2865,10 @@ namespace DalneTec.Model.Tuning
                                     equa_list.Add(policyNext);
                                     idx_curr++;
                                 }
+                                if (idx_next == this.listPolicy.Count - 1 && equa_list.Count > 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule2_Central_MergePolicyDestination(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -2998,6 +3029,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 equa_list.Add(policyNext);
                                 idx_curr++;
+                                if (idx_next == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(this.OptimizeRule3_Central_MergePolicyService(equa_list));
+                                }
                                 continue;
                             }
                             else
@@ -3262,8 +3297,7 @@ namespace DalneTec.Model.Tuning
             return compSrcAddr;
         }
         /// <summary>
-        /// Central pass 4. Unlike pass 4, the source swap below checks only the access rule's list
-        /// size.
+        /// Central pass 4.
         /// </summary>
         public bool OptimizePolicy_Central_Rule4()
         {
@@ -3279,10 +3313,9 @@ namespace DalneTec.Model.Tuning
                         if (this.IsFirewallPolicy(policyNext.strOriginal))
                         {
                             List<string> listOverlap = TuningUtil.GetListNameOverlap(policyOriginal.listSrcAddr, policyNext.listSrcAddr);
-                            // When all of the access rule's source names appear in the NAT rule,
-                            // the NAT rule takes the access rule's sources and source interfaces,
-                            // even if it has extra names.
-                            if (listOverlap.Count == policyNext.listSrcAddr.Count)
+                            // If both rules hold the same source names, the NAT rule takes the
+                            // access rule's sources and source interfaces.
+                            if (listOverlap.Count == policyOriginal.listSrcAddr.Count && listOverlap.Count == policyNext.listSrcAddr.Count)
                             {
                                 policyOriginal.listSrcAddr = policyNext.listSrcAddr;
                                 policyOriginal.listSrcIntf = policyNext.listSrcIntf;

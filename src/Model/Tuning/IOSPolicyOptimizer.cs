@@ -350,6 +350,10 @@ namespace DalneTec.Model.Tuning
                                 // the outer loop does not pick up those absorbed rules as new run
                                 // starts.
                                 i++;
+                                if (j == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(OptimizeRule1_MergePolicySource(mergeNatPolicyList));
+                                }
                             }
                             else
                             {
@@ -587,6 +591,10 @@ namespace DalneTec.Model.Tuning
                                 mergeNatPolicyList.Add(tempPolicy);
                                 // Absorbed rules are skipped as run starts, the same as in Rule1.
                                 i++;
+                                if (j == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(OptimizeRule2_MergePolicyDestination(mergeNatPolicyList));
+                                }
                             }
                             else
                             {
@@ -750,6 +758,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 mergeNatPolicyList.Add(tempPolicy);
                                 i++;
+                                if (j == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(OptimizeRule3_MergePolicyService(mergeNatPolicyList));
+                                }
                             }
                             else
                             {
@@ -1016,11 +1028,11 @@ namespace DalneTec.Model.Tuning
                         PolicyOrg laterPolicy = this.listPolicy[j];
                         if (IsFirewallPolicy(laterPolicy.strOriginal))
                         {
-                            // If the NAT source holds every name of the access rule's source, it
+                            // If the NAT source holds exactly the access rule's source names, it
                             // adopts the access rule's list. This is the same list instance, so
                             // later edits to either source list show in both rules.
                             List<String> tempList = TuningUtil.GetListNameOverlap(firstPolicy.listSrcAddr, laterPolicy.listSrcAddr);
-                            if (tempList.Count == laterPolicy.listSrcAddr.Count)
+                            if (tempList.Count == laterPolicy.listSrcAddr.Count && tempList.Count == firstPolicy.listSrcAddr.Count)
                             {
                                 firstPolicy.listSrcAddr = laterPolicy.listSrcAddr;
                             }
@@ -1342,10 +1354,10 @@ namespace DalneTec.Model.Tuning
                         PolicyOrg laterPolicy = this.listPolicy[j];
                         if (IsFirewallPolicy(laterPolicy.strOriginal))
                         {
-                            // If the NAT destination covers every name of the access rule's
-                            // destination, it adopts that list by reference.
+                            // If the NAT destination holds exactly the access rule's destination
+                            // names, it adopts that list by reference.
                             List<String> tempList = TuningUtil.GetListNameOverlap(firstPolicy.listDstAddr, laterPolicy.listDstAddr);
-                            if (tempList.Count == laterPolicy.listDstAddr.Count)
+                            if (tempList.Count == laterPolicy.listDstAddr.Count && tempList.Count == firstPolicy.listDstAddr.Count)
                             {
                                 firstPolicy.listDstAddr = laterPolicy.listDstAddr;
                             }
@@ -1531,7 +1543,7 @@ namespace DalneTec.Model.Tuning
                                 // Overlap here is by raw name, without flattening. Example: access
                                 // [a, b, c] and NAT [b] give access [a, c].
                                 tempList = TuningUtil.GetListNameOverlap(laterPolicy.listSrcAddr, firstPolicy.listSrcAddr);
-                                if (tempList.Count > 0)
+                                if (tempList.Count > 0 && tempList.Count < laterPolicy.listSrcAddr.Count)
                                 {
                                     //policy source 剔除matched nat source
                                     laterPolicy.listSrcAddr = TuningUtil.ListSubtract(laterPolicy.listSrcAddr, tempList);
@@ -1637,7 +1649,7 @@ namespace DalneTec.Model.Tuning
                             {
                                 List<String> tempList = new List<String>();
                                 tempList = TuningUtil.GetListNameOverlap(laterPolicy.listDstAddr, firstPolicy.listDstAddr);
-                                if (tempList.Count > 0)
+                                if (tempList.Count > 0 && tempList.Count < laterPolicy.listDstAddr.Count)
                                 {
                                     //policy destination 剔除matched nat destination
                                     laterPolicy.listDstAddr = TuningUtil.ListSubtract(laterPolicy.listDstAddr, tempList);
@@ -1686,6 +1698,11 @@ namespace DalneTec.Model.Tuning
         /// <returns></returns>
         public bool OptimizeRule8_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
+            if (!TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf) || !TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf))
+            {
+                return false;
+            }
+
             bool flgSrc = CompareAddressShadow(policy1.listSrcAddr, policy2.listSrcAddr);
             if (!flgSrc)
             {
@@ -1747,6 +1764,10 @@ namespace DalneTec.Model.Tuning
                             {
                                 mergePolicyList.Add(tempPolicy);
                                 i++;    //跳过shadow policy
+                                if (j == this.listPolicy.Count - 1)
+                                {
+                                    listRemove.AddRange(OptimizeRule8_MergeShadowPolicy(mergePolicyList));
+                                }
                             }
                             else
                             {

@@ -315,7 +315,16 @@ namespace DalneTec.Model.Tuning
                 string strVIP = natStatic.GenerateStaticNatVIP(natBase);
                 if ( ! string.IsNullOrEmpty(strVIP))
                 {
-                    fwRule.listDstAddr[0] = strVIP;
+                    int idx = 0;
+                    for (int i = 0; i < fwRule.listDstAddr.Count(); i++)
+                    {
+                        if (CheckAddressName(natStatic.GlobalAddr, new List<string> { fwRule.listDstAddr[i] }))
+                        {
+                            idx = i;
+                            break;
+                        }
+                    }
+                    fwRule.listDstAddr[idx] = strVIP;
                     fwRule.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
                 }
             }
@@ -396,9 +405,8 @@ namespace DalneTec.Model.Tuning
                     }
                 }
 
-                // Protocol.Equals throws when Protocol is null. The name branches above allow a
-                // null Protocol.
-                if (natStatic.Protocol.Equals("tcp") || natStatic.Protocol.Equals("udp"))
+                // The name branches above allow a null Protocol, which enables no port forwarding.
+                if ("tcp".Equals(natStatic.Protocol) || "udp".Equals(natStatic.Protocol))
                 {
                     vip.PortForward = "enable";
                     vip.ExtPortStart = strExtPort;

@@ -332,8 +332,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Builds IPPool objects for the NAT rule's pool, and fills natpolicy.listPoolName and its
-        /// NAT type as side effects. The returned list is always empty, and ApplySource_1_1 assigns
-        /// it back to listPoolName, so the pool names filled in here are lost there.
+        /// NAT type as side effects. The returned list is always empty, and callers discard it, so
+        /// the pool names filled in here are kept.
         /// </summary>
         public List<string> GenerateIPPool(PolicyOrg natpolicy)
         {
@@ -808,7 +808,7 @@ namespace DalneTec.Model.Tuning
             try
             {
                 // A NAT rule with no protocol and no port adds no restriction.
-                if (NatProto == null &&
+                if ((NatProto == null || NatProto.Count == 0) &&
                     string.IsNullOrEmpty(NatDstPort))
                 {
                     return PolicyService;
@@ -826,19 +826,19 @@ namespace DalneTec.Model.Tuning
                         }
                         else
                         {
-                            // Later tests overwrite earlier ones, so with several protocols only
-                            // the last matching one (icmp, then udp, then tcp) is used.
+                            // Each matching protocol adds its own service, so several protocols
+                            // give several services.
                             if (natSource.Protocol.Contains("tcp"))
                             {
-                                newService = "ALL_TCP";
+                                listService.Add("ALL_TCP");
                             }
                             if (natSource.Protocol.Contains("udp"))
                             {
-                                newService = "ALL_UDP";
+                                listService.Add("ALL_UDP");
                             }
                             if (natSource.Protocol.Contains("icmp"))
                             {
-                                newService = "ALL_ICMP";
+                                listService.Add("ALL_ICMP");
                             }
                         }
                     }
@@ -898,9 +898,9 @@ namespace DalneTec.Model.Tuning
                     }
                     else
                     {
-                        // GenerateIPPool sets the pool names, but it returns an empty list, and
-                        // assigning that list here replaces them.
-                        fwRule.listPoolName = GenerateIPPool(fwRule);
+                        // GenerateIPPool sets the pool names on the policy. Its returned list is
+                        // always empty and is discarded.
+                        GenerateIPPool(fwRule);
                         fwRule.UpdateNATType(true, false, SNATType.IPPool);
                         fwRule.strAutoGenComment = fwRule.strComment + " applied by source nat rule " + natSource.RuleName;
                     }
@@ -911,8 +911,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Case 1_2: derives the destination interfaces, addresses and services from both rules. If
-        /// the destination is unchanged, the policy itself is updated. Otherwise a narrowed clone
-        /// is inserted after it.
+        /// the destination and services are unchanged, the policy itself is updated. Otherwise a
+        /// narrowed clone is inserted after it.
         /// </summary>
         public bool ApplySource_1_2(string package)
         {
@@ -1005,9 +1005,8 @@ namespace DalneTec.Model.Tuning
                 {
                     newservice = CalculateService(natSource.Protocol, natSource.DstPort, fwRule.listService);
                 }
-                // Only the destination decides between an in-place update and a clone. A narrowed
-                // service alone does not trigger a clone.
-                if (TuningUtil.ListEqual(newdstaddr, fwRule.listDstAddr))
+                // A narrowed destination or service gives a clone instead of an in-place update.
+                if (TuningUtil.ListEqual(newdstaddr, fwRule.listDstAddr) && TuningUtil.ListEqual(newservice, fwRule.listService))
                 {
                     if (natSource.TransSrcAddrType == "pool")
                     {

@@ -81,8 +81,8 @@ namespace DalneTec.Model.Tuning
                 }
             }
             // Both counters stay 0 when the source list is empty or no address resolves to a
-            // range, so that case returns true.
-            if (TotalAddress == MatchStaticAddress)
+            // range, so that case returns false.
+            if (TotalAddress > 0 && TotalAddress == MatchStaticAddress)
             {
                 return true;
             }
@@ -989,7 +989,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (NatProto == null && string.IsNullOrEmpty(NatDstPort))
+                if ((NatProto == null || NatProto.Count == 0) && string.IsNullOrEmpty(NatDstPort))
                 {
                     return PolicyService;
                 }
@@ -1008,20 +1008,19 @@ namespace DalneTec.Model.Tuning
                         else
                         {
                             // Both callers pass natSource.Protocol as NatProto, so these checks
-                            // read the same list. When several protocols are listed, the last
-                            // match wins in the order tcp, udp, icmp, so tcp plus udp gives
-                            // "ALL_UDP".
+                            // read the same list. Each listed protocol adds its own service, so
+                            // tcp plus udp gives "ALL_TCP" and "ALL_UDP".
                             if (natSource.Protocol.Contains("tcp"))
                             {
-                                strNatSrvName = "ALL_TCP";
+                                listNatSrvName.Add("ALL_TCP");
                             }
                             if (natSource.Protocol.Contains("udp"))
                             {
-                                strNatSrvName = "ALL_UDP";
+                                listNatSrvName.Add("ALL_UDP");
                             }
                             if (natSource.Protocol.Contains("icmp"))
                             {
-                                strNatSrvName = "ALL_ICMP";
+                                listNatSrvName.Add("ALL_ICMP");
                             }
                         }
                     }
@@ -1221,8 +1220,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Same as ApplySource_1_1, except the source is also narrowed through CalculateAddress.
-        /// When the narrowed source equals the policy source, fwRule is changed in place and no
-        /// policy is inserted. Otherwise a new policy is inserted.
+        /// When the narrowed source, destination and service equal those of the policy, fwRule is
+        /// changed in place and no policy is inserted. Otherwise a new policy is inserted.
         /// </summary>
         public bool ApplySource_1_2(string package)
         {
@@ -1297,7 +1296,7 @@ namespace DalneTec.Model.Tuning
 
                 List<string> listNatDst = new List<string>();
 
-                if (natSource.DstAddr == null)
+                if (natSource.DstAddr == null || natSource.DstAddr.Count == 0)
                 {
                     listNatDst = fwRule.listDstAddr;
                 }
@@ -1329,7 +1328,7 @@ namespace DalneTec.Model.Tuning
                 }
 
                 //1.2 Src Policy add rule overlap zone pairs
-                if (TuningUtil.ListEqual(listNatSrc, fwRule.listSrcAddr))
+                if (TuningUtil.ListEqual(listNatSrc, fwRule.listSrcAddr) && TuningUtil.ListEqual(listNatDst, fwRule.listDstAddr) && TuningUtil.ListEqual(listNatService, fwRule.listService))
                 {
                     //modify policy
                     if (natSource.TransSrcAddrType == "pool")
@@ -1363,8 +1362,8 @@ namespace DalneTec.Model.Tuning
                 }
                 else
                 {
-                    // The narrowed source differs from the policy source, so the result goes into
-                    // a clone and fwRule stays as it was.
+                    // The narrowed source, destination or service differs from the policy, so the
+                    // result goes into a clone and fwRule stays as it was.
                     PolicyOrg newPolicy = new PolicyOrg();
                     
                     newPolicy = fwRule.Clone();

@@ -44,8 +44,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Returns true when every flattened source range of the policy is a single host that some
-        /// static NAT rule translates as a /32. If no source name flattens to any range, both
-        /// counters stay 0 and the result is also true. The "all" source is ruled out first.
+        /// static NAT rule translates as a /32. If no source name flattens to any range, the
+        /// result is false. The "all" source is ruled out first.
         /// </summary>
         private bool StaticSourceAddress() 
         {
@@ -78,7 +78,7 @@ namespace DalneTec.Model.Tuning
                     }
                 }
             }
-            if (nAddCounter == nAddStaticCounter)
+            if (nAddCounter > 0 && nAddCounter == nAddStaticCounter)
             {
                 return true;
             }
@@ -943,7 +943,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                if (NatProto == null && string.IsNullOrEmpty(NatDstPort))
+                if ((NatProto == null || NatProto.Count == 0) && string.IsNullOrEmpty(NatDstPort))
                 {
                     return PolicyService;
                 }
@@ -960,20 +960,19 @@ namespace DalneTec.Model.Tuning
                         }
                         else
                         {
-                            // When there is no port, each later test overwrites the earlier one,
-                            // so icmp wins over udp, and udp wins over tcp. Only one ALL_ service
-                            // is produced.
+                            // When there is no port, each listed protocol adds its own ALL_
+                            // service.
                             if (natSource.Protocol.Contains("tcp"))
                             {
-                                strService = "ALL_TCP";
+                                listServie.Add("ALL_TCP");
                             }
                             if (natSource.Protocol.Contains("udp"))
                             {
-                                strService = "ALL_UDP";
+                                listServie.Add("ALL_UDP");
                             }
                             if (natSource.Protocol.Contains("icmp"))
                             {
-                                strService = "ALL_ICMP";
+                                listServie.Add("ALL_ICMP");
                             }
                         }
                     }
@@ -1236,7 +1235,7 @@ namespace DalneTec.Model.Tuning
                 }
 
                 List<string> DstAddrs = new List<string>();
-                if (natSource.DstAddr == null )
+                if (natSource.DstAddr == null || natSource.DstAddr.Count == 0)
                 {
                     DstAddrs = fwRule.listDstAddr;
                 }
@@ -1267,10 +1266,10 @@ namespace DalneTec.Model.Tuning
                     listService = CalculateService(natSource.Protocol, natSource.DstPort, fwRule.listService);
                 }
 
-                // When the narrowed source equals the rule's own source list, the rule itself is
-                // changed in place and no new policy is inserted. The computed interfaces,
-                // destinations and services are not applied on this path.
-                if (TuningUtil.ListEqual(SrcAddrs, fwRule.listSrcAddr))
+                // When the narrowed source, destination and service equal the rule's own lists,
+                // the rule itself is changed in place and no new policy is inserted. The computed
+                // interfaces are not applied on this path.
+                if (TuningUtil.ListEqual(SrcAddrs, fwRule.listSrcAddr) && TuningUtil.ListEqual(DstAddrs, fwRule.listDstAddr) && TuningUtil.ListEqual(listService, fwRule.listService))
                 {
                     if (natSource.TransSrcAddrType == "pool")
                     {

@@ -81,9 +81,8 @@ namespace DalneTec.Model.Tuning
             }
 
             // True only when every resolved source range is a single host covered by a static
-            // rule. When no source address resolves to any range, both counts stay 0 and this also
-            // returns true.
-            if (iTotalCount == iMatchCount)
+            // rule. When no source address resolves to any range, this returns false.
+            if (iTotalCount > 0 && iTotalCount == iMatchCount)
             {
                 return true;
             }
@@ -973,7 +972,7 @@ namespace DalneTec.Model.Tuning
             try
             {
                 // A NAT rule with no protocol and no port leaves the policy's services unchanged.
-                if(NatProto == null && string.IsNullOrEmpty(NatDstPort))
+                if((NatProto == null || NatProto.Count == 0) && string.IsNullOrEmpty(NatDstPort))
                 {
                     return PolicyService;
                 }
@@ -993,21 +992,21 @@ namespace DalneTec.Model.Tuning
                         }
                         else
                         {
-                            // With protocols but no port, each later check overwrites the earlier
-                            // one, so icmp takes precedence over udp, and udp over tcp.
+                            // With protocols but no port, each listed protocol adds its own
+                            // service.
                             if (natSource.Protocol.Contains("tcp"))
                             {
-                                SrvName = "ALL_TCP";
+                                listService.Add("ALL_TCP");
                             }
 
                             if (natSource.Protocol.Contains("udp"))
                             {
-                                SrvName = "ALL_UDP";
+                                listService.Add("ALL_UDP");
                             }
 
                             if (natSource.Protocol.Contains("icmp"))
                             {
-                                SrvName = "ALL_ICMP";
+                                listService.Add("ALL_ICMP");
                             }
                         }
                     }
@@ -1265,7 +1264,7 @@ namespace DalneTec.Model.Tuning
                 }
 
                 List<string> listNatDstAddr = new List<string>();
-                if (natSource.DstAddr == null)
+                if (natSource.DstAddr == null || natSource.DstAddr.Count == 0)
                 {
                     listNatDstAddr = fwRule.listDstAddr;
                 }
@@ -1296,11 +1295,11 @@ namespace DalneTec.Model.Tuning
                     listNatService = CalculateService(natSource.Protocol, natSource.DstPort, fwRule.listService);
                 }
 
-                // When the narrowed source list equals the policy's own source list, the existing
-                // policy is changed in place and no new policy is added. The interface,
-                // destination and service lists computed above go unused on this path, and the
-                // policy keeps its own.
-                if (TuningUtil.ListEqual(listNatSrcAddr, fwRule.listSrcAddr))
+                // When the narrowed source, destination and service lists equal the policy's own,
+                // the existing policy is changed in place and no new policy is added. The
+                // interface lists computed above go unused on this path, and the policy keeps its
+                // own.
+                if (TuningUtil.ListEqual(listNatSrcAddr, fwRule.listSrcAddr) && TuningUtil.ListEqual(listNatDstAddr, fwRule.listDstAddr) && TuningUtil.ListEqual(listNatService, fwRule.listService))
                 {
                     if (natSource.TransSrcAddrType == "pool")
                     {

@@ -372,6 +372,10 @@ namespace DalneTec.Model.Tuning
                             // Advancing i for each absorbed rule stops the outer loop from
                             // starting a new run at a rule that has already been merged.
                             i++;
+                            if (j == listPolicy.Count - 1)
+                            {
+                                policyNeedDel.AddRange(OptimizeRule1_MergePolicySource(mergeList));
+                            }
                         }
                         else
                         {
@@ -565,6 +569,10 @@ namespace DalneTec.Model.Tuning
                         {
                             mergeList.Add(policy2);
                             i++;
+                            if (j == listPolicy.Count - 1)
+                            {
+                                policyNeedDel.AddRange(OptimizeRule2_MergePolicyDestination(mergeList));
+                            }
                         }
                         else
                         {
@@ -696,6 +704,10 @@ namespace DalneTec.Model.Tuning
                         {
                             mergeList.Add(policy2);
                             i++;
+                            if (j == listPolicy.Count - 1)
+                            {
+                                policyNeedDel.AddRange(OptimizeRule3_MergePolicyService(mergeList));
+                            }
                         }
                         else
                         {
@@ -917,11 +929,11 @@ namespace DalneTec.Model.Tuning
                         if (this.IsFirewallPolicy(policy2.strOriginal))
                         {
                             List<string> overlap = TuningUtil.GetListNameOverlap(policy1.listSrcAddr, policy2.listSrcAddr);
-                            // If the NAT rule contains every firewall source by name, it takes the
+                            // If the NAT rule holds exactly the firewall source names, it takes the
                             // firewall rule's source list object. Both rules then share the same
                             // list, so later edits to one change the other. This also lets the
                             // full match below succeed on the shared names.
-                            if (overlap.Count == policy2.listSrcAddr.Count)
+                            if (overlap.Count == policy2.listSrcAddr.Count && overlap.Count == policy1.listSrcAddr.Count)
                             {
                                 policy1.listSrcAddr = policy2.listSrcAddr;
                             }
@@ -1166,7 +1178,7 @@ namespace DalneTec.Model.Tuning
                         if (this.IsFirewallPolicy(policy2.strOriginal))
                         {
                             List<string> overlap = TuningUtil.GetListNameOverlap(policy1.listDstAddr, policy2.listDstAddr);
-                            if (overlap.Count == policy2.listDstAddr.Count)
+                            if (overlap.Count == policy2.listDstAddr.Count && overlap.Count == policy1.listDstAddr.Count)
                             {
                                 policy1.listDstAddr = policy2.listDstAddr;
                             }
@@ -1322,7 +1334,7 @@ namespace DalneTec.Model.Tuning
                             List<string> policyNameList = new List<string>();
                             policyNameList = TuningUtil.GetListNameOverlap(policy2.listSrcAddr, policy1.listSrcAddr);
 
-                            if (policyNameList.Count > 0)
+                            if (policyNameList.Count > 0 && policyNameList.Count < policy2.listSrcAddr.Count)
                             {
                                 // The subtraction works on names as written, without flattening
                                 // groups, so a host inside a shared group stays in place.
@@ -1413,7 +1425,7 @@ namespace DalneTec.Model.Tuning
                             List<string> policyNameList = new List<string>();
                             policyNameList = TuningUtil.GetListNameOverlap(policy2.listDstAddr, policy1.listDstAddr);
 
-                            if (policyNameList.Count > 0)
+                            if (policyNameList.Count > 0 && policyNameList.Count < policy2.listDstAddr.Count)
                             {
                                 policy2.listDstAddr = TuningUtil.ListSubtract(policy2.listDstAddr, policyNameList);
                             }
@@ -1447,10 +1459,16 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// policy2 is shadowed by policy1 when policy1 covers its flattened sources, destinations
-        /// and services. Interfaces and pools are not compared. The order of the arguments matters.
+        /// and services, on the same interfaces. Pools are not compared. The order of the arguments
+        /// matters.
         /// </summary>
         public Boolean OptimizeRule8_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
+            if (TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf) == false || TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf) == false)
+            {
+                return false;
+            }
+
             Boolean bCmpSrcAddr = this.CompareAddressShadow(policy1.listSrcAddr, policy2.listSrcAddr);
             if (bCmpSrcAddr == false)
             {
@@ -1506,6 +1524,10 @@ namespace DalneTec.Model.Tuning
                         {
                             mergeList.Add(policy2);
                             i++;
+                            if (j == listPolicy.Count - 1)
+                            {
+                                policyNeedDel.AddRange(OptimizeRule8_MergeShadowPolicy(mergeList));
+                            }
                         }
                         else
                         {

@@ -476,6 +476,10 @@ namespace DalneTec.Model.Tuning
                                     // Moves the outer index past each absorbed rule, so it is not
                                     // later taken as the head of a new run.
                                     nIndex++;
+                                    if (subIndex == this.listPolicy.Count - 1)
+                                    {
+                                        listOptimized.AddRange(OptimizeRule1_MergePolicySource(listMergePolicy));
+                                    }
                                 }
                                 else
                                 {
@@ -706,6 +710,10 @@ namespace DalneTec.Model.Tuning
                         {
                             listMergePolicy.Add(comparedPolicy);
                             nIndex++;
+                            if (subIndex == this.listPolicy.Count - 1)
+                            {
+                                listOptimized.AddRange(OptimizeRule2_MergePolicyDestination(listMergePolicy));
+                            }
                         }
                         else
                         {
@@ -853,6 +861,10 @@ namespace DalneTec.Model.Tuning
                         {
                             listMergePolicy.Add(comparedPolicy);
                             nIndex++;
+                            if (subIndex == this.listPolicy.Count - 1)
+                            {
+                                listOptimized.AddRange(OptimizeRule3_MergePolicyService(listMergePolicy));
+                            }
                         }
                         else
                         {
@@ -1109,13 +1121,12 @@ namespace DalneTec.Model.Tuning
                         //Only try to match with following firewall policies
                         if (IsFirewallPolicy(comparedPolicy.strOriginal))
                         {
-                            // When the NAT source already covers the firewall's source names, the
-                            // NAT rule takes the firewall's list instance itself. From then on
-                            // both rules share one List, so an edit to either shows in both.
+                            // When the NAT source holds exactly the firewall's source names, the
+                            // NAT rule takes a copy of the firewall's source list.
                             List<string> listOver = TuningUtil.GetListNameOverlap(CurrentPolicy.listSrcAddr, comparedPolicy.listSrcAddr);
-                            if (listOver.Count == comparedPolicy.listSrcAddr.Count)
+                            if (listOver.Count == comparedPolicy.listSrcAddr.Count && listOver.Count == CurrentPolicy.listSrcAddr.Count)
                             {
-                                CurrentPolicy.listSrcAddr = comparedPolicy.listSrcAddr;
+                                CurrentPolicy.listSrcAddr = new List<string>(comparedPolicy.listSrcAddr);
                             }
 
                             bool bRet = OptimizeRule4_ComparePolicy(comparedPolicy, CurrentPolicy);
@@ -1131,7 +1142,7 @@ namespace DalneTec.Model.Tuning
                             bRet = OptimizeRule4_ComparePolicySourceEqual(comparedPolicy, CurrentPolicy);
                             if (bRet)
                             {
-                                CurrentPolicy.listSrcAddr = comparedPolicy.listSrcAddr;
+                                CurrentPolicy.listSrcAddr = new List<string>(comparedPolicy.listSrcAddr);
                                 break;
                             }
 
@@ -1384,11 +1395,11 @@ namespace DalneTec.Model.Tuning
                         //Only try to match with following firewall policies
                         if (IsFirewallPolicy(comparedPolicy.strOriginal))
                         {
-                            // When the NAT destination covers the firewall's destination names,
-                            // the NAT rule takes the firewall's list instance, so the two rules
-                            // share it afterwards.
+                            // When the NAT destination holds exactly the firewall's destination
+                            // names, the NAT rule takes the firewall's list instance, so the two
+                            // rules share it afterwards.
                             List<string> listOver = TuningUtil.GetListNameOverlap(CurrentPolicy.listDstAddr, comparedPolicy.listDstAddr);
-                            if (listOver.Count == comparedPolicy.listDstAddr.Count)
+                            if (listOver.Count == comparedPolicy.listDstAddr.Count && listOver.Count == CurrentPolicy.listDstAddr.Count)
                             {
                                 CurrentPolicy.listDstAddr = comparedPolicy.listDstAddr;
                             }
@@ -1521,7 +1532,7 @@ namespace DalneTec.Model.Tuning
         /// For each NAT rule, looks only at the first following firewall rule. If that rule's other
         /// fields match, the source names the NAT rule already lists are removed from the firewall
         /// rule. Example: firewall [h1,h2], NAT [h1] leaves firewall [h2]. If every name overlaps,
-        /// the firewall source becomes empty.
+        /// the firewall rule is left as it is, so its source never becomes empty.
         /// </summary>
         public bool OptimizePolicy_Rule6()
         {
@@ -1547,7 +1558,7 @@ namespace DalneTec.Model.Tuning
 
                                 List<string> listOver = new List<string>();
                                 listOver = TuningUtil.GetListNameOverlap(comparedPolicy.listSrcAddr, CurrentPolicy.listSrcAddr);
-                                if (listOver.Count > 0)
+                                if (listOver.Count > 0 && listOver.Count < comparedPolicy.listSrcAddr.Count)
                                 {
                                     comparedPolicy.listSrcAddr = TuningUtil.ListSubtract(comparedPolicy.listSrcAddr, listOver);
                                     break;
@@ -1647,7 +1658,7 @@ namespace DalneTec.Model.Tuning
 
                                 List<string> listOver = new List<string>();
                                 listOver = TuningUtil.GetListNameOverlap(comparedPolicy.listDstAddr, CurrentPolicy.listDstAddr);
-                                if (listOver.Count > 0)
+                                if (listOver.Count > 0 && listOver.Count < comparedPolicy.listDstAddr.Count)
                                 {
                                     comparedPolicy.listDstAddr = TuningUtil.ListSubtract(comparedPolicy.listDstAddr, listOver);
                                     break;
@@ -1771,6 +1782,10 @@ namespace DalneTec.Model.Tuning
                         {
                             listMergePolicy.Add(comparedPolicy);
                             nIndex++;
+                            if (subIndex == this.listPolicy.Count - 1)
+                            {
+                                listOptimized.AddRange(OptimizeRule8_MergeShadowPolicy(listMergePolicy));
+                            }
                         }
                         else
                         {
@@ -2189,9 +2204,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Removes firewall rules whose source equals their destination and whose services include
-        /// ICMP, unless the source is "all" or the rule is first in the list. listSrcAddr[0] throws
-        /// on an empty source list. Rule 6 can leave a source empty, so this index can be reached
-        /// with no entries.
+        /// ICMP, unless the source is "all" or the rule is first in the list. A rule with an empty
+        /// source list is not removed here.
         /// </summary>
         public bool OptimizePolicy_Rule12()
         {
@@ -2199,7 +2213,7 @@ namespace DalneTec.Model.Tuning
             for (int nIndex = 0; nIndex < this.listPolicy.Count; nIndex++)
             {
                 PolicyOrg CurrentPolicy = this.listPolicy[nIndex];
-                if (IsFirewallPolicy(CurrentPolicy.strOriginal) && (nIndex - 1 >= 0) && CurrentPolicy.listSrcAddr[0] != "all" &&  TuningUtil.ListEqual(CurrentPolicy.listSrcAddr, CurrentPolicy.listDstAddr) && ICMPServiceCheck(CurrentPolicy.listService))
+                if (IsFirewallPolicy(CurrentPolicy.strOriginal) && (nIndex - 1 >= 0) && CurrentPolicy.listSrcAddr.Count > 0 && CurrentPolicy.listSrcAddr[0] != "all" &&  TuningUtil.ListEqual(CurrentPolicy.listSrcAddr, CurrentPolicy.listDstAddr) && ICMPServiceCheck(CurrentPolicy.listService))
                     listRedundant.Add(CurrentPolicy);
             }
             if (listRedundant.Count > 0)
