@@ -284,8 +284,9 @@ namespace DalneTec.Controls
                         StreamReader sr = new StreamReader(fs);
                         String buf = sr.ReadToEnd();
                         JSONImportExport parser = new JSONImportExport();
-                        // The three handlers are raised only after the JSON has been imported, in
-                        // the order cb, ca, cc. An import that throws raises none of them.
+                        // The three events are raised only after the JSON has been imported, in the
+                        // order PolicyPackageLoadEvent, FirewallObjectLoadEvent, NatObjectLoadEvent.
+                        // An import that throws raises none of them.
                         parser.ImportFromJSONString(buf);
                         PolicyPackageLoadEvent(this, new EventArgs());
                         FirewallObjectLoadEvent(this, new EventArgs());
