@@ -63,7 +63,7 @@ namespace DalneTec.Controls
 
         /// <summary>
         /// The steps of a vendor in EditSteps order. A vendor with steps of its own (such as the
-        /// Galdavia additional rules) gets them added here and handled in EnterStep/GoNext.
+        /// Galdavia additional rules) gets them added here and handled in GoForward/GoNext.
         /// </summary>
         internal static List<EditSteps> StepsOf(Vendors vendor)
         {
