@@ -163,10 +163,10 @@ namespace DalneTec.Controls
         {
             // Records which column and row were clicked so the context-menu handlers that run
             // afterwards act on that entry.
-            NatTabColumnClick = (e as GridCellEventArgs).GridCell.GridColumn.Name;
+            NatTabColumnClick = e.GridCell.GridColumn.Name;
             // The row's "nIndex" cell must hold an integer; int.Parse throws on an empty or
             // non-numeric value, and a null cell value fails on ToString.
-            NatTabIndex = int.Parse((e as GridCellEventArgs).GridCell.GridRow.GetCell("nIndex").Value.ToString());
+            NatTabIndex = int.Parse(e.GridCell.GridRow.GetCell("nIndex").Value.ToString());
             ConverterManager.Instance.CurrentLogger.Debug("Column " + NatTabColumnClick + " SeqID " + NatTabIndex);
         }
 

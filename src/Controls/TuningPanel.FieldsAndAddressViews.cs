@@ -260,8 +260,8 @@ namespace DalneTec.Controls
                                       
                 }));
             }
-            ((DevComponents.DotNetBar.Controls.ComboBoxEx)(panel.Columns["VlanIntf"].EditControl as DevComponents.DotNetBar.SuperGrid.GridComboBoxExEditControl)).Items.Clear();
-            ((DevComponents.DotNetBar.Controls.ComboBoxEx)(panel.Columns["VlanIntf"].EditControl as DevComponents.DotNetBar.SuperGrid.GridComboBoxExEditControl)).Items.AddRange(this._presenter.GetAllPhysicalInterface().ToArray());
+            (panel.Columns["VlanIntf"].EditControl as DevComponents.DotNetBar.SuperGrid.GridComboBoxExEditControl).Items.Clear();
+            (panel.Columns["VlanIntf"].EditControl as DevComponents.DotNetBar.SuperGrid.GridComboBoxExEditControl).Items.AddRange(this._presenter.GetAllPhysicalInterface().ToArray());
         }
         /// <summary>
         /// Fills the zone grid from Zones in dictionary enumeration order. A null dictionary leaves

@@ -85,12 +85,12 @@ namespace DalneTec.Controls
             // is still cancelled and the view is still refreshed.
             if (Row != null)
             {
-                int ID = int.Parse(((GridRow)Row).Cells["strName"].Value.ToString());
+                int ID = int.Parse(Row.Cells["strName"].Value.ToString());
 
                 // Cell 10 holds the location enum as an integer string, and the strName cell holds
                 // the policy ID, which the model looks policies up by. Both int.Parse calls throw
                 // if either cell is null or not numeric.
-                GlobalLocationType globalLocationType = (GlobalLocationType)int.Parse(((GridRow)Row).Cells[10].Value.ToString());
+                GlobalLocationType globalLocationType = (GlobalLocationType)int.Parse(Row.Cells[10].Value.ToString());
 
                 PolicyDeleteEventArgs args = new PolicyDeleteEventArgs(ID, ViewPolicyType.Policy, globalLocationType);
 

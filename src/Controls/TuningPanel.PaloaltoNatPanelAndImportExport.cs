@@ -26,7 +26,7 @@ namespace DalneTec.Controls
         public void CreatePaloaltoNatPanel()
         {
             tabPARuleNatControlPanel = new DevComponents.DotNetBar.TabControlPanel();
-            this.tabPARuleNat = new DevComponents.DotNetBar.TabItem((System.ComponentModel.IContainer)components);
+            this.tabPARuleNat = new DevComponents.DotNetBar.TabItem(components);
             this.sgPARuleNat = new DevComponents.DotNetBar.SuperGrid.SuperGridControl();
             DevComponents.DotNetBar.SuperGrid.Style.Background background1 = new DevComponents.DotNetBar.SuperGrid.Style.Background();
             DevComponents.DotNetBar.SuperGrid.Style.Background background2 = new DevComponents.DotNetBar.SuperGrid.Style.Background();

@@ -130,7 +130,7 @@ namespace DalneTec.Forms
 
         void sgdNAT_RowDoubleClick(object sender, DevComponents.DotNetBar.SuperGrid.GridRowDoubleClickEventArgs e)
         {
-            DalneTec.Model.Tuning.BaseNAT n = (e.GridRow as DevComponents.DotNetBar.SuperGrid.GridRow).Tag as DalneTec.Model.Tuning.BaseNAT;
+            DalneTec.Model.Tuning.BaseNAT n = e.GridRow.Tag as DalneTec.Model.Tuning.BaseNAT;
             if (n != null)
             {
                 this.sgdSecurityRule.PrimaryGrid.Rows.Clear();
@@ -226,7 +226,7 @@ namespace DalneTec.Forms
 
         private void sgdSecurityRule_RowDoubleClick(object sender, DevComponents.DotNetBar.SuperGrid.GridRowDoubleClickEventArgs e)
         {
-            this.ShowMergeForm((e.GridRow as DevComponents.DotNetBar.SuperGrid.GridRow).Tag as DalneTec.Model.Tuning.OriginalPolicy);
+            this.ShowMergeForm(e.GridRow.Tag as DalneTec.Model.Tuning.OriginalPolicy);
         }
 
 
