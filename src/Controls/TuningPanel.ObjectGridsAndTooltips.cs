@@ -598,15 +598,15 @@ namespace DalneTec.Controls
             // "Service:4:12" opens column 4, row 12 of the primary policy grid as a service detail
             // view.
             var tks = value.Split(':');
-            var viewType = 0;
-            // Any type other than "Address" is shown with detail view type 1.
+            var viewType = ObjectDetailForm.OBJECT_TYPE_ADDRESS;
+            // Any type other than "Address" is shown as a service detail view.
             if (tks[0] == "Address")
             {
-                viewType = 0;
+                viewType = ObjectDetailForm.OBJECT_TYPE_ADDRESS;
             }
             else
             {
-                viewType = 1;
+                viewType = ObjectDetailForm.OBJECT_TYPE_SERVICE;
             }
 
             var colIndex = Convert.ToInt32(tks[1]);
