@@ -405,7 +405,7 @@ namespace DalneTec.Controls
                     }
 
                     // add for highlight full-view policy
-                    if (p.objectScope == 0)
+                    if (p.objectScope == ScopeType.Global)
                     {
                         currentRow.CellStyles.Default.Background.Color1 = Color.SkyBlue;
                     }
