@@ -179,9 +179,9 @@ namespace DalneTec.Controls
                 // changed.
                 advTree1.Nodes[0].Enabled = false;
 
-                Node node1158 = advTree1.Nodes[0].Nodes[0];
-                node1158.Enabled = false;
-                foreach (Cell cell in node1158.Nodes[0].Cells)
+                Node objectFileNode = advTree1.Nodes[0].Nodes[0];
+                objectFileNode.Enabled = false;
+                foreach (Cell cell in objectFileNode.Nodes[0].Cells)
                 {
                     if (cell.HostedControl != null && cell.HostedControl is TextBox)
                     {
@@ -208,9 +208,9 @@ namespace DalneTec.Controls
                 }
 
 
-                Node node1179 = advTree1.Nodes[0].Nodes[1];
-                node1179.Enabled = false;
-                foreach (Cell cell in node1179.Nodes[0].Cells)
+                Node policyFileNode = advTree1.Nodes[0].Nodes[1];
+                policyFileNode.Enabled = false;
+                foreach (Cell cell in policyFileNode.Nodes[0].Cells)
                 {
                     if (cell.HostedControl != null && cell.HostedControl is TextBox)
                     {
@@ -236,9 +236,9 @@ namespace DalneTec.Controls
                     }
                 }
 
-                Node node1200 = advTree1.Nodes[0].Nodes[2];
-                node1200.Enabled = false;
-                foreach (Cell cell in node1200.Nodes[0].Cells)
+                Node userFileNode = advTree1.Nodes[0].Nodes[2];
+                userFileNode.Enabled = false;
+                foreach (Cell cell in userFileNode.Nodes[0].Cells)
                 {
                     if (cell.HostedControl != null && cell.HostedControl is TextBox)
                     {
@@ -474,9 +474,9 @@ namespace DalneTec.Controls
                 // that order.
                 advTree1.Nodes[0].Enabled = false;
 
-                Node node1158 = advTree1.Nodes[0].Nodes[0];
-                node1158.Enabled = false;
-                foreach (Cell cell in node1158.Nodes[0].Cells)
+                Node objectFileNode = advTree1.Nodes[0].Nodes[0];
+                objectFileNode.Enabled = false;
+                foreach (Cell cell in objectFileNode.Nodes[0].Cells)
                 {
                     if (cell.HostedControl != null && cell.HostedControl is TextBox)
                     {
@@ -503,9 +503,9 @@ namespace DalneTec.Controls
                 }
 
 
-                Node node1179 = advTree1.Nodes[0].Nodes[1];
-                node1179.Enabled = false;
-                foreach (Cell cell in node1179.Nodes[0].Cells)
+                Node policyFileNode = advTree1.Nodes[0].Nodes[1];
+                policyFileNode.Enabled = false;
+                foreach (Cell cell in policyFileNode.Nodes[0].Cells)
                 {
                     if (cell.HostedControl != null && cell.HostedControl is TextBox)
                     {
@@ -531,9 +531,9 @@ namespace DalneTec.Controls
                     }
                 }
 
-                Node node1200 = advTree1.Nodes[0].Nodes[2];
-                node1200.Enabled = false;
-                foreach (Cell cell in node1200.Nodes[0].Cells)
+                Node userFileNode = advTree1.Nodes[0].Nodes[2];
+                userFileNode.Enabled = false;
+                foreach (Cell cell in userFileNode.Nodes[0].Cells)
                 {
                     if (cell.HostedControl != null && cell.HostedControl is TextBox)
                     {
@@ -585,8 +585,8 @@ namespace DalneTec.Controls
                 configFile.ObjectFilePath = openFileDialog.FileName;
 
 
-                Cell cell1158 = sender as Cell;
-                cell1158.Text = cell1158.Text + "<br></br><u>" + openFileDialog.FileName + "</u>";
+                Cell linkCell = sender as Cell;
+                linkCell.Text = linkCell.Text + "<br></br><u>" + openFileDialog.FileName + "</u>";
             }
         }
 
@@ -603,8 +603,8 @@ namespace DalneTec.Controls
                 }
                 configFile.RulebaseFilePath = openFileDialog.FileName;
 
-                Cell cell1179 = sender as Cell;
-                cell1179.Text = cell1179.Text + "<br></br><u>" + openFileDialog.FileName + "</u>";
+                Cell linkCell = sender as Cell;
+                linkCell.Text = linkCell.Text + "<br></br><u>" + openFileDialog.FileName + "</u>";
             }
         }
     }
