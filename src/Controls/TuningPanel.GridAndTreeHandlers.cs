@@ -60,34 +60,34 @@ namespace DalneTec.Controls
 
 		private void tabConversionLog_Click(object sender, EventArgs e)
 		{
-			Dictionary<string, List<ConversionLog>> dictionary = new Dictionary<string, List<ConversionLog>>();
+			Dictionary<string, List<ConversionLog>> logsByGroup = new Dictionary<string, List<ConversionLog>>();
 			// Log entries are grouped by their outer key, and the inner groups are flattened into
 			// a single list for each key.
-			foreach (KeyValuePair<string, Dictionary<string, List<ConversionLog>>> current in ConverterManager.Instance.ConversionLogs.Log)
+			foreach (KeyValuePair<string, Dictionary<string, List<ConversionLog>>> logGroup in ConverterManager.Instance.ConversionLogs.Log)
 			{
-				if (!dictionary.ContainsKey(current.Key))
+				if (!logsByGroup.ContainsKey(logGroup.Key))
 				{
-					dictionary.Add(current.Key, new List<ConversionLog>());
+					logsByGroup.Add(logGroup.Key, new List<ConversionLog>());
 				}
-				foreach (KeyValuePair<string, List<ConversionLog>> current2 in current.Value)
+				foreach (KeyValuePair<string, List<ConversionLog>> innerLogs in logGroup.Value)
 				{
-					dictionary[current.Key].AddRange(current2.Value);
+					logsByGroup[logGroup.Key].AddRange(innerLogs.Value);
 				}
 			}
-			if (dictionary != null)
+			if (logsByGroup != null)
 			{
-				int num = 0;
-				using (Dictionary<string, List<ConversionLog>>.Enumerator enumerator3 = dictionary.GetEnumerator())
+				int logCount = 0;
+				using (Dictionary<string, List<ConversionLog>>.Enumerator enumerator = logsByGroup.GetEnumerator())
 				{
-					while (enumerator3.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						KeyValuePair<string, List<ConversionLog>> current3 = enumerator3.Current;
-						num += current3.Value.Count;
+						KeyValuePair<string, List<ConversionLog>> groupLogs = enumerator.Current;
+						logCount += groupLogs.Value.Count;
 					}
 				}
 				// The log grid is virtual: only the total row count is set here, and rows are
 				// supplied on demand.
-				this.sgConversionLog.PrimaryGrid.VirtualRowCount = num;
+				this.sgConversionLog.PrimaryGrid.VirtualRowCount = logCount;
 				// Column 4 is shown only for Provider1 conversions; once hidden it is not made
 				// visible again here.
 				if (ConverterManager.Instance.CurrentConvertJob.VenderSeries != VendorModels.Provider1)
@@ -107,10 +107,10 @@ namespace DalneTec.Controls
 		private void treeView_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
 		{
 			this.SelectedObjNode = e.Node.Name;
-			ContentShowEventArgs e2 = new ContentShowEventArgs(e.Node.Name);
+			ContentShowEventArgs showArgs = new ContentShowEventArgs(e.Node.Name);
 			if (this.FWObjectShowEvent != null)
 			{
-				this.FWObjectShowEvent.Invoke(sender, e2);
+				this.FWObjectShowEvent.Invoke(sender, showArgs);
 			}
 		}
 
@@ -122,89 +122,89 @@ namespace DalneTec.Controls
 			{
 				return;
 			}
-			ContentEditEventArgs contentEditEventArgs = null;
-			string text = this.FWObjectAndGridMapping(sender as SuperGridControl);
-			if (text == "Interface")
+			ContentEditEventArgs editArgs = null;
+			string objType = this.FWObjectAndGridMapping(sender as SuperGridControl);
+			if (objType == "Interface")
 			{
 				bool isTrueName = false;
 				bool isorigName = false;
-				string name = e.GridCell.GridColumn.Name;
-				string name2 = Convert.ToString(e.GridCell.GridRow.GetCell("MappedName").Value);
+				string columnName = e.GridCell.GridColumn.Name;
+				string intfKey = Convert.ToString(e.GridCell.GridRow.GetCell("MappedName").Value);
 				// For interfaces the row key is MappedName; editing it sends the old mapped name
 				// as the key and marks the edit as a rename.
-				if (name == "MappedName")
+				if (columnName == "MappedName")
 				{
 					isTrueName = true;
 					isorigName = false;
-					name2 = Convert.ToString(e.OldValue);
+					intfKey = Convert.ToString(e.OldValue);
 				}
 				else
 				{
-					if (name == "OrigName")
+					if (columnName == "OrigName")
 					{
 						isorigName = true;
 					}
 				}
-				contentEditEventArgs = new ContentEditEventArgs(name2, e.OldValue, e.NewValue, isTrueName, text, e.GridCell.GridColumn.Name, isorigName);
+				editArgs = new ContentEditEventArgs(intfKey, e.OldValue, e.NewValue, isTrueName, objType, e.GridCell.GridColumn.Name, isorigName);
 			}
 			else
 			{
 				// When the Name column itself is edited, the row already holds the new name, so
 				// the old value is used to identify the object being renamed.
-				bool flag = e.GridCell.GridColumn.Name == "Name";
-				string text2 = Convert.ToString(e.GridCell.GridRow.GetCell("Name").Value);
-				if (flag)
+				bool isNameEdit = e.GridCell.GridColumn.Name == "Name";
+				string objName = Convert.ToString(e.GridCell.GridRow.GetCell("Name").Value);
+				if (isNameEdit)
 				{
-					text2 = Convert.ToString(e.OldValue);
+					objName = Convert.ToString(e.OldValue);
 				}
-				contentEditEventArgs = new ContentEditEventArgs(text2, e.OldValue, e.NewValue, flag, text, e.GridCell.GridColumn.Name, false);
+				editArgs = new ContentEditEventArgs(objName, e.OldValue, e.NewValue, isNameEdit, objType, e.GridCell.GridColumn.Name, false);
 			}
-			if (contentEditEventArgs != null)
+			if (editArgs != null)
 			{
-				this.FWObjectEditEvent.Invoke(sender, contentEditEventArgs);
+				this.FWObjectEditEvent.Invoke(sender, editArgs);
 			}
 		}
 
 		private void SuperGrid_RowDeleting(object sender, GridRowDeletingEventArgs e)
 		{
-			string text = this.FWObjectAndGridMapping(sender as SuperGridControl);
+			string objType = this.FWObjectAndGridMapping(sender as SuperGridControl);
 			GridRow gridRow = e.GridPanel.ActiveRow as GridRow;
 			if (gridRow != null && gridRow.Cells[0].Value != null)
 			{
-				string text2 = gridRow.Cells[0].Value.ToString();
-				string providorObjName = text2;
+				string objName = gridRow.Cells[0].Value.ToString();
+				string providorObjName = objName;
 				// Picks the neighbour name sent with the delete: the next row's first cell, or "0"
 				// when that cell is empty, or the previous row when the deleted row is last. A
 				// lone row keeps its own name.
 				for (int i = 0; i < e.GridPanel.Rows.Count; i++)
 				{
-					GridRow gridRow2 = e.GridPanel.Rows[i] as GridRow;
-					if (gridRow2.Index == gridRow.Index)
+					GridRow row = e.GridPanel.Rows[i] as GridRow;
+					if (row.Index == gridRow.Index)
 					{
-						if (gridRow2.Index == e.GridPanel.Rows.Count - 1)
+						if (row.Index == e.GridPanel.Rows.Count - 1)
 						{
-							if (gridRow2.Index > 0)
+							if (row.Index > 0)
 							{
-								GridRow gridRow3 = e.GridPanel.Rows[i - 1] as GridRow;
-								providorObjName = Convert.ToString(gridRow3.Cells[0].Value);
+								GridRow previousRow = e.GridPanel.Rows[i - 1] as GridRow;
+								providorObjName = Convert.ToString(previousRow.Cells[0].Value);
 							}
 						}
 						else
 						{
-							GridRow gridRow4 = e.GridPanel.Rows[i + 1] as GridRow;
-							if (gridRow4.Cells[0].Value == null)
+							GridRow nextRow = e.GridPanel.Rows[i + 1] as GridRow;
+							if (nextRow.Cells[0].Value == null)
 							{
 								providorObjName = "0";
 							}
 							else
 							{
-								providorObjName = gridRow4.Cells[0].Value.ToString();
+								providorObjName = nextRow.Cells[0].Value.ToString();
 							}
 						}
 					}
 				}
-				ContentDeleteEventArgs e2 = new ContentDeleteEventArgs(text, text2, providorObjName);
-				this.FWObjectDeleteEvent.Invoke(sender, e2);
+				ContentDeleteEventArgs deleteArgs = new ContentDeleteEventArgs(objType, objName, providorObjName);
+				this.FWObjectDeleteEvent.Invoke(sender, deleteArgs);
 			}
 			// Deletion is always cancelled here, even when no event is raised; the grid row is
 			// only removed when the content is reloaded after FWObjectDeleteEvent handles it.
@@ -223,16 +223,16 @@ namespace DalneTec.Controls
 				{
 					return;
 				}
-				PolicyLocateEventArgs e2 = new PolicyLocateEventArgs(myFWObjectType, value);
-				this.PolicyLocateEvent.Invoke(sender, e2);
+				PolicyLocateEventArgs locateArgs = new PolicyLocateEventArgs(myFWObjectType, value);
+				this.PolicyLocateEvent.Invoke(sender, locateArgs);
 				return;
 			}
 			else
 			{
 				if (e.GridCell.GridColumn.Name == "Name")
 				{
-					object value2 = e.GridCell.GridRow.Cells[0].Value;
-					if (Convert.ToString(value2) == "Click to Enter a New Entry")
+					object nameValue = e.GridCell.GridRow.Cells[0].Value;
+					if (Convert.ToString(nameValue) == "Click to Enter a New Entry")
 					{
 						return;
 					}
@@ -257,9 +257,9 @@ namespace DalneTec.Controls
 					if (this._dayOfWeekEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 					{
 						List<string> c = this._dayOfWeekEditForm.GetChecked();
-						string text = Convert.ToString(e.GridCell.GridRow["Name"].Value);
-						ContentEditEventArgs e3 = new ContentEditEventArgs(text, null, c, false, "ScheduleRecur", "WeekdayList", false);
-						this.FWObjectEditEvent(sender, e3);
+						string objName = Convert.ToString(e.GridCell.GridRow["Name"].Value);
+						ContentEditEventArgs editArgs = new ContentEditEventArgs(objName, null, c, false, "ScheduleRecur", "WeekdayList", false);
+						this.FWObjectEditEvent(sender, editArgs);
 					}
 				}
 				else
@@ -270,9 +270,9 @@ namespace DalneTec.Controls
 						{
 							return;
 						}
-						string text = Convert.ToString(e.GridCell.GridRow["Name"].Value);
-						GroupEditEventArgs e4 = new GroupEditEventArgs(text);
-						if (text == "Click to Enter a New Entry")
+						string objName = Convert.ToString(e.GridCell.GridRow["Name"].Value);
+						GroupEditEventArgs groupArgs = new GroupEditEventArgs(objName);
+						if (objName == "Click to Enter a New Entry")
 						{
 							return;
 						}
@@ -281,10 +281,10 @@ namespace DalneTec.Controls
 							// The form is created before the edit event is raised so that handlers
 							// can fill it with the group's current members before it is shown.
 							this._addressGroupEditForm = new AddressGroupEditForm();
-							this.AddressGroupEditingEvent(sender, e4);
+							this.AddressGroupEditingEvent(sender, groupArgs);
 							if (this._addressGroupEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 							{
-								this.AddressGroupEditedEvent.Invoke(sender, e4);
+								this.AddressGroupEditedEvent.Invoke(sender, groupArgs);
 							}
 						}
 						else
@@ -292,10 +292,10 @@ namespace DalneTec.Controls
 							if (myFWObjectType == "ServiceGroup")
 							{
 								this._serviceGroupEditForm = new ServiceGroupEditForm();
-								this.ServiceGroupEditingEvent(sender, e4);
+								this.ServiceGroupEditingEvent(sender, groupArgs);
 								if (this._serviceGroupEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 								{
-									this.ServiceGroupEditedEvent.Invoke(sender, e4);
+									this.ServiceGroupEditedEvent.Invoke(sender, groupArgs);
 								}
 							}
 							else
@@ -303,10 +303,10 @@ namespace DalneTec.Controls
 								if (myFWObjectType == "ScheduleGroup")
 								{
 									this._scheduleGroupEditForm = new ScheduleGroupEditForm();
-									this.ScheduleGroupEditingEvent(sender, e4);
+									this.ScheduleGroupEditingEvent(sender, groupArgs);
 									if (this._scheduleGroupEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 									{
-										this.ScheduleGroupEditedEvent.Invoke(sender, e4);
+										this.ScheduleGroupEditedEvent.Invoke(sender, groupArgs);
 									}
 								}
 							}
@@ -320,19 +320,19 @@ namespace DalneTec.Controls
 							{
 								return;
 							}
-							string text = Convert.ToString(e.GridCell.GridRow["Name"].Value);
-							if (text == "Click to Enter a New Entry")
+							string objName = Convert.ToString(e.GridCell.GridRow["Name"].Value);
+							if (objName == "Click to Enter a New Entry")
 							{
 								return;
 							}
 							// Same order as the group editors: create the form, let handlers fill
 							// it, then report completion only on OK.
 							this._zoneEditForm = new ZoneEditForm();
-							GroupEditEventArgs e5 = new GroupEditEventArgs(text);
-							this.ZoneEditingEvent.Invoke(sender, e5);
+							GroupEditEventArgs zoneArgs = new GroupEditEventArgs(objName);
+							this.ZoneEditingEvent.Invoke(sender, zoneArgs);
 							if (this._zoneEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 							{
-								this.ZoneEditedEvent.Invoke(sender, e5);
+								this.ZoneEditedEvent.Invoke(sender, zoneArgs);
 							}
 						}
 					}
@@ -354,17 +354,17 @@ namespace DalneTec.Controls
 			this._policyEditForm = new PolicyEditForm();
 			int nIndex = Convert.ToInt32(e.GridCell.GridRow["nIndex"].Value);
 			GlobalLocationType gLocation = (GlobalLocationType)int.Parse(e.GridCell.GridRow["gLocation"].Value.ToString());
-			PolicyEditEventArgs e2 = new PolicyEditEventArgs(nIndex, ViewPolicyType.Policy, gLocation);
+			PolicyEditEventArgs editArgs = new PolicyEditEventArgs(nIndex, ViewPolicyType.Policy, gLocation);
 			// The same handler serves both policy grids; the sender decides whether the edit
 			// targets security or NAT policies.
 			if (sender as SuperGridControl == this.sgNATPolicy)
 			{
-				e2 = new PolicyEditEventArgs(nIndex, ViewPolicyType.NATPolicy, gLocation);
+				editArgs = new PolicyEditEventArgs(nIndex, ViewPolicyType.NATPolicy, gLocation);
 			}
-			this.PolicyEditingEvent.Invoke(sender, e2);
+			this.PolicyEditingEvent.Invoke(sender, editArgs);
 			if (this._policyEditForm.ShowDialog(base.FindForm()) == DialogResult.OK)
 			{
-				this.PolicyEditedEvent.Invoke(sender, e2);
+				this.PolicyEditedEvent.Invoke(sender, editArgs);
 				// After a policy edit the open object grid is refreshed, since objects can show
 				// which policies refer to them.
 				if (this._ActiveFWGrid != null)
