@@ -142,8 +142,7 @@ namespace DalneTec.Forms
                     string[] selectedNodeTrace = new string[height + 1];
                     for (int i = 0; i <= height; i++)
                     {
-                        string key_i = i.ToString();
-                        ComboBoxEx cb_i = this.tbLayoutRule.Controls[key_i] as ComboBoxEx;
+                        ComboBoxEx cb_i = this.tbLayoutRule.Controls[i.ToString()] as ComboBoxEx;
                         selectedNodeTrace[i] = cb_i.Text;
                     }
                     List<string> childNodes = _presenter.GetGaldaviaDirectChildNodes(selectedNodeTrace);
