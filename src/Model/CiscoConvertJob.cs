@@ -422,7 +422,7 @@ namespace DalneTec.Model
             var ctx = ConverterManager.Instance.GetCurrentDomain();
             if (this.CiscoFirstPhaseCached.ContainsKey(ctx))
             {
-                return (String)this.CiscoFirstPhaseCached[ctx];
+                return this.CiscoFirstPhaseCached[ctx];
             }
             else
             {

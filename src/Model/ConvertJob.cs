@@ -920,9 +920,9 @@ namespace DalneTec
                           CurrVdom = currDomain, 
 						  Product = Product,
 						  Version = Version,
-						  Route = (Dictionary<string, List<RouteResolve>>) RouteResolveList,
-						  Interface = (Dictionary<string, List<InterfaceResolve>>)InterfaceResolveList, 
-						  VPNPhase2 = (Dictionary<string, List<VPNResolve>>) VPNResolveList,
+						  Route = RouteResolveList,
+						  Interface = InterfaceResolveList, 
+						  VPNPhase2 = VPNResolveList,
                           LucentPolicyResolve = LucentPolicyResolve 
                 };
 				

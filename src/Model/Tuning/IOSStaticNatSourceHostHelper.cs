@@ -530,7 +530,7 @@ namespace DalneTec.Model.Tuning
         {
             // Only the first destination entry is tested. Other destinations in the list don't
             // count for an exact match.
-            string natAddress = (string)base.fwRule.listDstAddr[0];
+            string natAddress = base.fwRule.listDstAddr[0];
 
             if (!string.IsNullOrEmpty(natAddress))
             {
@@ -578,7 +578,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         private bool StaticNat_Policy_2_1()
         {
-            string natAddress = (string)base.fwRule.listSrcAddr[0];
+            string natAddress = base.fwRule.listSrcAddr[0];
 
             if (!string.IsNullOrEmpty(natAddress))
             {
@@ -627,7 +627,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         private bool StaticNat_Policy_3_1()
         {
-            string natAddress = (string)base.fwRule.listSrcAddr[0];
+            string natAddress = base.fwRule.listSrcAddr[0];
 
             if (!string.IsNullOrEmpty(natAddress))
             {
@@ -807,7 +807,7 @@ namespace DalneTec.Model.Tuning
                 string strVIP = natStatic.GenerateStaticNatVIP(natBase);
                 if (!string.IsNullOrEmpty(strVIP))
                 {
-                    PolicyOrg natpolicy = fwRule.Clone() as PolicyOrg;
+                    PolicyOrg natpolicy = fwRule.Clone();
                     natpolicy.listDstAddr[FindMatchedIndex(natStatic.GlobalAddr, fwRule.listDstAddr, true)] = strVIP;
                     natpolicy.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
                     InsertNatPolicy(package, fwRule.strOrigName, natpolicy);
@@ -883,7 +883,7 @@ namespace DalneTec.Model.Tuning
                 string strVIP = natStatic.GenerateStaticNatVIP(natBase);
                 if (!string.IsNullOrEmpty(strVIP))
                 {
-                    PolicyOrg natpolicy = fwRule.Clone() as PolicyOrg;
+                    PolicyOrg natpolicy = fwRule.Clone();
                     string natSrc = natStatic.GenerateAddressIP(natBase);
                     natpolicy.listSrcAddr.Clear();
                     natpolicy.listSrcAddr.Add(natSrc);
@@ -964,7 +964,7 @@ namespace DalneTec.Model.Tuning
                 string strVIP = natStatic.GenerateStaticNatVIP(natBase);
                 if (!string.IsNullOrEmpty(strVIP))
                 {
-                    PolicyOrg natpolicy = fwRule.Clone() as PolicyOrg;
+                    PolicyOrg natpolicy = fwRule.Clone();
                     string natSrc = natStatic.GenerateAddressIP(natBase);
                     natpolicy.listSrcAddr.Clear();
                     natpolicy.listSrcAddr.Add(natSrc);

@@ -929,7 +929,7 @@ namespace DalneTec.Model.Tuning
                     }
                     else if (natSource.FromType == "interface")
                     {
-                        NATTuningJunOS tuningBase = ((NATTuningJunOS)natBase);
+                        NATTuningJunOS tuningBase = natBase;
                         Dictionary<string, Dictionary<string, JOSNatIF>> diIF = tuningBase.JOSNatIF;
                         if (diIF.ContainsKey(natSource.LogicalSystem))
                         {
@@ -953,7 +953,7 @@ namespace DalneTec.Model.Tuning
                     }
                     else if (natSource.ToType == "interface")
                     {
-                        NATTuningJunOS tuningBase = ((NATTuningJunOS)natBase);
+                        NATTuningJunOS tuningBase = natBase;
                         Dictionary<string, Dictionary<string, JOSNatIF>> diIF = tuningBase.JOSNatIF;
                         if (diIF.ContainsKey(natSource.LogicalSystem))
                         {

@@ -294,7 +294,7 @@ namespace DalneTec.Model.Tuning
 
         private string ConvertJOSNatPoolToAddress()
         {
-            NATTuningJunOS natBaseJOS = natBase as NATTuningJunOS;
+            NATTuningJunOS natBaseJOS = natBase;
             // Pools are looked up first by logical system and then by pool name; if either is
             // missing, the result is "".
             if (natBaseJOS.JOSDstNatPool.ContainsKey(natDestination.LogicalSystem)
@@ -386,7 +386,7 @@ namespace DalneTec.Model.Tuning
                 {
                     if (!string.IsNullOrEmpty(natDestination.TransDstAddr))
                     {
-                        NATTuningJunOS natBaseJOS = natBase as NATTuningJunOS;
+                        NATTuningJunOS natBaseJOS = natBase;
                         if (natBaseJOS.JOSDstNatPool.ContainsKey(natDestination.LogicalSystem)
                             && natBaseJOS.JOSDstNatPool[natDestination.LogicalSystem].ContainsKey(natDestination.TransDstAddr))
                         {

@@ -304,7 +304,7 @@ namespace DalneTec.Model.Tuning
             if (natMergeDepth.Equals(NATMergeDepth.Content))
             {
                 // A copy is changed so the original policy stays as it was.
-                PolicyOrg natpolicy = fwRule.Clone() as PolicyOrg;
+                PolicyOrg natpolicy = fwRule.Clone();
 
                 // sync interface.
                 natSource.MergeInterface(natpolicy, natSource.RealIF, natSource.MappedIF, natBase);

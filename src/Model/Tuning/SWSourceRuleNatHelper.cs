@@ -115,8 +115,8 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public override bool CheckOverlap()
         {
-            bool arg1 = CheckInterface( natRule.FromIF, (string)fwRule.listSrcIntf[0]);
-            bool arg2 = CheckInterface( natRule.ToIF, (string)fwRule.listDstIntf[0]);
+            bool arg1 = CheckInterface( natRule.FromIF, fwRule.listSrcIntf[0]);
+            bool arg2 = CheckInterface( natRule.ToIF, fwRule.listDstIntf[0]);
             if (arg1 == false || arg2 == false)
             {
                 return false;
