@@ -42,7 +42,7 @@ namespace DalneTec.Model
             List<FGTNODE> vdomNodes = OutputLORNELIO.StrictMatchTreeNode(ConfigRoot, cmd, path2);
 
             // nNodeType > 0 means the global node was found; a null entry is the 0 value.
-            if (globalNode.nNodeType > 0 && vdomNodes.Count > 0)
+            if (globalNode.nNodeType > LORNELIOConstants.Neither && vdomNodes.Count > 0)
             {
                 // CurrVdomRoot is shared state read by every ConvertConfig_* step. It must be set
                 // before each ConvertConfig call.
@@ -63,7 +63,7 @@ namespace DalneTec.Model
                     }
                 }
             }
-            else if (vdomNodes.Count == 0 && globalNode.nNodeType == 0)
+            else if (vdomNodes.Count == 0 && globalNode.nNodeType == LORNELIOConstants.Neither)
             {
                 CurrVdomRoot = ConfigRoot;
                 ConvertConfig();

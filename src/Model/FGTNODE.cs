@@ -40,12 +40,12 @@ namespace DalneTec.Model
             NewInst.eModBy = this.eModBy;
             NewInst.ParentBranch = Parent;
 
-            if(this.nNodeType == 1)
+            if(this.nNodeType == LORNELIOConstants.Field)
             {
                 // Type 1 nodes share the source's ChildBranch reference rather than copying it.
                 NewInst.ChildBranch = this.ChildBranch;
             }
-            else if(this.nNodeType == 2)
+            else if(this.nNodeType == LORNELIOConstants.Root)
             {
                 NewInst.ChildBranch = new FGTOBJECT();
                 NewInst.ChildBranch.listChild = new List<FGTNODE>();
@@ -75,7 +75,7 @@ namespace DalneTec.Model
             {
                 int nCount = 0;
 
-                if (this.nNodeType == 1)
+                if (this.nNodeType == LORNELIOConstants.Field)
                 {
                     if ((this.strKey == "end") || (this.strKey == "next"))
                     {
@@ -90,7 +90,7 @@ namespace DalneTec.Model
                     }
                     return 1;
                 }
-                else if (this.nNodeType == 2)
+                else if (this.nNodeType == LORNELIOConstants.Root)
                 {
                     foreach (FGTNODE node in this.ChildBranch.listChild)
                     {

@@ -278,10 +278,10 @@ namespace DalneTec.Model
         {
             foreach (FGTNODE node in Root.listChild)
             {
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     FGTNODE lastNode = node.ChildBranch.listChild.Last();
-                    if (lastNode.strKey != "end" || lastNode.nNodeType != 1)
+                    if (lastNode.strKey != "end" || lastNode.nNodeType != LORNELIOConstants.Field)
                     {
                         return false;
                     }
@@ -495,7 +495,7 @@ namespace DalneTec.Model
         {
             try
             {
-                if (removeNode.nNodeType == 0)
+                if (removeNode.nNodeType == LORNELIOConstants.Neither)
                 {
                     return;
                 }
@@ -539,11 +539,11 @@ namespace DalneTec.Model
             List<FGTNODE> listAux = new List<FGTNODE>();
             foreach (FGTNODE node in listNode)
             {
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     foreach (FGTNODE branch in node.ChildBranch.listChild)
                     {
-                        if (branch.nNodeType == 2)
+                        if (branch.nNodeType == LORNELIOConstants.Root)
                         {
 
                             string strVDomName = branch.listValue.Last<string>();
@@ -594,7 +594,7 @@ namespace DalneTec.Model
 
             foreach (FGTNODE node in listNode)
             {
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     // State is reset for each "config system interface" block, so parent/VLAN
                     // links are only resolved within one block.
@@ -605,7 +605,7 @@ namespace DalneTec.Model
 
                     foreach (FGTNODE branch in node.ChildBranch.listChild)
                     {
-                        if (branch.nNodeType == 2)
+                        if (branch.nNodeType == LORNELIOConstants.Root)
                         {
                             string strVDomName = "";
 
@@ -614,7 +614,7 @@ namespace DalneTec.Model
 
                             // 1. set type physical
                             FGTNODE node_type_physical = FindTreeNode(branch.ChildBranch, strActionKeyWord, listValue_type_physical);
-                            if (node_type_physical.nNodeType > 0)
+                            if (node_type_physical.nNodeType > LORNELIOConstants.Neither)
                             {
                                 listIntfName_Type_Physical.Add(strIntefaceName);
                             }
@@ -622,7 +622,7 @@ namespace DalneTec.Model
 
                             // 2. set vdom
                             FGTNODE node_vdom = LooseFindTreeNode(branch.ChildBranch, strActionKeyWord, listValue_vdom);
-                            if (node_vdom.nNodeType > 0)
+                            if (node_vdom.nNodeType > LORNELIOConstants.Neither)
                             {
                                 strVDomName = node_vdom.listValue.Last<string>();
                                 strVDomName = MiscUtil.RemoveCharFromStr(strVDomName, '"');
@@ -655,7 +655,7 @@ namespace DalneTec.Model
 
                             // 3. set interface; 
                             FGTNODE node_intf = LooseFindTreeNode(branch.ChildBranch, strActionKeyWord, listValue_interface);
-                            if (node_intf.nNodeType > 0)
+                            if (node_intf.nNodeType > LORNELIOConstants.Neither)
                             {
                                 string strIntefaceName_Ref = node_intf.listValue.Last<string>();
 
@@ -718,7 +718,7 @@ namespace DalneTec.Model
 
             FGTNODE currentNode = FindTreeNode(this.ConfigRoot, strActionKeyWord, listValue);
 
-            if (currentNode.nNodeType == 0)
+            if (currentNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -733,11 +733,11 @@ namespace DalneTec.Model
 
             foreach (FGTNODE node in currentNode.ChildBranch.listChild)
             {
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     // 1. set vdom
                     found = LooseFindTreeNode(node.ChildBranch, strActionKeyWord, listValue_vdom);
-                    if (found.nNodeType > 0)
+                    if (found.nNodeType > LORNELIOConstants.Neither)
                     {
                         strVDomName = found.listValue.Last<string>();
                         strVDomName = MiscUtil.RemoveCharFromStr(strVDomName, '"');
@@ -780,7 +780,7 @@ namespace DalneTec.Model
 
             FGTNODE currentNode = FindTreeNode(this.ConfigRoot, strActionKeyWord, listValue);
 
-            if (currentNode.nNodeType == 0)
+            if (currentNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -790,7 +790,7 @@ namespace DalneTec.Model
 
             FGTNODE found = LooseFindTreeNode(currentNode.ChildBranch, strActionKeyWord, listKeyValue);
 
-            if (found.nNodeType > 0)
+            if (found.nNodeType > LORNELIOConstants.Neither)
             {
                 listKeyValue.Add("\"" + strNewHostName + "\"");
                 found.listValue = listKeyValue;
@@ -847,11 +847,11 @@ namespace DalneTec.Model
 
             foreach (FGTNODE node in listNode)
             {
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     FGTNODE found = FindTreeNode(node.ChildBranch, strActionKeyWord, listValue_vdom);
 
-                    if (found.nNodeType > 0)
+                    if (found.nNodeType > LORNELIOConstants.Neither)
                     {
                         found.listValue = new List<string>() { "edit", "root" };
                     }
@@ -885,18 +885,18 @@ namespace DalneTec.Model
             // dysnchronize Vlan interface with vdom setting
             foreach (FGTNODE node in listNode)
             {
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     foreach (FGTNODE branch in node.ChildBranch.listChild)
                     {
-                        if (branch.nNodeType == 2)
+                        if (branch.nNodeType == LORNELIOConstants.Root)
                         {
                             string strIntfName = branch.listValue.Last<string>();
 
                             // change vdom setting  : set vdom
                             FGTNODE found = FindTreeNode(branch.ChildBranch, strActionKeyWord, listValue_vdom);
 
-                            if (found.nNodeType > 0)
+                            if (found.nNodeType > LORNELIOConstants.Neither)
                             {
                                 found.listValue = new List<string>() { "set", "vdom", "\"root\"" };
                             }
@@ -929,7 +929,7 @@ namespace DalneTec.Model
 
             FGTNODE currentNode = FindTreeNode(this.ConfigRoot, strActionKeyWord, listValue);
 
-            if (currentNode.nNodeType == 0)
+            if (currentNode.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -943,11 +943,11 @@ namespace DalneTec.Model
 
             foreach (FGTNODE node in currentNode.ChildBranch.listChild)
             {
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     // 1. set vdom
                     found = LooseFindTreeNode(node.ChildBranch, strActionKeyWord, listValue_vdom);
-                    if (found.nNodeType > 0)
+                    if (found.nNodeType > LORNELIOConstants.Neither)
                     {
                         this.RenameOption(found, "\"root\"");
                     }
@@ -998,7 +998,7 @@ namespace DalneTec.Model
                     ++nTotalCount;
                 }
 
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     nTotalCount += this.ReplaceInterfaceName(node.ChildBranch, strKeyword, strReplace);
                 }
@@ -1029,7 +1029,7 @@ namespace DalneTec.Model
             List<string> listValue = new List<string>() { "config", "system", "interface" };
 
             FGTNODE Node_Intf = FindTreeNode(this.ConfigRoot, keyword, listValue);
-            if (Node_Intf.nNodeType == 0)
+            if (Node_Intf.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -1047,7 +1047,7 @@ namespace DalneTec.Model
 
                     listValue = new List<string>() { "edit", intf.FGPort };
                     FGTNODE Node_Each_Intf = FindTreeNode(Node_Intf.ChildBranch, subkeyword, listValue);
-                    if (Node_Each_Intf.nNodeType == 0)
+                    if (Node_Each_Intf.nNodeType == LORNELIOConstants.Neither)
                     {
                         continue;
                     }
@@ -1096,7 +1096,7 @@ namespace DalneTec.Model
         {
             List<string> listValue = new List<string>() { "set", "vdom" };
             FGTNODE found = LooseFindTreeNode(Node_Intf.ChildBranch, "set", listValue);
-            if (found.nNodeType != 0)
+            if (found.nNodeType != LORNELIOConstants.Neither)
             {
                 return found.listValue.Last<string>();
             }
@@ -1116,7 +1116,7 @@ namespace DalneTec.Model
             if (!String.IsNullOrEmpty(IP) && !String.IsNullOrEmpty(Netmask))
             {
                 FGTNODE found = LooseFindTreeNode(Node_Intf.ChildBranch, "set", listValue);
-                if (found.nNodeType == 0)
+                if (found.nNodeType == LORNELIOConstants.Neither)
                 {
                     listValue.Add(IP);
                     listValue.Add(Netmask);
@@ -1154,7 +1154,7 @@ namespace DalneTec.Model
             if (!String.IsNullOrEmpty(Mode))
             {
                 FGTNODE found = LooseFindTreeNode(Node_Intf.ChildBranch, "set", listValue);
-                if (found.nNodeType == 0)
+                if (found.nNodeType == LORNELIOConstants.Neither)
                 {
                     listValue.Add(Mode);
                     this.CreateLeafNode(Node_Intf, "set", listValue, IPIndex);
@@ -1187,7 +1187,7 @@ namespace DalneTec.Model
                 // not checked.
                 String strAlias = (Alias[0] == '"' ? Alias : '\"' + Alias + '\"');
 
-                if (found.nNodeType == 0)
+                if (found.nNodeType == LORNELIOConstants.Neither)
                 {
                     listValue.Add(strAlias);
                     this.CreateLeafNode(Node_Intf, "set", listValue, Node_Intf.LastLeafIndex);
@@ -1213,7 +1213,7 @@ namespace DalneTec.Model
             List<string> listValue = new List<string>() { "set", "type" };
 
             FGTNODE found = LooseFindTreeNode(Node_Intf.ChildBranch, "set", listValue);
-            if (found.nNodeType == 0)
+            if (found.nNodeType == LORNELIOConstants.Neither)
             {
                 listValue.Add(Type);
                 this.CreateLeafNode(Node_Intf, "set", listValue, Node_Intf.LastLeafIndex);
@@ -1239,7 +1239,7 @@ namespace DalneTec.Model
             List<string> listValue = new List<string>() { "set", "status" };
 
             FGTNODE found = LooseFindTreeNode(Node_Intf.ChildBranch, "set", listValue);
-            if (found.nNodeType == 0)
+            if (found.nNodeType == LORNELIOConstants.Neither)
             {
                 if (Status == "down")
                 {
@@ -1311,7 +1311,7 @@ namespace DalneTec.Model
                         strKeyword = "set";
                         listKeyword = new List<string>() { "set", "type", "physical" };
                         FGTNODE found = FindTreeNode(branch.ChildBranch, strKeyword, listKeyword);
-                        if (found.nNodeType == 1)
+                        if (found.nNodeType == LORNELIOConstants.Field)
                         {
                             listTodelete.Add(branch);
                         } else {
@@ -1514,13 +1514,13 @@ namespace DalneTec.Model
             {
                 foreach (FGTNODE branch in node.ChildBranch.listChild)
                 {
-                    if (branch.nNodeType == 2)
+                    if (branch.nNodeType == LORNELIOConstants.Root)
                     {
                         // 2. set type
                         FindAndRemoveNode(branch.ChildBranch, strActionKeyWord, listValue_type_physical);
 
                         FGTNODE nodeType_Unspecified = FindTreeNode(branch.ChildBranch, strActionKeyWord, listValue_type_unspecified);
-                        if (nodeType_Unspecified.nNodeType > 0)
+                        if (nodeType_Unspecified.nNodeType > LORNELIOConstants.Neither)
                         {
                             RemoveTreeNode(nodeType_Unspecified);
                             LooseFindAndRemoveNode(branch.ChildBranch, strActionKeyWord, listValue_mtu);
@@ -1557,7 +1557,7 @@ namespace DalneTec.Model
                 {
                     foreach (FGTNODE branch in node.ChildBranch.listChild)
                     {
-                        if (branch.nNodeType == 2)
+                        if (branch.nNodeType == LORNELIOConstants.Root)
                         {
                             LooseFindAndRemoveNode(branch.ChildBranch, strActionKeyWord, listKeyValue);
                         }
@@ -1581,7 +1581,7 @@ namespace DalneTec.Model
                 {
                     foreach (FGTNODE branch in node.ChildBranch.listChild)
                     {
-                        if (branch.nNodeType == 2)
+                        if (branch.nNodeType == LORNELIOConstants.Root)
                         {
                             LooseFindAndRemoveNode(branch.ChildBranch, strActionKeyWord, listKeyValue);
                         }
@@ -1605,7 +1605,7 @@ namespace DalneTec.Model
                 {
                     foreach (FGTNODE branch in node.ChildBranch.listChild)
                     {
-                        if (branch.nNodeType == 2)
+                        if (branch.nNodeType == LORNELIOConstants.Root)
                         {
                             LooseFindAndRemoveNode(branch.ChildBranch, strActionKeyWord, listKeyValue);
                         }
@@ -1629,7 +1629,7 @@ namespace DalneTec.Model
                 {
                     foreach (FGTNODE branch in node.ChildBranch.listChild)
                     {
-                        if (branch.nNodeType == 2)
+                        if (branch.nNodeType == LORNELIOConstants.Root)
                         {
                             LooseFindAndRemoveNode(branch.ChildBranch, strActionKeyWord, listKeyValue);
                         }
@@ -1653,7 +1653,7 @@ namespace DalneTec.Model
                 {
                     foreach (FGTNODE branch in node.ChildBranch.listChild)
                     {
-                        if (branch.nNodeType == 2)
+                        if (branch.nNodeType == LORNELIOConstants.Root)
                         {
                             LooseFindAndRemoveNode(branch.ChildBranch, strActionKeyWord, listKeyValue);
                         }
@@ -1741,7 +1741,7 @@ namespace DalneTec.Model
 
             FGTNODE found = FindTreeNode(this.ConfigRoot, strActionKeyWord, listValue);
 
-            if (found.nNodeType == 0)
+            if (found.nNodeType == LORNELIOConstants.Neither)
             {
                 return;
             }
@@ -2232,7 +2232,7 @@ namespace DalneTec.Model
                             continue;
                         }
 
-                        if (branch.listValue.Count == 2 && branch.nNodeType == 2)
+                        if (branch.listValue.Count == 2 && branch.nNodeType == LORNELIOConstants.Root)
                         {
                             if (IsPhysicalOrSwitch(branch))
                             {
@@ -2301,7 +2301,7 @@ namespace DalneTec.Model
                     continue;
                 }
 
-                if (branch.listValue.Count == 2 && branch.nNodeType == 2)
+                if (branch.listValue.Count == 2 && branch.nNodeType == LORNELIOConstants.Root)
                 {
                     // filter out interfaces that is not Vlan
                     if (!this.IsVLan(branch))
@@ -2349,7 +2349,7 @@ namespace DalneTec.Model
             string str = "set";
             List<string> listValue = new List<string>() { "set", "type" };
             FGTNODE found = LooseFindTreeNode(Node_Intf.ChildBranch, str, listValue);
-            if (found.nNodeType > 0)
+            if (found.nNodeType > LORNELIOConstants.Neither)
             {
                 string strType = found.listValue.Last<string>();
                 if (strType == "physical" || strType == "hard-switch" || strType == "vap-switch" || strType == "switch")
@@ -2362,7 +2362,7 @@ namespace DalneTec.Model
 
             listValue = new List<string>() { "set", "vlanid" };
             found = LooseFindTreeNode(Node_Intf.ChildBranch, str, listValue);
-            if (found.nNodeType <= 0)
+            if (found.nNodeType <= LORNELIOConstants.Neither)
             {
                 return true;
             }
@@ -2378,7 +2378,7 @@ namespace DalneTec.Model
             string str = "set";
             List<string> listValue = new List<string>() { "set", "type" };
             FGTNODE found = LooseFindTreeNode(Node_Intf.ChildBranch, str, listValue);
-            if (found.nNodeType > 0)
+            if (found.nNodeType > LORNELIOConstants.Neither)
             {
                 string strType = found.listValue.Last<string>();
                 if (strType == "vlan")
@@ -2391,7 +2391,7 @@ namespace DalneTec.Model
 
             listValue = new List<string>() { "set", "vlanid" };
             found = LooseFindTreeNode(Node_Intf.ChildBranch, str, listValue);
-            if (found.nNodeType > 0)
+            if (found.nNodeType > LORNELIOConstants.Neither)
             {
                 return true;
             }
@@ -2543,11 +2543,11 @@ namespace DalneTec.Model
 
             foreach (FGTNODE node in branch_node.listChild)
             {
-                if (node.nNodeType == 1)
+                if (node.nNodeType == LORNELIOConstants.Field)
                 {
                     listHeight.Add(1);
                 }
-                else if (node.nNodeType == 2)
+                else if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     nHeight = GetNodeHeight(node.ChildBranch);
                     listHeight.Add(nHeight + 1);
@@ -2619,14 +2619,14 @@ namespace DalneTec.Model
             {
                 if (start == PrefixWord.Length - 1)
                 {
-                    if (node.nNodeType == 2)
+                    if (node.nNodeType == LORNELIOConstants.Root)
                     {
                         return node.ChildBranch.listChild;
                     }
                 }
                 else
                 {
-                    if (node.nNodeType == 2)
+                    if (node.nNodeType == LORNELIOConstants.Root)
                     {
                         foreach (FGTNODE child in node.ChildBranch.listChild)
                         {
@@ -2667,14 +2667,14 @@ namespace DalneTec.Model
             {
                 if (start == PrefixWord.Length - 1)
                 {
-                    if (node.nNodeType == 1)
+                    if (node.nNodeType == LORNELIOConstants.Field)
                     {
                         return node;
                     }
                 }
                 else
                 {
-                    if (node.nNodeType == 2)
+                    if (node.nNodeType == LORNELIOConstants.Root)
                     {
                         foreach (FGTNODE child in node.ChildBranch.listChild)
                         {
@@ -2703,7 +2703,7 @@ namespace DalneTec.Model
 
             foreach (FGTNODE node in listNode)
             {
-                if (node.nNodeType == 1)
+                if (node.nNodeType == LORNELIOConstants.Field)
                 {
                     if (node.listValue.Count == 0 && node.strKey == "")
                     {
@@ -2729,7 +2729,7 @@ namespace DalneTec.Model
                         listNewNode.Add(node);
                     }
                 }
-                else if (node.nNodeType == 2)
+                else if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     isMeetBlankLine = false;
                     isBlankLine = false;
@@ -2781,7 +2781,7 @@ namespace DalneTec.Model
 
                     foreach (FGTNODE node in listNode)
                     {
-                        if (node.nNodeType == 1)
+                        if (node.nNodeType == LORNELIOConstants.Field)
                         {
                             int nValuecount = node.listValue.Count;
                             if (nValuecount > 0)
@@ -2850,7 +2850,7 @@ namespace DalneTec.Model
                                 fileStream.Write(EndOfLine, 0, EndOfLine.Length);
                             }
                         }
-                        else if (node.nNodeType == 2)
+                        else if (node.nNodeType == LORNELIOConstants.Root)
                         {
                             int nValuecount = node.listValue.Count;
                             if (nValuecount > 0)
@@ -3114,7 +3114,7 @@ namespace DalneTec.Model
                 if ((nType == 1) || (nType == 4) || (nType == 5) || (nType == 6) || (nType == 7) || (nType == 8) || (nType == 9))
                 {
                     FGTNODE singleNode = new FGTNODE();
-                    singleNode.nNodeType = 1;
+                    singleNode.nNodeType = LORNELIOConstants.Field;
                     singleNode.nLeadingSpace = nLeadingSpace;
                     singleNode.nAppendingSpace = nAppendingSpace;
                     singleNode.eModBy = LORNELIONodeModify.FGTNODE_MODBY_NONE;
@@ -3144,7 +3144,7 @@ namespace DalneTec.Model
                     this.ReadConfigFile(file, newPtr);
 
                     FGTNODE branchNode = new FGTNODE();
-                    branchNode.nNodeType = 2;
+                    branchNode.nNodeType = LORNELIOConstants.Root;
                     branchNode.nLeadingSpace = nLeadingSpace;
                     branchNode.nAppendingSpace = nAppendingSpace;
                     branchNode.eModBy = LORNELIONodeModify.FGTNODE_MODBY_NONE;
@@ -3270,7 +3270,7 @@ namespace DalneTec.Model
             {
                 foreach (FGTNODE node in intf_node.listChild)
                 {
-                    if (node.nNodeType == 1 && node.listValue.Count > listKeyWord.Count)
+                    if (node.nNodeType == LORNELIOConstants.Field && node.listValue.Count > listKeyWord.Count)
                     {
                         bool same = CompareStringList(listKeyWord, node.listValue);
                         if (same == true)
@@ -3314,18 +3314,18 @@ namespace DalneTec.Model
             foreach (FGTNODE node in RootObj.listChild)
             {
                 // it's not blank line
-                if ((node.nNodeType > 0) && this.StrictCompareNodeValue(node, strKey, listValue))
+                if ((node.nNodeType > LORNELIOConstants.Neither) && this.StrictCompareNodeValue(node, strKey, listValue))
                 {
                     foundNode = node;
                     break;
                 }
 
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     // The result of the recursion replaces foundNode even when nothing matched.
                     // That is harmless only because an unmatched result is again an empty node.
                     foundNode = this.FindTreeNode(node.ChildBranch, strKey, listValue);
-                    if (foundNode.nNodeType > 0)
+                    if (foundNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         break;
                     }
@@ -3348,16 +3348,16 @@ namespace DalneTec.Model
             foreach (FGTNODE node in RootObj.listChild)
             {
                 // it's not blank line
-                if ((node.nNodeType > 0) && this.LooseCompareNodeValue(node, strKey, listValue))
+                if ((node.nNodeType > LORNELIOConstants.Neither) && this.LooseCompareNodeValue(node, strKey, listValue))
                 {
                     foundNode = node;
                     break;
                 }
 
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     foundNode = this.LooseFindTreeNode(node.ChildBranch, strKey, listValue);
-                    if (foundNode.nNodeType > 0)
+                    if (foundNode.nNodeType > LORNELIOConstants.Neither)
                     {
                         break;
                     }
@@ -3379,12 +3379,12 @@ namespace DalneTec.Model
             foreach (FGTNODE node in RootObj.listChild)
             {
                 // it's not blank line
-                if ((node.nNodeType > 0) && this.StrictCompareNodeValue(node, strKey, listValue))
+                if ((node.nNodeType > LORNELIOConstants.Neither) && this.StrictCompareNodeValue(node, strKey, listValue))
                 {
                     listFoundNode.Add(node);
                 }
 
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     List<FGTNODE> foundNode = this.StrictMatchTreeNode(node.ChildBranch, strKey, listValue);
                     if (foundNode.Count > 0)
@@ -3417,12 +3417,12 @@ namespace DalneTec.Model
             foreach (FGTNODE node in RootObj.listChild)
             {
                 // it's not blank line
-                if ((node.nNodeType > 0) && this.LooseCompareNodeValue(node, strKey, listValue))
+                if ((node.nNodeType > LORNELIOConstants.Neither) && this.LooseCompareNodeValue(node, strKey, listValue))
                 {
                     listFoundNode.Add(node);
                 }
 
-                if (node.nNodeType == 2)
+                if (node.nNodeType == LORNELIOConstants.Root)
                 {
                     List<FGTNODE> foundNode = this.LooseMatchTreeNode(node.ChildBranch, strKey, listValue);
                     if (foundNode.Count > 0)
@@ -3567,7 +3567,7 @@ namespace DalneTec.Model
         private void SetLeadingSpace(FGTNODE Node, int nLeadingSpaceShift)
         {
             Node.nLeadingSpace += nLeadingSpaceShift;
-            if (Node.nNodeType == 2)
+            if (Node.nNodeType == LORNELIOConstants.Root)
             {
                 foreach (FGTNODE childNode in Node.ChildBranch.listChild)
                 {
@@ -3583,7 +3583,7 @@ namespace DalneTec.Model
         public FGTNODE FindOrCreateConfigNode(FGTOBJECT Obj_Parent, string strKey, List<string> listValue, int nInsertIndex)
         {
             FGTNODE Node_Config = this.FindTreeNode(Obj_Parent, strKey, listValue);
-            if (Node_Config.nNodeType == 0)
+            if (Node_Config.nNodeType == LORNELIOConstants.Neither)
             {
                 Node_Config = CreateBlankConfigNode(Obj_Parent, listValue, nInsertIndex);
             }
@@ -3599,13 +3599,13 @@ namespace DalneTec.Model
             int nLeadingSpace = (Obj_Parent.associateNode == null ? 0 : Obj_Parent.associateNode.nLeadingSpace + 1);
 
             FGTNODE Node_EndLeaf = new FGTNODE();
-            Node_EndLeaf.nNodeType = 1;
+            Node_EndLeaf.nNodeType = LORNELIOConstants.Field;
             Node_EndLeaf.listValue = new List<string> { "end" };
             Node_EndLeaf.strKey = "end";
             Node_EndLeaf.nLeadingSpace = nLeadingSpace;
 
             FGTNODE Node_Config = new FGTNODE();
-            Node_Config.nNodeType = 2;
+            Node_Config.nNodeType = LORNELIOConstants.Root;
             Node_Config.listValue = new List<string>(listValue);
             Node_Config.strKey = "config";
             Node_Config.ChildBranch = new FGTOBJECT();
@@ -3628,13 +3628,13 @@ namespace DalneTec.Model
         public FGTNODE CreateBlankEditNode(FGTNODE Node_Root, string strName, int nInsertIndex)
         {
             FGTNODE Node_NextLeaf = new FGTNODE();
-            Node_NextLeaf.nNodeType = 1;
+            Node_NextLeaf.nNodeType = LORNELIOConstants.Field;
             Node_NextLeaf.listValue = new List<string> { "next" };
             Node_NextLeaf.strKey = "next";
             Node_NextLeaf.nLeadingSpace = Node_Root.nLeadingSpace + 1;
 
             FGTNODE Node_Edit = new FGTNODE();
-            Node_Edit.nNodeType = 2;
+            Node_Edit.nNodeType = LORNELIOConstants.Root;
             Node_Edit.listValue = new List<string> { "edit", strName };
             Node_Edit.strKey = "edit";
             Node_Edit.ChildBranch = new FGTOBJECT();
@@ -3660,7 +3660,7 @@ namespace DalneTec.Model
             Node_Leaf.strKey = strKey;
             Node_Leaf.listValue = new List<string>();
             Node_Leaf.listValue.AddRange(listValue);
-            Node_Leaf.nNodeType = 1;
+            Node_Leaf.nNodeType = LORNELIOConstants.Field;
             Node_Leaf.nLeadingSpace = Node_Parent.nLeadingSpace + 1;
 
             Node_Leaf.ParentBranch = Node_Parent.ChildBranch;
@@ -3674,7 +3674,7 @@ namespace DalneTec.Model
         /// </summary>
         public void InsertTreeNode(FGTNODE Node_Parent, FGTNODE Node_Child, int nInsertIndex)
         {
-            if (Node_Parent.nNodeType == 2)
+            if (Node_Parent.nNodeType == LORNELIOConstants.Root)
             {
                 int nLeadingSpaceShift = 0;
                 Node_Child.ParentBranch = Node_Parent.ChildBranch;
@@ -3753,7 +3753,7 @@ namespace DalneTec.Model
         {
             FGTNODE Node = FindTreeNode(Object, strKey, listValue);
 
-            if (Node.nNodeType > 0)
+            if (Node.nNodeType > LORNELIOConstants.Neither)
             {
                 RemoveTreeNode(Node);
             }
@@ -3763,7 +3763,7 @@ namespace DalneTec.Model
         {
             FGTNODE Node = LooseFindTreeNode(Object, strKey, listValue);
 
-            if (Node.nNodeType > 0)
+            if (Node.nNodeType > LORNELIOConstants.Neither)
             {
                 RemoveTreeNode(Node);
             }
@@ -3773,7 +3773,7 @@ namespace DalneTec.Model
         {
             FGTNODE Node = LooseFindTreeNode(Object, strKey, listValue);
 
-            if (Node.nNodeType > 0)
+            if (Node.nNodeType > LORNELIOConstants.Neither)
             {
                 RemoveOptions(Node, listToBeRemoved);
             }
@@ -3787,7 +3787,7 @@ namespace DalneTec.Model
         {
             FGTNODE Node = LooseFindTreeNode(Object, strKey, listValue);
 
-            if (Node.nNodeType > 0 && Node.listValue.Contains(oldName))
+            if (Node.nNodeType > LORNELIOConstants.Neither && Node.listValue.Contains(oldName))
             {
                 Node.listValue.Remove(oldName);
                 Node.listValue.Add(newName);
@@ -3798,7 +3798,7 @@ namespace DalneTec.Model
         {
             FGTNODE Node = LooseFindTreeNode(Object, strKey, listValue);
 
-            if (Node.nNodeType > 0)
+            if (Node.nNodeType > LORNELIOConstants.Neither)
             {
                 this.RenameField(Node, strNewName);
             }
@@ -3808,7 +3808,7 @@ namespace DalneTec.Model
         {
             FGTNODE Node = LooseFindTreeNode(Object, strKey, listValue);
 
-            if (Node.nNodeType > 0)
+            if (Node.nNodeType > LORNELIOConstants.Neither)
             {
                 RenameCommand(Node, listNewName);
             }
@@ -3856,7 +3856,7 @@ namespace DalneTec.Model
             // If VDOM, Caculate Global and each VDOM
 
             FGTNODE config_global = FindTreeNode(this.ConfigRoot, keyword, listConfigGroupKeyword);
-            if (config_global.nNodeType > 0)
+            if (config_global.nNodeType > LORNELIOConstants.Neither)
             {
                 results.Add("#Global", GetVdomStatistics(config_global.ChildBranch));
             }
@@ -3869,7 +3869,7 @@ namespace DalneTec.Model
                 {
                     foreach (FGTNODE node in subconfig.ChildBranch.listChild)
                     {
-                        if (node.nNodeType == 2)
+                        if (node.nNodeType == LORNELIOConstants.Root)
                         {
                             string strVdom = node.listValue.Last<string>();
                             Dictionary<string, int> nV = GetVdomStatistics(node.ChildBranch);
@@ -3892,7 +3892,7 @@ namespace DalneTec.Model
                 }
             }
 
-            if (listVdomName.Count == 0 && config_global.nNodeType == 0)
+            if (listVdomName.Count == 0 && config_global.nNodeType == LORNELIOConstants.Neither)
             {
                 results.Add("root", GetVdomStatistics(ConfigRoot));
             }
@@ -3917,78 +3917,78 @@ namespace DalneTec.Model
             // Interface
             List<string> listKeyword = new List<string>() { "config", "system", "interface" };
             FGTNODE found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);  // minus default PORT1
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);  // minus default PORT1
             counter.Add("Interface", nnodeCounter);
 
             // Zone
             listKeyword = new List<string>() { "config", "system", "zone" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0); // minus .root
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0); // minus .root
             counter.Add("Zone", nnodeCounter);
 
             // Address
             listKeyword = new List<string>() { "config", "firewall", "address" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0); // minus .all
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0); // minus .all
             counter.Add("Address", nnodeCounter);
 
             // Address Group
             listKeyword = new List<string>() { "config", "firewall", "addrgrp" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0); // minus .none
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0); // minus .none
             counter.Add("Address Group", nnodeCounter);
 
             // VIP
             listKeyword = new List<string>() { "config", "firewall", "vip" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
             counter.Add("VIP", nnodeCounter);
 
             // IPPool
             listKeyword = new List<string>() { "config", "firewall", "ippool" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
             counter.Add("IP Pool", nnodeCounter);
 
             // Service
             listKeyword = new List<string>() { "config", "firewall", "service", "custom" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
             counter.Add("Service", nnodeCounter);
 
             // Service
             listKeyword = new List<string>() { "config", "firewall", "service", "group" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
             counter.Add("Service Group", nnodeCounter);
 
             // Schedule
             listKeyword = new List<string>() { "config", "firewall", "schedule", "onetime" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
 
             listKeyword = new List<string>() { "config", "firewall", "schedule", "recurring" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter += (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
+            nnodeCounter += (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
             counter.Add("Schedule", nnodeCounter);
 
             // ScheduleGroup
             listKeyword = new List<string>() { "config", "firewall", "schedule", "group" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
 
             counter.Add("Schedule Group", nnodeCounter);
 
             // Static Route
             listKeyword = new List<string>() { "config", "router", "static" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
             counter.Add("Static Route", nnodeCounter);
 
             // Policy
             listKeyword = new List<string>() { "config", "firewall", "policy" };
             found = this.FindTreeNode(Root, keyword, listKeyword);
-            nnodeCounter = (found.nNodeType > 0 && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
+            nnodeCounter = (found.nNodeType > LORNELIOConstants.Neither && found.ChildBranch.listChild.Count > 0 ? found.ChildBranch.listChild.Count - 1 : 0);
             counter.Add("Policy", nnodeCounter);
 
             return counter;
