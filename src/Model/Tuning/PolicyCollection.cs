@@ -572,11 +572,11 @@ namespace DalneTec.Model.Tuning
                 // the two ranges meet only after a million entries. Middle defaults start at
                 // 1000000. For example, a header list holding 3 policies gives the name
                 // "1073741828".
-                p.strName = (1073741825L + index).ToString();
+                p.strName = (Constants.GlobalHeaderStartID + index).ToString();
             }
             else if (gType == GlobalLocationType.Footer)
             {
-                p.strName = (1074741825L + index).ToString();
+                p.strName = (Constants.GlobalFooterStartID + index).ToString();
             }
             else
             {
