@@ -55,7 +55,7 @@ namespace DalneTec.Model.Tuning
                 return newPolicyList;
             }
 
-            if (policy.nIPvType != 0)
+            if (policy.nIPvType != PolicyIPvType.Policy4)
             {
                 return newPolicyList;
             }

@@ -49,7 +49,7 @@ namespace DalneTec.Model.Tuning
 
         public override List<PolicyOrg> ApplyNatToPolicy(string package, PolicyOrg policy, NATTuningBase natBase)
         {
-            if (policy.strAction == "deny" || policy.strStatus == "disable" || policy.nIPvType != 0)
+            if (policy.strAction == "deny" || policy.strStatus == "disable" || policy.nIPvType != PolicyIPvType.Policy4)
             {
                 return new List<PolicyOrg>();
             }

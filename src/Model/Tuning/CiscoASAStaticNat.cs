@@ -62,7 +62,7 @@ namespace DalneTec.Model.Tuning
                     return res;
                 }
 
-                if (policy.nIPvType != 0)
+                if (policy.nIPvType != PolicyIPvType.Policy4)
                 {
                     return res;
                 }

@@ -65,7 +65,7 @@ namespace DalneTec.Model.Tuning
                     return res;
                 }
 
-                if (policy.nIPvType != 0) {
+                if (policy.nIPvType != PolicyIPvType.Policy4) {
                     return res;
                 }
 
@@ -103,7 +103,7 @@ namespace DalneTec.Model.Tuning
                 return res;
             }
 
-            if (policy.nIPvType != 0)
+            if (policy.nIPvType != PolicyIPvType.Policy4)
             {
                 return res;
             }
@@ -179,7 +179,7 @@ namespace DalneTec.Model.Tuning
                 return res;
             }
 
-            if (policy.nIPvType != 0)
+            if (policy.nIPvType != PolicyIPvType.Policy4)
             {
                 return res;
             }

@@ -110,7 +110,7 @@ namespace DalneTec.Model.Tuning
 
                 if (Disabled) return ret;
                     
-                if ((int)policy.nIPvType != 0) return ret;
+                if (policy.nIPvType != PolicyIPvType.Policy4) return ret;
 
 
                 // Rules enabling both source and destination NAT produce nothing; SrcNatEnable and
