@@ -22,7 +22,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         private bool TwiceNat_Policy_1_1()
         {
-            bool boolDstIntf = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
+            bool boolSrcIntf = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
             bool boolSrcAddr = false;
             // Only a policy with a single source address can match. A policy with several source
             // addresses is never folded by this case.
@@ -39,7 +39,7 @@ namespace DalneTec.Model.Tuning
             // first service alone, and a policy with an empty service list throws.
             bool boolService = CheckServiceOverlap(natTwice.DstRealServ, fwRule.listService[0]);
 
-            if (boolDstIntf && boolSrcAddr && boolDstAddr && boolService)
+            if (boolSrcIntf && boolSrcAddr && boolDstAddr && boolService)
             {
                 return true;
             }
@@ -52,7 +52,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         private bool TwiceNat_Policy_1_2()
         {
-            bool boolDstIntf = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
+            bool boolSrcIntf = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
             bool boolSrcAddr = false;
             if (fwRule.listSrcAddr.Count == 1)
             {
@@ -65,7 +65,7 @@ namespace DalneTec.Model.Tuning
             }
             bool boolService = CheckServiceOverlap(natTwice.DstRealServ, fwRule.listService[0]);
 
-            if (boolDstIntf && boolSrcAddr && boolDstAddr && boolService)
+            if (boolSrcIntf && boolSrcAddr && boolDstAddr && boolService)
             {
                 return true;
             }
@@ -78,7 +78,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         private bool TwiceNat_Policy_1_3()
         {
-            bool boolDstIntf = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
+            bool boolSrcIntf = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
             bool boolSrcAddr = false;
             if (fwRule.listSrcAddr.Count == 1)
             {
@@ -91,7 +91,7 @@ namespace DalneTec.Model.Tuning
             }
             bool boolService = CheckServiceOverlap(natTwice.DstRealServ, fwRule.listService[0]);
 
-            if (boolDstIntf && boolSrcAddr && boolDstAddr && boolService)
+            if (boolSrcIntf && boolSrcAddr && boolDstAddr && boolService)
             {
                 return true;
             }
@@ -111,7 +111,7 @@ namespace DalneTec.Model.Tuning
                 return false;
             }
 
-            bool boolDstIntf = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
+            bool boolSrcIntf = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
             bool boolSrcAddr = false;
             if (fwRule.listSrcAddr.Count == 1)
             {
@@ -131,7 +131,7 @@ namespace DalneTec.Model.Tuning
             }
             bool boolService = CheckServiceOverlap(natTwice.DstRealServ, fwRule.listService[0]);
 
-            if (boolDstIntf && boolSrcAddr && boolDstAddr && boolService)
+            if (boolSrcIntf && boolSrcAddr && boolDstAddr && boolService)
             {
                 return true;
             }
