@@ -1101,13 +1101,13 @@ namespace DalneTec.Model.Tuning
                         break;
                     }
 
-                    List<string> listService = new List<string>();
-                    listService = TuningUtil.GetListNameOverlap(policy2.listSrcAddr, policy1.listSrcAddr);
+                    List<string> listSharedSrcAddr = new List<string>();
+                    listSharedSrcAddr = TuningUtil.GetListNameOverlap(policy2.listSrcAddr, policy1.listSrcAddr);
                     // Nothing is removed when every source name is shared, so the firewall rule
                     // never ends up with an empty source list.
-                    if (listService.Count > 0 && listService.Count < policy2.listSrcAddr.Count)
+                    if (listSharedSrcAddr.Count > 0 && listSharedSrcAddr.Count < policy2.listSrcAddr.Count)
                     {
-                        policy2.listSrcAddr = TuningUtil.ListSubtract(policy2.listSrcAddr, listService);
+                        policy2.listSrcAddr = TuningUtil.ListSubtract(policy2.listSrcAddr, listSharedSrcAddr);
                     }
                     break;
                 }
