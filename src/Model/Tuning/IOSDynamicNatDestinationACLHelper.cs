@@ -176,9 +176,9 @@ namespace DalneTec.Model.Tuning
                     }
                     else
                     {
-                        List<string> listAddrAclSrc = natBase._FWAddressCollections.FlatAddress(natACL.DstAddr);
-                        List<string> listAddrPolicySrc = natBase._FWAddressCollections.FlatAddress(fwRule.listDstAddr[0]);
-                        _listDstNameOverlap = TuningUtil.GetListNameOverlap(listAddrAclSrc, listAddrPolicySrc);
+                        List<string> listAddrAclDst = natBase._FWAddressCollections.FlatAddress(natACL.DstAddr);
+                        List<string> listAddrPolicyDst = natBase._FWAddressCollections.FlatAddress(fwRule.listDstAddr[0]);
+                        _listDstNameOverlap = TuningUtil.GetListNameOverlap(listAddrAclDst, listAddrPolicyDst);
                     }
                 }
                 return _listDstNameOverlap;
