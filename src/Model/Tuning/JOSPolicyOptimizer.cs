@@ -995,17 +995,16 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Full match for Rule 5: interfaces, sources and services equal by name, and the
-        /// destinations equal after flattening. bCmpDstAddr here compares source lists despite its
-        /// name.
+        /// destinations equal after flattening.
         /// </summary>
         public Boolean OptimizeRule5_ComparePolicy(PolicyOrg FirewallPolicy, PolicyOrg NatPolicy)
         {
             Boolean bCmpSrc = TuningUtil.ListEqual(FirewallPolicy.listSrcIntf, NatPolicy.listSrcIntf);
             Boolean bCmpDst = TuningUtil.ListEqual(FirewallPolicy.listDstIntf, NatPolicy.listDstIntf);
-            Boolean bCmpDstAddr = TuningUtil.ListEqual(FirewallPolicy.listSrcAddr, NatPolicy.listSrcAddr);
+            Boolean bCmpSrcAddr = TuningUtil.ListEqual(FirewallPolicy.listSrcAddr, NatPolicy.listSrcAddr);
             Boolean bCmpServ = TuningUtil.ListEqual(FirewallPolicy.listService, NatPolicy.listService);
 
-            if (bCmpSrc && bCmpDst && bCmpDstAddr && bCmpServ)
+            if (bCmpSrc && bCmpDst && bCmpSrcAddr && bCmpServ)
             {
                 List<string> listFirewallPolicyFlatAddress = new List<string>();
                 foreach (string address in FirewallPolicy.listDstAddr)
@@ -1024,8 +1023,8 @@ namespace DalneTec.Model.Tuning
                 if (listNatPolicyDstFlatAddress.Count == 0 || listFirewallPolicyFlatAddress.Count == 0)
                     return false;
 
-                Boolean bCmpDstAddr1 = TuningUtil.ListEqual(listFirewallPolicyFlatAddress, listNatPolicyDstFlatAddress);
-                if (bCmpDstAddr1)
+                Boolean bCmpDstAddr = TuningUtil.ListEqual(listFirewallPolicyFlatAddress, listNatPolicyDstFlatAddress);
+                if (bCmpDstAddr)
                 {
                     return true;
                 }
