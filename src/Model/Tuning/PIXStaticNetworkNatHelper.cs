@@ -477,11 +477,9 @@ namespace DalneTec.Model.Tuning
 
         public string GenerateNatRangeVIP()
         {
-            // Despite its name, RealAddrStartEnd holds the mapped (public) range, and strRealRange
-            // holds the real (private) range.
             string[] strRealRange = RealAddrRange.Split('-');
-            string[] RealAddrStartEnd = MappedAddrRange.Split('-');
-            return GenerateVIP(RealAddrStartEnd[0], RealAddrStartEnd[1], strRealRange[0]);
+            string[] MappedAddrStartEnd = MappedAddrRange.Split('-');
+            return GenerateVIP(MappedAddrStartEnd[0], MappedAddrStartEnd[1], strRealRange[0]);
         }
         private string GeneratePolicyDstRangeVIP()
         {
