@@ -445,14 +445,14 @@ namespace DalneTec.Model.Tuning
             {
                 bool srcIntfCompare = TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf);
                 bool dstIntfCompare = TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf);
-                bool dstAddrCompare = TuningUtil.ListEqual(policy1.listSrcAddr, policy2.listSrcAddr);
+                bool srcAddrCompare = TuningUtil.ListEqual(policy1.listSrcAddr, policy2.listSrcAddr);
                 bool serviceCompare = TuningUtil.ListEqual(policy1.listService, policy2.listService);
 
                 if (srcIntfCompare)
                 {
                     if (dstIntfCompare)
                     {
-                        if (dstAddrCompare)
+                        if (srcAddrCompare)
                         {
                             if (serviceCompare)
                             {
@@ -473,14 +473,14 @@ namespace DalneTec.Model.Tuning
                     {
                         bool srcIntfCompare = TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf);
                         bool dstIntfCompare = TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf);
-                        bool dstAddrCompare = TuningUtil.ListEqual(policy1.listSrcAddr, policy2.listSrcAddr);
+                        bool srcAddrCompare = TuningUtil.ListEqual(policy1.listSrcAddr, policy2.listSrcAddr);
                         bool serviceCompare = TuningUtil.ListEqual(policy1.listService, policy2.listService);
 
                         if (srcIntfCompare)
                         {
                             if (dstIntfCompare)
                             {
-                                if (dstAddrCompare)
+                                if (srcAddrCompare)
                                 {
                                     if (serviceCompare)
                                     {
@@ -598,14 +598,14 @@ namespace DalneTec.Model.Tuning
             {
                 bool srcIntfCompare = TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf);
                 bool dstIntfCompare = TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf);
-                bool dstAddrCompare = TuningUtil.ListEqual(policy1.listSrcAddr, policy2.listSrcAddr);
+                bool srcAddrCompare = TuningUtil.ListEqual(policy1.listSrcAddr, policy2.listSrcAddr);
                 bool serviceCompare = TuningUtil.ListEqual(policy1.listDstAddr, policy2.listDstAddr);
 
                 if (srcIntfCompare)
                 {
                     if (dstIntfCompare)
                     {
-                        if (dstAddrCompare)
+                        if (srcAddrCompare)
                         {
                             if (serviceCompare)
                             {
@@ -626,14 +626,14 @@ namespace DalneTec.Model.Tuning
                     {
                         bool srcIntfCompare = TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf);
                         bool dstIntfCompare = TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf);
-                        bool dstAddrCompare = TuningUtil.ListEqual(policy1.listSrcAddr, policy2.listSrcAddr);
+                        bool srcAddrCompare = TuningUtil.ListEqual(policy1.listSrcAddr, policy2.listSrcAddr);
                         bool serviceCompare = TuningUtil.ListEqual(policy1.listDstAddr, policy2.listDstAddr);
 
                         if (srcIntfCompare)
                         {
                             if (dstIntfCompare)
                             {
-                                if (dstAddrCompare)
+                                if (srcAddrCompare)
                                 {
                                     if (serviceCompare)
                                     {
@@ -1011,21 +1011,20 @@ namespace DalneTec.Model.Tuning
         }
         /// <summary>
         /// Mirrors rule 4 with source and destination swapped. The source addresses must be equal
-        /// by name, and the destinations must be equal after flattening. The local name
-        /// dstAddrCompare actually holds the source comparison.
+        /// by name, and the destinations must be equal after flattening.
         /// </summary>
         public bool OptimizeRule5_ComparePolicy(PolicyOrg FirewallPolicy, PolicyOrg NatPolicy)
         {
             bool srcIntfCompare = TuningUtil.ListEqual(FirewallPolicy.listSrcIntf, NatPolicy.listSrcIntf);
             bool dstIntfCompare = TuningUtil.ListEqual(FirewallPolicy.listDstIntf, NatPolicy.listDstIntf);
-            bool dstAddrCompare = TuningUtil.ListEqual(FirewallPolicy.listSrcAddr, NatPolicy.listSrcAddr);  
+            bool srcAddrCompare = TuningUtil.ListEqual(FirewallPolicy.listSrcAddr, NatPolicy.listSrcAddr);  
             bool serviceCompare = TuningUtil.ListEqual(FirewallPolicy.listService, NatPolicy.listService);
 
             if (srcIntfCompare)
             {
                 if (dstIntfCompare)
                 {
-                    if (dstAddrCompare)
+                    if (srcAddrCompare)
                     {
                         if (serviceCompare)
                         {
@@ -1435,14 +1434,14 @@ namespace DalneTec.Model.Tuning
         {
             bool srcIntfCompare = TuningUtil.ListEqual(FirewallPolicy.listSrcIntf, NatPolicy.listSrcIntf);
             bool dstIntfCompare = TuningUtil.ListEqual(FirewallPolicy.listDstIntf, NatPolicy.listDstIntf);
-            bool dstAddrCompare = TuningUtil.ListEqual(FirewallPolicy.listSrcAddr,NatPolicy.listSrcAddr);
+            bool srcAddrCompare = TuningUtil.ListEqual(FirewallPolicy.listSrcAddr,NatPolicy.listSrcAddr);
             bool serviceCompare = TuningUtil.ListEqual(FirewallPolicy.listService, NatPolicy.listService);
 
             if (srcIntfCompare)
             {
                 if (dstIntfCompare)
                 {
-                    if (dstAddrCompare)
+                    if (srcAddrCompare)
                     {
                         if (serviceCompare)
                         {
