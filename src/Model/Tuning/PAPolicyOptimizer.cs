@@ -439,8 +439,7 @@ namespace DalneTec.Model.Tuning
         public bool OptimizeRule2_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
             // Same pool rule as rule 1. Here the source address takes the place of the destination
-            // address in the comparison, because destinations are the field being merged. The
-            // local variable names do not match the fields they hold.
+            // address in the comparison, because destinations are the field being merged.
             if (policy1.listPoolName == null && policy2.listPoolName == null)
             {
                 bool srcIntfCompare = TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf);
@@ -592,14 +591,13 @@ namespace DalneTec.Model.Tuning
         public bool OptimizeRule3_ComparePolicy(PolicyOrg policy1, PolicyOrg policy2)
         {
             // The comparison checks interfaces plus both address lists. Service is left out
-            // because it is the field being merged. The local names do not reflect which fields
-            // are compared.
+            // because it is the field being merged.
             if (policy1.listPoolName == null && policy2.listPoolName == null)
             {
                 bool srcIntfCompare = TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf);
                 bool dstIntfCompare = TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf);
                 bool srcAddrCompare = TuningUtil.ListEqual(policy1.listSrcAddr, policy2.listSrcAddr);
-                bool serviceCompare = TuningUtil.ListEqual(policy1.listDstAddr, policy2.listDstAddr);
+                bool dstAddrCompare = TuningUtil.ListEqual(policy1.listDstAddr, policy2.listDstAddr);
 
                 if (srcIntfCompare)
                 {
@@ -607,7 +605,7 @@ namespace DalneTec.Model.Tuning
                     {
                         if (srcAddrCompare)
                         {
-                            if (serviceCompare)
+                            if (dstAddrCompare)
                             {
                                 return true;
                             }
@@ -627,7 +625,7 @@ namespace DalneTec.Model.Tuning
                         bool srcIntfCompare = TuningUtil.ListEqual(policy1.listSrcIntf, policy2.listSrcIntf);
                         bool dstIntfCompare = TuningUtil.ListEqual(policy1.listDstIntf, policy2.listDstIntf);
                         bool srcAddrCompare = TuningUtil.ListEqual(policy1.listSrcAddr, policy2.listSrcAddr);
-                        bool serviceCompare = TuningUtil.ListEqual(policy1.listDstAddr, policy2.listDstAddr);
+                        bool dstAddrCompare = TuningUtil.ListEqual(policy1.listDstAddr, policy2.listDstAddr);
 
                         if (srcIntfCompare)
                         {
@@ -635,7 +633,7 @@ namespace DalneTec.Model.Tuning
                             {
                                 if (srcAddrCompare)
                                 {
-                                    if (serviceCompare)
+                                    if (dstAddrCompare)
                                     {
                                         return true;
                                     }
