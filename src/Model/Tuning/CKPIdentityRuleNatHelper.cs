@@ -414,20 +414,18 @@ namespace DalneTec.Model.Tuning
 					if (listResultSrcAddrContent.Count > 0)
 					{
 						// This compares the first policy entry, not every entry, against the NAT
-						// address, once both are merged into normalized ranges. The variable names
-						// are swapped relative to what they hold: the "NatSrc" list comes from
-						// listSrcAddr[0] and the "Policy" list comes from NatSrcAddr.
-						List<string> listNatSrcAddrSorted = natBase._FWAddressCollections.GetRangeFormatAddress(listSrcAddr[0]);
-						if (listNatSrcAddrSorted.Count > 1)
-						{
-							listNatSrcAddrSorted = TuningUtil.MergeListRangeOverlap(listNatSrcAddrSorted);
-						}
-						List<string> listPolicyAddrSorted = natBase._FWAddressCollections.GetRangeFormatAddress(NatSrcAddr);
+						// address, once both are merged into normalized ranges.
+						List<string> listPolicyAddrSorted = natBase._FWAddressCollections.GetRangeFormatAddress(listSrcAddr[0]);
 						if (listPolicyAddrSorted.Count > 1)
 						{
 							listPolicyAddrSorted = TuningUtil.MergeListRangeOverlap(listPolicyAddrSorted);
 						}
-						if (TuningUtil.ListEqual(listNatSrcAddrSorted, listPolicyAddrSorted))
+						List<string> listNatSrcAddrSorted = natBase._FWAddressCollections.GetRangeFormatAddress(NatSrcAddr);
+						if (listNatSrcAddrSorted.Count > 1)
+						{
+							listNatSrcAddrSorted = TuningUtil.MergeListRangeOverlap(listNatSrcAddrSorted);
+						}
+						if (TuningUtil.ListEqual(listPolicyAddrSorted, listNatSrcAddrSorted))
 						{
 							//If content is same, use src address member
 							return listSrcAddr;
