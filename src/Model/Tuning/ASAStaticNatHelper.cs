@@ -275,11 +275,9 @@ namespace DalneTec.Model.Tuning
 
         public List<string> GetOverlapServiceRange(string strPolicyServ, string strNatServ)
         {
-            // The variable names are swapped relative to their contents; the overlap is symmetric,
-            // so the result is the same.
-            List<ServiceValueRange> listPolicyServRange = natBase._FWServiceCollections.GetRangeFormatService(strNatServ);
-            List<ServiceValueRange> listNatServRange = natBase._FWServiceCollections.GetRangeFormatService(strPolicyServ);
-            List<ServiceValueRange> listOverlapRange = TuningUtil.GetListServiceOverlap(listPolicyServRange, listNatServRange);
+            List<ServiceValueRange> listNatServRange = natBase._FWServiceCollections.GetRangeFormatService(strNatServ);
+            List<ServiceValueRange> listPolicyServRange = natBase._FWServiceCollections.GetRangeFormatService(strPolicyServ);
+            List<ServiceValueRange> listOverlapRange = TuningUtil.GetListServiceOverlap(listNatServRange, listPolicyServRange);
             List<string> listServOverLap = new List<string>();
             foreach (ServiceValueRange service in listOverlapRange)
             {
