@@ -1099,28 +1099,27 @@ namespace DalneTec.Model.Tuning
                         listName.Add(NatServ);
                         return listName;
                     }
-                    List<string> listNonOverlapPol = new List<string>();
                     List<string> listNonOverlapNat = new List<string>();
-                    // The names are swapped: listNonOverlapPol collects unmatched NAT members and
-                    // listNonOverlapNat unmatched policy members. They are passed in the order
+                    List<string> listNonOverlapPol = new List<string>();
+                    // The unmatched NAT and policy members are passed in the order
                     // CalculateServiceContent expects, NAT first.
                     foreach (string natserv in listFlatNatServ)
-                    {
-                        if (!listName.Contains(natserv))
-                        {
-                            listNonOverlapPol.Add(natserv);
-                        }
-                    }
-                    foreach (string natserv in listFlatPolServ)
                     {
                         if (!listName.Contains(natserv))
                         {
                             listNonOverlapNat.Add(natserv);
                         }
                     }
-                    if (listNonOverlapPol.Count > 0 && listNonOverlapNat.Count > 0)
+                    foreach (string polserv in listFlatPolServ)
                     {
-                        List<string> listOverlapContent = CalculateServiceContent(listNonOverlapPol, listNonOverlapNat);
+                        if (!listName.Contains(polserv))
+                        {
+                            listNonOverlapPol.Add(polserv);
+                        }
+                    }
+                    if (listNonOverlapNat.Count > 0 && listNonOverlapPol.Count > 0)
+                    {
+                        List<string> listOverlapContent = CalculateServiceContent(listNonOverlapNat, listNonOverlapPol);
                         if (listOverlapContent.Count > 0)
                         {
                             listName.AddRange(listOverlapContent);
