@@ -781,38 +781,37 @@ namespace DalneTec.Model.Tuning
                 }
                 else
                 {
-                    List<string> SrcNames = new List<string>();
+                    List<string> PolNames = new List<string>();
                     foreach (string name in PolicyAddr)
                     {
-                        // SrcNames holds the flattened policy addresses and PolNames the flattened
-                        // NAT addresses. The names are swapped relative to what they hold, and the
-                        // code below depends on that assignment.
+                        // PolNames holds the flattened policy addresses and NatNames the flattened
+                        // NAT addresses.
                         List<string> FlatRngNames = natBase._FWAddressCollections.FlatAddress(name);
                         if (FlatRngNames.Count > 0)
                         {
-                            SrcNames.AddRange(FlatRngNames);
+                            PolNames.AddRange(FlatRngNames);
                         }
                     }
-                    List<string> PolNames = new List<string>();
+                    List<string> NatNames = new List<string>();
                     foreach (string name in NatAddr)
                     {
-                        List<string> FlatPolNames = natBase._FWAddressCollections.FlatAddress(name);
-                        if (FlatPolNames.Count > 0)
+                        List<string> FlatNatNames = natBase._FWAddressCollections.FlatAddress(name);
+                        if (FlatNatNames.Count > 0)
                         {
-                            PolNames.AddRange(FlatPolNames);
+                            NatNames.AddRange(FlatNatNames);
                         }
                     }
-                    List<string> Names = TuningUtil.GetListNameOverlap(SrcNames, PolNames);
+                    List<string> Names = TuningUtil.GetListNameOverlap(PolNames, NatNames);
 
                     if (Names.Count > 0)
                     {
                         // If every flattened policy name is shared, the policy list is already the
                         // narrower one. If every NAT name is shared, the NAT list is.
-                        if (Names.Count == SrcNames.Count)
+                        if (Names.Count == PolNames.Count)
                         {
                             return PolicyAddr;
                         }
-                        else if (Names.Count == PolNames.Count)
+                        else if (Names.Count == NatNames.Count)
                         {
                             return NatAddr;
                         }
@@ -821,14 +820,14 @@ namespace DalneTec.Model.Tuning
                             List<string> listNatRng = new List<string>();
                             List<string> listPolicyRng = new List<string>();
 
-                            foreach (string name in PolNames)
+                            foreach (string name in NatNames)
                             {
                                 if (!Names.Contains(name))
                                 {
                                     listNatRng.Add(name);
                                 }
                             }
-                            foreach (string name in SrcNames)
+                            foreach (string name in PolNames)
                             {
                                 if (!Names.Contains(name))
                                 {
@@ -857,7 +856,7 @@ namespace DalneTec.Model.Tuning
                         List<string> overlapObj = new List<string>();
                         // With no shared names at all, the result is the content overlap alone,
                         // and it can be empty.
-                        overlapObj = CalculateAddressContent(PolNames, SrcNames, natBase);
+                        overlapObj = CalculateAddressContent(NatNames, PolNames, natBase);
                         if (overlapObj.Count > 0)
                         {
                             Names.AddRange(overlapObj);
