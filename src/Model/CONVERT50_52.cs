@@ -1611,11 +1611,11 @@ namespace DalneTec.Model
                 OutputLORNELIO.CreateBlankEditNode(branch, "global", 0);
             }
 
-            List<string> cAc = new List<string>() { "set", "header-client-ip", "add" };
-            List<string> cAv = new List<string>() { "set", "header-via-request", "add" };
-            List<string> vAr = new List<string>() { "set", "header-via-response", "add" };
-            List<string> cAw = new List<string>() { "set", "header-x-forwarded-for", "add" };
-            List<string> kAbm = new List<string>() { "set", "header-front-end-https", "add" };
+            List<string> setHeaderClientIp = new List<string>() { "set", "header-client-ip", "add" };
+            List<string> setHeaderViaRequest = new List<string>() { "set", "header-via-request", "add" };
+            List<string> setHeaderViaResponse = new List<string>() { "set", "header-via-response", "add" };
+            List<string> setHeaderXForwardedFor = new List<string>() { "set", "header-x-forwarded-for", "add" };
+            List<string> setHeaderFrontEndHttps = new List<string>() { "set", "header-front-end-https", "add" };
 
             // Every edit entry of the profile branch receives the header settings, including
             // entries from an existing profile.
@@ -1625,23 +1625,23 @@ namespace DalneTec.Model
                 {
                     if (add_header_client_ip == "enable")
                     {
-                        OutputLORNELIO.CreateLeafNode(eNode, cmd2, cAc, 0);
+                        OutputLORNELIO.CreateLeafNode(eNode, cmd2, setHeaderClientIp, 0);
                     }
                     // One via switch becomes two settings, one for requests and one for responses.
                     if (add_header_via == "enable")
                     {
-                        OutputLORNELIO.CreateLeafNode(eNode, cmd2, cAv, 0);
-                        OutputLORNELIO.CreateLeafNode(eNode, cmd2, vAr, 0);
+                        OutputLORNELIO.CreateLeafNode(eNode, cmd2, setHeaderViaRequest, 0);
+                        OutputLORNELIO.CreateLeafNode(eNode, cmd2, setHeaderViaResponse, 0);
                     }
 
                     if (add_header_x_forwarded_for == "enable")
                     {
-                        OutputLORNELIO.CreateLeafNode(eNode, cmd2, cAw, 0);
+                        OutputLORNELIO.CreateLeafNode(eNode, cmd2, setHeaderXForwardedFor, 0);
                     }
 
                     if (add_header_front_end_https == "enable")
                     {
-                        OutputLORNELIO.CreateLeafNode(eNode, cmd2, kAbm, 0);
+                        OutputLORNELIO.CreateLeafNode(eNode, cmd2, setHeaderFrontEndHttps, 0);
                     }
 
                 }
