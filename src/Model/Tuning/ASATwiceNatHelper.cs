@@ -30,7 +30,7 @@ namespace DalneTec.Model.Tuning
         {
             get
             {
-                // Central NAT merge needs both the job option and an OS version of OS_V5_2 or
+                // Central NAT merge needs both the job option and an OS version of OS52 or
                 // later. The cast assumes that the current job is a CiscoConvertJob.
                 return (ConverterManager.Instance.CurrentConvertJob as CiscoConvertJob).EnableCentralNATMerge
                         && ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer >= GaldaviaOSVersion.OS52;

@@ -717,7 +717,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                // NotMerge turns folding off for this NAT type, and a source real address of "any"
+                // Depth Off turns folding off for this NAT type, and a source real address of "any"
                 // is never folded. Both cases return false before any policy check runs.
                 if (natMergeDepth == NATMergeDepth.Off)
                 {

@@ -30,7 +30,7 @@ namespace DalneTec.Model.Tuning
             base(nat, policy, Base)
         {
             natACL = natacl;
-            // The merge depth is read once per helper. NoMerge disables CheckOverlap, and only
+            // The merge depth is read once per helper. Depth Off disables CheckOverlap, and only
             // Content depth unlocks the 1_4 and 1_5 rules.
             natMergeDepth = natBase.IOSNatMergeDepth[CiscoIOSNATType.DynamicNat];
         }

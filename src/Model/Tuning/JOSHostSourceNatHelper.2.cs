@@ -503,7 +503,7 @@ namespace DalneTec.Model.Tuning
                             {
                                 int iLen = System.Convert.ToInt32(arry1[1]);
                                 string Netmask = Utils.TuningUtil.LenToMask(iLen);
-                                // GetIRange returns "start-end". A result without exactly one dash
+                                // GetIPRange returns "start-end". A result without exactly one dash
                                 // is skipped.
                                 string IP = Utils.TuningUtil.GetIPRange(arry1[0], Netmask); //此函数内部检查第一个参数是否为网络地址，不是的话靠左“掩”，从而得到网段地址
                                 string[] arry2 = IP.Split('-');

@@ -39,7 +39,7 @@ namespace DalneTec.Model.Tuning
         {
             get
             {
-                // True only when the job enables central NAT merge and targets FOS_520 or later,
+                // True only when the job enables central NAT merge and targets OS52 or later,
                 // and the source translation is not interface-based. The cast expects a
                 // JuniperConvertJob; any other job type throws here.
                 return ((ConverterManager.Instance.CurrentConvertJob as JuniperConvertJob).EnableCentralNATMerge &&

@@ -33,7 +33,7 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// True only when the current job is a JuniperConvertJob with central NAT merge enabled and
-        /// the target version is v5_0 or later. The cast gives null for other job types, so reading
+        /// the target version is OS52 or later. The cast gives null for other job types, so reading
         /// the flag then throws.
         /// </summary>
         public bool UseCentralNat

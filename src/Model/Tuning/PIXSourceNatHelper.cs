@@ -176,7 +176,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public override bool CheckOverlap()
         {
-            //merge-depth = NoMerge.
+            //merge-depth = Off.
             if (natMergeDepth == NATMergeDepth.Off)
                 return false;
 

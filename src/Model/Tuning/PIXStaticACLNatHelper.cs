@@ -606,7 +606,7 @@ namespace DalneTec.Model.Tuning
         {
             try
             {
-                // NoMerge has to be tested here. CheckForwardDstAddrOverlap and
+                // Depth Off has to be tested here. CheckForwardDstAddrOverlap and
                 // CheckInverseSrcAddrOverlap return true for an "all" ACL destination before they
                 // look at the depth.
                 if (natMergeDepth == NATMergeDepth.Off)
