@@ -929,8 +929,7 @@ namespace DalneTec.Model.Tuning
                     }
                     else if (natSource.FromType == "interface")
                     {
-                        NATTuningJunOS tuningBase = natBase;
-                        Dictionary<string, Dictionary<string, JOSNatIF>> diIF = tuningBase.JOSNatIF;
+                        Dictionary<string, Dictionary<string, JOSNatIF>> diIF = natBase.JOSNatIF;
                         if (diIF.ContainsKey(natSource.LogicalSystem))
                         {
                             newsrcintf = new List<string>();
@@ -953,8 +952,7 @@ namespace DalneTec.Model.Tuning
                     }
                     else if (natSource.ToType == "interface")
                     {
-                        NATTuningJunOS tuningBase = natBase;
-                        Dictionary<string, Dictionary<string, JOSNatIF>> diIF = tuningBase.JOSNatIF;
+                        Dictionary<string, Dictionary<string, JOSNatIF>> diIF = natBase.JOSNatIF;
                         if (diIF.ContainsKey(natSource.LogicalSystem))
                         {
                             newdstintf = new List<string>();
