@@ -570,8 +570,7 @@ namespace DalneTec.Model.Tuning
             if (exec)
             {
                 // The name is the one GenerateVIP returned.
-                string VIPString = vipName;
-                fwRule.listDstAddr[0] = VIPString;
+                fwRule.listDstAddr[0] = vipName;
 
                 fwRule.UpdateNATType(fwRule.SourceNATEnable, true, fwRule.SourceNATType);
                 // The rule's comment replaces the policy comment outright.
@@ -609,8 +608,7 @@ namespace DalneTec.Model.Tuning
             bool exec = DestinationRuleNat_Policy_2_1();
             if (exec)
             {
-                string VIPString = vipName;
-                fwRule.listDstAddr[0] = VIPString;
+                fwRule.listDstAddr[0] = vipName;
 
                 fwRule.UpdateNATType(fwRule.SourceNATEnable, true, fwRule.SourceNATType);
                 fwRule.strComment = natRule.Comment;
@@ -647,10 +645,9 @@ namespace DalneTec.Model.Tuning
                 PolicyOrg natpolicy = new PolicyOrg();
                 natpolicy = fwRule.Clone();
 
-                string VIPString = vipName;
                 // Only the matching destination entry is replaced by the VIP. Any other destinations
                 // the clone lists are kept.
-                natpolicy.listDstAddr[natpolicy.listDstAddr.IndexOf(natRule.DstOrigAddr)] = VIPString;
+                natpolicy.listDstAddr[natpolicy.listDstAddr.IndexOf(natRule.DstOrigAddr)] = vipName;
 
                 natpolicy.UpdateNATType(natpolicy.SourceNATEnable, true, natpolicy.SourceNATType);
 
@@ -693,8 +690,7 @@ namespace DalneTec.Model.Tuning
                 PolicyOrg natpolicy = new PolicyOrg();
                 natpolicy = fwRule.Clone();
 
-                string VIPString = vipName;
-                natpolicy.listDstAddr[natpolicy.listDstAddr.FindIndex(a => !string.IsNullOrEmpty(a) && natBase.CheckAddressContent(natRule.DstOrigAddr, a))] = VIPString;
+                natpolicy.listDstAddr[natpolicy.listDstAddr.FindIndex(a => !string.IsNullOrEmpty(a) && natBase.CheckAddressContent(natRule.DstOrigAddr, a))] = vipName;
 
                 natpolicy.UpdateNATType(natpolicy.SourceNATEnable, true, natpolicy.SourceNATType);
                 natpolicy.strComment = natRule.Comment;
@@ -1017,8 +1013,7 @@ namespace DalneTec.Model.Tuning
             bool exec = DoubleRuleNat_Policy_1_1();
             if (exec)
             {
-                string VIPString = vipName;
-                fwRule.listDstAddr[0] = VIPString;
+                fwRule.listDstAddr[0] = vipName;
 
                 GenerateIPPool(fwRule);
 
@@ -1061,8 +1056,7 @@ namespace DalneTec.Model.Tuning
                 natpolicy.listSrcAddr.Clear();
                 natpolicy.listSrcAddr.Add(natRule.SrcOrigAddr);
 
-                string VIPString = vipName;
-                natpolicy.listDstAddr[0] = VIPString;
+                natpolicy.listDstAddr[0] = vipName;
 
                 // This must run after GenerateIPPool. The pool step resets the destination NAT,
                 // and the source NAT it sets is kept here.
@@ -1105,8 +1099,7 @@ namespace DalneTec.Model.Tuning
                 natpolicy.listSrcAddr.Clear();
                 natpolicy.listSrcAddr.Add(natRule.SrcOrigAddr);
 
-                string VIPString = vipName;
-                natpolicy.listDstAddr[natpolicy.listDstAddr.FindIndex(a => !string.IsNullOrEmpty(a) && natBase.CheckAddressContent(natRule.DstOrigAddr, a))] = VIPString;
+                natpolicy.listDstAddr[natpolicy.listDstAddr.FindIndex(a => !string.IsNullOrEmpty(a) && natBase.CheckAddressContent(natRule.DstOrigAddr, a))] = vipName;
 
                 GenerateIPPool(natpolicy);
 
