@@ -769,8 +769,8 @@ namespace DalneTec.Model.Tuning
                             {
                                 return false;
                             }
-                            bool listNameOverlap = TuningUtil.ListEqual(list11, list21);
-                            if (listNameOverlap)
+                            bool flatAddrEqual = TuningUtil.ListEqual(list11, list21);
+                            if (flatAddrEqual)
                             {
                                 return true;
                             }
@@ -812,8 +812,8 @@ namespace DalneTec.Model.Tuning
                     {
                         return false;
                     }
-                    bool listNameOverlap = TuningUtil.ListEqual(list11, list21);
-                    if (listNameOverlap)
+                    bool flatAddrEqual = TuningUtil.ListEqual(list11, list21);
+                    if (flatAddrEqual)
                     {
                         return true;
                     }
@@ -1045,8 +1045,8 @@ namespace DalneTec.Model.Tuning
                             {
                                 return false;
                             }
-                            bool listNameOverlap = TuningUtil.ListEqual(list11, list21);
-                            if (listNameOverlap)
+                            bool flatAddrEqual = TuningUtil.ListEqual(list11, list21);
+                            if (flatAddrEqual)
                             {
                                 return true;
                             }
@@ -1084,8 +1084,8 @@ namespace DalneTec.Model.Tuning
                     {
                         return false;
                     }
-                    bool listNameOverlap = TuningUtil.ListEqual(list11, list21);
-                    if (listNameOverlap)
+                    bool flatAddrEqual = TuningUtil.ListEqual(list11, list21);
+                    if (flatAddrEqual)
                     {
                         return true;
                     }
