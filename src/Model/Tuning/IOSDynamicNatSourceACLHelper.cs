@@ -32,8 +32,8 @@ namespace DalneTec.Model.Tuning
                     // Only the first source address of the policy is used; later entries in
                     // listSrcAddr are ignored. The result is cached on first read, so later
                     // changes to fwRule do not show.
-                    string listPolicyAddr = this.fwRule.listSrcAddr[0];
-                    _listPolicySrcAddrRange = natBase._FWAddressCollections.GetRangeFormatAddress(listPolicyAddr);
+                    string strPolicyAddr = this.fwRule.listSrcAddr[0];
+                    _listPolicySrcAddrRange = natBase._FWAddressCollections.GetRangeFormatAddress(strPolicyAddr);
                 }
 
                 return _listPolicySrcAddrRange;
@@ -120,8 +120,8 @@ namespace DalneTec.Model.Tuning
                 {
                     // Only the first destination address of the policy is used, and the value is
                     // cached like the source one.
-                    string listPolicyAddr = this.fwRule.listDstAddr[0];
-                    _listPolicyDstAddrRange = natBase._FWAddressCollections.GetRangeFormatAddress(listPolicyAddr);
+                    string strPolicyAddr = this.fwRule.listDstAddr[0];
+                    _listPolicyDstAddrRange = natBase._FWAddressCollections.GetRangeFormatAddress(strPolicyAddr);
                 }
 
                 return _listPolicyDstAddrRange;
