@@ -942,31 +942,27 @@ namespace DalneTec.Model.Tuning
 					else
 					{
 						//partial overlap
-						List<string> listNonOverlapServ_Policy = new List<string>();
-						// The two lists are named the other way round from what they hold: the
-						// "_Policy" list collects NAT members and the "_Nat" list collects policy
-						// members. The argument order in the call below matches what the lists
-						// actually contain.
 						List<string> listNonOverlapServ_Nat = new List<string>();
-						foreach (String addr in listNatServ)
+						List<string> listNonOverlapServ_Policy = new List<string>();
+						foreach (String serv in listNatServ)
 						{
-							if (listResultServ.Contains(addr) == false)
+							if (listResultServ.Contains(serv) == false)
 							{
-								listNonOverlapServ_Policy.Add(addr);
+								listNonOverlapServ_Nat.Add(serv);
 							}
 						}
 
-						foreach (String addr in listPolicyServ)
+						foreach (String serv in listPolicyServ)
 						{
-							if (listResultServ.Contains(addr) == false)
+							if (listResultServ.Contains(serv) == false)
 							{
-								listNonOverlapServ_Nat.Add(addr);
+								listNonOverlapServ_Policy.Add(serv);
 							}
 						}
 
-						if (listNonOverlapServ_Nat.Count > 0 && listNonOverlapServ_Policy.Count > 0)
+						if (listNonOverlapServ_Policy.Count > 0 && listNonOverlapServ_Nat.Count > 0)
 						{
-							List<string> listResultServContent = CalculateServiceContent(listNonOverlapServ_Policy, listNonOverlapServ_Nat);
+							List<string> listResultServContent = CalculateServiceContent(listNonOverlapServ_Nat, listNonOverlapServ_Policy);
 							if (listResultServContent.Count > 0)
 							{
 								listResultServ.AddRange(listResultServContent);
