@@ -673,9 +673,9 @@ namespace DalneTec.Model.Tuning
 
             if (listFlatOverloadAddress.Count > 0)
             {
-                foreach (string strService in listFlatOverloadAddress)
+                foreach (string strAddr in listFlatOverloadAddress)
                 {
-                    NatPolicy.listSrcAddr.Remove(strService);
+                    NatPolicy.listSrcAddr.Remove(strAddr);
                 }
                 NatPolicy.listSrcAddr.AddRange(listAddrOverload);
             }
@@ -914,9 +914,9 @@ namespace DalneTec.Model.Tuning
 
             if (listFlatAddrOverload.Count > 0)
             {
-                foreach (string strService in listFlatAddrOverload)
+                foreach (string strAddr in listFlatAddrOverload)
                 {
-                    NatPolicy.listDstAddr.Remove(strService);
+                    NatPolicy.listDstAddr.Remove(strAddr);
                 }
                 NatPolicy.listDstAddr.AddRange(listAddrOverload);
             }

@@ -667,9 +667,9 @@ namespace DalneTec.Model.Tuning
                         return true;
                     }
                     //this is different name service or group
-                    foreach (var addr in origServices)
+                    foreach (var service in origServices)
                     {
-                        bool isContent = natBase.CheckServiceContent(addr, listPolicyValue);
+                        bool isContent = natBase.CheckServiceContent(service, listPolicyValue);
                         if (isContent)
                         {
                             return true;

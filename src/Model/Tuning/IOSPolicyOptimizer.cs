@@ -453,11 +453,11 @@ namespace DalneTec.Model.Tuning
 
                 RemoveList.Add(listMerge[j]);
 
-                foreach (string tempSrc in listMerge[j].listDstAddr)
+                foreach (string tempDst in listMerge[j].listDstAddr)
                 {
-                    if (!DstAddrOKParent.listDstAddr.Contains(tempSrc))
+                    if (!DstAddrOKParent.listDstAddr.Contains(tempDst))
                     {
-                        DstAddrOKParent.listDstAddr.Add(tempSrc);
+                        DstAddrOKParent.listDstAddr.Add(tempDst);
                     }
                 }
             }

@@ -329,9 +329,9 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public override bool CheckFirewallList(string nodeName)
         {
-            foreach( CKPFirewall nat in CKPFirewall)
+            foreach( CKPFirewall firewall in CKPFirewall)
             {
-                if(nat.Name.Equals(nodeName))
+                if(firewall.Name.Equals(nodeName))
                     return true;
             }
             return false;
@@ -340,15 +340,15 @@ namespace DalneTec.Model.Tuning
         public override string GetFirewallPublicIP(string nodeName)
         {
             
-            foreach (CKPFirewall nat in CKPFirewall)
+            foreach (CKPFirewall firewall in CKPFirewall)
             {
-                if (nat.Name.Equals(nodeName))
+                if (firewall.Name.Equals(nodeName))
                 {
-                    if (!string.IsNullOrEmpty(nat.Lead2InternetIP))
-                        return nat.Lead2InternetIP;
+                    if (!string.IsNullOrEmpty(firewall.Lead2InternetIP))
+                        return firewall.Lead2InternetIP;
                     
-                    if ( nat.InterfaceIP != null && nat.InterfaceIP.Count > 0)
-                        return nat.InterfaceIP[0];
+                    if ( firewall.InterfaceIP != null && firewall.InterfaceIP.Count > 0)
+                        return firewall.InterfaceIP[0];
                 }
             }
 

@@ -768,11 +768,11 @@ namespace DalneTec.Model.Tuning
                     BasePolicy.listGenComment.AddRange(listMerge[nIndex].listGenComment);
                 }
                 listRet.Add(listMerge[nIndex]);
-                foreach (string strAddr in listMerge[nIndex].listService)
+                foreach (string strService in listMerge[nIndex].listService)
                 {
-                    if (!BasePolicy.listService.Contains(strAddr))
+                    if (!BasePolicy.listService.Contains(strService))
                     {
-                        BasePolicy.listService.Add(strAddr);
+                        BasePolicy.listService.Add(strService);
                     }
                 }
             }
