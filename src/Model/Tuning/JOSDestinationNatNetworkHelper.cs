@@ -290,7 +290,7 @@ namespace DalneTec.Model.Tuning
         {
             // The pool table exists only on NATTuningJunOS. This local shadows the field, and the
             // cast throws InvalidCastException for any other base type.
-            NATTuningJunOS natBase = (NATTuningJunOS)this.natBase;
+            NATTuningJunOS natBase = this.natBase;
             // Pools are looked up by logical system first, then by pool name. A missing key yields
             // "" instead of an exception.
             if (natBase.JOSDstNatPool.ContainsKey(natDestination.LogicalSystem) && natBase.JOSDstNatPool[natDestination.LogicalSystem].ContainsKey(natDestination.TransDstAddr))
@@ -373,7 +373,7 @@ namespace DalneTec.Model.Tuning
                 }
                 if (natDestination.TransDstAddrType == "pool" && !string.IsNullOrEmpty(natDestination.TransDstAddr))
                 {
-                    NATTuningJunOS natBase = (NATTuningJunOS)this.natBase;
+                    NATTuningJunOS natBase = this.natBase;
                     if (natBase.JOSDstNatPool.ContainsKey(natDestination.LogicalSystem) && natBase.JOSDstNatPool[natDestination.LogicalSystem].ContainsKey(natDestination.TransDstAddr))
                     {
                         JOSDstNatPool pool = natBase.JOSDstNatPool[natDestination.LogicalSystem][natDestination.TransDstAddr];
