@@ -355,7 +355,7 @@ namespace DalneTec.Model.Tuning
         public BaseAddressCollection(Dictionary<string, T> c) : base(c)
         {
             // Address object names longer than 63 characters are shortened by TrimObjectName.
-            FWObjNameLen = 63;
+            FWObjNameLen = Constants.GALDAVIA_ADDR_BOOK_NAME_LEN;
         }
 
         public string GetRange(string PK)

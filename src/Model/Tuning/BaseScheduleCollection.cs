@@ -216,9 +216,9 @@ namespace DalneTec.Model.Tuning
         {
             GaldaviaOSVersion itemOs = ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer;
             if (itemOs == GaldaviaOSVersion.OS52)
-                base.FWObjNameLen = 63;
+                base.FWObjNameLen = Constants.GALDAVIA_OS5_SCHEDULE_ONETIME_NAME_LEN;
             else
-                base.FWObjNameLen = 63;
+                base.FWObjNameLen = Constants.GALDAVIA_OS5_SCHEDULE_ONETIME_NAME_LEN;
 
         }
 
@@ -248,9 +248,9 @@ namespace DalneTec.Model.Tuning
         {
             GaldaviaOSVersion itemOs = ConverterManager.Instance.CurrentConvertJob.GaldaviaOSVer;
             if (itemOs == GaldaviaOSVersion.OS52)
-                base.FWObjNameLen = 63;
+                base.FWObjNameLen = Constants.GALDAVIA_OS5_SCHEDULE_RECUR_NAME_LEN;
             else
-                base.FWObjNameLen = 63;
+                base.FWObjNameLen = Constants.GALDAVIA_OS5_SCHEDULE_RECUR_NAME_LEN;
 
         }
 

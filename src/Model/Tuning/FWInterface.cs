@@ -13,7 +13,7 @@ namespace DalneTec.Model.Tuning
     {
         public InterfaceCollection(List<FInterface> c) : base(c)
         {
-            FWObjNameLen = 35;
+            FWObjNameLen = Constants.GALDAVIA_OS5_INTERFACE_NAME_LEN;
         }
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace DalneTec.Model.Tuning
     public class ZoneCollection : BaseDictionaryCollction<Zone>, IFWGroupObjectCollection, IFWObjectCollection
     {
         public ZoneCollection(Dictionary<string, Zone> c) : base(c) {
-            FWObjNameLen = 35;
+            FWObjNameLen = Constants.GALDAVIA_OS5_ZONE_NAME_LEN;
         }
 
         public void ClearPolicyReference()

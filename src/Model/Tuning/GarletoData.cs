@@ -155,7 +155,7 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public IPPoolCollection(Dictionary<String, IPPool> c) : base(c)
         {
-            FWObjNameLen = 35;
+            FWObjNameLen = Constants.GALDAVIA_IPPOOL_NAME_LEN;
         }
     }
 

@@ -20,11 +20,11 @@ namespace DalneTec.Model.Tuning
             // length of 63.
             if (fwVersion == GaldaviaOSVersion.OS52)
             {
-                FWObjNameLen = 63;
+                FWObjNameLen = Constants.GALDAVIA_OS5_SCHEDULE_GROUP_NAME_LEN;
             }
             else
             {
-                FWObjNameLen = 63;
+                FWObjNameLen = Constants.GALDAVIA_OS5_SCHEDULE_GROUP_NAME_LEN;
             }
 
 

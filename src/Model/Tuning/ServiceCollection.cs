@@ -22,7 +22,7 @@ namespace DalneTec.Model.Tuning
                 case GaldaviaOSVersion.OS52:
                 case GaldaviaOSVersion.OS54:
                 default:
-                    FWObjNameLen = 63;
+                    FWObjNameLen = Constants.GALDAVIA_OS5_SERVICE_BOOK_NAME_LEN;
                     break;
             }
         }

@@ -15,7 +15,7 @@ namespace DalneTec.Model.Tuning
             : base(c)
         {
             // Groups have a shorter name limit, 35, than service objects, 63.
-            FWObjNameLen = 35;
+            FWObjNameLen = Constants.GALDAVIA_OS5_SERVICE_GROUP_NAME_LEN;
         }
         /// <summary>
         /// First group whose name matches, searching the lists in order; null when none matches or

@@ -111,7 +111,7 @@ namespace DalneTec.Model.Tuning
         public VIPCollection(Dictionary<string, VIP> c)
             : base(c)
         {
-            this.FWObjNameLen = 63;
+            this.FWObjNameLen = Constants.GALDAVIA_VIP_NAME_LEN;
         }
     }
     public class VIPGroupCollection : BaseListCollection<VIPGroup>, IFWGroupObjectCollection

@@ -206,7 +206,7 @@ namespace DalneTec.Model.Tuning
         public VPNPhase1Collection(Dictionary<string, VPNPh1> c)
             : base(c)
         {
-            this.FWObjNameLen = 35;
+            this.FWObjNameLen = Constants.GALDAVIA_VPN_P1_NAME_LEN;
         }
         /// <summary>
         /// Each phase-1 entry is linked to the phase-2 object only when the entry's key equals

@@ -12,7 +12,7 @@ namespace DalneTec.Model.Tuning
         {
             // Object names in this collection are held to a 35 character limit, which the base
             // collection uses when checking and trimming names.
-            this.FWObjNameLen = 35;
+            this.FWObjNameLen = Constants.GALDAVIA_VPN_P2_NAME_LEN;
         }
         public void ClearPolicyReference()
         {
