@@ -70,7 +70,7 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void Job20_TuningScreenOpensOnTheConversionAndBrowsesObjects()
+        public void TuningScreenOpensOnTheConversionAndBrowsesObjects()
         {
             NewConversion();
             TuningPanel panel = new TuningPanel(SlidePanels.MainWizard);
@@ -87,7 +87,7 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void Job21_ObjectsAreAddedRenamedWithTheirReferencesAndDeleted()
+        public void ObjectsAreAddedRenamedWithTheirReferencesAndDeleted()
         {
             TuningJob job = NewConversion();
             FakeTuningView view = new FakeTuningView();
@@ -117,7 +117,7 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void Job21_GroupMembersAndZoneInterfacesAreEditedThroughTheirForms()
+        public void GroupMembersAndZoneInterfacesAreEditedThroughTheirForms()
         {
             TuningJob job = NewConversion();
             FakeTuningView view = new FakeTuningView();
@@ -142,7 +142,7 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void Job21_ARecurringScheduleAddedInTheInsertRowKeepsItsStartAndIsOfferedToPoliciesByItsName()
+        public void ARecurringScheduleAddedInTheInsertRowKeepsItsStartAndIsOfferedToPoliciesByItsName()
         {
             TuningJob job = NewConversion();
             TuningPanel panel = new TuningPanel(SlidePanels.MainWizard);
@@ -163,7 +163,7 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void Job22_PoliciesUsingAnObjectAreLocated()
+        public void PoliciesUsingAnObjectAreLocated()
         {
             NewConversion();
             FakeTuningView view = new FakeTuningView();
@@ -179,7 +179,7 @@ namespace DalneTec.Tests
         /// used by the policy too, and the conversion's cleanup of unused objects keeps them.
         /// </summary>
         [Fact]
-        public void Job22_GroupsNestedInThePolicysGroupsAreUsedByItAndKept()
+        public void GroupsNestedInThePolicysGroupsAreUsedByItAndKept()
         {
             ConverterManager.Instance.MakeANewConversionJob(Vendors.Cisco);
             ConfigurationCollection cc = new ConfigurationCollection();
@@ -214,7 +214,7 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void Job23_PoliciesAreEditedAddedDeletedReorderedAndRenumbered()
+        public void PoliciesAreEditedAddedDeletedReorderedAndRenumbered()
         {
             TuningJob job = NewConversion();
             FakeTuningView view = new FakeTuningView();
@@ -253,7 +253,7 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void Job24_NatTabsShowTheSourceNatAndThePoliciesOfOneRule()
+        public void NatTabsShowTheSourceNatAndThePoliciesOfOneRule()
         {
             TuningJob job = NewConversion();
             NATConfigurationCollection nat = new NATConfigurationCollection();
@@ -281,7 +281,7 @@ namespace DalneTec.Tests
         /// policy of the row, which the model finds by its name.
         /// </summary>
         [Fact]
-        public void Job24_DeleteInTheNatPolicyGridRemovesThePolicyOfItsRow()
+        public void DeleteInTheNatPolicyGridRemovesThePolicyOfItsRow()
         {
             TuningJob job = NewConversion();
             TuningPanel panel = new TuningPanel(SlidePanels.MainWizard);
@@ -296,7 +296,7 @@ namespace DalneTec.Tests
         }
 
         [Fact]
-        public void Job25_TuningIsExportedToJsonAndImportedBack()
+        public void TuningIsExportedToJsonAndImportedBack()
         {
             TuningJob job = NewConversion();
             FakeTuningView view = new FakeTuningView();
@@ -315,7 +315,7 @@ namespace DalneTec.Tests
         /// reads back its accented text.
         /// </summary>
         [Fact]
-        public void Job25_ExportedAndBackedUpTuningKeepsNonAsciiTextThroughTheImport()
+        public void ExportedAndBackedUpTuningKeepsNonAsciiTextThroughTheImport()
         {
             TuningJob job = NewConversion();
             Middle(job)[0].strComment = "Zugang Büro";
@@ -367,7 +367,7 @@ namespace DalneTec.Tests
         /// that check, at the code the buttons run.
         /// </summary>
         [Fact]
-        public void Job26_CsvPolicyRoundTripAndUndefinedObjectsInTheImport()
+        public void CsvPolicyRoundTripAndUndefinedObjectsInTheImport()
         {
             TuningJob job = NewConversion();
             TuningPanel panel = new TuningPanel(SlidePanels.MainWizard);
@@ -394,7 +394,7 @@ namespace DalneTec.Tests
         /// the report page in the main window.
         /// </summary>
         [Fact]
-        public void Job27_GenerateWritesTheOutputAndOpensTheReport()
+        public void GenerateWritesTheOutputAndOpensTheReport()
         {
             NewConversion();
             string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tuningtests-" + Guid.NewGuid().ToString("N"));
