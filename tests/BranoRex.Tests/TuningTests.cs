@@ -13,7 +13,7 @@ using Xunit;
 namespace DalneTec.Tests
 {
     /// <summary>
-    /// Tuning jobs 20-27: the view's events go through TuningPresenter to the TuningJob of the
+    /// Tuning: the view's events go through TuningPresenter to the TuningJob of the
     /// current domain, and the presenter answers through the view's UpdateView methods.
     /// </summary>
     [Collection("ConverterManager")]
