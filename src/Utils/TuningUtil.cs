@@ -187,7 +187,7 @@ namespace DalneTec.Utils
 
             uint uMask = IP2Int(strNetMask);
 
-            while ((uMask & (uint)0x80000000) == (uint)0x80000000)
+            while ((uMask & 0x80000000) == 0x80000000)
             {
                 nMaskLen++;
                 uMask = uMask << 1;
@@ -202,7 +202,7 @@ namespace DalneTec.Utils
 
             if (nMaskLen > 0 && nMaskLen <= 32)
             {
-                uMask = (uint)0xFFFFFFFF - ((1u << (32 - nMaskLen)) - 1u);
+                uMask = 0xFFFFFFFF - ((1u << (32 - nMaskLen)) - 1u);
             }
              
 
