@@ -30,12 +30,12 @@ namespace DalneTec.Presenter
         private BackgroundWorker _domainConvertCallWorker = null;
         private BackgroundWorker _cpRoutePhaseCallWorker = null;
 
+        private ConverterManager _converterManager = ConverterManager.Instance;
         /// <summary>
         /// This is the domain key that the current parse or convert step works on. The workers
         /// overwrite it ("Global", a domain name, or a firewall key), and UpdateViewForFirstPhase
         /// and the mapping handler read it later. So its value depends on which worker ran last.
         /// </summary>
-        private ConverterManager _converterManager = ConverterManager.Instance;
         private string _currentDomain = "SmartCenter";
 
         /// <summary>
