@@ -58,7 +58,7 @@ namespace DalneTec.Presenter
             _TuningView.PolicyEditedEvent += _TuningView_PolicyEditedEvent;
             _TuningView.PolicyDeleteEvent += _TuningView_PolicyDeleteEvent;
             _TuningView.PolicyAddingEvent += _TuningView_PolicyAddingEvent;
-            _TuningView.PolicyAddedEvent += _TuningView_PolicyAddededEvent;
+            _TuningView.PolicyAddedEvent += _TuningView_PolicyAddedEvent;
             _TuningView.PolicyPackageLoadEvent += this._TuningView_PolicyPackageLoadEvent;
             _TuningView.ADOMSelctionChangedEvent += _ADOMSelctionChangedEvent;
             _TuningView.FirewallObjectLoadEvent += _TuningView_FirewallObjectLoadEvent;
@@ -369,7 +369,7 @@ namespace DalneTec.Presenter
             }
         }
 
-        void _TuningView_PolicyAddededEvent(object sender, PolicyAddEventArgs e)
+        void _TuningView_PolicyAddedEvent(object sender, PolicyAddEventArgs e)
         {
             ConverterManager.Instance.CurrentLogger.Info("Policy_Added： " + e.LogInfo);
             try
