@@ -710,9 +710,9 @@ namespace DalneTec.Presenter
             // The related policies and the NAT entry itself are both looked up by type and key in
             // the selected package.
             List<PolicyOrg> list = _TuningJob.NATPolicyRelation(_TuningView.SelectedPolicyPackage, e.nType, e.PK);
-            BaseNAT policy = _TuningJob.GetSpecNAT(_TuningView.SelectedPolicyPackage, e.nType, e.PK);
+            BaseNAT nat = _TuningJob.GetSpecNAT(_TuningView.SelectedPolicyPackage, e.nType, e.PK);
 
-            _TuningView.UpdateViewNATPolicy(list, policy);
+            _TuningView.UpdateViewNATPolicy(list, nat);
         }
 
         void _TuningView_PolicyConfigIndexEvent(object sender, PolicyConfigIndexEventArgs e)
