@@ -19,7 +19,7 @@ namespace DalneTec.View
 		Dictionary<string, DomainConfigFilePath> DomainInsideMDSFilePaths { get; }
 
 		/// <summary>
-		/// The events follow the upload flow: MDS source, global policy, MDS choice, domain config,
+		/// The events follow the upload flow: MDS source, MDS choice, global policy, domain config,
 		/// domain policy, then single firewall route and mapping.
 		/// </summary>
 		event EventHandler MDSSourceUploadedEvent;
