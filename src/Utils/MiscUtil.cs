@@ -21,8 +21,8 @@ namespace DalneTec.Utils
             return Regex.IsMatch(val, Uri_Regex_string);
         }
         /// <summary>
-        /// Display name for a vendor; returns null for McAfee-like values not listed, callers must
-        /// handle null for any unmapped enum value.
+        /// Display name for a vendor; every Vendors member is listed, and any other value gives
+        /// null, which callers must handle.
         /// </summary>
         public static string GetVendorStr(Vendors vd)
         {
