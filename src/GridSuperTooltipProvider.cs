@@ -14,7 +14,7 @@ namespace DalneTec
     {
 
         // Internal member variables
-        private GridCell m_Node = null;
+        private GridCell m_Cell = null;
 
         #region Events
 
@@ -41,7 +41,7 @@ namespace DalneTec
         public GridSuperTooltipProvider(GridCell cell)
             : base()
         {
-            m_Node = cell;
+            m_Cell = cell;
 
         }
         #endregion
@@ -72,7 +72,7 @@ namespace DalneTec
         {
             get
             {
-                Rectangle rc = m_Node.CellBounds;
+                Rectangle rc = m_Cell.CellBounds;
                 return rc;
             }
         }
