@@ -72,8 +72,7 @@ namespace DalneTec
         {
             get
             {
-                Rectangle rc = m_Cell.CellBounds;
-                return rc;
+                return m_Cell.CellBounds;
             }
         }
 
