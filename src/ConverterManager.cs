@@ -28,7 +28,7 @@ namespace DalneTec
                         "\\" + Application.ProductName;
         static readonly object syncObj = new object();
         IConvertJob _currentConverterJob;
-        Dictionary<string, TuningJob> _currentTuningJob;
+        Dictionary<string, TuningJob> _tuningJobs;
         string _currentDomain;
         ConversionalLogCollection _conversionLog;
         Logger _logger;
@@ -69,9 +69,9 @@ namespace DalneTec
         /// </summary>
         public string GetLocalAssignedGlobalPlicyPackage(string localADOM)
         {
-            if (_currentTuningJob.ContainsKey(localADOM))
+            if (_tuningJobs.ContainsKey(localADOM))
             {
-                TuningJob tj = _currentTuningJob[localADOM];
+                TuningJob tj = _tuningJobs[localADOM];
                 return tj.AssigedGlobalPolicy;
             }
             return "";
@@ -79,7 +79,7 @@ namespace DalneTec
 
         public List<string> GetAllDomains()
         {
-            return _currentTuningJob.Keys.ToList();
+            return _tuningJobs.Keys.ToList();
         }
         #endregion
         public string AppDataPath
@@ -263,7 +263,7 @@ namespace DalneTec
                             // returns, still inside the lock. The statistics worker's sleep keeps
                             // it from seeing them uninitialised.
                             _instance._currentDomain = "root";
-                            _instance._currentTuningJob = new Dictionary<string, TuningJob>();
+                            _instance._tuningJobs = new Dictionary<string, TuningJob>();
                         }
                     }
                 }
@@ -290,14 +290,14 @@ namespace DalneTec
             _currentDomain = "root";
             // Domain state resets to a single "root" domain with no tuning jobs, so the dictionary
             // is empty until SetTuningJob runs.
-            _currentTuningJob = new Dictionary<string, TuningJob>();
+            _tuningJobs = new Dictionary<string, TuningJob>();
             return newJob;
         }
 
         public void ReStartAnExistingConversion()
         {
             _currentDomain = "root";
-            _currentTuningJob = new Dictionary<string, TuningJob>();
+            _tuningJobs = new Dictionary<string, TuningJob>();
         }
         /// <summary>
         /// Only the first exception is kept, and later calls are ignored until the stored info is
@@ -337,7 +337,7 @@ namespace DalneTec
         {
             TuningJob ct = new TuningJob(fwcc);
             // Replaces any existing tuning job for the current domain.
-            _currentTuningJob[_currentDomain] = ct;
+            _tuningJobs[_currentDomain] = ct;
         }
         #endregion
         #region Diagnostic Module
@@ -378,8 +378,8 @@ namespace DalneTec
         {
             get
             {
-                if (_currentTuningJob.ContainsKey("Global"))
-                    return _currentTuningJob["Global"];
+                if (_tuningJobs.ContainsKey("Global"))
+                    return _tuningJobs["Global"];
                 else
                     return null;
             }
@@ -390,13 +390,13 @@ namespace DalneTec
             get
             {
                 // Throws KeyNotFoundException if SetTuningJob has not run for the current domain.
-                return _currentTuningJob[_currentDomain];
+                return _tuningJobs[_currentDomain];
             }
         }
 
         public TuningJob GetAllTuningGlobalJob()
         {
-            foreach (KeyValuePair<string, TuningJob> kvp in _currentTuningJob)
+            foreach (KeyValuePair<string, TuningJob> kvp in _tuningJobs)
             {
                 if (kvp.Key == "Global")
                 {
@@ -409,7 +409,7 @@ namespace DalneTec
         public List<TuningJob> GetAllTuningNonGlobalJob()
         {
             List<TuningJob> listToReturn = new List<TuningJob>();
-            foreach (KeyValuePair<string, TuningJob> kvp in _currentTuningJob)
+            foreach (KeyValuePair<string, TuningJob> kvp in _tuningJobs)
             {
                 if (kvp.Key != "Global")
                 {
@@ -466,7 +466,7 @@ namespace DalneTec
             }
             else
             {
-                foreach (KeyValuePair<string, TuningJob> tjs in _currentTuningJob)
+                foreach (KeyValuePair<string, TuningJob> tjs in _tuningJobs)
                 {
                     //only split Vendors in below list into domains, rest Vendors are not 
                     //member of domains
