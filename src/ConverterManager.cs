@@ -488,10 +488,10 @@ namespace DalneTec
                         {
                             string strKey = "[" + tjs.Key + "]  " + orgNodeName.Key;
                             //get the raw object Counter
-                            int strCounter = 0;
+                            int rawCounter = 0;
                             if (tjs.Value.RawObjectCounter.ContainsKey(orgNodeName.Key))
-                                strCounter = tjs.Value.RawObjectCounter[orgNodeName.Key].ObjCounter;
-                            ret[strKey] = new KeyValuePair<int, int>(strCounter, orgNodeName.Value);
+                                rawCounter = tjs.Value.RawObjectCounter[orgNodeName.Key].ObjCounter;
+                            ret[strKey] = new KeyValuePair<int, int>(rawCounter, orgNodeName.Value);
                         }
                     }
                     else
