@@ -93,16 +93,12 @@ namespace DalneTec.Presenter
         {
             CiscoConvertJob job = CurrentConverterJob as CiscoConvertJob;
 
-            Dictionary<string, List<InterfaceResolve>> InterfaceResolveList = _view.GetInterfaceList();
-            job.InterfaceResolveList = InterfaceResolveList;
+            job.InterfaceResolveList = _view.GetInterfaceList();
 
-            Dictionary<string, List<RouteResolve>> RouteResolveList = _view.GetRouteList();
-            job.RouteResolveList = RouteResolveList;
+            job.RouteResolveList = _view.GetRouteList();
 
-            Dictionary<string, List<VPNResolve>> VPNResolveList = _view.GetVPNList();
-            job.VPNResolveList = VPNResolveList;
-            Dictionary<string, List<LucentPolicyResolve>> LucentPolicyResolveList = _view.GetLucentPartitionPolicy();
-            job.LucentPolicyResolve = LucentPolicyResolveList;
+            job.VPNResolveList = _view.GetVPNList();
+            job.LucentPolicyResolve = _view.GetLucentPartitionPolicy();
             job.VDOMMapping = _view.GetVdomMapping();
             job.DiscardUnreferencedObj = _view.DiscardUnreferencedObj;
             job.GaldaviaOSVer = _view.GaldaviaOSVer;
