@@ -110,8 +110,7 @@ namespace DalneTec.Presenter
         private void _thirdPhaseCallWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             _TuningView.IsInLongtimeWorkingStatus = true;
-            Model.IConvertJob job = ConverterManager.Instance.CurrentConvertJob;
-            e.Result = job.DoConvertForThirdPhase(_TuningJob);
+            e.Result = ConverterManager.Instance.CurrentConvertJob.DoConvertForThirdPhase(_TuningJob);
         }
 
         void _TuningView_PolicyPackageLoadEvent(object sender, EventArgs e)
@@ -214,10 +213,9 @@ namespace DalneTec.Presenter
             ConverterManager.Instance.CurrentLogger.Info("FW_Show： " + e.LogInfo);
 
             // Failures are only logged, so the view keeps whatever it last showed.
-            string ObjectName = e.ObjectName;
             try
             {
-                UpdateFWObjectView(ObjectName);
+                UpdateFWObjectView(e.ObjectName);
             }
             catch (Exception ex)
             {
@@ -782,8 +780,7 @@ namespace DalneTec.Presenter
             // types.
             if (FWObjectName == "Policy") //对于策略单独处理
             {
-                string policypackagename = _TuningView.SelectedPolicyPackage;
-                return this._TuningJob.GetAutoGenToolTip(colNameStr, FWObjectName, policypackagename);
+                return this._TuningJob.GetAutoGenToolTip(colNameStr, FWObjectName, _TuningView.SelectedPolicyPackage);
             }
 
             string ColName = this.GetALLCollectionKey(FWObjectName);
