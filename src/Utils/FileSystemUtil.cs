@@ -19,15 +19,13 @@ namespace DalneTec.Utils
             foreach (string file in files)
             {
                 string name = Path.GetFileName(file);
-                string DestFile = Path.Combine(destFolder, name);
-                File.Copy(file, DestFile, true);
+                File.Copy(file, Path.Combine(destFolder, name), true);
             }
             string[] folders = Directory.GetDirectories(sourceFolder);
             foreach (string folder in folders)
             {
                 string name = Path.GetFileName(folder);
-                string DestFolder = Path.Combine(destFolder, name);
-                CopyFolder(folder, DestFolder);
+                CopyFolder(folder, Path.Combine(destFolder, name));
             }
         }
         /// <summary>
