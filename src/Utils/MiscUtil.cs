@@ -123,8 +123,7 @@ namespace DalneTec.Utils
             {
                 if (i > 0)
                 {
-                    string Spaces = new string(' ', spaceCount);
-                    sb.Append(Spaces);
+                    sb.Append(new string(' ', spaceCount));
                 }
                 sb.Append(list[i]);
                 sb.Append(";\n");
@@ -132,8 +131,7 @@ namespace DalneTec.Utils
             string SourceStr = sb.ToString();
             // Drops the final ";\n" appended after the last item; safe because the list is
             // non-empty here.
-            string strRes = SourceStr.Remove(SourceStr.Length - 2, 2);
-            return strRes;
+            return SourceStr.Remove(SourceStr.Length - 2, 2);
         }
         /// <summary>
         /// Empty or null list yields ""; otherwise the trailing separator is trimmed, e.g.
