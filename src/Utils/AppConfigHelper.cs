@@ -30,9 +30,7 @@ namespace DalneTec.Utils
                 ExeConfigurationFileMap map = new ExeConfigurationFileMap();
                 map.ExeConfigFilename = strPath;
                 Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
-                string section = "appSettings";
-
-                AppSettingsSection appSection = (AppSettingsSection)config.GetSection(section);
+                AppSettingsSection appSection = (AppSettingsSection)config.GetSection("appSettings");
 
                 // Checked first because indexing a missing key returns null and reading Value
                 // would throw.
