@@ -269,11 +269,14 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// Groups named in the policy's destination addresses get the reference, as do all nested
-        /// VIPs and groups; every other group not nested in such a group has this policy's
-        /// reference removed.
+        /// VIPs and groups, after the walk, so a nested group met later keeps it; every other
+        /// group has this policy's reference removed.
         /// </summary>
         public void UpdatePolicyReference(string package, PolicyOrg p, VIPCollection vip)
         {
+            // One dictionary for all groups makes each nested object receive the reference once,
+            // even when it is reachable through several paths.
+            Dictionary<string, BaseFWObject> nestedObjs = new Dictionary<string, BaseFWObject>();
             foreach (KeyValuePair<ScopeType, List<VIPGroup>> kvp in FWCollection)
             {
                 foreach (VIPGroup item in kvp.Value)
@@ -281,41 +284,18 @@ namespace DalneTec.Model.Tuning
                     if (p.listDstAddr.Contains(item.Name))
                     {
                         item.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
-                        // A fresh dictionary per group makes each nested object receive the
-                        // reference once, even when it is reachable through several paths.
-                        Dictionary<string, BaseFWObject> nestedObjs = new Dictionary<string, BaseFWObject>();
                         GetNestedAddrObjs(item, nestedObjs, vip);
-                        foreach (KeyValuePair<string, BaseFWObject> nested in nestedObjs)
-                        {
-                            nested.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
-                        }
                     }
-                    else if (!IsNestedInDstGroup(item.Name, p, vip))
+                    else
                     {
                         item.DeleteReferencedPolicy(package, p.nIndex, ConverterManager.Instance.GetCurrentDomain(), p.gLocation);
                     }
                 }
             }
-        }
-
-        private bool IsNestedInDstGroup(string name, PolicyOrg p, VIPCollection vip)
-        {
-            foreach (KeyValuePair<ScopeType, List<VIPGroup>> kvp in FWCollection)
+            foreach (KeyValuePair<string, BaseFWObject> nested in nestedObjs)
             {
-                foreach (VIPGroup grp in kvp.Value)
-                {
-                    if (p.listDstAddr.Contains(grp.Name))
-                    {
-                        Dictionary<string, BaseFWObject> nestedObjs = new Dictionary<string, BaseFWObject>();
-                        GetNestedAddrObjs(grp, nestedObjs, vip);
-                        if (nestedObjs.ContainsKey(name))
-                        {
-                            return true;
-                        }
-                    }
-                }
+                nested.Value.AddReferencePolicy(package, p, ConverterManager.Instance.GetCurrentDomain());
             }
-            return false;
         }
 
         /// <summary>
