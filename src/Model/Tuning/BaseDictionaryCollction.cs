@@ -83,6 +83,19 @@ namespace DalneTec.Model.Tuning
             return strName.Remove(FWObjNameLen - 1 - 2) + "_" + index.ToString();
         }
 
+        /// <summary>
+        /// For a name whose trimmed form is already taken: the n-th such name gets "_n", counted
+        /// per trimmed form in trimStrCount.
+        /// </summary>
+        protected string GetSuffixedTrimmedName(string strName, Dictionary<string, int> trimStrCount)
+        {
+            string trimmedName = GetTrimmedName(strName);
+            int count;
+            trimStrCount.TryGetValue(trimmedName, out count);
+            trimStrCount[trimmedName] = count + 1;
+            return GetTrimmedName(strName, count);
+        }
+
         public virtual void Add<T1>(string key, T1 obj) where T1 : BaseFWObject
         {
             // The object goes into the dictionary of its own scope; an existing key there makes
@@ -545,12 +558,9 @@ namespace DalneTec.Model.Tuning
                                 }
                                 else
                                 {
-                                    int count;
-                                    trimStrCount.TryGetValue(newTrimmedName, out count);
-                                    trimStrCount[newTrimmedName] = count + 1;
                                     // A suffixed name can still equal an existing key in c.Value,
                                     // which makes the later Add throw.
-                                    newTrimmedName = GetTrimmedName(name, count);
+                                    newTrimmedName = GetSuffixedTrimmedName(name, trimStrCount);
                                     o.GetType().GetProperty("Name").SetValue(o, newTrimmedName, null);
                                     if (o.GetType().GetProperty("OrigName") != null)
                                     {
@@ -624,14 +634,7 @@ namespace DalneTec.Model.Tuning
                                 string newTrimmedName = GetTrimmedName(name);
                                 if (newDic.ContainsKey(newTrimmedName) || c.Value.ContainsKey(newTrimmedName))
                                 {
-                                    int count;
-                                    trimStrCount.TryGetValue(newTrimmedName, out count);
-                                    trimStrCount[newTrimmedName] = count + 1;
-                                    newTrimmedName = GetTrimmedName(name, count);
-                                }
-                                else
-                                {
-                                    trimStrCount.Add(newTrimmedName, 0);
+                                    newTrimmedName = GetSuffixedTrimmedName(name, trimStrCount);
                                 }
                                 o.GetType().GetProperty("Name").SetValue(o, newTrimmedName, null);
                                 if (o.GetType().GetProperty("OrigName") != null)

@@ -99,10 +99,7 @@ namespace DalneTec.Model.Tuning
                             string trimedName = GetTrimmedName(name);
                             if (NewDict.ContainsKey(trimedName) || kvp.Value.ContainsKey(trimedName))
                             {
-                                int count;
-                                trimStrCount.TryGetValue(trimedName, out count);
-                                trimStrCount[trimedName] = count + 1;
-                                trimedName = GetTrimmedName(name, count);
+                                trimedName = GetSuffixedTrimmedName(name, trimStrCount);
                             }
                             FwTag.GetType().GetProperty("Name").SetValue(FwTag, trimedName, null);
                             NewDict.Add(trimedName, FwTag);
@@ -163,10 +160,7 @@ namespace DalneTec.Model.Tuning
                             string trimedName = GetTrimmedName(name);
                             if (NewDict.ContainsKey(trimedName) || kvp.Value.ContainsKey(trimedName))
                             {
-                                int count;
-                                trimStrCount.TryGetValue(trimedName, out count);
-                                trimStrCount[trimedName] = count + 1;
-                                trimedName = GetTrimmedName(name, count);
+                                trimedName = GetSuffixedTrimmedName(name, trimStrCount);
                             }
                             FwTag.GetType().GetProperty("Name").SetValue(FwTag, trimedName, null);
                             NewDict.Add(trimedName, FwTag);

@@ -428,10 +428,7 @@ namespace DalneTec.Model.Tuning
                             // A trimmed name that is already taken gets an "_index" suffix.
                             if (tempDict.ContainsKey(strNewName) || dict.Value.ContainsKey(strNewName))
                             {
-                                int count;
-                                trimStrCount.TryGetValue(strNewName, out count);
-                                trimStrCount[strNewName] = count + 1;
-                                strNewName = GetTrimmedName(propValue, count);
+                                strNewName = GetSuffixedTrimmedName(propValue, trimStrCount);
                             }
                             obj.GetType().GetProperty("Name").SetValue(obj, strNewName, null);
                             tempDict.Add(strNewName,obj);

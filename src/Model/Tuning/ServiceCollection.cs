@@ -122,10 +122,7 @@ namespace DalneTec.Model.Tuning
                             string trName = GetTrimmedName(name);
                             if (trimmedDic.ContainsKey(trName) || kvpOut.Value.ContainsKey(trName))
                             {
-                                int count;
-                                trimStrCount.TryGetValue(trName, out count);
-                                trimStrCount[trName] = count + 1;
-                                trName = GetTrimmedName(name, count);
+                                trName = GetSuffixedTrimmedName(name, trimStrCount);
                             }
                             ser.GetType().GetProperty("Name").SetValue(ser, trName, null);
                             // OrigName is kept only when the concrete type has that property, so
