@@ -171,7 +171,7 @@ namespace DalneTec.Presenter
                     string entryPath = extractRoot + "/" + theEntry.Name;
                     // Entries that would resolve outside the extraction folder, such as "../x" or
                     // absolute paths, are skipped without being written.
-                    if (!IsInsideWorkingDirectory(entryPath) || !Path.GetFullPath(entryPath).StartsWith(Path.GetFullPath(extractRoot) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                    if (!IsInsideFolder(extractRoot, theEntry.Name))
                     {
                         theEntry = zipInput.GetNextEntry();
                         continue;
@@ -222,12 +222,12 @@ namespace DalneTec.Presenter
         }
 
         /// <summary>
-        /// True only when the entry path, resolved against the current directory, stays under it.
-        /// The trailing separator stops "C:\work2" from matching "C:\work".
+        /// True only when the entry path, resolved against the folder, stays under it. The trailing
+        /// separator stops "C:\work2" from matching "C:\work".
         /// </summary>
-        private static bool IsInsideWorkingDirectory(String entryPath)
+        private static bool IsInsideFolder(String folder, String entryPath)
         {
-            string baseDir = Path.GetFullPath(Directory.GetCurrentDirectory());
+            string baseDir = Path.GetFullPath(folder);
             if (!baseDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 baseDir += Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(Path.Combine(baseDir, entryPath));
@@ -299,7 +299,7 @@ namespace DalneTec.Presenter
                         // The folder a zip was extracted into is collected once and removed
                         // recursively after all files are parsed; it must resolve inside the
                         // working directory. A single route file's own folder is never removed.
-                        if(!routeDir.Contains(dirname) && convertSourcePath.Contains(".zip") && IsInsideWorkingDirectory(dirname))
+                        if(!routeDir.Contains(dirname) && convertSourcePath.Contains(".zip") && IsInsideFolder(Directory.GetCurrentDirectory(), dirname))
                             routeDir.Add(dirname);
                     }
                     if (convertSourcePath.Contains(".zip"))
