@@ -146,19 +146,6 @@ namespace DalneTec.Model.Tuning
             return false;
         }
 
-        private int FindMatchedIndex(string addr, List<string> list, bool byContent)
-        {
-            for (int i = 0; i < list.Count; i++)
-            {
-                List<string> single = new List<string> { list[i] };
-                if (byContent ? CheckAddressContent(addr, single) : CheckAddressName(addr, single))
-                {
-                    return i;
-                }
-            }
-            return 0;
-        }
-
         public override bool CheckOverlap()
         {
             try

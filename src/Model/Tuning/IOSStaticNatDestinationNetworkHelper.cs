@@ -224,16 +224,7 @@ namespace DalneTec.Model.Tuning
                 string strVipName = natStatic.GenerateStaticNatVIP(natBase);
                 if (!String.IsNullOrEmpty(strVipName))
                 {
-                    int idx = 0;
-                    for (int i = 0; i < fwRule.listDstAddr.Count(); i++)
-                    {
-                        if (CheckAddressName(natStatic.LocalAddr, new List<string> { fwRule.listDstAddr[i] }))
-                        {
-                            idx = i;
-                            break;
-                        }
-                    }
-                    fwRule.listDstAddr[idx] = strVipName;
+                    fwRule.listDstAddr[FindMatchedIndex(natStatic.LocalAddr, fwRule.listDstAddr, false)] = strVipName;
                     fwRule.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
                 }
             }

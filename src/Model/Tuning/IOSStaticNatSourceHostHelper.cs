@@ -33,6 +33,23 @@ namespace DalneTec.Model.Tuning
 
         public abstract bool CheckOverlap();
 
+        /// <summary>
+        /// Index of the first entry of list that matches addr by name or by content; 0 when none
+        /// matches.
+        /// </summary>
+        protected int FindMatchedIndex(string addr, List<string> list, bool byContent)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                List<string> single = new List<string> { list[i] };
+                if (byContent ? CheckAddressContent(addr, single) : CheckAddressName(addr, single))
+                {
+                    return i;
+                }
+            }
+            return 0;
+        }
+
         public bool CheckAddressName(string natAddress, List<string> fwAddress)
         {
             try
@@ -669,19 +686,6 @@ namespace DalneTec.Model.Tuning
         }
 
         #endregion     
-
-        private int FindMatchedIndex(string addr, List<string> list, bool byContent)
-        {
-            for (int i = 0; i < list.Count; i++)
-            {
-                List<string> single = new List<string> { list[i] };
-                if (byContent ? CheckAddressContent(addr, single) : CheckAddressName(addr, single))
-                {
-                    return i;
-                }
-            }
-            return 0;
-        }
 
         /// <summary>
         /// CheckOverlap runs the same tests as ApplyStaticNatByRuleSet, in the same order, but

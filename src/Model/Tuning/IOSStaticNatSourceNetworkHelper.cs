@@ -315,16 +315,7 @@ namespace DalneTec.Model.Tuning
                 string strVIP = natStatic.GenerateStaticNatVIP(natBase);
                 if ( ! string.IsNullOrEmpty(strVIP))
                 {
-                    int idx = 0;
-                    for (int i = 0; i < fwRule.listDstAddr.Count(); i++)
-                    {
-                        if (CheckAddressName(natStatic.GlobalAddr, new List<string> { fwRule.listDstAddr[i] }))
-                        {
-                            idx = i;
-                            break;
-                        }
-                    }
-                    fwRule.listDstAddr[idx] = strVIP;
+                    fwRule.listDstAddr[FindMatchedIndex(natStatic.GlobalAddr, fwRule.listDstAddr, false)] = strVIP;
                     fwRule.strAutoGenComment = fwRule.strComment + " applied by " + natStatic.Comment;
                 }
             }
