@@ -313,19 +313,20 @@ namespace DalneTec.Controls
         
         private void deletePolicyToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            GridRow grow = sgPolicy.ActiveRow as GridRow;
+            // The same menu serves both policy grids; as for the New item, the NAT tab being
+            // selected decides that the row is taken from the NAT grid and a NAT policy is deleted.
+            SuperGridControl grid = tabControl1.SelectedTab.Name == "tabNATConversion" ? sgNATPolicy : sgPolicy;
+            GridRow grow = grid.ActiveRow as GridRow;
 
             if (grow != null)
             {
-                // Cell 0 is expected to hold the policy id and cell 10 the GlobalLocationType
-                // value, both as integer text. A row with an empty or non-numeric cell throws here
-                // before anything is deleted.
-                Int32 nPolicyId = Int32.Parse(grow.Cells[0].Value.ToString());
+                // The strName cell is expected to hold the policy id and cell 10 the
+                // GlobalLocationType value, both as integer text. A row with an empty or
+                // non-numeric cell throws here before anything is deleted.
+                Int32 nPolicyId = Int32.Parse(grow.Cells["strName"].Value.ToString());
                 GlobalLocationType glt = (GlobalLocationType)Int32.Parse(grow.Cells[10].Value.ToString());
                 PolicyDeleteEventArgs args = new PolicyDeleteEventArgs(nPolicyId, ViewPolicyType.Policy, glt);
-                // The same menu handler serves both grids; the sender decides whether a normal or
-                // a NAT policy is deleted.
-                if(sender as SuperGridControl == sgNATPolicy)
+                if(grid == sgNATPolicy)
                     args = new PolicyDeleteEventArgs(nPolicyId, ViewPolicyType.NATPolicy, glt);
                 PolicyDeleteEvent(sender, args);
             }
@@ -337,8 +338,8 @@ namespace DalneTec.Controls
             }
             // A top-level row is removed from the primary grid. A nested row is removed from its
             // parent row's collection instead, because it is not in the primary grid's rows.
-            if (sgPolicy.PrimaryGrid.Rows.IndexOf(grow) >= 0)
-                sgPolicy.PrimaryGrid.Rows.Remove(grow);
+            if (grid.PrimaryGrid.Rows.IndexOf(grow) >= 0)
+                grid.PrimaryGrid.Rows.Remove(grow);
             else if (grow != null && grow.Parent is GridRow)
             {
                 GridRow parent = grow.Parent as GridRow;

@@ -295,6 +295,26 @@ namespace DalneTec.Tests
             Assert.Equal("1", Middle(job).Single().strName);
         }
 
+        /// <summary>
+        /// The Delete Policy item of the grids' menu, on the NAT tab, removes the policy of the
+        /// NAT grid's row.
+        /// </summary>
+        [Fact]
+        public void DeletePolicyMenuOnTheNatTabRemovesThePolicyOfTheNatGridRow()
+        {
+            TuningJob job = NewConversion();
+            TuningPanel panel = new TuningPanel(SlidePanels.MainWizard);
+            panel.SelectedPolicyPackage = "root";
+            panel.UpdateViewNATPolicy(Middle(job).ToList(), null);
+            Func<string, object> field = name => typeof(TuningPanel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+            ((DevComponents.DotNetBar.TabControl)field("tabControl1")).SelectedTab = (DevComponents.DotNetBar.TabItem)field("tabNATConversion");
+            var grid = (DevComponents.DotNetBar.SuperGrid.SuperGridControl)field("sgNATPolicy");
+            ((DevComponents.DotNetBar.SuperGrid.GridRow)grid.PrimaryGrid.Rows[1]).SetActive(true);
+            typeof(TuningPanel).GetMethod("deletePolicyToolStripMenuItem_Click", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(panel, new object[] { field("deletePolicyToolStripMenuItem"), EventArgs.Empty });
+            Assert.Equal("1", Middle(job).Single().strName);
+        }
+
         [Fact]
         public void TuningIsExportedToJsonAndImportedBack()
         {
