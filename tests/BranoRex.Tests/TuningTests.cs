@@ -116,6 +116,23 @@ namespace DalneTec.Tests
             Assert.Equal(new List<string>() { "friday" }, job.SchedulesRecur["work"].WeekdayList);
         }
 
+        /// <summary>
+        /// Names over 63 characters are cut to 62 and "~"; a second name with the same cut form gets
+        /// "_n" after 60 characters, numbered across cut forms that share those 60.
+        /// </summary>
+        [Fact]
+        public void LongNamesSharingTheirLeadingCharactersAreTrimmedToDistinctNames()
+        {
+            TuningJob job = NewConversion();
+            string lead = new string('a', 60);
+            foreach (string name in new[] { lead + "bb-web-1", lead + "bb-web-2", lead + "cc-db-1", lead + "cc-db-2" })
+            {
+                job.AddFWObject("AddressALL", name, new Address("10.0.0.9", "255.255.255.255", "any") { Name = name });
+            }
+            job.TrimObjectName();
+            Assert.Equal(new[] { lead + "_0", lead + "_1", lead + "bb~", lead + "cc~", "h1", "h2" }, job.AddressesIP.Keys.OrderBy(k => k, StringComparer.Ordinal));
+        }
+
         [Fact]
         public void GroupMembersAndZoneInterfacesAreEditedThroughTheirForms()
         {

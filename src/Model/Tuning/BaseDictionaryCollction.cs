@@ -85,11 +85,12 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// For a name whose trimmed form is already taken: the n-th such name gets "_n", counted
-        /// per trimmed form in trimStrCount.
+        /// in trimStrCount per the characters kept before "_n", so two trimmed forms that differ
+        /// only after those characters don't get the same suffixed name.
         /// </summary>
         protected string GetSuffixedTrimmedName(string strName, Dictionary<string, int> trimStrCount)
         {
-            string trimmedName = GetTrimmedName(strName);
+            string trimmedName = GetTrimmedName(strName, 0);
             int count;
             trimStrCount.TryGetValue(trimmedName, out count);
             trimStrCount[trimmedName] = count + 1;
