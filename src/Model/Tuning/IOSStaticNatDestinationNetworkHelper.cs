@@ -246,9 +246,9 @@ namespace DalneTec.Model.Tuning
             }
 
             VIP vip = new VIP();
-            // aclPort stays empty, so protocol-specific names end in "_" and port fields are set
-            // empty.
-            string aclPort = "";
+            // As in GenerateStaticNatVIP for a destination rule, the local port is the external
+            // one and goes into the name of a VIP with a protocol.
+            string aclPort = natStatic.LocalPort;
             string extPort = "";
             string mappedPort = "";
 
