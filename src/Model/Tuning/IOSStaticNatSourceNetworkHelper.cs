@@ -334,13 +334,14 @@ namespace DalneTec.Model.Tuning
                 return "";
             }            
             VIP vip = new VIP();
-            string strProtocol = "";
-            string strExtPort = "";
+            // As in GenerateStaticNatVIP for a source rule, the global port is the external one
+            // and goes into the name of a VIP with a protocol; the local port is the mapped one.
+            string strExtPort = natStatic.GlobalPort;
             string strGlobaladdr = "";
             string strExtMappedPort = "";
             string strExtInterface = "any";
             strGlobaladdr = natStatic.GlobalAddr;
-            strExtMappedPort = natStatic.GlobalPort;
+            strExtMappedPort = natStatic.LocalPort;
 
             string strRange = "";
             if (listContentOverlap.Count > 0)
@@ -360,8 +361,7 @@ namespace DalneTec.Model.Tuning
                     }
                     else
                     {
-                        // strProtocol is never assigned, so a name with a protocol ends with "_".
-                        vip.Name = "vip-" + arrstrRange[0] + "_" + strProtocol;
+                        vip.Name = "vip-" + arrstrRange[0] + "_" + strExtPort;
                     }
                 }
                 else
@@ -372,7 +372,7 @@ namespace DalneTec.Model.Tuning
                     }
                     else
                     {
-                        vip.Name = "vip-" + arrstrRange[0] + "_" + arrstrRange[1] + "_" + strProtocol;
+                        vip.Name = "vip-" + arrstrRange[0] + "_" + arrstrRange[1] + "_" + strExtPort;
                     }
                 }
 
