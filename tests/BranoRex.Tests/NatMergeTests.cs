@@ -302,6 +302,26 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// The same content merge for a tcp static network NAT: the VIP, named with its external
+        /// port, forwards the outside side's address and port to the inside side's.
+        /// </summary>
+        [Theory]
+        [InlineData("source", "10.0.2.0", "1.1.2.0", "8080", "80")]
+        [InlineData("destination", "1.1.2.0", "10.0.2.0", "80", "8080")]
+        public void CiscoIOS_StaticNetworkNatWithPort_VipForwardsTheExternalPort(string type, string local, string global, string localPort, string globalPort)
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("n-public", "1.1.0.0", "255.255.0.0"),
+                Policy("1", "n-inside", "n-public"));
+            string nat = "{" + IOSIF + ",'IOSStatic':{'root':[{'Zone':['Gi0/0'],'Type':'" + type + "','LocalType':'network','LocalAddr':'" + local +
+                "','GlobalType':'network','GlobalAddr':'" + global + "','Netmask':'255.255.255.0','Protocol':'tcp','LocalPort':'" + localPort +
+                "','GlobalPort':'" + globalPort + "','Comment':'ip nat static tcp network'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.IOS, j => ((CiscoConvertJob)j).CiscoIOSStaticNatMergeDepth = NATMergeDepth.Content, config, nat);
+            Assert.Equal(new[] { "1 n-inside>vip-1.1.2.0_1.1.2.255_80 nat0" }, Rows(tuning));
+            VIP vip = tuning.VIPs["vip-1.1.2.0_1.1.2.255_80"];
+            Assert.Equal(new[] { "10.0.2.0", "80", "8080" }, new[] { vip.MappedIPStart, vip.ExtPortStart, vip.MappedPortStart });
+        }
+
+        /// <summary>
         /// A static host NAT whose global address is named by the second destination: only that
         /// destination becomes the VIP.
         /// </summary>

@@ -340,7 +340,7 @@ namespace DalneTec.Model.Tuning
             string strGlobaladdr = "";
             string strExtMappedPort = "";
             string strExtInterface = "any";
-            strGlobaladdr = natStatic.GlobalAddr;
+            strGlobaladdr = natStatic.LocalAddr;
             strExtMappedPort = natStatic.LocalPort;
 
             string strRange = "";
@@ -389,8 +389,8 @@ namespace DalneTec.Model.Tuning
                     }
                     else
                     {
-                        // Adds the delta back to GlobalAddr, which is the same base it was taken
-                        // from. The mapped start therefore equals the overlap start.
+                        // The overlap's offset from GlobalAddr is added to LocalAddr, so the
+                        // mapped start is the local address of the overlap start.
                         uint startmapped = Utils.TuningUtil.IP2Int(strGlobaladdr) + intdelta;
                         vip.MappedIPStart = Utils.TuningUtil.Int2IP(startmapped);
                     }
