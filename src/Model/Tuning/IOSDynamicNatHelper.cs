@@ -267,8 +267,9 @@ namespace DalneTec.Model.Tuning
         public List<string> GetOverlapAddressName(string strPolicyAddr, string strNatAddr)
         {
             // Address names are compared as written. "all" is the policy wildcard and "any" is the
-            // NAT wildcard, and in each case the more specific side is kept.
-            if (strPolicyAddr == "all" || 
+            // NAT wildcard, and in each case the more specific side is kept; with both wildcards
+            // the policy's "all" is kept.
+            if ((strPolicyAddr == "all" && strNatAddr != "any") || 
                 strPolicyAddr == strNatAddr)
                 return new List<string>() { strNatAddr };
             if (strNatAddr == "any")

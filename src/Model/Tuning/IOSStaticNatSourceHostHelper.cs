@@ -267,13 +267,13 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// "all" on the policy, or identical names, yields the NAT name. A NAT of "any" yields the
-        /// policy name. Otherwise the flattened member names are intersected, which may leave the
+        /// policy name, also against "all". Otherwise the flattened member names are intersected, which may leave the
         /// result empty.
         /// </summary>
         public List<string> GetOverlapAddressName(string strPolicyAddr, string strNatAddr)
         {
             // Any
-            if (strPolicyAddr == "all" || strPolicyAddr == strNatAddr)
+            if ((strPolicyAddr == "all" && strNatAddr != "any") || strPolicyAddr == strNatAddr)
                 return new List<string>() { strNatAddr };
 
             if (strNatAddr == "any")
