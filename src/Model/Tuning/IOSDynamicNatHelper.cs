@@ -419,23 +419,28 @@ namespace DalneTec.Model.Tuning
         /// </remarks>
         public void MergeService(PolicyOrg natpolicy, string strService)
         {
-            // No NAT service leaves the policy's services unchanged. Only the policy's first
-            // service is compared.
+            // No NAT service leaves the policy's services unchanged. Each of the policy's
+            // services is compared, and the policy keeps the overlaps of all of them.
             if (string.IsNullOrEmpty(strService))
             {
                 return;
             }
-            //Get intersection service name if two service are totally overlapped.
-            List<string> listOverlapName = GetOverlapServiceName(natpolicy.listService[0], strService);
-            if (listOverlapName.Count > 0)
+            List<string> listMerged = new List<string>();
+            foreach (string strPolicyServ in natpolicy.listService)
             {
-                natpolicy.listService = listOverlapName;
+                //Get intersection service name if two service are totally overlapped.
+                List<string> listOverlapName = GetOverlapServiceName(strPolicyServ, strService);
+                if (listOverlapName.Count > 0)
+                {
+                    listMerged.AddRange(listOverlapName);
+                }
+                else
+                {
+                    //If overlap, create service object with overlap ip-range.
+                    listMerged.AddRange(GetOverlapServiceRange(strPolicyServ, strService));
+                }
             }
-            else
-            {
-                //If overlap, create service object with overlap ip-range.
-                natpolicy.listService = GetOverlapServiceRange(natpolicy.listService[0], strService);
-            }
+            natpolicy.listService = listMerged.Distinct().ToList();
         }
 
         #endregion

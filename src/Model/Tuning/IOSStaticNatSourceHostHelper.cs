@@ -463,27 +463,30 @@ namespace DalneTec.Model.Tuning
         }
 
         /// <summary>
-        /// Only the first policy service is compared. Name overlap is preferred, and if there is
-        /// none the service falls back to port-range overlap. That fallback can leave the policy
-        /// with an empty service list.
+        /// Each policy service is compared, and the policy keeps the overlaps of all of them. Name
+        /// overlap is preferred, and if there is none the service falls back to port-range
+        /// overlap. When no service overlaps, the policy is left with an empty service list.
         /// </summary>
         public void MergeService(PolicyOrg natpolicy, string strService)
         {
             if (string.IsNullOrEmpty(strService))
                 return;
 
-            List<string> overlapNameService = GetOverlapServiceName(natpolicy.listService[0], strService);
-            if (overlapNameService.Count > 0)
+            List<string> listMerged = new List<string>();
+            foreach (string strPolicyServ in natpolicy.listService)
             {
-                natpolicy.listService = overlapNameService;
-                return;
+                List<string> overlapNameService = GetOverlapServiceName(strPolicyServ, strService);
+                if (overlapNameService.Count > 0)
+                {
+                    listMerged.AddRange(overlapNameService);
+                }
+                else
+                {
+                    //Overlap TCP or UDP service port
+                    listMerged.AddRange(GetOverlapServiceRange(strPolicyServ, strService));
+                }
             }
-            else
-            {
-                //Overlap TCP or UDP service port
-                natpolicy.listService = GetOverlapServiceRange(natpolicy.listService[0], strService);
-                return;
-            }
+            natpolicy.listService = listMerged.Distinct().ToList();
         }
 
         /// <summary>
