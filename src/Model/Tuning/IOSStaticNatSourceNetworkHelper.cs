@@ -334,13 +334,14 @@ namespace DalneTec.Model.Tuning
                 return "";
             }            
             VIP vip = new VIP();
-            string strProtocol = "";
-            string strExtPort = "";
+            // As in GenerateStaticNatVIP for a source rule, the global port is the external one
+            // and goes into the name of a VIP with a protocol; the local port is the mapped one.
+            string strExtPort = natStatic.GlobalPort;
             string strGlobaladdr = "";
             string strExtMappedPort = "";
             string strExtInterface = "any";
-            strGlobaladdr = natStatic.GlobalAddr;
-            strExtMappedPort = natStatic.GlobalPort;
+            strGlobaladdr = natStatic.LocalAddr;
+            strExtMappedPort = natStatic.LocalPort;
 
             string strRange = "";
             if (listContentOverlap.Count > 0)
@@ -360,8 +361,7 @@ namespace DalneTec.Model.Tuning
                     }
                     else
                     {
-                        // strProtocol is never assigned, so a name with a protocol ends with "_".
-                        vip.Name = "vip-" + arrstrRange[0] + "_" + strProtocol;
+                        vip.Name = "vip-" + arrstrRange[0] + "_" + strExtPort;
                     }
                 }
                 else
@@ -372,7 +372,7 @@ namespace DalneTec.Model.Tuning
                     }
                     else
                     {
-                        vip.Name = "vip-" + arrstrRange[0] + "_" + arrstrRange[1] + "_" + strProtocol;
+                        vip.Name = "vip-" + arrstrRange[0] + "_" + arrstrRange[1] + "_" + strExtPort;
                     }
                 }
 
@@ -389,8 +389,8 @@ namespace DalneTec.Model.Tuning
                     }
                     else
                     {
-                        // Adds the delta back to GlobalAddr, which is the same base it was taken
-                        // from. The mapped start therefore equals the overlap start.
+                        // The overlap's offset from GlobalAddr is added to LocalAddr, so the
+                        // mapped start is the local address of the overlap start.
                         uint startmapped = Utils.TuningUtil.IP2Int(strGlobaladdr) + intdelta;
                         vip.MappedIPStart = Utils.TuningUtil.Int2IP(startmapped);
                     }
