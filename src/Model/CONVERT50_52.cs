@@ -974,7 +974,7 @@ namespace DalneTec.Model
             {
                 return;
             }
-            nodePath = new List<string>() { "config", "system", "link-moniter" };
+            nodePath = new List<string>() { "config", "system", "link-monitor" };
 
             // The branch header is replaced in place and its body is kept.
             OutputLORNELIO.RenameCommand(configNode, nodePath);

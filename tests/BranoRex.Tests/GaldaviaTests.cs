@@ -250,6 +250,25 @@ end
         }
 
         [Fact]
+        public void GatewayDetectionBecomesTheLinkMonitor()
+        {
+            string source = Source43.Replace("config firewall policy\n", "config router gwdetect\n    edit \"wan1\"\n        set server \"10.0.0.254\"\n    next\nend\nconfig firewall policy\n");
+            var job = (GaldaviaGateConvertJob)ConverterManager.Instance.MakeANewConversionJob(Vendors.Garleto);
+            job.SourceConfigFilePath = Write("fw43.conf", source);
+            job.TargetConfigFilePath = Write("fw54.conf", Target54);
+            job.Do435052To54Conversion = true;
+            job.OutputDirBase = Path.Combine(_dir, "Output", "fw43.conf");
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForFirstPhase(null).OperationStatus);
+            job.DoLORNELIOConversion();
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForSecondPhase(null).OperationStatus);
+
+            string output = File.ReadAllText(Path.Combine(_dir, "Output", "fw43.conf", "GaldaviaGate", "FW43.txt"));
+            Assert.Contains("config system link-monitor\n    edit 0\n", output.Replace("\r\n", "\n"));
+            Assert.Contains("set interface \"wan1\"", output);
+            Assert.Contains("set server \"10.0.0.254\"", output);
+        }
+
+        [Fact]
         public void WizardChecksTheDeviceLoginAndTakesItsBackupAsTheTarget()
         {
             string target = Write("device.conf", Target54);
