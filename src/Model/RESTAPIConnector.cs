@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Text;
 using DalneTec.Utils;
 
@@ -18,16 +19,18 @@ namespace DalneTec.Model
         private string DeviceIP = null;
         private string URLPrefix;
 
-        public RESTAPIConnector(string deviceIP)
-        {
-            DeviceIP = deviceIP;
-            URLPrefix = string.Format("https://{0}/api/v2",DeviceIP);
-
-            ServicePointManager.ServerCertificateValidationCallback =
+        // The device answers with its own (self-signed) certificate, so it is accepted for this
+        // connector's requests only; other requests of the process keep their certificate checks.
+        private static readonly RemoteCertificateValidationCallback AcceptDeviceCertificate =
                  (param0, param1, param2, param3) =>
                  {
                      return true;
                  };
+
+        public RESTAPIConnector(string deviceIP)
+        {
+            DeviceIP = deviceIP;
+            URLPrefix = string.Format("https://{0}/api/v2",DeviceIP);
         }
 
         /// <summary>
@@ -43,6 +46,7 @@ namespace DalneTec.Model
                 string requestUrl = string.Format("https://{0}/logincheck?username={1}&secretkey={2}", this.DeviceIP, Uri.EscapeDataString(username ?? ""), Uri.EscapeDataString(password ?? ""));
 
                 this.APIRequest = WebRequest.Create(requestUrl) as HttpWebRequest;
+                this.APIRequest.ServerCertificateValidationCallback = AcceptDeviceCertificate;
                 this.APIRequest.Method = "POST";
                 this.APIRequest.Timeout = 2000;
                 this.APIRequest.CookieContainer = new CookieContainer();
@@ -130,6 +134,7 @@ namespace DalneTec.Model
             {
                 string requestUrl = GetAPIUrl(API, path, name, action, mkey, parameters);
                 APIRequest = WebRequest.Create(requestUrl) as HttpWebRequest;
+                APIRequest.ServerCertificateValidationCallback = AcceptDeviceCertificate;
                 APIRequest.Method = "GET";
                 this.SetCookies();
 
@@ -170,6 +175,7 @@ namespace DalneTec.Model
             {
                 string requestUrl = GetAPIUrl(API, path, name, action, mkey, parameters);
                 APIRequest = WebRequest.Create(requestUrl) as HttpWebRequest;
+                APIRequest.ServerCertificateValidationCallback = AcceptDeviceCertificate;
                 APIRequest.Method = "POST";
                 SetCookies();
                 WriteAPIRequestData(ref data);
@@ -213,6 +219,7 @@ namespace DalneTec.Model
                 string requestUrl = GetAPIUrl(API, path, name, action, mkey, parameters);
 
                 APIRequest = WebRequest.Create(requestUrl) as HttpWebRequest;
+                APIRequest.ServerCertificateValidationCallback = AcceptDeviceCertificate;
 
                 APIRequest.Method = "PUT";
                 SetCookies();
@@ -249,6 +256,7 @@ namespace DalneTec.Model
                 string requestUlr = string.Format("https://{0}/logout/", this.DeviceIP);
 
                 this.APIRequest = WebRequest.Create(requestUlr) as HttpWebRequest;
+                this.APIRequest.ServerCertificateValidationCallback = AcceptDeviceCertificate;
                 this.SetCookies();
 
                 this.APIRequest.Method = "POST";
@@ -278,17 +286,12 @@ namespace DalneTec.Model
         /// <returns>Whether Device is accessible</returns>
         public bool TestConnection()
         {
-            ServicePointManager.ServerCertificateValidationCallback =
-                 (param0, param1, param2, param3) =>
-                 {
-                     return true;
-                 };
-
             try
             {
                 string requestURL = "http://" + DeviceIP;
 
                 APIRequest = WebRequest.Create(requestURL) as HttpWebRequest;
+                APIRequest.ServerCertificateValidationCallback = AcceptDeviceCertificate;
                 APIRequest.Method = "GET";
                 APIRequest.Timeout = 2000;
 
@@ -310,6 +313,7 @@ namespace DalneTec.Model
             try
             {
                 APIRequest = WebRequest.Create(string.Format("http://{0}/api/v2/monitor/system/firmware/", DeviceIP)) as HttpWebRequest;
+                APIRequest.ServerCertificateValidationCallback = AcceptDeviceCertificate;
                 APIRequest.Headers.Add("X-CSRFTOKEN", CSRFToken);
                 APIRequest.Method = "GET";
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Windows.Forms;
 using DalneTec.Controls;
@@ -293,6 +294,8 @@ end
 
                 wizard.pnlSource.Controls.Find("txtPassword", true)[0].Text = "secret";
                 Next(wizard, EditSteps.Partition);
+                // The device's certificate is taken for the connector's own requests only.
+                Assert.Null(ServicePointManager.ServerCertificateValidationCallback);
                 var job = (GaldaviaGateConvertJob)ConverterManager.Instance.CurrentConvertJob;
                 Assert.Equal("v5.4.0", job.APIJob.OSVersion);
                 Assert.Equal(Target54, job.APIJob.BackUpConfig());
