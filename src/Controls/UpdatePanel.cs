@@ -57,9 +57,9 @@ namespace DalneTec.Controls
                 // stores today's date, which blocks repeats until tomorrow.
                 if (compare_date(current_date, last_update)){
                     ConverterManager.Instance.CurrentLogger.Info("Compare date and return true, next step will run the update process.\r\n");
-                    // Runs the check off the calling thread, so the panel appears without waiting
-                    // for the network.
-                    Task.Factory.StartNew(() => UpdateVersionInfo());
+                    // Only the engine's check runs off the calling thread, so the panel appears without
+                    // waiting for the network and the controls are read and written on their own thread.
+                    UpdateVersionInfo();
                 }
                 
             }
@@ -185,7 +185,7 @@ namespace DalneTec.Controls
         /// Same check as the Update button but with no prompts, no download and no message boxes;
         /// it only refreshes the latest version and the saved date.
         /// </summary>
-        private void UpdateVersionInfo()
+        private async void UpdateVersionInfo()
         {
             int result = 0;
             string updatefile = "";
@@ -214,8 +214,8 @@ namespace DalneTec.Controls
                     }
 
                     //3. If there is a new version then display the version in version panel and if not then do nothing.
-                    result = EngineInvoker.Instance.InvokeEngineUpdateCheck(downloaddir, downloaddir, out updatefile, out cersig, out filesig,
-                        out pes, out build, out scr, out desc, out version);
+                    result = await Task.Run(() => EngineInvoker.Instance.InvokeEngineUpdateCheck(downloaddir, downloaddir, out updatefile, out cersig, out filesig,
+                        out pes, out build, out scr, out desc, out version));
                     //update last update time.
                     ConverterManager.Instance.CurrentLogger.Info("Update url check new version " + version + " build " + build + "\r\n");
                     if (result == 0)
