@@ -398,6 +398,23 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// A rule for one protocol and port leaves a policy on an unrelated service alone, whether
+        /// its source is a host, a network or all addresses; a policy on that port is merged.
+        /// </summary>
+        [Theory]
+        [InlineData("'SrcAddrType':'address book','SrcAddr':['h-pc'],", "h-pc")]
+        [InlineData("'SrcAddrType':'address book','SrcAddr':['n-inside'],", "n-inside")]
+        [InlineData("'SrcAddrType':'ip','SrcAddr':['0.0.0.0/0'],", "n-inside")]
+        public void JuniperJunos_SourceNat_RuleOnAPortLeavesOtherServices(string source, string src)
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-pc", "10.0.0.5", "255.255.255.255"),
+                Policy("1", src, "all", "trust", "untrust", "SSH"), Policy("2", src, "all", "trust", "untrust", "DNS"));
+            string nat = "{" + JOSIF + "'JOSSource':{'root':[" + JOSSourceRule("r1", source + "'DstAddr':null,'Protocol':['udp'],'DstPort':'53','TransSrcAddrType':'interface',") + "]}}";
+            ITuningJob tuning = Merge(Vendors.Juniper, VendorModels.JunOS, j => ((JuniperConvertJob)j).JuniperSourceNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "1 " + src + ">all nat0", "2 " + src + ">all nat1" }, Rows(tuning));
+        }
+
+        /// <summary>
         /// Static NAT covers a policy source only where it resolves to hosts: an FQDN source is not
         /// marked for source NAT by rules that do not match it.
         /// </summary>

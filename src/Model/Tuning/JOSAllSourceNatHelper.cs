@@ -162,9 +162,8 @@ namespace DalneTec.Model.Tuning
         }
 
         /// <summary>
-        /// True when the NAT rule carries no protocol and no port, or when the policy has at least
-        /// one non-empty service entry. Both branches below return true, so the port and protocol
-        /// values are never compared with the services.
+        /// True when the NAT rule carries no protocol and no port, or when its protocols and port
+        /// overlap one of the policy's services.
         /// </summary>
         public bool CheckServiceOverlap()
         {
@@ -175,19 +174,42 @@ namespace DalneTec.Model.Tuning
                 {
                     return true;
                 }
+                // The rule's tcp, udp and icmp protocols, on its port or on all ports, are compared
+                // with the policy's services by range. A protocol of another kind is not compared
+                // and matches any service, as does a policy service of "ALL" or "ANY".
+                List<ServiceValueRange> listNatRange = new List<ServiceValueRange>();
+                foreach (string proto in natSource.Protocol)
+                {
+                    if (proto != "tcp" && proto != "udp" && proto != "icmp")
+                    {
+                        return true;
+                    }
+                    ServiceValueRange range = new ServiceValueRange();
+                    range.strType = proto;
+                    range.strSrcPortRange = "0-65535";
+                    range.strDstPortRange = string.IsNullOrEmpty(natSource.DstPort) ? "0-65535" : natSource.DstPort.Contains("-") ? natSource.DstPort : natSource.DstPort + "-" + natSource.DstPort;
+                    range.strICMPTypeRange = "0-255";
+                    range.strICMPCodeRange = "0-255";
+                    listNatRange.Add(range);
+                }
+                List<ServiceValueRange> listPolicyRange = new List<ServiceValueRange>();
                 foreach (string strService in fwRule.listService)
                 {
                     if (!string.IsNullOrEmpty(strService))
                     {
-                        if (strService.Equals("ANY") || strService.Equals("any"))
+                        if (strService.Equals("ANY") || strService.Equals("any") || strService.Equals("ALL"))
                         {
                             return true;
                         }
                         else
                         {
-                            return true;
+                            listPolicyRange.AddRange(natBase._FWServiceCollections.GetRangeFormatService(strService));
                         }
                     }
+                }
+                if (TuningUtil.CheckListServiceOverlap(listNatRange, listPolicyRange) > 0)
+                {
+                    return true;
                 }
 
             }

@@ -266,7 +266,7 @@ namespace DalneTec.Model.Tuning
         }
         /// <summary>
         /// 1. 如果Nat协议和目的端口都不存在，则认为服务重叠
-        /// 2. 如果策略中存在非空服务，则认为服务重叠
+        /// 2. Otherwise the rule's protocols and port must overlap one of the policy's services
         /// </summary>
         /// <returns></returns>
         public bool CheckServiceOverlap()
@@ -279,18 +279,39 @@ namespace DalneTec.Model.Tuning
                 {
                     return true;
                 }
-                // Any non-empty policy service counts as overlapping. Only a list made of empty
-                // names, or an empty list, returns false.
+                // The rule's tcp, udp and icmp protocols, on its port or on all ports, are compared
+                // with the policy's services by range. A protocol of another kind is not compared
+                // and matches any service, as does a policy service of "ALL" or "ANY".
+                List<ServiceValueRange> listNatRange = new List<ServiceValueRange>();
+                foreach (string proto in natSource.Protocol)
+                {
+                    if (proto != "tcp" && proto != "udp" && proto != "icmp")
+                    {
+                        return true;
+                    }
+                    ServiceValueRange range = new ServiceValueRange();
+                    range.strType = proto;
+                    range.strSrcPortRange = "0-65535";
+                    range.strDstPortRange = string.IsNullOrEmpty(natSource.DstPort) ? "0-65535" : natSource.DstPort.Contains("-") ? natSource.DstPort : natSource.DstPort + "-" + natSource.DstPort;
+                    range.strICMPTypeRange = "0-255";
+                    range.strICMPCodeRange = "0-255";
+                    listNatRange.Add(range);
+                }
+                List<ServiceValueRange> listPolicyRange = new List<ServiceValueRange>();
                 foreach (string strServ in fwRule.listService)
                 {
                     if (!string.IsNullOrEmpty(strServ))
                     {
-                        if (strServ.Equals("ANY") || strServ.Equals("any"))
+                        if (strServ.Equals("ANY") || strServ.Equals("any") || strServ.Equals("ALL"))
                         {
                             return true;
                         }
-                        return true;
+                        listPolicyRange.AddRange(natBase._FWServiceCollections.GetRangeFormatService(strServ));
                     }
+                }
+                if (Utils.TuningUtil.CheckListServiceOverlap(listNatRange, listPolicyRange) > 0)
+                {
+                    return true;
                 }
             }
             catch (Exception ex)

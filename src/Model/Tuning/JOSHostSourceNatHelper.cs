@@ -257,8 +257,8 @@ namespace DalneTec.Model.Tuning
 
         /// <summary>
         /// A NAT rule with no protocol and no port matches every policy. Otherwise the result is
-        /// true as soon as the policy has one non-empty service name. An empty service list, or one
-        /// with only empty names, gives false.
+        /// true when the rule's protocols and port overlap one of the policy's services. An empty
+        /// service list, or one with only empty names, gives false.
         /// </summary>
         public bool CheckServiceOverlap()
         {
@@ -270,20 +270,40 @@ namespace DalneTec.Model.Tuning
                     return true;
                 }
 
+                // The rule's tcp, udp and icmp protocols, on its port or on all ports, are compared
+                // with the policy's services by range. A protocol of another kind is not compared
+                // and matches any service, as does a policy service of "ALL" or "ANY".
+                List<ServiceValueRange> listNatRange = new List<ServiceValueRange>();
+                foreach (string proto in natSource.Protocol)
+                {
+                    if (proto != "tcp" && proto != "udp" && proto != "icmp")
+                    {
+                        return true;
+                    }
+                    ServiceValueRange range = new ServiceValueRange();
+                    range.strType = proto;
+                    range.strSrcPortRange = "0-65535";
+                    range.strDstPortRange = string.IsNullOrEmpty(natSource.DstPort) ? "0-65535" : natSource.DstPort.Contains("-") ? natSource.DstPort : natSource.DstPort + "-" + natSource.DstPort;
+                    range.strICMPTypeRange = "0-255";
+                    range.strICMPCodeRange = "0-255";
+                    listNatRange.Add(range);
+                }
+                List<ServiceValueRange> listPolicyRange = new List<ServiceValueRange>();
                 foreach (string tmp in fwRule.listService)
                 {
                     if (!string.IsNullOrEmpty(tmp))
                     {
-                        if (tmp.Equals("ANY") || tmp.Equals("any"))
+                        if (tmp.Equals("ANY") || tmp.Equals("any") || tmp.Equals("ALL"))
                         {
                             return true;
                         }
                         else
                         {
-                            return true;
+                            listPolicyRange.AddRange(natBase._FWServiceCollections.GetRangeFormatService(tmp));
                         }
                     }
                 }
+                bChk = TuningUtil.CheckListServiceOverlap(listNatRange, listPolicyRange) > 0;
             }
             catch (Exception ex)
             {

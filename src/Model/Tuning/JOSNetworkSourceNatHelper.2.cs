@@ -264,14 +264,32 @@ namespace DalneTec.Model.Tuning
                     return true;
                 }
 
-                // Empty service names are skipped. The first non-empty name returns true whether
-                // or not it is "ANY". So the result is false only when the policy lists no
-                // services or only empty ones.
+                // The rule's tcp, udp and icmp protocols, on its port or on all ports, are compared
+                // with the policy's services by range. A protocol of another kind is not compared
+                // and matches any service, as does a policy service of "ALL" or "ANY".
+                List<ServiceValueRange> listNatRange = new List<ServiceValueRange>();
+                foreach (string proto in natSource.Protocol)
+                {
+                    if (proto != "tcp" && proto != "udp" && proto != "icmp")
+                    {
+                        return true;
+                    }
+                    ServiceValueRange range = new ServiceValueRange();
+                    range.strType = proto;
+                    range.strSrcPortRange = "0-65535";
+                    range.strDstPortRange = string.IsNullOrEmpty(natSource.DstPort) ? "0-65535" : natSource.DstPort.Contains("-") ? natSource.DstPort : natSource.DstPort + "-" + natSource.DstPort;
+                    range.strICMPTypeRange = "0-255";
+                    range.strICMPCodeRange = "0-255";
+                    listNatRange.Add(range);
+                }
+
+                // Empty service names are skipped.
+                List<ServiceValueRange> listPolicyRange = new List<ServiceValueRange>();
                 foreach (string service in fwRule.listService)
                 {
                     if (!string.IsNullOrEmpty(service))
                     {
-                        if (service.Equals("ANY") || service.Equals("any"))
+                        if (service.Equals("ANY") || service.Equals("any") || service.Equals("ALL"))
                         {
                             return true;
                         }
@@ -281,6 +299,10 @@ namespace DalneTec.Model.Tuning
                         continue;
                     }
 
+                    listPolicyRange.AddRange(natBase._FWServiceCollections.GetRangeFormatService(service));
+                }
+                if (TuningUtil.CheckListServiceOverlap(listNatRange, listPolicyRange) > 0)
+                {
                     return true;
                 }
 
