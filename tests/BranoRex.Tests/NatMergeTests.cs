@@ -596,6 +596,23 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// A dynamic rule translating to one address gets a pool of that address; one whose
+        /// translated address makes no pool leaves the policy without a NAT copy.
+        /// </summary>
+        [Theory]
+        [InlineData("1.1.1.10", new[] { "11 n-inside>h-web-pub nat2 ippool-1.1.1.10", "1 n-inside>h-dns,all nat0" })]
+        [InlineData("nat-pool", new[] { "1 n-inside>h-dns,all nat0" })]
+        public void McAfeeStoneSoft_RuleNat_TranslatedAddressMakesThePool(string trans, string[] merged)
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-dns", "8.8.8.8", "255.255.255.255") + "," +
+                Addr("h-web-pub", "1.1.1.5", "255.255.255.255"), Policy("1", "n-inside", "h-dns','all"));
+            string nat = "{'SSNatRule':{'root':[{'Name':'snat','Comment':'','SrcAddr':['n-inside'],'DstAddr':['h-web-pub'],'Service':'ANY','Disabled':false,'Action':'allow'," +
+                "'SrcNatEnable':'yes','SrcNatType':'dynamic-ip-and-port','SrcTransPort':'','SrcTransAddr':'" + trans + "','DstNatEnable':'no'}]}}";
+            ITuningJob tuning = Merge(Vendors.McAfee, VendorModels.StoneSoft, j => { }, config, nat);
+            Assert.Equal(merged, Rows(tuning));
+        }
+
+        /// <summary>
         /// A destination NAT whose translated address names no converted object makes no VIP, so
         /// the policy keeps its destination rather than naming a VIP that does not exist.
         /// </summary>

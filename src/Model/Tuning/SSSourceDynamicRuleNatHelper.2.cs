@@ -251,17 +251,21 @@ namespace DalneTec.Model.Tuning
 
         #endregion SourceDynamicRuleNat
 
-        public void GenerateDynamicIPPool(PolicyOrg natpolicy)
+        /// <summary>
+        /// Returns false, with the policy unchanged, when no pool could be made.
+        /// </summary>
+        public bool GenerateDynamicIPPool(PolicyOrg natpolicy)
         {
             // The NAT type is set at the end, only once a pool has been made.
             var newIPPoolList = new List<string>();
-            var ipList = natRule.SrcTransAddr.Split('-');
-            // Any other form, such as a single address or more than one dash, is logged and
-            // leaves listPoolName unchanged.
+            // A single address is taken as a range of itself.
+            var ipList = (TuningUtil.IsIPAddress(natRule.SrcTransAddr) ? natRule.SrcTransAddr + "-" + natRule.SrcTransAddr : natRule.SrcTransAddr).Split('-');
+            // Any other form, such as a subnet or more than one dash, is logged and leaves
+            // listPoolName unchanged.
             if (ipList.Length != 2)
             {
                 ConverterManager.Instance.CurrentLogger.Error("Generate IP Pool failed for source nat");
-                return;
+                return false;
             }
             else
                 if (ipList[0] == ipList[1])
@@ -279,7 +283,7 @@ namespace DalneTec.Model.Tuning
                     else
                     {
                         ConverterManager.Instance.CurrentLogger.Error("Generate IP Pool failed for source nat");
-                        return;
+                        return false;
                     }
                 }
                 else
@@ -296,13 +300,14 @@ namespace DalneTec.Model.Tuning
                     else
                     {
                         ConverterManager.Instance.CurrentLogger.Error("Generate IP Pool failed for source nat");
-                        return;
+                        return false;
                     }
 
             // Replaces the policy's pool list with a single new pool name rather than adding to
             // it.
             natpolicy.listPoolName = newIPPoolList;
             natpolicy.UpdateNATType(true, false, SNATType.IPPool);
+            return true;
         }
 
         #region ApplySourceDynamicRuleNat
@@ -313,7 +318,10 @@ namespace DalneTec.Model.Tuning
         /// </summary>
         public void ApplySourceExactly_1_1(string package)
         {
-            GenerateDynamicIPPool(fwRule);
+            if (!GenerateDynamicIPPool(fwRule))
+            {
+                return;
+            }
             fwRule.strAutoGenComment = GetAutoGenComment();
         }
 
@@ -335,7 +343,10 @@ namespace DalneTec.Model.Tuning
                 // destinations.
                 policy.listDstAddr = TuningUtil.GetListNameOverlap(fwRule.flatListDstAddr, natRule.listNatDstAddr);
             }
-            GenerateDynamicIPPool(policy);
+            if (!GenerateDynamicIPPool(policy))
+            {
+                return;
+            }
             policy.strAutoGenComment = GetAutoGenComment();
             ApplyRuleNatService(policy);
             InsertNatPolicy(package, fwRule.strOriginal, policy);
@@ -369,7 +380,10 @@ namespace DalneTec.Model.Tuning
                 policy.listDstAddr = natRule.DstAddr;
             }
 
-            GenerateDynamicIPPool(policy);
+            if (!GenerateDynamicIPPool(policy))
+            {
+                return;
+            }
             policy.strAutoGenComment = GetAutoGenComment();
             ApplyRuleNatService(policy);
             InsertNatPolicy(package, fwRule.strOriginal, policy);
@@ -394,7 +408,10 @@ namespace DalneTec.Model.Tuning
                 policy.listDstAddr = natRule.DstAddr;
             }
 
-            GenerateDynamicIPPool(policy);
+            if (!GenerateDynamicIPPool(policy))
+            {
+                return;
+            }
             policy.strAutoGenComment = GetAutoGenComment();
             ApplyRuleNatService(policy);
             InsertNatPolicy(package, fwRule.strOriginal, policy);
@@ -408,7 +425,10 @@ namespace DalneTec.Model.Tuning
 
             // Here the pool is generated before the addresses are rewritten; GenerateDynamicIPPool
             // reads only the NAT rule, so the order has no effect on the result.
-            GenerateDynamicIPPool(policy);
+            if (!GenerateDynamicIPPool(policy))
+            {
+                return;
+            }
 
             var retList = CalculateAddressContent(natRule.SrcAddr, fwRule.listSrcAddr);
             policy.listSrcAddr = retList;
@@ -427,7 +447,10 @@ namespace DalneTec.Model.Tuning
             PolicyOrg policy = new PolicyOrg();
             policy = fwRule.Clone();
 
-            GenerateDynamicIPPool(policy);
+            if (!GenerateDynamicIPPool(policy))
+            {
+                return;
+            }
             var retList = CalculateAddressContent(natRule.SrcAddr, fwRule.listSrcAddr);
             policy.listSrcAddr = retList;
             // Clear runs on the cloned list, which the next line replaces with the NAT rule's list
@@ -446,7 +469,10 @@ namespace DalneTec.Model.Tuning
             PolicyOrg policy = new PolicyOrg();
             policy = fwRule.Clone();
 
-            GenerateDynamicIPPool(policy);
+            if (!GenerateDynamicIPPool(policy))
+            {
+                return;
+            }
             var retList = CalculateAddressContent(natRule.DstAddr, fwRule.listDstAddr);
             policy.listDstAddr = retList;
             policy.listSrcAddr.Clear();

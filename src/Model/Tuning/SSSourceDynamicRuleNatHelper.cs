@@ -208,20 +208,23 @@ namespace DalneTec.Model.Tuning
             return false;
         }
 
-        public void GenerateDynamicIPPool(PolicyOrg natpolicy)
+        /// <summary>
+        /// Returns false, with the policy unchanged, when no pool could be made.
+        /// </summary>
+        public bool GenerateDynamicIPPool(PolicyOrg natpolicy)
         {
             // The NAT type is set at the end, only once a pool has been made.
 
             List<string> poolName = new List<string>();
 
-            string[] splittedFields = natRule.SrcTransAddr.Split(new char[] { '-' });
+            // A lone address without '-' is taken as a range of itself.
+            string[] splittedFields = (TuningUtil.IsIPAddress(natRule.SrcTransAddr) ? natRule.SrcTransAddr + "-" + natRule.SrcTransAddr : natRule.SrcTransAddr).Split(new char[] { '-' });
 
-            // A lone address without '-', a subnet, or an object name does not split into two
-            // fields, so no pool is made.
+            // A subnet or an object name does not split into two fields, so no pool is made.
             if (splittedFields.Length != 2)
             {
                 ConverterManager.Instance.CurrentLogger.Error("Generate IP Pool failed for source nat");
-                return;
+                return false;
             }
 
             // Equal ends mean a single address, and the pool is named after it alone.
@@ -241,7 +244,7 @@ namespace DalneTec.Model.Tuning
                 else
                 {
                     ConverterManager.Instance.CurrentLogger.Error("Generate IP Pool failed for source nat");
-                    return;
+                    return false;
                 }
             }
             else
@@ -260,14 +263,14 @@ namespace DalneTec.Model.Tuning
                 else
                 {
                     ConverterManager.Instance.CurrentLogger.Error("Generate IP Pool failed for source nat");
-                    return;
+                    return false;
                 }
             }
             // The pool list is replaced, not appended to, so the policy ends up naming only this
             // pool.
             natpolicy.listPoolName = poolName;
             natpolicy.UpdateNATType(true, false, SNATType.IPPool);
-
+            return true;
         }
 
         /// <summary>
@@ -279,7 +282,10 @@ namespace DalneTec.Model.Tuning
 
             if (Matched)
             {
-                GenerateDynamicIPPool(fwRule);
+                if (!GenerateDynamicIPPool(fwRule))
+                {
+                    return Matched;
+                }
 
                 fwRule.strAutoGenComment = GetAutoGenComment();
             }
@@ -291,7 +297,10 @@ namespace DalneTec.Model.Tuning
             bool Matched = SourceRuleNat_Policy_1_2();
             if (Matched)
             {
-                GenerateDynamicIPPool(fwRule);
+                if (!GenerateDynamicIPPool(fwRule))
+                {
+                    return Matched;
+                }
 
                 fwRule.strAutoGenComment = GetAutoGenComment();
             }
@@ -318,7 +327,10 @@ namespace DalneTec.Model.Tuning
                     natpolicy.listDstAddr = TuningUtil.GetListNameOverlap(fwRule.listDstAddr, natRule.DstAddr);
                 }
 
-                GenerateDynamicIPPool(natpolicy);
+                if (!GenerateDynamicIPPool(natpolicy))
+                {
+                    return Matched;
+                }
 
                 natpolicy.strAutoGenComment = GetAutoGenComment();
 
@@ -350,7 +362,10 @@ namespace DalneTec.Model.Tuning
                     natpolicy.listDstAddr = natRule.DstAddr;
                 }
 
-                GenerateDynamicIPPool(natpolicy);
+                if (!GenerateDynamicIPPool(natpolicy))
+                {
+                    return Matched;
+                }
 
                 natpolicy.strAutoGenComment = GetAutoGenComment();
 
@@ -383,7 +398,10 @@ namespace DalneTec.Model.Tuning
                     natpolicy.listDstAddr = natRule.DstAddr;
                 }
 
-                GenerateDynamicIPPool(natpolicy);
+                if (!GenerateDynamicIPPool(natpolicy))
+                {
+                    return Matched;
+                }
 
                 natpolicy.strAutoGenComment = GetAutoGenComment();
 
@@ -403,7 +421,10 @@ namespace DalneTec.Model.Tuning
                 PolicyOrg natpolicy = new PolicyOrg();
                 natpolicy = fwRule.Clone();
 
-                GenerateDynamicIPPool(natpolicy);
+                if (!GenerateDynamicIPPool(natpolicy))
+                {
+                    return Matched;
+                }
 
                 // The source was matched by content, so it is rebuilt by content, and the
                 // destination keeps the policy's list.
@@ -427,7 +448,10 @@ namespace DalneTec.Model.Tuning
                 PolicyOrg natpolicy = new PolicyOrg();
                 natpolicy = fwRule.Clone();
 
-                GenerateDynamicIPPool(natpolicy);
+                if (!GenerateDynamicIPPool(natpolicy))
+                {
+                    return Matched;
+                }
 
                 // The source is rebuilt by content; the destination was exactly "all" and becomes
                 // the NAT rule's list object.
@@ -453,7 +477,10 @@ namespace DalneTec.Model.Tuning
                 PolicyOrg natpolicy = new PolicyOrg();
                 natpolicy = fwRule.Clone();
 
-                GenerateDynamicIPPool(natpolicy);
+                if (!GenerateDynamicIPPool(natpolicy))
+                {
+                    return Matched;
+                }
 
                 // The destination is rebuilt by content; the source was exactly "all" and becomes
                 // the NAT rule's source list object.
