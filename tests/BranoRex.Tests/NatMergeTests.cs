@@ -418,6 +418,23 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// A rule for one protocol and port leaves a policy on an unrelated service alone, whether
+        /// its source is a host, a network or all addresses; a policy on that port is merged.
+        /// </summary>
+        [Theory]
+        [InlineData("'SrcAddrType':'address book','SrcAddr':['h-pc'],", "h-pc")]
+        [InlineData("'SrcAddrType':'address book','SrcAddr':['n-inside'],", "n-inside")]
+        [InlineData("'SrcAddrType':'ip','SrcAddr':['0.0.0.0/0'],", "n-inside")]
+        public void JuniperJunos_SourceNat_RuleOnAPortLeavesOtherServices(string source, string src)
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-pc", "10.0.0.5", "255.255.255.255"),
+                Policy("1", src, "all", "trust", "untrust", "SSH"), Policy("2", src, "all", "trust", "untrust", "DNS"));
+            string nat = "{" + JOSIF + "'JOSSource':{'root':[" + JOSSourceRule("r1", source + "'DstAddr':null,'Protocol':['udp'],'DstPort':'53','TransSrcAddrType':'interface',") + "]}}";
+            ITuningJob tuning = Merge(Vendors.Juniper, VendorModels.JunOS, j => ((JuniperConvertJob)j).JuniperSourceNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "1 " + src + ">all nat0", "2 " + src + ">all nat1" }, Rows(tuning));
+        }
+
+        /// <summary>
         /// Static NAT covers a policy source only where it resolves to hosts: an FQDN source is not
         /// marked for source NAT by rules that do not match it.
         /// </summary>
@@ -596,6 +613,23 @@ namespace DalneTec.Tests
                 "'SrcNatEnable':'yes','SrcNatType':'dynamic-ip-and-port','SrcTransPort':'','SrcTransAddr':'1.1.1.10-1.1.1.20','DstNatEnable':'no'}]}}";
             ITuningJob tuning = Merge(Vendors.McAfee, VendorModels.StoneSoft, j => { }, config, nat);
             Assert.Equal(new[] { "11 n-inside>h-web-pub nat2 ippool-1.1.1.10-1.1.1.20", "1 n-inside>h-dns,all nat0" }, Rows(tuning));
+        }
+
+        /// <summary>
+        /// A dynamic rule translating to one address gets a pool of that address; one whose
+        /// translated address makes no pool leaves the policy without a NAT copy.
+        /// </summary>
+        [Theory]
+        [InlineData("1.1.1.10", new[] { "11 n-inside>h-web-pub nat2 ippool-1.1.1.10", "1 n-inside>h-dns,all nat0" })]
+        [InlineData("nat-pool", new[] { "1 n-inside>h-dns,all nat0" })]
+        public void McAfeeStoneSoft_RuleNat_TranslatedAddressMakesThePool(string trans, string[] merged)
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-dns", "8.8.8.8", "255.255.255.255") + "," +
+                Addr("h-web-pub", "1.1.1.5", "255.255.255.255"), Policy("1", "n-inside", "h-dns','all"));
+            string nat = "{'SSNatRule':{'root':[{'Name':'snat','Comment':'','SrcAddr':['n-inside'],'DstAddr':['h-web-pub'],'Service':'ANY','Disabled':false,'Action':'allow'," +
+                "'SrcNatEnable':'yes','SrcNatType':'dynamic-ip-and-port','SrcTransPort':'','SrcTransAddr':'" + trans + "','DstNatEnable':'no'}]}}";
+            ITuningJob tuning = Merge(Vendors.McAfee, VendorModels.StoneSoft, j => { }, config, nat);
+            Assert.Equal(merged, Rows(tuning));
         }
 
         /// <summary>
