@@ -200,7 +200,10 @@ namespace DalneTec.Presenter  {
     /// such as from the empty-VDOM early return, shows nothing.
     /// </summary>
     protected void _secondPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
-      if (e.Result is IConvertResult && (e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed) {
+      if (e.Error != null) {
+        _view.ShowErrorMessaage(e.Error.Message);
+      }
+      else if (e.Result is IConvertResult && (e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed) {
         if ((e.Result as IConvertResult).OperationStatus == ConvertOperationStatus.Limited) {
           _view.ShowInfoMessaage((e.Result as IConvertResult).ErrorMessage);
         }
