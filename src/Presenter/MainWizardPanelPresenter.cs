@@ -256,7 +256,11 @@ namespace DalneTec.Presenter  {
     /// clean parse.
     /// </summary>
     protected void _firstPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
-      if (e.Result is IConvertResult && (e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed) {
+      if (e.Error != null) {
+        _view.ShowErrorMessaage(e.Error.Message);
+        ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
+      }
+      else if (e.Result is IConvertResult && (e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed) {
         _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
         ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);
       }
