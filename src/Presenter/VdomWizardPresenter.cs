@@ -78,7 +78,11 @@ namespace DalneTec.Presenter  {
     virtual protected void _vsysPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
       // Unlike the base handlers, there is no type check. A null Result throws here before the
       // busy state is cleared.
-      if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed) {
+      if (e.Error != null) {
+        _view.ShowErrorMessaage(e.Error.Message);
+        ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
+      }
+      else if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed) {
         _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
         ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);
       }
