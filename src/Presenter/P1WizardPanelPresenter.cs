@@ -217,8 +217,13 @@ namespace DalneTec.Presenter
         private void _mdsHierarchyParseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // RunWorkerCompleted runs on the thread that started the worker. e.Result is the
-            // IConvertResult set in DoWork. If DoWork threw, reading e.Result throws instead.
-            if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
+            // IConvertResult set in DoWork. If DoWork threw, e.Error holds the exception instead.
+            if (e.Error != null)
+            {
+                _view.ShowErrorMessaage(e.Error.Message);
+                _converterManager.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
+            }
+            else if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
             {
                 _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
                 _converterManager.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);
