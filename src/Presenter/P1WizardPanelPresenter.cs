@@ -265,6 +265,11 @@ namespace DalneTec.Presenter
         private void _globalPolicyParseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             (_view as P1WizardPanel).getLongTimeTaskPanel().getlabelX1().Text = "";
+            if (e.Error != null)
+            {
+                _converterManager.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
+                _view.ShowErrorMessaage(e.Error.Message);
+            }
             _view.IsInLongtimeWorkingStatus = false;
         }
 
@@ -344,6 +349,11 @@ namespace DalneTec.Presenter
         private void _domainParseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             (_view as P1WizardPanel).getLongTimeTaskPanel().getlabelX1().Text = "";
+            if (e.Error != null)
+            {
+                _converterManager.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
+                _view.ShowErrorMessaage(e.Error.Message);
+            }
             _view.IsInLongtimeWorkingStatus = false;
           
         }
