@@ -217,8 +217,13 @@ namespace DalneTec.Presenter
         private void _mdsHierarchyParseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // RunWorkerCompleted runs on the thread that started the worker. e.Result is the
-            // IConvertResult set in DoWork. If DoWork threw, reading e.Result throws instead.
-            if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
+            // IConvertResult set in DoWork. If DoWork threw, e.Error holds the exception instead.
+            if (e.Error != null)
+            {
+                _view.ShowErrorMessaage(e.Error.Message);
+                _converterManager.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
+            }
+            else if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
             {
                 _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
                 _converterManager.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);
@@ -260,6 +265,11 @@ namespace DalneTec.Presenter
         private void _globalPolicyParseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             (_view as P1WizardPanel).getLongTimeTaskPanel().getlabelX1().Text = "";
+            if (e.Error != null)
+            {
+                _converterManager.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
+                _view.ShowErrorMessaage(e.Error.Message);
+            }
             _view.IsInLongtimeWorkingStatus = false;
         }
 
@@ -339,6 +349,11 @@ namespace DalneTec.Presenter
         private void _domainParseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             (_view as P1WizardPanel).getLongTimeTaskPanel().getlabelX1().Text = "";
+            if (e.Error != null)
+            {
+                _converterManager.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
+                _view.ShowErrorMessaage(e.Error.Message);
+            }
             _view.IsInLongtimeWorkingStatus = false;
           
         }
