@@ -23,7 +23,12 @@ namespace DalneTec.Presenter
         /// </summary>
         protected override void _vsysPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Success)
+            if (e.Error != null)
+            {
+                _view.ShowErrorMessaage(e.Error.Message);
+                ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
+            }
+            else if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Success)
             {
                 _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
                 ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);

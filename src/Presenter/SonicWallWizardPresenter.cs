@@ -29,7 +29,12 @@ namespace DalneTec.Presenter
         /// </summary>
         override protected void _vsysPhaseCallWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
+            if (e.Error != null)
+            {
+                _view.ShowErrorMessaage(e.Error.Message);
+                ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
+            }
+            else if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
             {
                 _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
                 ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);
