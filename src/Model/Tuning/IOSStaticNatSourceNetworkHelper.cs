@@ -340,7 +340,7 @@ namespace DalneTec.Model.Tuning
             string strGlobaladdr = "";
             string strExtMappedPort = "";
             string strExtInterface = "any";
-            strGlobaladdr = natStatic.LocalAddr;
+            strGlobaladdr = natStatic.GlobalAddr;
             strExtMappedPort = natStatic.LocalPort;
 
             string strRange = "";
@@ -385,13 +385,13 @@ namespace DalneTec.Model.Tuning
                     uint intdelta = Utils.TuningUtil.IP2Int(arrstrRange[0]) - Utils.TuningUtil.IP2Int(natStatic.GlobalAddr);
                     if (intdelta == 0)
                     {
-                        vip.MappedIPStart = strGlobaladdr;
+                        vip.MappedIPStart = natStatic.LocalAddr;
                     }
                     else
                     {
                         // The overlap's offset from GlobalAddr is added to LocalAddr, so the
                         // mapped start is the local address of the overlap start.
-                        uint startmapped = Utils.TuningUtil.IP2Int(strGlobaladdr) + intdelta;
+                        uint startmapped = Utils.TuningUtil.IP2Int(natStatic.LocalAddr) + intdelta;
                         vip.MappedIPStart = Utils.TuningUtil.Int2IP(startmapped);
                     }
                 }
