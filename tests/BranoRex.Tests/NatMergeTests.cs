@@ -255,6 +255,29 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "11 n-inside>h-dst nat1", "1 n-inside,h-x>h-dst nat0", "12 h-a>h-dst nat1", "2 h-x,g-a>h-dst nat0" }, Rows(tuning));
         }
 
+        /// <summary>
+        /// A twice dynamic NAT for HTTP to a destination leaves the HTTPS policy between the same
+        /// source network and destination untranslated.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CiscoASA_TwiceDynamicNatOnAService_LeavesPolicyOfAnotherService(bool central)
+        {
+            string config = Config("'nMajorVersion':9,'nMinorVersion':1,", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-dst", "2.2.2.2", "255.255.255.255"),
+                Policy("1", "n-inside", "h-dst", service: "HTTPS"));
+            string nat = "{" + ASAIF + ",'ASATwice':{'root':[{'RealIF':'inside','MappedIF':'outside','SrcNatType':'dynamic','SrcRealAddr':'n-inside','SrcMappedType':'interface'," +
+                "'SrcMappedAddr':'interface','DstRealAddr':'h-dst','DstMappedAddr':'h-dst','DstRealServ':'HTTP','DstMappedServ':'HTTP'," +
+                "'Comment':'nat (inside,outside) source dynamic n-inside interface destination static h-dst h-dst service HTTP HTTP'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.ASA, j =>
+            {
+                var c = (CiscoConvertJob)j;
+                c.EnableCentralNATMerge = central;
+                c.CiscoTwiceDynamicNatMergeDepth = NATMergeDepth.Name;
+            }, config, nat);
+            Assert.Equal(new[] { "1 n-inside>h-dst nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void CiscoIOS_DynamicNat()
         {

@@ -34,11 +34,10 @@ namespace DalneTec.Model.Tuning
         {
             bool InterfaceCondition = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
             bool SrcAddrCondition = CheckAddressName(natTwice.SrcRealAddr, fwRule.listSrcAddr);
-            // This step checks no service overlap, so the policy's services are carried over
-            // unchanged.
             bool DstAddrCondition = (fwRule.listDstAddr.Contains(natTwice.DstRealAddr));
+            bool ServCondition = CheckServiceOverlap(natTwice.DstRealServ, fwRule.listService[0]);
 
-            if (InterfaceCondition && SrcAddrCondition && DstAddrCondition)
+            if (InterfaceCondition && SrcAddrCondition && DstAddrCondition && ServCondition)
             {
                 return true;
             }

@@ -80,8 +80,6 @@ namespace DalneTec.Model.Tuning
         // service overlap;
         private bool TwiceNat_Policy_1_2()
         {
-            // This strategy has no service condition; a policy matches on interface, source name
-            // and destination alone.
             bool bSrcIntfMatch = natTwice.CheckSrcIntfMatch(fwRule, natTwice.RealIF, natBase);
             bool bSrcRealAddrName = false;
             if (fwRule.listSrcAddr.Count == 1)
@@ -113,9 +111,11 @@ namespace DalneTec.Model.Tuning
                     bDstRealAddrName = true;
                 }
             }
+            bool bDstRealServ = CheckServiceOverlap(natTwice.DstRealServ, fwRule.listService[0]);
             if (bSrcIntfMatch
                 && bSrcRealAddrName
-                && bDstRealAddrName)
+                && bDstRealAddrName
+                && bDstRealServ)
             {
                 return true;
             }
