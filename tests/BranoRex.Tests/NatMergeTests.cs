@@ -104,6 +104,23 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// A source NAT on an ICMP access list: the NAT policy cut from a policy that also allows
+        /// web traffic carries ICMP only.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_SourceACLNatForIcmp_NatPolicyCarriesIcmpOnly()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "n-inside", "all", service: "HTTP','HTTPS','ALL_ICMP"));
+            string nat = "{" + PIXIF + ",'PIXNatACL':{'NATACL':[{'ACLName':'NATACL','Protocol':'icmp','SrcAddr':'n-inside','DstAddr':'all'}]}," +
+                "'PIXSource':{'root':[{'RealIF':'inside','MappedIF':'outside','NatID':'1','RealType':'acl','ACLName':'NATACL'," +
+                "'MappedType':'interface','CommentLine':['nat (inside) 1 access-list NATACL','global (outside) 1 interface']}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoDynamicACLNatMergeDepth = NATMergeDepth.Name, config, nat);
+            List<PolicyOrg> policies = tuning.PolicyPackages["root"][GlobalLocationType.Middle];
+            Assert.Equal(new[] { "11 n-inside>all nat1", "1 n-inside>all nat0" }, Rows(tuning));
+            Assert.Equal(new[] { "ALL_ICMP" }, policies[0].listService);
+        }
+
+        /// <summary>
         /// The merge replaces the policies with clones; the objects then list each policy once.
         /// </summary>
         [Fact]

@@ -728,8 +728,8 @@ namespace DalneTec.Model.Tuning
         }
 
         /// <summary>
-        /// An empty protocol or "ip" leaves the policy service unchanged. icmp overwrites only the
-        /// first entry with ALL_ICMP, so any other entries stay in the list.
+        /// An empty protocol or "ip" leaves the policy service unchanged. icmp replaces the whole
+        /// list with ALL_ICMP.
         /// </summary>
         public void MergeService(PolicyOrg natpolicy)
         {
@@ -739,7 +739,8 @@ namespace DalneTec.Model.Tuning
             }
             else if(natACL.Protocol == "icmp")
             {
-                natpolicy.listService[0] = "ALL_ICMP";
+                natpolicy.listService.Clear();
+                natpolicy.listService.Add("ALL_ICMP");
                 return;
             }
 
