@@ -152,6 +152,23 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// A network static whose real network is one member of the policy's source group: the NAT
+        /// policy is narrowed to the real network, and the VIP maps the mapped range onto it.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_StaticNetworkNat_PolicySourceGroupHoldsTheRealNetwork()
+        {
+            string config = Config("'AddressGroups':[{'Name':'g-src','MemberList':['n-other','n-web']}],",
+                Addr("n-other", "9.9.9.0", "255.255.255.0") + "," + Addr("n-web", "10.0.0.0", "255.255.255.0"), Policy("1", "g-src", "all"));
+            string nat = "{" + PIXIF + ",'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'outside','RealType':'network','RealAddr':'10.0.0.0'," +
+                "'MappedType':'ip','MappedAddr':'1.1.2.0','Netmask':'255.255.255.0','Comment':'static (inside,outside) 1.1.2.0 10.0.0.0 netmask 255.255.255.0'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoStaticNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "11 n-10.0.0.0_24>all nat1", "1 g-src>all nat0", "100001 all>vip-1.1.2.0_1.1.2.255 nat0" }, Rows(tuning));
+            VIP vip = tuning.VIPs.Values.Single();
+            Assert.Equal(new[] { "1.1.2.0", "1.1.2.255", "10.0.0.0" }, new[] { vip.ExtIPStart, vip.ExtIPEnd, vip.MappedIPStart });
+        }
+
+        /// <summary>
         /// A static ACL NAT mapped to an interface the NAT interface table lacks has no mapped
         /// range: the policy still takes the forward merge, a NAT policy ahead of it.
         /// </summary>

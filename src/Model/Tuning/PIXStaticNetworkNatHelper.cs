@@ -597,7 +597,7 @@ namespace DalneTec.Model.Tuning
                 rtn = StaticNatNetworkForward_Policy_2();
                 if(rtn)
                 {
-                    ApplyForwardStaticNat_ExactPolicyAddr(natpolicy);
+                    ApplyForwardStaticNat_ExactRealAddr(natpolicy);
                     return true;
                 }
                 
