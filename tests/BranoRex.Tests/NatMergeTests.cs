@@ -152,6 +152,45 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// A network static forwarding mapped port 8080 to real port 80: the VIP listens on 8080
+        /// and forwards to 80, with or without the central NAT merge.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CiscoPIX_StaticNetworkPortNat_VipListensOnTheMappedPort(bool central)
+        {
+            string config = Config("", Addr("n-pub", "1.1.2.0", "255.255.255.0"), Policy("1", "all", "n-pub", "port2", "port1"));
+            string nat = "{" + PIXIF + ",'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'outside','RealType':'network','RealAddr':'10.0.0.0'," +
+                "'MappedType':'ip','MappedAddr':'1.1.2.0','Netmask':'255.255.255.0','Protocol':'tcp','RealPort':'80','MappedPort':'8080'," +
+                "'Comment':'static (inside,outside) tcp 1.1.2.0 8080 10.0.0.0 80 netmask 255.255.255.0'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j =>
+            {
+                j.EnableCentralNATMerge = central;
+                ((CiscoConvertJob)j).CiscoStaticNatMergeDepth = NATMergeDepth.Name;
+            }, config, nat);
+            VIP vip = tuning.VIPs.Values.Single();
+            Assert.Equal(new[] { "8080", "8080", "80", "80" }, new[] { vip.ExtPortStart, vip.ExtPortEnd, vip.MappedPortStart, vip.MappedPortEnd });
+        }
+
+        /// <summary>
+        /// The same for a static on an access list: the VIP listens on the static's mapped port and
+        /// forwards to the access list's source port.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_StaticACLPortNat_VipListensOnTheMappedPort()
+        {
+            string config = Config("", Addr("h-web", "10.0.0.5", "255.255.255.255") + "," + Addr("h-pub", "1.1.1.5", "255.255.255.255"),
+                Policy("1", "all", "h-pub", "port2", "port1"));
+            string nat = "{" + PIXIF + ",'PIXNatACL':{'NATACL':[{'ACLName':'NATACL','Protocol':'tcp','SrcAddr':'h-web','SrcPort':'80','DstAddr':'all','DstPort':'1-65535'}]}," +
+                "'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'outside','RealType':'acl','ACLName':'NATACL','MappedType':'ip','MappedAddr':'1.1.1.5'," +
+                "'Protocol':'tcp','MappedPort':'8080','Comment':'static (inside,outside) tcp 1.1.1.5 8080 access-list NATACL'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoStaticACLNatMergeDepth = NATMergeDepth.Name, config, nat);
+            VIP vip = tuning.VIPs.Values.Single();
+            Assert.Equal(new[] { "8080", "8080", "80", "80" }, new[] { vip.ExtPortStart, vip.ExtPortEnd, vip.MappedPortStart, vip.MappedPortEnd });
+        }
+
+        /// <summary>
         /// A network static whose real network is one member of the policy's source group: the NAT
         /// policy is narrowed to the real network, and the VIP maps the mapped range onto it.
         /// </summary>

@@ -1419,8 +1419,8 @@ namespace DalneTec.Model.Tuning
                     dicPIXIntf.ContainsKey(this.MappedIF) ?
                     dicPIXIntf[this.MappedIF].MappedName : "any";
             }
-            // Port forwarding needs both an ACL source port and a mapped port. The ACL source port
-            // is external and the mapped port internal.
+            // Port forwarding needs both an ACL source port and a mapped port. The mapped port is
+            // external and the ACL source port internal.
             if (!string.IsNullOrEmpty(natACL.SrcPort) && !string.IsNullOrEmpty(this.MappedPort))
             {
                 vip.Protocol = this.Protocol;
@@ -1428,25 +1428,25 @@ namespace DalneTec.Model.Tuning
                 if (natACL.SrcPort.Contains('-'))
                 {
                     string[] ports = natACL.SrcPort.Split('-');
-                    vip.ExtPortStart = ports[0];
-                    vip.ExtPortEnd = ports[1];
+                    vip.MappedPortStart = ports[0];
+                    vip.MappedPortEnd = ports[1];
                 }
                 else
                 {
-                    vip.ExtPortStart = natACL.SrcPort;
-                    vip.ExtPortEnd = natACL.SrcPort;
+                    vip.MappedPortStart = natACL.SrcPort;
+                    vip.MappedPortEnd = natACL.SrcPort;
                 }
 
                 if (this.MappedPort.Contains('-'))
                 {
                     string[] mappPorts = this.MappedPort.Split('-');
-                    vip.MappedPortStart = mappPorts[0];
-                    vip.MappedPortEnd = mappPorts[1];
+                    vip.ExtPortStart = mappPorts[0];
+                    vip.ExtPortEnd = mappPorts[1];
                 }
                 else
                 {
-                    vip.MappedPortStart = this.MappedPort;
-                    vip.MappedPortEnd = this.MappedPort;
+                    vip.ExtPortStart = this.MappedPort;
+                    vip.ExtPortEnd = this.MappedPort;
                 }
             }
             natBase.InsertNatVIP(vip.Name, vip);
@@ -1795,8 +1795,8 @@ namespace DalneTec.Model.Tuning
                     dicPIXIntf.ContainsKey(this.MappedIF) ?
                     dicPIXIntf[this.MappedIF].MappedName : "any";
             }
-            // Port forwarding is set only when both ports are present. The real port becomes the
-            // external side and the mapped port the internal side, and both go into the name.
+            // Port forwarding is set only when both ports are present. The mapped port becomes the
+            // external side and the real port the internal side, and both go into the name.
             if (!string.IsNullOrEmpty(RealPort) && !string.IsNullOrEmpty(MappedPort))
             {
                 vip.Name = vip.Name + "_" + RealPort;
@@ -1810,25 +1810,25 @@ namespace DalneTec.Model.Tuning
                 {
                     string[] realPorts 
                         = RealPort.Split(new char[] { '-' });
-                    vip.ExtPortStart = realPorts[0];
-                    vip.ExtPortEnd = realPorts[1];
+                    vip.MappedPortStart = realPorts[0];
+                    vip.MappedPortEnd = realPorts[1];
                 }
                 else
                 {
-                    vip.ExtPortStart = RealPort;
-                    vip.ExtPortEnd = RealPort;
+                    vip.MappedPortStart = RealPort;
+                    vip.MappedPortEnd = RealPort;
                 }
                 if (MappedPort.Contains('-'))
                 {
                     string[] mappedPorts 
                         = MappedPort.Split(new char[] { '-' });
-                    vip.MappedPortStart = mappedPorts[0];
-                    vip.MappedPortEnd = mappedPorts[1];
+                    vip.ExtPortStart = mappedPorts[0];
+                    vip.ExtPortEnd = mappedPorts[1];
                 }
                 else
                 {
-                    vip.MappedPortStart = MappedPort;
-                    vip.MappedPortEnd = MappedPort;
+                    vip.ExtPortStart = MappedPort;
+                    vip.ExtPortEnd = MappedPort;
                 }
             }
             natBase.InsertNatVIP(vip.Name, vip);

@@ -411,25 +411,25 @@ namespace DalneTec.Model.Tuning
                         // A port range is written as "start-end", so "8000-8010" is split into
                         // start 8000 and end 8010.
                         string[] sports = natStatic.RealPort.Split('-');
-                        v.ExtPortStart = sports[0];
-                        v.ExtPortEnd = sports[1];
-                    }
-                    else
-                    {
-                        v.ExtPortStart = natStatic.RealPort;
-                        v.ExtPortEnd = natStatic.RealPort;
-                    }
-
-                    if (natStatic.MappedPort.Contains('-'))
-                    {
-                        string[] sports = natStatic.MappedPort.Split('-');
                         v.MappedPortStart = sports[0];
                         v.MappedPortEnd = sports[1];
                     }
                     else
                     {
-                        v.MappedPortStart = natStatic.MappedPort;
-                        v.MappedPortEnd = natStatic.MappedPort;
+                        v.MappedPortStart = natStatic.RealPort;
+                        v.MappedPortEnd = natStatic.RealPort;
+                    }
+
+                    if (natStatic.MappedPort.Contains('-'))
+                    {
+                        string[] sports = natStatic.MappedPort.Split('-');
+                        v.ExtPortStart = sports[0];
+                        v.ExtPortEnd = sports[1];
+                    }
+                    else
+                    {
+                        v.ExtPortStart = natStatic.MappedPort;
+                        v.ExtPortEnd = natStatic.MappedPort;
                     }
                 }
 
