@@ -294,6 +294,22 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "11 n-app>all nat2 ippool-1.1.2.0-1.1.2.255", "1 h-x,g-srv>all nat0", "12 all>vip-1.1.1.5 nat3", "2 all>h-mail,web nat0" }, Rows(tuning));
         }
 
+        /// <summary>
+        /// A host static mapped to a group of two separate addresses makes no VIP: the policy to
+        /// that group keeps its destination.
+        /// </summary>
+        [Fact]
+        public void CiscoASA_ObjectStaticNatToAGroupOfTwoAddresses_LeavesPolicy()
+        {
+            string config = Config("'nMajorVersion':9,'nMinorVersion':1,'AddressGroups':[{'Name':'g-pub','MemberList':['h-pub1','h-pub2']}],",
+                Addr("h-web", "10.0.0.5", "255.255.255.255") + "," + Addr("h-pub1", "1.1.1.5", "255.255.255.255") + "," + Addr("h-pub2", "1.1.1.9", "255.255.255.255"),
+                Policy("1", "all", "g-pub", "port2", "port1"));
+            string nat = "{" + ASAIF + ",'ASAStatic':{'root':[{'ObjectName':'h-web','RealIF':'inside','MappedIF':'outside','RealAddr':'h-web','MappedType':'ippool','MappedAddr':'g-pub'," +
+                "'Comment':['object network h-web','nat (inside,outside) static g-pub']}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.ASA, j => ((CiscoConvertJob)j).CiscoObjectStaticNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "1 all>g-pub nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void CiscoASA_TwiceStaticNat_MappedOneAddressBelowTheRealGetsVIP()
         {

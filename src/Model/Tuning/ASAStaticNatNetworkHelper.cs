@@ -764,14 +764,17 @@ namespace DalneTec.Model.Tuning
                     vip.NatSrcVIP = "enable";
                 }
 
-                if (policy.listImpliedObject == null)
+                if (!string.IsNullOrEmpty(strVIPName))
                 {
-                    policy.listImpliedObject = new List<string>();
+                    if (policy.listImpliedObject == null)
+                    {
+                        policy.listImpliedObject = new List<string>();
+                    }
+
+                    policy.listImpliedObject.Add(strVIPName);
+
+                    policy.UpdateNATType(true, false, SNATType.Interface);
                 }
-
-                policy.listImpliedObject.Add(strVIPName);
-
-                policy.UpdateNATType(true, false, SNATType.Interface);
             }
             else
             {
@@ -822,14 +825,17 @@ namespace DalneTec.Model.Tuning
                     vip.NatSrcVIP = "enable";
                 }
 
-                if (fwRule.listImpliedObject == null)
+                if (!string.IsNullOrEmpty(strVIPName))
                 {
-                    fwRule.listImpliedObject = new List<string>();
+                    if (fwRule.listImpliedObject == null)
+                    {
+                        fwRule.listImpliedObject = new List<string>();
+                    }
+
+                    fwRule.listImpliedObject.Add(strVIPName);
+
+                    fwRule.UpdateNATType(true, false, SNATType.Interface);
                 }
-
-                fwRule.listImpliedObject.Add(strVIPName);
-
-                fwRule.UpdateNATType(true, false, SNATType.Interface);
             }
             else
             {
@@ -909,14 +915,17 @@ namespace DalneTec.Model.Tuning
                     vip.NatSrcVIP = "enable";
                 }
 
-                if (policy.listImpliedObject == null)
+                if (!string.IsNullOrEmpty(strVIPName))
                 {
-                    policy.listImpliedObject = new List<string>();
+                    if (policy.listImpliedObject == null)
+                    {
+                        policy.listImpliedObject = new List<string>();
+                    }
+
+                    policy.listImpliedObject.Add(strVIPName);
+
+                    policy.UpdateNATType(true, false, SNATType.Interface);
                 }
-
-                policy.listImpliedObject.Add(strVIPName);
-
-                policy.UpdateNATType(true, false, SNATType.Interface);
             }
             else
             {
