@@ -104,6 +104,23 @@ namespace DalneTec.Tests
         }
 
         /// <summary>
+        /// A source NAT on an ICMP access list: the NAT policy cut from a policy that also allows
+        /// web traffic carries ICMP only.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_SourceACLNatForIcmp_NatPolicyCarriesIcmpOnly()
+        {
+            string config = Config("", Addr("n-inside", "10.0.0.0", "255.255.255.0"), Policy("1", "n-inside", "all", service: "HTTP','HTTPS','ALL_ICMP"));
+            string nat = "{" + PIXIF + ",'PIXNatACL':{'NATACL':[{'ACLName':'NATACL','Protocol':'icmp','SrcAddr':'n-inside','DstAddr':'all'}]}," +
+                "'PIXSource':{'root':[{'RealIF':'inside','MappedIF':'outside','NatID':'1','RealType':'acl','ACLName':'NATACL'," +
+                "'MappedType':'interface','CommentLine':['nat (inside) 1 access-list NATACL','global (outside) 1 interface']}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoDynamicACLNatMergeDepth = NATMergeDepth.Name, config, nat);
+            List<PolicyOrg> policies = tuning.PolicyPackages["root"][GlobalLocationType.Middle];
+            Assert.Equal(new[] { "11 n-inside>all nat1", "1 n-inside>all nat0" }, Rows(tuning));
+            Assert.Equal(new[] { "ALL_ICMP" }, policies[0].listService);
+        }
+
+        /// <summary>
         /// The merge replaces the policies with clones; the objects then list each policy once.
         /// </summary>
         [Fact]
@@ -130,6 +147,62 @@ namespace DalneTec.Tests
             string nat = "{" + PIXIF + ",'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'outside','RealType':'network','RealAddr':'10.0.0.0'," +
                 "'MappedType':'ip','MappedAddr':'1.1.2.0','Netmask':'255.255.255.0','Comment':'static (inside,outside) 1.1.2.0 10.0.0.0 netmask 255.255.255.0'}]}}";
             ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => j.EnableCentralNATMerge = true, config, nat);
+            VIP vip = tuning.VIPs.Values.Single();
+            Assert.Equal(new[] { "1.1.2.0", "1.1.2.255", "10.0.0.0" }, new[] { vip.ExtIPStart, vip.ExtIPEnd, vip.MappedIPStart });
+        }
+
+        /// <summary>
+        /// A network static forwarding mapped port 8080 to real port 80: the VIP listens on 8080
+        /// and forwards to 80, with or without the central NAT merge.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CiscoPIX_StaticNetworkPortNat_VipListensOnTheMappedPort(bool central)
+        {
+            string config = Config("", Addr("n-pub", "1.1.2.0", "255.255.255.0"), Policy("1", "all", "n-pub", "port2", "port1"));
+            string nat = "{" + PIXIF + ",'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'outside','RealType':'network','RealAddr':'10.0.0.0'," +
+                "'MappedType':'ip','MappedAddr':'1.1.2.0','Netmask':'255.255.255.0','Protocol':'tcp','RealPort':'80','MappedPort':'8080'," +
+                "'Comment':'static (inside,outside) tcp 1.1.2.0 8080 10.0.0.0 80 netmask 255.255.255.0'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j =>
+            {
+                j.EnableCentralNATMerge = central;
+                ((CiscoConvertJob)j).CiscoStaticNatMergeDepth = NATMergeDepth.Name;
+            }, config, nat);
+            VIP vip = tuning.VIPs.Values.Single();
+            Assert.Equal(new[] { "8080", "8080", "80", "80" }, new[] { vip.ExtPortStart, vip.ExtPortEnd, vip.MappedPortStart, vip.MappedPortEnd });
+        }
+
+        /// <summary>
+        /// The same for a static on an access list: the VIP listens on the static's mapped port and
+        /// forwards to the access list's source port.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_StaticACLPortNat_VipListensOnTheMappedPort()
+        {
+            string config = Config("", Addr("h-web", "10.0.0.5", "255.255.255.255") + "," + Addr("h-pub", "1.1.1.5", "255.255.255.255"),
+                Policy("1", "all", "h-pub", "port2", "port1"));
+            string nat = "{" + PIXIF + ",'PIXNatACL':{'NATACL':[{'ACLName':'NATACL','Protocol':'tcp','SrcAddr':'h-web','SrcPort':'80','DstAddr':'all','DstPort':'1-65535'}]}," +
+                "'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'outside','RealType':'acl','ACLName':'NATACL','MappedType':'ip','MappedAddr':'1.1.1.5'," +
+                "'Protocol':'tcp','MappedPort':'8080','Comment':'static (inside,outside) tcp 1.1.1.5 8080 access-list NATACL'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoStaticACLNatMergeDepth = NATMergeDepth.Name, config, nat);
+            VIP vip = tuning.VIPs.Values.Single();
+            Assert.Equal(new[] { "8080", "8080", "80", "80" }, new[] { vip.ExtPortStart, vip.ExtPortEnd, vip.MappedPortStart, vip.MappedPortEnd });
+        }
+
+        /// <summary>
+        /// A network static whose real network is one member of the policy's source group: the NAT
+        /// policy is narrowed to the real network, and the VIP maps the mapped range onto it.
+        /// </summary>
+        [Fact]
+        public void CiscoPIX_StaticNetworkNat_PolicySourceGroupHoldsTheRealNetwork()
+        {
+            string config = Config("'AddressGroups':[{'Name':'g-src','MemberList':['n-other','n-web']}],",
+                Addr("n-other", "9.9.9.0", "255.255.255.0") + "," + Addr("n-web", "10.0.0.0", "255.255.255.0"), Policy("1", "g-src", "all"));
+            string nat = "{" + PIXIF + ",'PIXStatic':{'root':[{'RealIF':'inside','MappedIF':'outside','RealType':'network','RealAddr':'10.0.0.0'," +
+                "'MappedType':'ip','MappedAddr':'1.1.2.0','Netmask':'255.255.255.0','Comment':'static (inside,outside) 1.1.2.0 10.0.0.0 netmask 255.255.255.0'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.PIX, j => ((CiscoConvertJob)j).CiscoStaticNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "11 n-10.0.0.0_24>all nat1", "1 g-src>all nat0", "100001 all>vip-1.1.2.0_1.1.2.255 nat0" }, Rows(tuning));
             VIP vip = tuning.VIPs.Values.Single();
             Assert.Equal(new[] { "1.1.2.0", "1.1.2.255", "10.0.0.0" }, new[] { vip.ExtIPStart, vip.ExtIPEnd, vip.MappedIPStart });
         }
@@ -221,6 +294,22 @@ namespace DalneTec.Tests
             Assert.Equal(new[] { "11 n-app>all nat2 ippool-1.1.2.0-1.1.2.255", "1 h-x,g-srv>all nat0", "12 all>vip-1.1.1.5 nat3", "2 all>h-mail,web nat0" }, Rows(tuning));
         }
 
+        /// <summary>
+        /// A host static mapped to a group of two separate addresses makes no VIP: the policy to
+        /// that group keeps its destination.
+        /// </summary>
+        [Fact]
+        public void CiscoASA_ObjectStaticNatToAGroupOfTwoAddresses_LeavesPolicy()
+        {
+            string config = Config("'nMajorVersion':9,'nMinorVersion':1,'AddressGroups':[{'Name':'g-pub','MemberList':['h-pub1','h-pub2']}],",
+                Addr("h-web", "10.0.0.5", "255.255.255.255") + "," + Addr("h-pub1", "1.1.1.5", "255.255.255.255") + "," + Addr("h-pub2", "1.1.1.9", "255.255.255.255"),
+                Policy("1", "all", "g-pub", "port2", "port1"));
+            string nat = "{" + ASAIF + ",'ASAStatic':{'root':[{'ObjectName':'h-web','RealIF':'inside','MappedIF':'outside','RealAddr':'h-web','MappedType':'ippool','MappedAddr':'g-pub'," +
+                "'Comment':['object network h-web','nat (inside,outside) static g-pub']}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.ASA, j => ((CiscoConvertJob)j).CiscoObjectStaticNatMergeDepth = NATMergeDepth.Name, config, nat);
+            Assert.Equal(new[] { "1 all>g-pub nat0" }, Rows(tuning));
+        }
+
         [Fact]
         public void CiscoASA_TwiceStaticNat_MappedOneAddressBelowTheRealGetsVIP()
         {
@@ -253,6 +342,29 @@ namespace DalneTec.Tests
                 c.CiscoTwiceDynamicNatMergeDepth = NATMergeDepth.Name;
             }, config, nat);
             Assert.Equal(new[] { "11 n-inside>h-dst nat1", "1 n-inside,h-x>h-dst nat0", "12 h-a>h-dst nat1", "2 h-x,g-a>h-dst nat0" }, Rows(tuning));
+        }
+
+        /// <summary>
+        /// A twice dynamic NAT for HTTP to a destination leaves the HTTPS policy between the same
+        /// source network and destination untranslated.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CiscoASA_TwiceDynamicNatOnAService_LeavesPolicyOfAnotherService(bool central)
+        {
+            string config = Config("'nMajorVersion':9,'nMinorVersion':1,", Addr("n-inside", "10.0.0.0", "255.255.255.0") + "," + Addr("h-dst", "2.2.2.2", "255.255.255.255"),
+                Policy("1", "n-inside", "h-dst", service: "HTTPS"));
+            string nat = "{" + ASAIF + ",'ASATwice':{'root':[{'RealIF':'inside','MappedIF':'outside','SrcNatType':'dynamic','SrcRealAddr':'n-inside','SrcMappedType':'interface'," +
+                "'SrcMappedAddr':'interface','DstRealAddr':'h-dst','DstMappedAddr':'h-dst','DstRealServ':'HTTP','DstMappedServ':'HTTP'," +
+                "'Comment':'nat (inside,outside) source dynamic n-inside interface destination static h-dst h-dst service HTTP HTTP'}]}}";
+            ITuningJob tuning = Merge(Vendors.Cisco, VendorModels.ASA, j =>
+            {
+                var c = (CiscoConvertJob)j;
+                c.EnableCentralNATMerge = central;
+                c.CiscoTwiceDynamicNatMergeDepth = NATMergeDepth.Name;
+            }, config, nat);
+            Assert.Equal(new[] { "1 n-inside>h-dst nat0" }, Rows(tuning));
         }
 
         [Fact]
