@@ -270,23 +270,13 @@ namespace DalneTec.Model.Tuning
                     return true;
                 }
 
-                // The rule's tcp, udp and icmp protocols, on its port or on all ports, are compared
-                // with the policy's services by range. A protocol of another kind is not compared
-                // and matches any service, as does a policy service of "ALL" or "ANY".
-                List<ServiceValueRange> listNatRange = new List<ServiceValueRange>();
-                foreach (string proto in natSource.Protocol)
+                // The rule's protocols and port are compared with the policy's services by range. A
+                // rule whose protocols can't be compared matches any service, as does a policy service
+                // of "ALL" or "ANY".
+                List<ServiceValueRange> listNatRange = GetNatServiceRanges();
+                if (listNatRange == null)
                 {
-                    if (proto != "tcp" && proto != "udp" && proto != "icmp")
-                    {
-                        return true;
-                    }
-                    ServiceValueRange range = new ServiceValueRange();
-                    range.strType = proto;
-                    range.strSrcPortRange = "0-65535";
-                    range.strDstPortRange = string.IsNullOrEmpty(natSource.DstPort) ? "0-65535" : natSource.DstPort.Contains("-") ? natSource.DstPort : natSource.DstPort + "-" + natSource.DstPort;
-                    range.strICMPTypeRange = "0-255";
-                    range.strICMPCodeRange = "0-255";
-                    listNatRange.Add(range);
+                    return true;
                 }
                 List<ServiceValueRange> listPolicyRange = new List<ServiceValueRange>();
                 foreach (string tmp in fwRule.listService)

@@ -35,6 +35,34 @@ namespace DalneTec.Model.Tuning
             listNatPolicy = new List<PolicyOrg>();
         }
 
+        /// <summary>
+        /// The rule's tcp, udp and icmp protocols, on its port or on all ports, as service ranges;
+        /// null when the rule names no protocol, or one of another kind, which can't be compared.
+        /// </summary>
+        protected List<ServiceValueRange> GetNatServiceRanges()
+        {
+            if (natSource.Protocol == null)
+            {
+                return null;
+            }
+            List<ServiceValueRange> listNatRange = new List<ServiceValueRange>();
+            foreach (string proto in natSource.Protocol)
+            {
+                if (proto != "tcp" && proto != "udp" && proto != "icmp")
+                {
+                    return null;
+                }
+                ServiceValueRange range = new ServiceValueRange();
+                range.strType = proto;
+                range.strSrcPortRange = "0-65535";
+                range.strDstPortRange = string.IsNullOrEmpty(natSource.DstPort) ? "0-65535" : natSource.DstPort.Contains("-") ? natSource.DstPort : natSource.DstPort + "-" + natSource.DstPort;
+                range.strICMPTypeRange = "0-255";
+                range.strICMPCodeRange = "0-255";
+                listNatRange.Add(range);
+            }
+            return listNatRange;
+        }
+
         public bool UseCentralNat
         {
             get
