@@ -131,7 +131,7 @@ namespace DalneTec.Model.Tuning
         }
         public override bool CheckOverlap()
         {
-            // With depth None the rule is never merged into a policy.
+            // With depth Off the rule is never merged into a policy.
             if (natMergeDepth == NATMergeDepth.Off)
             {
                 return false;
