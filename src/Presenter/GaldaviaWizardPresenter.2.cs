@@ -41,7 +41,7 @@ namespace DalneTec.Presenter
 			// Null is passed instead of a VDOM selection.
 			IConvertResult result = ConverterManager.Instance.CurrentConvertJob.DoConvertForFirstPhase(null);
             e.Result = result;
-            if (result.OperationStatus == ConvertOperationStatus.Success)
+            if (result.OperationStatus == ConvertOperationStatus.Succeed)
             {
                 ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Display VDOM physical interface, logical interface and static routes");
                 _view.UpdateVDomContent((ConverterManager.Instance.CurrentConvertJob  as GaldaviaGateConvertJob).VdomList);

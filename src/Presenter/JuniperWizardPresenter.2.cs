@@ -38,7 +38,7 @@ namespace DalneTec.Presenter
                 // receives failures.
                 e.Result = result;
 				
-				if (result.OperationStatus == ConvertOperationStatus.Success)
+				if (result.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Display VDOM physical interface, logical interface and static routes");
                     UpdateViewForFirstPhase();

@@ -165,7 +165,7 @@ namespace DalneTec.Presenter
                 ConverterManager.Instance.CurrentConvertJob.OutputDirBase = _view.OutputDir + @"\Output\" + vdomList[0];
                 IConvertResult result = ConverterManager.Instance.CurrentConvertJob.DoConvertForFirstPhase(vdomList);
                 e.Result = result;
-                if (result.OperationStatus == ConvertOperationStatus.Success)
+                if (result.OperationStatus == ConvertOperationStatus.Succeed)
                 {
                     ConverterManager.Instance.CurrentConvertJob.SetConvertJobInfo("Display VDOM physical interface, logical interface and static routes");
                     UpdateViewForFirstPhase();
@@ -204,7 +204,7 @@ namespace DalneTec.Presenter
             IConvertResult result = ConverterManager.Instance.CurrentConvertJob.DoConvertForSecondPhase(local_selectedPartitionNames);
             e.Result = result;
             // A Limited result is shown just like Success.
-            if (result.OperationStatus == ConvertOperationStatus.Success || result.OperationStatus == ConvertOperationStatus.Limited)
+            if (result.OperationStatus == ConvertOperationStatus.Succeed || result.OperationStatus == ConvertOperationStatus.Limited)
             {
                 _view.ShowResultStatus();
             }

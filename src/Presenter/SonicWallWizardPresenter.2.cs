@@ -28,7 +28,7 @@ namespace DalneTec.Presenter
                 _view.ShowErrorMessaage(e.Error.Message);
                 ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + e.Error.Message);
             }
-            else if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Success)
+            else if ((e.Result as IConvertResult).OperationStatus != ConvertOperationStatus.Succeed)
             {
                 _view.ShowErrorMessaage((e.Result as IConvertResult).ErrorMessage);
                 ConverterManager.Instance.CurrentLogger.Error("Parse Failed: " + (e.Result as IConvertResult).ErrorMessage);
