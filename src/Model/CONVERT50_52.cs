@@ -1667,7 +1667,7 @@ namespace DalneTec.Model
             List<string> nodePath1 = new List<string>() { "config", "radio-1" };
             List<string> nodePath2 = new List<string>() { "config", "radio-2" };
             // The match includes the value, so only a radio in this mode is renamed to sniffer.
-            List<string> nodePath3 = new List<string>() { "set", "mode", "moniter" };
+            List<string> nodePath3 = new List<string>() { "set", "mode", "monitor" };
             List<string> nodePath4 = new List<string>() { "set", "station-locate" };
             List<string> nodePath5 = new List<string>() { "config", "lbs" };
             Dictionary<string, List<FGTNODE>> Dict_WtpNames_Radio = new Dictionary<string, List<FGTNODE>>();
@@ -1699,7 +1699,7 @@ namespace DalneTec.Model
                         setNode = OutputLORNELIO.LooseFindTreeNode(cradio1Node.ChildBranch, cmd2, nodePath3);
                         if (setNode.nNodeType > LORNELIOConstants.Neither)
                         {
-                            if (setNode.listValue.Last() == "moniter")
+                            if (setNode.listValue.Last() == "monitor")
                             {
                                 OutputLORNELIO.RenameOption(setNode, "sniffer");
                             }

@@ -270,6 +270,24 @@ end
         }
 
         [Fact]
+        public void MonitorRadiosOfAWtpProfileBecomeSniffers()
+        {
+            string source = Source43.Replace("config firewall policy\n", "config wireless-controller wtp-profile\n    edit \"ap1\"\n        config radio-1\n            set mode monitor\n        end\n        config radio-2\n            set mode monitor\n        end\n    next\nend\nconfig firewall policy\n");
+            var job = (GaldaviaGateConvertJob)ConverterManager.Instance.MakeANewConversionJob(Vendors.Garleto);
+            job.SourceConfigFilePath = Write("fw43.conf", source);
+            job.TargetConfigFilePath = Write("fw54.conf", Target54);
+            job.Do435052To54Conversion = true;
+            job.OutputDirBase = Path.Combine(_dir, "Output", "fw43.conf");
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForFirstPhase(null).OperationStatus);
+            job.DoLORNELIOConversion();
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForSecondPhase(null).OperationStatus);
+
+            string output = File.ReadAllText(Path.Combine(_dir, "Output", "fw43.conf", "GaldaviaGate", "FW43.txt")).Replace("\r\n", "\n");
+            Assert.Contains("config radio-1\n            set mode sniffer\n", output);
+            Assert.Contains("config radio-2\n            set mode sniffer\n", output);
+        }
+
+        [Fact]
         public void WizardChecksTheDeviceLoginAndTakesItsBackupAsTheTarget()
         {
             string target = Write("device.conf", Target54);
