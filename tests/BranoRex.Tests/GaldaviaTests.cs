@@ -254,17 +254,8 @@ end
         public void GatewayDetectionBecomesTheLinkMonitor()
         {
             string source = Source43.Replace("config firewall policy\n", "config router gwdetect\n    edit \"wan1\"\n        set server \"10.0.0.254\"\n    next\nend\nconfig firewall policy\n");
-            var job = (GaldaviaGateConvertJob)ConverterManager.Instance.MakeANewConversionJob(Vendors.Garleto);
-            job.SourceConfigFilePath = Write("fw43.conf", source);
-            job.TargetConfigFilePath = Write("fw54.conf", Target54);
-            job.Do435052To54Conversion = true;
-            job.OutputDirBase = Path.Combine(_dir, "Output", "fw43.conf");
-            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForFirstPhase(null).OperationStatus);
-            job.DoLORNELIOConversion();
-            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForSecondPhase(null).OperationStatus);
-
-            string output = File.ReadAllText(Path.Combine(_dir, "Output", "fw43.conf", "GaldaviaGate", "FW43.txt"));
-            Assert.Contains("config system link-monitor\n    edit 0\n", output.Replace("\r\n", "\n"));
+            string output = Upgrade43To54(source);
+            Assert.Contains("config system link-monitor\n    edit 0\n", output);
             Assert.Contains("set interface \"wan1\"", output);
             Assert.Contains("set server \"10.0.0.254\"", output);
         }
@@ -273,16 +264,7 @@ end
         public void MonitorRadiosOfAWtpProfileBecomeSniffers()
         {
             string source = Source43.Replace("config firewall policy\n", "config wireless-controller wtp-profile\n    edit \"ap1\"\n        config radio-1\n            set mode monitor\n        end\n        config radio-2\n            set mode monitor\n        end\n    next\nend\nconfig firewall policy\n");
-            var job = (GaldaviaGateConvertJob)ConverterManager.Instance.MakeANewConversionJob(Vendors.Garleto);
-            job.SourceConfigFilePath = Write("fw43.conf", source);
-            job.TargetConfigFilePath = Write("fw54.conf", Target54);
-            job.Do435052To54Conversion = true;
-            job.OutputDirBase = Path.Combine(_dir, "Output", "fw43.conf");
-            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForFirstPhase(null).OperationStatus);
-            job.DoLORNELIOConversion();
-            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForSecondPhase(null).OperationStatus);
-
-            string output = File.ReadAllText(Path.Combine(_dir, "Output", "fw43.conf", "GaldaviaGate", "FW43.txt")).Replace("\r\n", "\n");
+            string output = Upgrade43To54(source);
             Assert.Contains("config radio-1\n            set mode sniffer\n", output);
             Assert.Contains("config radio-2\n            set mode sniffer\n", output);
         }
@@ -325,6 +307,23 @@ end
                 device.Kill();
                 device.WaitForExit();
             }
+        }
+
+        /// <summary>
+        /// Upgrades a 4.3 source to the 5.4 target with no interface mapping and returns the output,
+        /// with Unix line ends.
+        /// </summary>
+        private string Upgrade43To54(string source)
+        {
+            var job = (GaldaviaGateConvertJob)ConverterManager.Instance.MakeANewConversionJob(Vendors.Garleto);
+            job.SourceConfigFilePath = Write("fw43.conf", source);
+            job.TargetConfigFilePath = Write("fw54.conf", Target54);
+            job.Do435052To54Conversion = true;
+            job.OutputDirBase = Path.Combine(_dir, "Output", "fw43.conf");
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForFirstPhase(null).OperationStatus);
+            job.DoLORNELIOConversion();
+            Assert.Equal(ConvertOperationStatus.Succeed, job.DoConvertForSecondPhase(null).OperationStatus);
+            return File.ReadAllText(Path.Combine(_dir, "Output", "fw43.conf", "GaldaviaGate", "FW43.txt")).Replace("\r\n", "\n");
         }
 
         private static string DevicePath()
